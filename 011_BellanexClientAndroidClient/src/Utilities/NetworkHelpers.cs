@@ -1,0 +1,45 @@
+using System;
+using System.Net.Http;
+using System.Threading.Tasks;
+
+namespace Bellanex.Client.AndroidClient.Utilities
+{
+    public static class NetworkHelpers
+    {
+        /// <summary>
+        /// Find out whether the current network environment allows Internet access.
+        /// </summary>
+        /// <returns><c>true</c> if connectable; otherwise, <c>false</c>.</returns>
+        public static async Task<bool> Ping()
+        {
+            var client = new HttpClient();
+            var request = new HttpRequestMessage(HttpMethod.Head, new Uri("https://bellanex.com/"));
+            try
+            {
+                var result = await client.SendAsync(request).ConfigureAwait(true);
+                if (result.IsSuccessStatusCode) return true;
+            }
+            catch (HttpRequestException)
+            {
+            } // Ignore network-related exceptions
+
+            // Additional delay for OS DNS cache to catch up
+            // https://stackoverflow.com/a/6440819
+            await Task.Delay(TimeSpan.FromSeconds(1)).ConfigureAwait(true);
+
+            // Agressive checking, as uncommon as main server may experience outage.
+            request = new HttpRequestMessage(HttpMethod.Head, new Uri("https://www.baidu.com/"));
+            try
+            {
+                var result = await client.SendAsync(request).ConfigureAwait(true);
+                if (result.IsSuccessStatusCode) return true;
+            }
+            catch (HttpRequestException)
+            {
+            } // Ignore network-related exceptions
+
+            // Returns false only when neither request gave a success status.
+            return false;
+        }
+    }
+}
