@@ -27,7 +27,7 @@ namespace Bellanex.MessageTypes
 		{
 			// Only V1 messages of the V1 class are formatted; anything else returns null and the
 			// caller falls back to the raw text.
-			if (message.Version == (byte)MultiPartTextMessage.Versions.V1 && message is MultiPartTextMessage_V1 message_V1)
+			if (message.Version == (byte)MultiPartTextMessage.Versions.Version_1 && message is MultiPartTextMessage_V1 message_V1)
 			{
 				var template = GetMessageTemplate(message.Template);
 				if (template != null)
@@ -47,8 +47,8 @@ namespace Bellanex.MessageTypes
 		/// resolver.
 		/// </summary>
 		private IMultiPartTextMessageTemplate GetMessageTemplate(string messageTemplate)
-			=> _ExternalMessageTemplateResolver?.GetMessageTemplate(messageTemplate, MultiPartTextMessageTemplate.Versions.V1) 
-			?? MessageTemplateResolver.MultiPartTextMessage.GetMessageTemplate(messageTemplate, MultiPartTextMessageTemplate.Versions.V1);
+			=> _ExternalMessageTemplateResolver?.GetMessageTemplate(messageTemplate, MultiPartTextMessageTemplate.Versions.Version_1) 
+			?? MessageTemplateResolver.MultiPartTextMessage.GetMessageTemplate(messageTemplate, MultiPartTextMessageTemplate.Versions.Version_1);
 	}
 
 	static class MultiPartTextMessageFormatter_V1
@@ -62,28 +62,28 @@ namespace Bellanex.MessageTypes
 			MultiPartTextMessageTemplate_V1.TextPart[] parts = null;			
 			// Missing parameters or a missing entry leave these null, which counts the same as a
 			// zero id below.
-			var initial_user = message.Parameters?.GetParameterWithExpectedType(MultiPartTextMessageConstants.ParameterNames.Initial_User)?.Value;
-			var target_user	 = message.Parameters?.GetParameterWithExpectedType(MultiPartTextMessageConstants.ParameterNames.Target_User)?.Value;
+			var initial_user = message.Parameters?.GetParameterWithExpectedType(MultiPartTextMessageConstants.ParameterNames.Initial_User, (long)Bellanex.Interfaces.UidType.User)?.Value;
+			var target_user	 = message.Parameters?.GetParameterWithExpectedType(MultiPartTextMessageConstants.ParameterNames.Target_User, (long)Bellanex.Interfaces.UidType.User)?.Value;
 			
-			if (template.Version == (int)MultiPartTextMessageTemplate.Versions.V1 && template is MultiPartTextMessageTemplate_V1 template_V1)
+			if (template.Version == (int)MultiPartTextMessageTemplate.Versions.Version_1 && template is MultiPartTextMessageTemplate_V1 template_V1)
 			{
-				var options = MultiPartTextMessageTemplate_V1.MatchConditions.NONE;
+				var options = MultiPartTextMessageTemplate_V1.MatchConditions.Default;
 				// ------------------------------------------------------------------ Initial_User
 				if (initial_user.HasValue && initial_user != 0)
 				{
 					// Exactly one initial-user flag is set: matched, not matched, or any when the
 					// id is absent or zero.
-					options |= (receiver_id == initial_user ? MultiPartTextMessageTemplate_V1.MatchConditions.INITIAL_USER_MATCHED : MultiPartTextMessageTemplate_V1.MatchConditions.INITIAL_USER_NOT_MATCHED);
+					options |= (receiver_id == initial_user ? MultiPartTextMessageTemplate_V1.MatchConditions.InitialUser_Matched : MultiPartTextMessageTemplate_V1.MatchConditions.InitialUser_Not_Matched);
 				}
 				else //if no initial user defined, mark it as any
-					options |= MultiPartTextMessageTemplate_V1.MatchConditions.INITIAL_USER_ANY;
+					options |= MultiPartTextMessageTemplate_V1.MatchConditions.InitialUser_Unknown;
 								
 				// ------------------------------------------------------------------ Target_User
 				if (target_user.HasValue && target_user != 0)
 				{
 					// Unlike the initial user, a target user is required; an absent or zero id
 					// throws instead of matching any.
-					options |= (receiver_id == target_user ? MultiPartTextMessageTemplate_V1.MatchConditions.TARGET_USER_MATCHED : MultiPartTextMessageTemplate_V1.MatchConditions.TARGET_USER_NOT_MATCHED);
+					options |= (receiver_id == target_user ? MultiPartTextMessageTemplate_V1.MatchConditions.TargetUser_Matched : MultiPartTextMessageTemplate_V1.MatchConditions.TargetUser_Not_Matched);
 				}
 				else
 					throw new ArgumentException("The parameter \"Target_User\" is missing");
