@@ -89,7 +89,7 @@ namespace Bellanex.AccessPoint.WebAPI {
                                 $"{uploadInfo.Result.BaseFolder}/{uploadInfo.Result.PathName}",
                                 file_content,
                                 partSize,
-                                sequenceInputStream ? StreamMode.Sequence : StreamMode.Seekable,
+                                sequenceInputStream ? StreamMode.SequenceInputStream : StreamMode.PartialFileStream,
                                 (s,e) => {
                                     // Converts the SDK progress event into this library's own
                                     // progress args type.
@@ -185,7 +185,7 @@ namespace Bellanex.AccessPoint.WebAPI {
                                 $"{uploadInfo.Result.BaseFolder}/{uploadInfo.Result.PathName}",
                                 file_content,
                                 partSize,
-                                sequenceInputStream ? StreamMode.Sequence : StreamMode.Seekable,
+                                sequenceInputStream ? StreamMode.SequenceInputStream : StreamMode.PartialFileStream,
                                 (s, e) => {
                                     streamTransferProgress?.Invoke(s, new StreamTransferProgressArgs(e.TransferredBytes, e.TotalBytes));
                                 },

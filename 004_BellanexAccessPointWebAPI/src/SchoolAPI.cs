@@ -335,7 +335,7 @@ namespace Bellanex.AccessPoint.WebAPI
 		{
 			// This request type uses SchoolID and UserID without underscores, unlike the other
 			// request types.
-			return api.AddTeacherAsync(new APIAddTeacherToSchool { SchoolID = schoolId, UserID = userId, Relationship = global::AccessPoint.API.Models.APIRelationshipVia.E_ADD_TEACHER_TO_SCHOOL_VIA_CONTACT });
+			return api.AddTeacherAsync(new APIAddTeacherToSchool { SchoolID = schoolId, UserID = userId, Relationship = global::AccessPoint.API.Models.APIRelationshipVia.Contact });
 		}
 		/// <summary>
 		/// No UserID is set here, so it keeps its default; the teacher is found by the mobile
@@ -346,7 +346,7 @@ namespace Bellanex.AccessPoint.WebAPI
 			return api.AddTeacherAsync(new APIAddTeacherToSchool
 			{
 				SchoolID = schoolId,
-				Relationship = global::AccessPoint.API.Models.APIRelationshipVia.E_ADD_TEACHER_TO_SCHOOL_VIA_MOBILE,
+				Relationship = global::AccessPoint.API.Models.APIRelationshipVia.Phone,
 				RelationshipViaStr = mobileNumber,
 				RemarkName = displayName
 			});

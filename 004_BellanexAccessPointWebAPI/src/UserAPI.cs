@@ -46,6 +46,19 @@ namespace Bellanex.AccessPoint.WebAPI
 
 
         /// <summary>
+        /// 获取用户资料
+        /// </summary>
+        /// <param name="req"></param>
+        public async Task<APICommonResultWithExtraInfo<APIUserInfo>> GetProfileAsync(APIGetUserProfile req, System.Threading.CancellationToken cancellationToken)
+        {
+            var responseHandlers = new Dictionary<int, Tuple<Type, Func<object, object>>>();
+            responseHandlers.AddTextHandler((int)HttpStatusCode.OK, x => _API.DeserializeJsonResponse<API.V1.Models.APICommonResult<APIUserInfo>>(x));
+            responseHandlers.AddTextHandler((int)HttpStatusCode.BadRequest, x => _API.DeserializeJsonResponse<API.V1.Models.APICommonResult<API.V1.Models.ErrorInfo>>(x));
+            return await _API.SendPostRequestAsync<API.V1.Models.APIGetUserProfile, APIUserInfo>("User/GetProfile", "1.0", req, responseHandlers, null, cancellationToken);
+        }
+
+
+        /// <summary>
         /// 获取QRCodeLink
         /// </summary>
         public async Task<APICommonResultWithExtraInfo<string>> GetQRCodeLink_V1()
