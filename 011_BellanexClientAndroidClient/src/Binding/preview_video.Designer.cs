@@ -1,3 +1,5 @@
+using Bellanex.Client.AndroidClient;
+
 namespace Binding
 {
 	partial class preview_video

@@ -11,7 +11,7 @@ using Android.Support.Design.Widget;
 using Android.Support.V7.App;
 using Android.Widget;
 using Android.Views;
-using Bellanex.Client.AndroidClient.Binding;
+using Binding;
 using Bellanex.Client.AndroidClient.Utilities;
 using NLog;
 using Exception = System.Exception;

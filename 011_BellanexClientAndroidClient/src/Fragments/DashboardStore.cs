@@ -5,7 +5,7 @@ using Android.Support.V4.App;
 using Android.Support.V7.App;
 using Android.Views;
 using Android.Webkit;
-using Bellanex.Client.AndroidClient.Binding;
+using Binding;
 
 namespace Bellanex.Client.AndroidClient.Fragments
 {

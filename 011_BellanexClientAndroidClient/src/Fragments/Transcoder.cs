@@ -16,7 +16,7 @@ using NLog;
 using Sentry;
 using System;
 using System.IO;
-using Binding = RENVILIN.Client.AndroidApp.Binding;
+using Binding;
 
 namespace Bellanex.Client.AndroidClient.Fragments
 {

@@ -13,7 +13,7 @@ using Com.Google.Android.Exoplayer2.Trackselection;
 using Com.Google.Android.Exoplayer2.Upstream;
 using Com.Google.Android.Exoplayer2.Upstream.Cache;
 using System;
-using Binding = RENVILIN.Client.AndroidApp.Binding;
+using Binding;
 
 namespace Bellanex.Client.AndroidClient.Fragments
 {

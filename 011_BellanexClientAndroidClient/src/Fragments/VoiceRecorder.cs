@@ -20,7 +20,7 @@ using System.Linq;
 using System.Threading;
 using Java.IO;
 using Java.Lang;
-using Binding = RENVILIN.Client.AndroidApp.Binding;
+using Binding;
 using Exception = System.Exception;
 using Object = Java.Lang.Object;
 
