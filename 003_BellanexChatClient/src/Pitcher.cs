@@ -5,7 +5,7 @@ namespace Bellanex.ChatClient
 {
     public static class Pitcher
     {
-        public static void ThrowChatClientException(APICommonException original)
+        public static void ThrowChatClientException(this APICommonException original)
         {
             // A null exception takes the default branch. The operator does not guard ErrorInfo
             // being null.
