@@ -36,7 +36,7 @@ namespace Bellanex.ChatClient
             this.MyHomePage.MyUid = uid;
         }
 
-        public VM.SQLiteChatMessage PreparePostMessage(string content, long receiveruid, UidType ridtype = UidType.User, CompositedMessageType compositedtype = CompositedMessageType.NoComposited)
+        public VM.SQLiteChatMessage PreparePostMessage(string content, long receiveruid, UidType ridtype = UidType.User, CompositedMessageType compositedtype = CompositedMessageType.PlainText)
         {
             // Content longer than 30000 characters is rejected before anything is stored. A null
             // content throws when Length is read.

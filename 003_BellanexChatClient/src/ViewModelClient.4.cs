@@ -665,10 +665,10 @@ namespace Bellanex.ChatClient
         var item = MyHomePage.GetHomePageItem(draft.SessionId, draft.SessionType, out ObjectID o);
         if (item == null)
         {
-          item = MyHomePage.NewHomePageItem(new SQLiteChatMessage() { SessionID = draft.SessionId, SenderType = draft.SessionType });
+          item = MyHomePage.NewHomePageItem(new SQLiteChatMessage() { SessionID = draft.SessionId, SessionType = draft.SessionType });
         }
 
-        if (draft.CompositedType == (byte)CompositedMessageType.MessagePlainTextWithAt)
+        if (draft.CompositedType == (byte)CompositedMessageType.PlainTextWithAt)
         {
           var m = JsonConvert.DeserializeObject<MessagePlainTextWithAt>(draft.Message);
           var h = MyHomePage.ExpandAtMessage(m);

@@ -34,6 +34,11 @@ namespace Bellanex.Interfaces
         /// <summary>
         /// Keeps the value 11 only because the obsolete placeholder before it is never removed.
         /// </summary>
-        MultiPartTextMessage
+        MultiPartTextMessage,
+
+        /// <summary>
+        /// No kind given (a draft saved without one); kept apart from the numbered kinds.
+        /// </summary>
+        UnSpecified = 255
     }
 }
