@@ -37,7 +37,7 @@ namespace Bellanex.Client.AndroidClient.Fragments
             base.OnCreate(savedInstanceState);
 
             // Other home page item types are dropped here, so they can never become recipients.
-            data = Main.Client.MyHomePage.GetHomePageItems().Where(x => x.Type == (int)HomePageItemType.User || x.Type == (int)HomePageItemType.Group).Select(
+            data = Main.Client.MyHomePage.GetHomePageItems().Where(x => x.Type == (int)Bellanex.Interfaces.UidType.User || x.Type == (int)Bellanex.Interfaces.UidType.GroupChat).Select(
                 x => new Conversation(x, true)).ToList();
 
             adapter = new FlexibleAdapter(null, this)
