@@ -1,0 +1,339 @@
+// Stand-in for Mono.Android's Android.App namespace (android.app): Activity, Application, Service and
+// the manifest attributes, with lifecycle methods that do nothing of their own, plus AndroidHost, the
+// record a host program reads: the intents started, services started and broadcasts sent.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Android.Content;
+using Android.OS;
+using Android.Runtime;
+using Android.Views;
+
+namespace Android.App
+{
+    /// <summary>What the stand-in host records and where it finds the app's files.</summary>
+    public static class AndroidHost
+    {
+        public static Application Application { get; set; }
+        public static string PackageName { get; set; } = "com.bellanex.android";
+        public static string VersionName { get; set; } = "1.0";
+        public static int VersionCode { get; set; } = 1;
+
+        /// <summary>The app's Resources folder (layout/, values/ ...); by default found from the working directory.</summary>
+        public static string ResourceDirectory { get; set; }
+        /// <summary>The app's Assets folder.</summary>
+        public static string AssetsDirectory { get; set; }
+        /// <summary>Where files, cache and the like go.</summary>
+        public static string DataDirectory { get; set; } = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "android-host");
+        /// <summary>The app's Resource class (with nested Id, Layout, String ...); found by reflection when not set.</summary>
+        public static Type ResourceClass { get; set; }
+
+        public static readonly List<Intent> StartedActivities = new List<Intent>();
+        public static readonly List<Intent> StartedServices = new List<Intent>();
+        public static readonly List<Intent> Broadcasts = new List<Intent>();
+
+        /// <summary>Raised for each activity start: the context, the intent and the request code (-1 without result).</summary>
+        public static event Action<Context, Intent, int> ActivityStarted;
+
+        static readonly List<KeyValuePair<BroadcastReceiver, IntentFilter>> receivers = new List<KeyValuePair<BroadcastReceiver, IntentFilter>>();
+
+        internal static void RecordActivity(Context context, Intent intent, int requestCode)
+        {
+            lock (StartedActivities) StartedActivities.Add(intent);
+            ActivityStarted?.Invoke(context, intent, requestCode);
+        }
+
+        internal static void SendBroadcast(Context context, Intent intent)
+        {
+            lock (Broadcasts) Broadcasts.Add(intent);
+            KeyValuePair<BroadcastReceiver, IntentFilter>[] current;
+            lock (receivers) current = receivers.ToArray();
+            foreach (var pair in current)
+                if (pair.Value == null || pair.Value.HasAction(intent.Action))
+                    pair.Key.OnReceive(context, intent);
+        }
+
+        internal static void Register(BroadcastReceiver receiver, IntentFilter filter) { lock (receivers) receivers.Add(new KeyValuePair<BroadcastReceiver, IntentFilter>(receiver, filter)); }
+        internal static void Unregister(BroadcastReceiver receiver) { lock (receivers) receivers.RemoveAll(p => p.Key == receiver); }
+
+        internal static Java.IO.File Directory(string name)
+        {
+            var path = System.IO.Path.Combine(DataDirectory, name);
+            System.IO.Directory.CreateDirectory(path);
+            return new Java.IO.File(path);
+        }
+
+        internal static Java.Lang.Object GetSystemService(Context context, string name)
+        {
+            switch (name)
+            {
+                case Context.LayoutInflaterService: return new LayoutInflater(context);
+                case Context.NotificationService: return new NotificationManager();
+                case Context.InputMethodService: return new Android.Views.InputMethods.InputMethodManager();
+                default: return null;
+            }
+        }
+    }
+
+    public enum Result { Canceled = 0, Ok = -1, FirstUser = 1 }
+
+    public class Application : ContextWrapper
+    {
+        readonly List<IActivityLifecycleCallbacks> lifecycleCallbacks = new List<IActivityLifecycleCallbacks>();
+
+        public Application() { AndroidHost.Application = this; }
+        public Application(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer) { AndroidHost.Application = this; }
+
+        public static Context Context => AndroidHost.Application;
+
+        public virtual void OnCreate() { }
+        public virtual void OnTerminate() { }
+        public virtual void OnLowMemory() { }
+        public virtual void OnTrimMemory(TrimMemory level) { }
+
+        public void RegisterActivityLifecycleCallbacks(IActivityLifecycleCallbacks callback) { lock (lifecycleCallbacks) lifecycleCallbacks.Add(callback); }
+        public void UnregisterActivityLifecycleCallbacks(IActivityLifecycleCallbacks callback) { lock (lifecycleCallbacks) lifecycleCallbacks.Remove(callback); }
+
+        internal void Dispatch(Action<IActivityLifecycleCallbacks> call)
+        {
+            IActivityLifecycleCallbacks[] current;
+            lock (lifecycleCallbacks) current = lifecycleCallbacks.ToArray();
+            foreach (var c in current) call(c);
+        }
+
+        public interface IActivityLifecycleCallbacks : IJavaObject
+        {
+            void OnActivityCreated(Activity activity, Bundle savedInstanceState);
+            void OnActivityDestroyed(Activity activity);
+            void OnActivityPaused(Activity activity);
+            void OnActivityResumed(Activity activity);
+            void OnActivitySaveInstanceState(Activity activity, Bundle outState);
+            void OnActivityStarted(Activity activity);
+            void OnActivityStopped(Activity activity);
+        }
+    }
+
+    public enum TrimMemory { Complete = 80, Moderate = 60, Background = 40, UiHidden = 20, RunningCritical = 15, RunningLow = 10, RunningModerate = 5 }
+
+    /// <summary>
+    /// An activity: the lifecycle methods are virtual and do nothing of their own; the host calls them
+    /// (each notifies the application's lifecycle callbacks). The content view is the inflated layout.
+    /// </summary>
+    public class Activity : ContextThemeWrapper
+    {
+        Window window;
+
+        public Activity() { }
+        public Activity(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer) { }
+
+        public Intent Intent { get; set; } = new Intent();
+        public Application Application => AndroidHost.Application;
+        public override Context ApplicationContext => (Context)AndroidHost.Application ?? this;
+        public bool IsFinishing { get; private set; }
+        public bool IsDestroyed { get; private set; }
+        public Result ResultCode { get; private set; } = Result.Canceled;
+        public Intent ResultData { get; private set; }
+        public virtual Java.Lang.ICharSequence TitleFormatted { get; set; }
+        public string Title { get => TitleFormatted?.ToString(); set => TitleFormatted = value == null ? null : new Java.Lang.String(value); }
+        public Window Window => window ?? (window = new Window(this));
+        public virtual LayoutInflater LayoutInflater => new LayoutInflater(this);
+        public virtual MenuInflater MenuInflater => new MenuInflater(this);
+        public FragmentManager FragmentManager => null;
+        public Activity Parent => null;
+        public virtual IWindowManager WindowManager => null;
+        public View CurrentFocus => null;
+
+        protected virtual void OnCreate(Bundle savedInstanceState) => Application?.Dispatch(c => c.OnActivityCreated(this, savedInstanceState));
+        protected virtual void OnStart() => Application?.Dispatch(c => c.OnActivityStarted(this));
+        protected virtual void OnRestart() { }
+        protected virtual void OnResume() => Application?.Dispatch(c => c.OnActivityResumed(this));
+        protected virtual void OnPostCreate(Bundle savedInstanceState) { }
+        protected virtual void OnPause() => Application?.Dispatch(c => c.OnActivityPaused(this));
+        protected virtual void OnStop() => Application?.Dispatch(c => c.OnActivityStopped(this));
+        protected virtual void OnDestroy() { IsDestroyed = true; Application?.Dispatch(c => c.OnActivityDestroyed(this)); }
+        protected virtual void OnSaveInstanceState(Bundle outState) => Application?.Dispatch(c => c.OnActivitySaveInstanceState(this, outState));
+        protected virtual void OnRestoreInstanceState(Bundle savedInstanceState) { }
+        protected virtual void OnNewIntent(Intent intent) { }
+        protected virtual void OnActivityResult(int requestCode, [GeneratedEnum] Result resultCode, Intent data) { }
+        public virtual void OnBackPressed() => Finish();
+        public virtual bool OnCreateOptionsMenu(IMenu menu) => true;
+        public virtual bool OnPrepareOptionsMenu(IMenu menu) => true;
+        public virtual bool OnOptionsItemSelected(IMenuItem item) => false;
+        public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, [GeneratedEnum] Android.Content.PM.Permission[] grantResults) { }
+        public virtual void OnWindowFocusChanged(bool hasFocus) { }
+        public virtual void OnConfigurationChanged(Android.Content.Res.Configuration newConfig) { }
+        public virtual void OnUserInteraction() { }
+        public virtual bool OnKeyDown([GeneratedEnum] Keycode keyCode, KeyEvent e) => false;
+        public virtual bool DispatchTouchEvent(MotionEvent ev) => false;
+
+        /// <summary>The host's entry points: run the protected lifecycle methods.</summary>
+        public void PerformCreate(Bundle savedInstanceState) => OnCreate(savedInstanceState);
+        public void PerformStart() => OnStart();
+        public void PerformResume() => OnResume();
+        public void PerformPause() => OnPause();
+        public void PerformStop() => OnStop();
+        public void PerformDestroy() => OnDestroy();
+        public void PerformNewIntent(Intent intent) => OnNewIntent(intent);
+        public void PerformActivityResult(int requestCode, Result resultCode, Intent data) => OnActivityResult(requestCode, resultCode, data);
+
+        public virtual void SetContentView(int layoutResId) => Window.SetContentView(LayoutInflater.Inflate(layoutResId, null));
+        public virtual void SetContentView(View view) => Window.SetContentView(view);
+        public virtual void SetContentView(View view, ViewGroup.LayoutParams @params) => Window.SetContentView(view);
+
+        public View FindViewById(int id) => Window.FindViewById(id);
+        public T FindViewById<T>(int id) where T : View => Window.FindViewById(id) as T;
+
+        public virtual void StartActivityForResult(Intent intent, int requestCode) => AndroidHost.RecordActivity(this, intent, requestCode);
+        public virtual void StartActivityForResult(Type activityType, int requestCode) => StartActivityForResult(new Intent(this, activityType), requestCode);
+
+        public void SetResult(Result resultCode) { ResultCode = resultCode; }
+        public void SetResult(Result resultCode, Intent data) { ResultCode = resultCode; ResultData = data; }
+        public virtual void Finish() { IsFinishing = true; }
+        public virtual void FinishAffinity() { IsFinishing = true; }
+        public void FinishAndRemoveTask() { IsFinishing = true; }
+        public bool MoveTaskToBack(bool nonRoot) => true;
+
+        public void RunOnUiThread(Action action) => action?.Invoke();
+        public void RunOnUiThread(Java.Lang.IRunnable action) => action?.Run();
+
+        public void RequestPermissions(string[] permissions, int requestCode) =>
+            OnRequestPermissionsResult(requestCode, permissions, permissions.Select(_ => Android.Content.PM.Permission.Granted).ToArray());
+        public bool ShouldShowRequestPermissionRationale(string permission) => false;
+        public virtual void InvalidateOptionsMenu() { }
+        public void OverridePendingTransition(int enterAnim, int exitAnim) { }
+        public bool RequestWindowFeature(WindowFeatures featureId) => true;
+    }
+
+    public class Service : ContextWrapper
+    {
+        public Service() { }
+        public Service(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer) { }
+
+        public Application Application => AndroidHost.Application;
+
+        public virtual void OnCreate() { }
+        [return: GeneratedEnum]
+        public virtual StartCommandResult OnStartCommand(Intent intent, [GeneratedEnum] StartCommandFlags flags, int startId) => StartCommandResult.Sticky;
+        public virtual IBinder OnBind(Intent intent) => null;
+        public virtual bool OnUnbind(Intent intent) => false;
+        public virtual void OnDestroy() { }
+        public virtual void OnTaskRemoved(Intent rootIntent) { }
+
+        public void StopSelf() { }
+        public void StopSelf(int startId) { }
+        public void StartForeground(int id, Notification notification) { }
+        public void StopForeground(bool removeNotification) { }
+    }
+
+    public enum StartCommandResult { StickyCompatibility = 0, Sticky = 1, NotSticky = 2, RedeliverIntent = 3 }
+
+    [Flags]
+    public enum StartCommandFlags { Redelivery = 1, Retry = 2 }
+
+    // Manifest attributes: kept for the build, read by nothing here.
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = false, Inherited = false)]
+    public sealed class ActivityAttribute : Attribute
+    {
+        public string Name { get; set; }
+        public string Label { get; set; }
+        public string Icon { get; set; }
+        public string RoundIcon { get; set; }
+        public string Theme { get; set; }
+        public bool MainLauncher { get; set; }
+        public bool NoHistory { get; set; }
+        public bool Exported { get; set; }
+        public bool ExcludeFromRecents { get; set; }
+        public bool AlwaysRetainTaskState { get; set; }
+        public bool HardwareAccelerated { get; set; }
+        public string TaskAffinity { get; set; }
+        public string ParentActivity { get; set; }
+        public Type ParentActivityType { get; set; }
+        public Android.Content.PM.LaunchMode LaunchMode { get; set; }
+        public Android.Content.PM.ScreenOrientation ScreenOrientation { get; set; }
+        public Android.Content.PM.ConfigChanges ConfigurationChanges { get; set; }
+        public Android.Views.SoftInput WindowSoftInputMode { get; set; }
+    }
+
+    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Assembly, AllowMultiple = false, Inherited = false)]
+    public sealed class ApplicationAttribute : Attribute
+    {
+        public string Name { get; set; }
+        public string Label { get; set; }
+        public string Icon { get; set; }
+        public string RoundIcon { get; set; }
+        public string Theme { get; set; }
+        public bool AllowBackup { get; set; }
+        public bool Debuggable { get; set; }
+        public bool LargeHeap { get; set; }
+        public bool UsesCleartextTraffic { get; set; }
+        public string NetworkSecurityConfig { get; set; }
+    }
+
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = false, Inherited = false)]
+    public sealed class ServiceAttribute : Attribute
+    {
+        public string Name { get; set; }
+        public bool Enabled { get; set; }
+        public bool Exported { get; set; }
+        public string Permission { get; set; }
+        public string Process { get; set; }
+        public string Label { get; set; }
+    }
+
+    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Assembly, AllowMultiple = true, Inherited = false)]
+    public sealed class MetaDataAttribute : Attribute
+    {
+        public MetaDataAttribute(string name) { Name = name; }
+        public string Name { get; }
+        public string Value { get; set; }
+        public string Resource { get; set; }
+    }
+
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = false)]
+    public sealed class IntentFilterAttribute : Attribute
+    {
+        public IntentFilterAttribute(string[] actions) { Actions = actions; }
+        public string[] Actions { get; }
+        public string[] Categories { get; set; }
+        public string DataScheme { get; set; }
+        public string[] DataSchemes { get; set; }
+        public string DataHost { get; set; }
+        public string[] DataHosts { get; set; }
+        public string DataPath { get; set; }
+        public string DataPathPrefix { get; set; }
+        public string DataPathPattern { get; set; }
+        public string DataMimeType { get; set; }
+        public string[] DataMimeTypes { get; set; }
+        public string Label { get; set; }
+        public int Priority { get; set; }
+        public bool AutoVerify { get; set; }
+    }
+
+    public class Notification : Java.Lang.Object { }
+
+    /// <summary>No notifications are shown on this machine.</summary>
+    public class NotificationManager : Java.Lang.Object
+    {
+        public void Notify(int id, Notification notification) { }
+        public void Notify(string tag, int id, Notification notification) { }
+        public void Cancel(int id) { }
+        public void Cancel(string tag, int id) { }
+        public void CancelAll() { }
+    }
+
+    public class FragmentManager : Java.Lang.Object { }
+}
+
+namespace Android.Content.PM
+{
+    public enum LaunchMode { Multiple = 0, SingleTop = 1, SingleTask = 2, SingleInstance = 3 }
+}
+
+namespace Android.Content.Res
+{
+    public class Configuration : Java.Lang.Object
+    {
+        public int ScreenWidthDp { get; set; } = 360;
+        public int ScreenHeightDp { get; set; } = 640;
+    }
+}

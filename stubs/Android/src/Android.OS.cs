@@ -1,0 +1,145 @@
+// Stand-in for Mono.Android's Android.OS namespace (android.os): a working Bundle, a Handler that runs
+// what is posted, and fixed build facts for a machine with no device.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using Android.Runtime;
+
+namespace Android.OS
+{
+    public interface IParcelable : IJavaObject { }
+
+    public class Bundle : Java.Lang.Object, IParcelable
+    {
+        readonly Dictionary<string, object> values = new Dictionary<string, object>();
+
+        public Bundle() { }
+        public Bundle(Bundle other) { if (other != null) foreach (var kv in other.values) values[kv.Key] = kv.Value; }
+
+        public bool ContainsKey(string key) => values.ContainsKey(key);
+        public bool IsEmpty => values.Count == 0;
+        public int Size() => values.Count;
+        public ICollection<string> KeySet() => values.Keys.ToList();
+        public void Remove(string key) => values.Remove(key);
+        public void Clear() => values.Clear();
+        public void PutAll(Bundle other) { if (other != null) foreach (var kv in other.values) values[kv.Key] = kv.Value; }
+
+        internal void Put(string key, object value) => values[key] = value;
+        internal T Read<T>(string key, T defaultValue) => values.TryGetValue(key, out var v) && v is T t ? t : defaultValue;
+
+        public Java.Lang.Object Get(string key)
+        {
+            if (!values.TryGetValue(key, out var v) || v == null) return null;
+            switch (v)
+            {
+                case Java.Lang.Object o: return o;
+                case string s: return s;
+                case int i: return i;
+                case long l: return l;
+                case bool b: return b;
+                case double d: return d;
+                default: return null;
+            }
+        }
+
+        public void PutString(string key, string value) => Put(key, value);
+        public void PutInt(string key, int value) => Put(key, value);
+        public void PutLong(string key, long value) => Put(key, value);
+        public void PutBoolean(string key, bool value) => Put(key, value);
+        public void PutDouble(string key, double value) => Put(key, value);
+        public void PutFloat(string key, float value) => Put(key, value);
+        public void PutStringArray(string key, string[] value) => Put(key, value);
+        public void PutLongArray(string key, long[] value) => Put(key, value);
+        public void PutIntArray(string key, int[] value) => Put(key, value);
+        public void PutBooleanArray(string key, bool[] value) => Put(key, value);
+        public void PutStringArrayList(string key, IList<string> value) => Put(key, value);
+        public void PutBundle(string key, Bundle value) => Put(key, value);
+        public void PutParcelable(string key, IParcelable value) => Put(key, value);
+        public void PutSerializable(string key, Java.IO.ISerializable value) => Put(key, value);
+
+        public string GetString(string key) => Read<string>(key, null);
+        public string GetString(string key, string defaultValue) => Read(key, defaultValue);
+        public int GetInt(string key) => Read(key, 0);
+        public int GetInt(string key, int defaultValue) => Read(key, defaultValue);
+        public long GetLong(string key) => Read(key, 0L);
+        public long GetLong(string key, long defaultValue) => Read(key, defaultValue);
+        public bool GetBoolean(string key) => Read(key, false);
+        public bool GetBoolean(string key, bool defaultValue) => Read(key, defaultValue);
+        public double GetDouble(string key) => Read(key, 0d);
+        public float GetFloat(string key) => Read(key, 0f);
+        public string[] GetStringArray(string key) => Read<string[]>(key, null);
+        public long[] GetLongArray(string key) => Read<long[]>(key, null);
+        public int[] GetIntArray(string key) => Read<int[]>(key, null);
+        public bool[] GetBooleanArray(string key) => Read<bool[]>(key, null);
+        public IList<string> GetStringArrayList(string key) => Read<IList<string>>(key, null);
+        public Bundle GetBundle(string key) => Read<Bundle>(key, null);
+        public IParcelable GetParcelable(string key) => Read<IParcelable>(key, null);
+        public Java.IO.ISerializable GetSerializable(string key) => Read<Java.IO.ISerializable>(key, null);
+    }
+
+    public interface IBinder : IJavaObject { }
+
+    public class Binder : Java.Lang.Object, IBinder { }
+
+    public class Looper : Java.Lang.Object
+    {
+        static readonly Looper main = new Looper();
+        public static Looper MainLooper => main;
+        public static Looper MyLooper() => main;
+        public static void Prepare() { }
+    }
+
+    /// <summary>Runs what is posted: at once, or after the delay on the thread pool.</summary>
+    public class Handler : Java.Lang.Object
+    {
+        public Handler() { }
+        public Handler(Looper looper) { }
+
+        public bool Post(Action action) { action?.Invoke(); return true; }
+        public bool Post(Java.Lang.IRunnable runnable) { runnable?.Run(); return true; }
+
+        public bool PostDelayed(Action action, long delayMillis)
+        {
+            Task.Delay(TimeSpan.FromMilliseconds(Math.Max(0, delayMillis))).ContinueWith(_ => action?.Invoke());
+            return true;
+        }
+
+        public bool PostDelayed(Java.Lang.IRunnable runnable, long delayMillis) => PostDelayed(() => runnable?.Run(), delayMillis);
+
+        public void RemoveCallbacks(Java.Lang.IRunnable runnable) { }
+        public void RemoveCallbacksAndMessages(Java.Lang.Object token) { }
+    }
+
+    public enum BuildVersionCodes
+    {
+        Kitkat = 19,
+        Lollipop = 21,
+        LollipopMr1 = 22,
+        M = 23,
+        N = 24,
+        NMr1 = 25,
+        O = 26,
+        OMr1 = 27,
+        P = 28,
+        Q = 29,
+    }
+
+    public static class Build
+    {
+        public static string Manufacturer => "unknown";
+        public static string Brand => "unknown";
+        public static string Model => Environment.MachineName;
+        public static string Device => Environment.MachineName;
+        public static string Product => "unknown";
+        public static string Serial => "unknown";
+
+        public static class VERSION
+        {
+            public static BuildVersionCodes SdkInt => BuildVersionCodes.P;
+            public static string Release => "9";
+            public static string Incremental => "";
+        }
+    }
+}

@@ -1,0 +1,301 @@
+// Stand-in for the Android support library's Android.Support.V4.App namespace (Xamarin.Android.Support
+// .Fragment / .Compat): Fragment with virtual, empty lifecycle methods, FragmentActivity, and a
+// FragmentManager whose transactions run the fragments' lifecycle and place their views.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Android.App;
+using Android.Content;
+using Android.OS;
+using Android.Runtime;
+using Android.Views;
+
+namespace Android.Support.V4.App
+{
+    public class Fragment : Java.Lang.Object
+    {
+        public Fragment() { }
+        protected Fragment(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
+
+        public FragmentActivity Activity { get; internal set; }
+        public Context Context => Activity;
+        public Bundle Arguments { get; set; }
+        public View View { get; internal set; }
+        public string Tag { get; internal set; }
+        public int Id { get; internal set; }
+        public bool IsAdded => Activity != null && !IsRemoving;
+        public bool IsRemoving { get; internal set; }
+        public bool IsDetached { get; internal set; }
+        public bool IsVisible => IsAdded && !IsHidden && View != null;
+        public bool IsHidden { get; internal set; }
+        public bool IsResumed { get; internal set; }
+        public virtual bool UserVisibleHint { get; set; } = true;
+        public bool RetainInstance { get; set; }
+        public bool HasOptionsMenu { get; private set; }
+        public Fragment ParentFragment { get; internal set; }
+        public Android.Content.Res.Resources Resources => Context?.Resources ?? Android.Content.Res.Resources.Instance;
+        public FragmentManager FragmentManager => Activity?.SupportFragmentManager;
+        FragmentManager childManager;
+        public FragmentManager ChildFragmentManager => childManager ?? (childManager = new FragmentManager(() => Activity, this));
+        public LayoutInflater LayoutInflater => new LayoutInflater(Activity);
+
+        public void SetHasOptionsMenu(bool hasMenu) => HasOptionsMenu = hasMenu;
+        public string GetString(int resId) => Resources.GetString(resId);
+        public string GetString(int resId, params Java.Lang.Object[] formatArgs) => Resources.GetString(resId, formatArgs);
+        public FragmentActivity RequireActivity() => Activity ?? throw new Java.Lang.IllegalStateException("Fragment not attached to an activity.");
+        public Context RequireContext() => RequireActivity();
+
+        public virtual void OnAttach(Context context) { }
+        public virtual void OnCreate(Bundle savedInstanceState) { }
+        public virtual View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState) => null;
+        public virtual void OnViewCreated(View view, Bundle savedInstanceState) { }
+        public virtual void OnActivityCreated(Bundle savedInstanceState) { }
+        public virtual void OnStart() { }
+        public virtual void OnResume() { }
+        public virtual void OnPause() { }
+        public virtual void OnStop() { }
+        public virtual void OnDestroyView() { }
+        public virtual void OnDestroy() { }
+        public virtual void OnDetach() { }
+        public virtual void OnHiddenChanged(bool hidden) { }
+        public virtual void OnSaveInstanceState(Bundle outState) { }
+        public virtual void OnActivityResult(int requestCode, int resultCode, Intent data) { }
+        public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, [GeneratedEnum] Android.Content.PM.Permission[] grantResults) { }
+        public virtual void OnCreateOptionsMenu(IMenu menu, MenuInflater inflater) { }
+        public virtual bool OnOptionsItemSelected(IMenuItem item) => false;
+        public virtual void OnPrepareOptionsMenu(IMenu menu) { }
+
+        public void StartActivity(Intent intent) => (Activity ?? (Context)AndroidHost.Application).StartActivity(intent);
+        public void StartActivityForResult(Intent intent, int requestCode) => AndroidHost.RecordActivity((Context)Activity ?? AndroidHost.Application, intent, requestCode);
+        public void RequestPermissions(string[] permissions, int requestCode) =>
+            OnRequestPermissionsResult(requestCode, permissions, permissions.Select(_ => Android.Content.PM.Permission.Granted).ToArray());
+
+        /// <summary>Runs the fragment's creation steps as the host would when it is added.</summary>
+        internal void Attach(FragmentActivity activity, ViewGroup container)
+        {
+            Activity = activity;
+            IsRemoving = false;
+            OnAttach(activity);
+            OnCreate(null);
+            View = OnCreateView(new LayoutInflater(activity), container, null);
+            if (View != null) { container?.AddView(View); OnViewCreated(View, null); }
+            OnActivityCreated(null);
+            OnStart();
+            OnResume();
+            IsResumed = true;
+        }
+
+        internal void Detach()
+        {
+            IsRemoving = true;
+            if (IsResumed) { OnPause(); OnStop(); IsResumed = false; }
+            if (View != null) { (View.Parent as ViewGroup)?.RemoveView(View); OnDestroyView(); View = null; }
+            OnDestroy();
+            OnDetach();
+            Activity = null;
+        }
+
+        public class SavedState : Java.Lang.Object { }
+    }
+
+    public class DialogFragment : Fragment
+    {
+        public Dialog Dialog { get; private set; }
+        public bool Cancelable { get; set; } = true;
+        public bool ShowsDialog { get; set; } = true;
+
+        public virtual Dialog OnCreateDialog(Bundle savedInstanceState) => new Dialog(Activity);
+
+        public virtual void Show(FragmentManager manager, string tag) => manager.BeginTransaction().Add(this, tag).Commit();
+        public virtual int Show(FragmentTransaction transaction, string tag) { transaction.Add(this, tag); return transaction.Commit(); }
+
+        public override void OnActivityCreated(Bundle savedInstanceState)
+        {
+            base.OnActivityCreated(savedInstanceState);
+            if (ShowsDialog) { Dialog = OnCreateDialog(savedInstanceState); if (View != null) Dialog?.SetContentView(View); }
+        }
+
+        public virtual void Dismiss() { Dialog?.Dismiss(); FragmentManager?.BeginTransaction().Remove(this).Commit(); }
+        public virtual void DismissAllowingStateLoss() => Dismiss();
+        public virtual void OnDismiss(IDialogInterface dialog) { }
+        public virtual void OnCancel(IDialogInterface dialog) { }
+        public void SetStyle(int style, int theme) { }
+    }
+
+    public class FragmentActivity : Android.App.Activity
+    {
+        FragmentManager manager;
+
+        public FragmentActivity() { }
+        protected FragmentActivity(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
+
+        public FragmentManager SupportFragmentManager => manager ?? (manager = new FragmentManager(() => this, null));
+
+        public virtual void OnAttachFragment(Fragment fragment) { }
+        public void SupportInvalidateOptionsMenu() => InvalidateOptionsMenu();
+    }
+
+    public class FragmentManager : Java.Lang.Object
+    {
+        readonly Func<FragmentActivity> activity;
+        readonly Fragment parent;
+        internal readonly List<Fragment> fragments = new List<Fragment>();
+
+        internal FragmentManager(Func<FragmentActivity> activity, Fragment parent) { this.activity = activity; this.parent = parent; }
+
+        internal FragmentActivity Activity => activity();
+        internal ViewGroup Container(int id) => (parent?.View ?? Activity?.Window.DecorView)?.FindViewById(id) as ViewGroup;
+
+        public IList<Fragment> Fragments => fragments.ToList();
+        public FragmentTransaction BeginTransaction() => new FragmentTransaction(this, parent);
+        public Fragment FindFragmentByTag(string tag) => fragments.FirstOrDefault(f => f.Tag == tag);
+        public Fragment FindFragmentById(int id) => fragments.LastOrDefault(f => f.Id == id);
+        public bool ExecutePendingTransactions() => false;
+        public void PopBackStack() { }
+        public bool PopBackStackImmediate() => false;
+        public int BackStackEntryCount => 0;
+    }
+
+    /// <summary>Transactions run at Commit: added fragments are created and their views placed in the container.</summary>
+    public class FragmentTransaction : Java.Lang.Object
+    {
+        readonly FragmentManager manager;
+        readonly Fragment parent;
+        readonly List<Action> steps = new List<Action>();
+
+        internal FragmentTransaction(FragmentManager manager, Fragment parent) { this.manager = manager; this.parent = parent; }
+
+        public FragmentTransaction Add(int containerViewId, Fragment fragment) => Add(containerViewId, fragment, null);
+        public FragmentTransaction Add(Fragment fragment, string tag) => Add(0, fragment, tag);
+
+        public FragmentTransaction Add(int containerViewId, Fragment fragment, string tag)
+        {
+            steps.Add(() =>
+            {
+                fragment.Id = containerViewId;
+                fragment.Tag = tag;
+                fragment.ParentFragment = parent;
+                manager.fragments.Add(fragment);
+                fragment.Attach(manager.Activity, containerViewId == 0 ? null : manager.Container(containerViewId));
+                manager.Activity?.OnAttachFragment(fragment);
+            });
+            return this;
+        }
+
+        public FragmentTransaction Replace(int containerViewId, Fragment fragment) => Replace(containerViewId, fragment, null);
+
+        public FragmentTransaction Replace(int containerViewId, Fragment fragment, string tag)
+        {
+            steps.Add(() =>
+            {
+                foreach (var old in manager.fragments.Where(f => f.Id == containerViewId).ToList())
+                {
+                    manager.fragments.Remove(old);
+                    old.Detach();
+                }
+            });
+            return Add(containerViewId, fragment, tag);
+        }
+
+        public FragmentTransaction Remove(Fragment fragment)
+        {
+            steps.Add(() => { if (manager.fragments.Remove(fragment)) fragment.Detach(); });
+            return this;
+        }
+
+        public FragmentTransaction Hide(Fragment fragment)
+        {
+            steps.Add(() => { if (!fragment.IsHidden) { fragment.IsHidden = true; if (fragment.View != null) fragment.View.Visibility = ViewStates.Gone; fragment.OnHiddenChanged(true); } });
+            return this;
+        }
+
+        public FragmentTransaction Show(Fragment fragment)
+        {
+            steps.Add(() => { if (fragment.IsHidden) { fragment.IsHidden = false; if (fragment.View != null) fragment.View.Visibility = ViewStates.Visible; fragment.OnHiddenChanged(false); } });
+            return this;
+        }
+
+        public FragmentTransaction Attach(Fragment fragment) { steps.Add(() => fragment.IsDetached = false); return this; }
+        public FragmentTransaction Detach(Fragment fragment) { steps.Add(() => fragment.IsDetached = true); return this; }
+        public FragmentTransaction AddToBackStack(string name) => this;
+        public FragmentTransaction SetTransition(int transit) => this;
+        public FragmentTransaction SetCustomAnimations(int enter, int exit) => this;
+        public FragmentTransaction SetCustomAnimations(int enter, int exit, int popEnter, int popExit) => this;
+
+        public int Commit() { foreach (var step in steps) step(); steps.Clear(); return 0; }
+        public int CommitAllowingStateLoss() => Commit();
+        public void CommitNow() => Commit();
+        public void CommitNowAllowingStateLoss() => Commit();
+    }
+
+    /// <summary>Permission checks and requests: everything is granted on this machine.</summary>
+    public static class ActivityCompat
+    {
+        public static void RequestPermissions(Android.App.Activity activity, string[] permissions, int requestCode) => activity.RequestPermissions(permissions, requestCode);
+        public static bool ShouldShowRequestPermissionRationale(Android.App.Activity activity, string permission) => false;
+        public static void FinishAffinity(Android.App.Activity activity) => activity.FinishAffinity();
+    }
+}
+
+namespace Android.Support.V4.Content
+{
+    public static class ContextCompat
+    {
+        public static Android.Content.PM.Permission CheckSelfPermission(Context context, string permission) => Android.Content.PM.Permission.Granted;
+        public static int GetColor(Context context, int id) => context.Resources.GetColor(id);
+        public static Android.Graphics.Drawables.Drawable GetDrawable(Context context, int id) => context.Resources.GetDrawable(id);
+        public static Android.Content.Res.ColorStateList GetColorStateList(Context context, int id) => new Android.Content.Res.ColorStateList(new[] { new int[0] }, new[] { GetColor(context, id) });
+        public static void StartForegroundService(Context context, Intent intent) => context.StartService(intent);
+    }
+}
+
+namespace Android.Content
+{
+    public interface IDialogInterface : IJavaObject
+    {
+        void Cancel();
+        void Dismiss();
+    }
+}
+
+namespace Android.App
+{
+
+    /// <summary>A dialog with no screen: Show / Dismiss keep IsShowing and fire the events.</summary>
+    public class Dialog : Java.Lang.Object, IDialogInterface
+    {
+        public Dialog(Context context) { Context = context; }
+        public Dialog(Context context, int themeResId) : this(context) { }
+
+        public Context Context { get; }
+        public bool IsShowing { get; private set; }
+        public View ContentView { get; private set; }
+        public Window Window => window ?? (window = new Window(Context));
+        Window window;
+
+        public event EventHandler DismissEvent;
+        public event EventHandler CancelEvent;
+        public event EventHandler ShowEvent;
+
+        public virtual void SetContentView(View view) { ContentView = view; Window.SetContentView(view); }
+        public virtual void SetContentView(int layoutResID) => SetContentView(new LayoutInflater(Context).Inflate(layoutResID, null));
+        public View FindViewById(int id) => ContentView?.FindViewById(id);
+        public T FindViewById<T>(int id) where T : View => ContentView?.FindViewById(id) as T;
+        public void SetCancelable(bool flag) { }
+        public void SetCanceledOnTouchOutside(bool cancel) { }
+        public virtual void SetTitle(string title) { }
+        public virtual void Show() { IsShowing = true; ShowEvent?.Invoke(this, EventArgs.Empty); }
+        public virtual void Dismiss() { if (!IsShowing) return; IsShowing = false; DismissEvent?.Invoke(this, EventArgs.Empty); }
+        public virtual void Cancel() { CancelEvent?.Invoke(this, EventArgs.Empty); Dismiss(); }
+        public void Hide() { IsShowing = false; }
+    }
+}
+
+namespace Java.Lang
+{
+    public class IllegalStateException : RuntimeException
+    {
+        public IllegalStateException() { }
+        public IllegalStateException(string message) : base(message) { }
+    }
+}

@@ -1,0 +1,102 @@
+// Stand-in for the Android support library's Android.Support.V7.App namespace (Xamarin.Android.Support
+// .v7.AppCompat): AppCompatActivity, its ActionBar, and AlertDialog with its Builder.
+using System;
+using Android.Content;
+using Android.OS;
+using Android.Runtime;
+using Android.Views;
+
+namespace Android.Support.V7.App
+{
+    public class AppCompatActivity : Android.Support.V4.App.FragmentActivity
+    {
+        ActionBar actionBar;
+
+        public AppCompatActivity() { }
+        protected AppCompatActivity(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
+
+        public ActionBar SupportActionBar => actionBar;
+        public void SetSupportActionBar(Android.Support.V7.Widget.Toolbar toolbar) { actionBar = new ActionBar(toolbar); }
+        public virtual bool OnSupportNavigateUp() { OnBackPressed(); return true; }
+        public override MenuInflater MenuInflater => new MenuInflater(this);
+    }
+
+    public class ActionBar : Java.Lang.Object
+    {
+        readonly Android.Support.V7.Widget.Toolbar toolbar;
+        internal ActionBar(Android.Support.V7.Widget.Toolbar toolbar) { this.toolbar = toolbar; }
+
+        public string Title { get => toolbar?.Title; set { if (toolbar != null) toolbar.Title = value; } }
+        public string Subtitle { get => toolbar?.Subtitle; set { if (toolbar != null) toolbar.Subtitle = value; } }
+        public void SetTitle(int resId) => Title = toolbar?.Context?.GetString(resId);
+        public void SetDisplayHomeAsUpEnabled(bool showHomeAsUp) { }
+        public void SetHomeButtonEnabled(bool enabled) { }
+        public void SetDisplayShowHomeEnabled(bool showHome) { }
+        public void SetDisplayShowTitleEnabled(bool showTitle) { }
+        public void SetHomeAsUpIndicator(int resId) { }
+        public void SetHomeAsUpIndicator(Android.Graphics.Drawables.Drawable indicator) { }
+        public float Elevation { get; set; }
+        public bool IsShowing { get; private set; } = true;
+        public void Show() => IsShowing = true;
+        public void Hide() => IsShowing = false;
+    }
+
+    /// <summary>An alert dialog with no screen: its buttons' handlers run when the code or host calls PerformButton.</summary>
+    public class AlertDialog : Android.App.Dialog
+    {
+        internal string title, message;
+        internal readonly EventHandler<DialogClickEventArgs>[] handlers = new EventHandler<DialogClickEventArgs>[3];
+
+        protected AlertDialog(Context context) : base(context) { }
+
+        public override void SetTitle(string value) => title = value;
+        public void SetMessage(string value) => message = value;
+        public string Title => title;
+        public string Message => message;
+
+        public void PerformButton(DialogButtonType which)
+        {
+            handlers[-(int)which - 1]?.Invoke(this, new DialogClickEventArgs((int)which));
+            Dismiss();
+        }
+
+        public class Builder : Java.Lang.Object
+        {
+            readonly AlertDialog dialog;
+
+            public Builder(Context context) { dialog = new AlertDialog(context); Context = context; }
+            public Builder(Context context, int themeResId) : this(context) { }
+
+            public Context Context { get; }
+
+            public Builder SetTitle(string title) { dialog.title = title; return this; }
+            public Builder SetTitle(int titleId) { dialog.title = Context.GetString(titleId); return this; }
+            public Builder SetMessage(string message) { dialog.message = message; return this; }
+            public Builder SetMessage(int messageId) { dialog.message = Context.GetString(messageId); return this; }
+            public Builder SetView(View view) { dialog.SetContentView(view); return this; }
+            public Builder SetView(int layoutResId) { dialog.SetContentView(layoutResId); return this; }
+            public Builder SetCancelable(bool cancelable) => this;
+            public Builder SetIcon(int iconId) => this;
+            Builder Button(DialogButtonType which, EventHandler<DialogClickEventArgs> handler) { dialog.handlers[-(int)which - 1] = handler; return this; }
+            public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) => Button(DialogButtonType.Positive, handler);
+            public Builder SetPositiveButton(int textId, EventHandler<DialogClickEventArgs> handler) => Button(DialogButtonType.Positive, handler);
+            public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) => Button(DialogButtonType.Negative, handler);
+            public Builder SetNegativeButton(int textId, EventHandler<DialogClickEventArgs> handler) => Button(DialogButtonType.Negative, handler);
+            public Builder SetNeutralButton(string text, EventHandler<DialogClickEventArgs> handler) => Button(DialogButtonType.Neutral, handler);
+            public Builder SetNeutralButton(int textId, EventHandler<DialogClickEventArgs> handler) => Button(DialogButtonType.Neutral, handler);
+            public AlertDialog Create() => dialog;
+            public AlertDialog Show() { dialog.Show(); return dialog; }
+        }
+    }
+}
+
+namespace Android.Content
+{
+    public enum DialogButtonType { Positive = -1, Negative = -2, Neutral = -3 }
+
+    public class DialogClickEventArgs : EventArgs
+    {
+        public DialogClickEventArgs(int which) { Which = which; }
+        public int Which { get; }
+    }
+}
