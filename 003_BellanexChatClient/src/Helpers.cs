@@ -21,21 +21,21 @@ namespace Bellanex.ChatClient
                 case UidType.Teacher:
                     if (voucher == 0)
                     {
-                        return (APIRelationshipVia)AccessPoint.Models.RelationshipVia.Contact;
+                        return (APIRelationshipVia)global::AccessPoint.Models.RelationshipVia.Contact;
                     }
                     if (voucher != 0)
                     {
-                        return (APIRelationshipVia)AccessPoint.Models.RelationshipVia.Manager;
+                        return (APIRelationshipVia)global::AccessPoint.Models.RelationshipVia.Manager;
                     }
                     break;
                 case UidType.Parent:
                     if (voucher == 0)
                     {
-                        return (APIRelationshipVia)AccessPoint.Models.RelationshipVia.Subscriber;
+                        return (APIRelationshipVia)global::AccessPoint.Models.RelationshipVia.Subscriber;
                     }
                     if (voucher != 0 && voucherType == UidType.Student)
                     {
-                        return (APIRelationshipVia)AccessPoint.Models.RelationshipVia.Guardian;
+                        return (APIRelationshipVia)global::AccessPoint.Models.RelationshipVia.Guardian;
                     }
                     break;
             }
@@ -52,7 +52,7 @@ namespace Bellanex.ChatClient
             {
                 Uid = 0L,
                 UidType = 0,
-                Relationship = (APIRelationshipVia)AccessPoint.Models.RelationshipVia.Mobile,
+                Relationship = (APIRelationshipVia)global::AccessPoint.Models.RelationshipVia.Mobile,
                 RelationshipVia = -1L,
                 RelationshipViaStr = mobileNumber,
                 IsAdmin = isAdmin,
@@ -65,7 +65,7 @@ namespace Bellanex.ChatClient
             {
                 Uid = userId,
                 UidType = (int)UidType.Teacher,
-                Relationship = (APIRelationshipVia)AccessPoint.Models.RelationshipVia.Guardian,
+                Relationship = (APIRelationshipVia)global::AccessPoint.Models.RelationshipVia.Guardian,
                 RelationshipVia = schoolId,
                 RelationshipViaStr = string.Empty,
                 IsAdmin = isAdmin,
@@ -78,7 +78,7 @@ namespace Bellanex.ChatClient
             {
                 Uid = contact.Uid,
                 UidType = 0,
-                Relationship = (APIRelationshipVia)AccessPoint.Models.RelationshipVia.Contact,
+                Relationship = (APIRelationshipVia)global::AccessPoint.Models.RelationshipVia.Contact,
                 RelationshipVia = -1L,
                 RelationshipViaStr = string.Empty,
                 IsAdmin = isAdmin,

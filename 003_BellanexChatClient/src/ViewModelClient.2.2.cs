@@ -121,11 +121,11 @@ namespace Bellanex.ChatClient
             }
             else if (link.Type.StartsWith("ChatGroup", StringComparison.OrdinalIgnoreCase))
             {
-                return UidType.Group;
+                return UidType.GroupChat;
             }
             else if (link.Type.StartsWith("School", StringComparison.OrdinalIgnoreCase))
             {
-                return UidType.Notification;
+                return UidType.School;
             }
             return UidType.None;
         }

@@ -33,23 +33,23 @@ namespace Bellanex.ChatClient
                 // stored nor shown.
                 switch ((SystemNotificationType)systemPrompt.Type)
                 {
-                    case SystemNotificationType.ContactsRequest:
+                    case SystemNotificationType.AddFriendsRequest:
                         return AddFriendsRequest(systemPrompt, sqLiteChatMessage);
-                    case SystemNotificationType.UserStatus:
+                    case SystemNotificationType.StatusUpdated:
                         return UpdateUserStatus(systemPrompt, sqLiteChatMessage);
-                    case SystemNotificationType.ReadStatusUpdate:
+                    case SystemNotificationType.MessageReadStatusUpdate:
                         UpdateReadStatus(systemPrompt, sqLiteChatMessage, hp);
                         return false;
-                    case SystemNotificationType.MyMessageUpdate:
+                    case SystemNotificationType.MyMessageEcho:
                         UpdateMyMessage(systemPrompt, sqLiteChatMessage, hp);
                         return true;
-                    case SystemNotificationType.SystemPrompt:
+                    case SystemNotificationType.Prompt:
                         // Reload chat group from server, group has change
                         return ProcessSystemPrompt(systemPrompt, sqLiteChatMessage);
-                    case SystemNotificationType.Rejection:
+                    case SystemNotificationType.ReceiverReject:
                         // Message has been rejected
                         return ProcessReject(systemPrompt, sqLiteChatMessage);
-                    case SystemNotificationType.MessageDeletion:
+                    case SystemNotificationType.DeleteMessage:
                         // server request to display message is deleted
                         return DeleteLocalMessage(systemPrompt, sqLiteChatMessage, hp);
                 }
@@ -87,7 +87,7 @@ namespace Bellanex.ChatClient
                             break;
                         switch (mci.Type)
                         {
-                            case ChatGroupMemberChangeType.AddMember:
+                            case ChatGroupMemberChangeType.UserJoined:
                                 if (mci.Users.Contains(Uid))
                                 {
                                     // to prevent the pulling of group info failed by network issue
@@ -139,7 +139,7 @@ namespace Bellanex.ChatClient
                                 }
 
                                 break;
-                            case ChatGroupMemberChangeType.ExitGroup:
+                            case ChatGroupMemberChangeType.UserLeaved:
                                 {
                                     // remote <-> local async issue: if we don't update member cache here,
                                     // we're likely to receive "you're no longer a member of the group"
@@ -166,7 +166,7 @@ namespace Bellanex.ChatClient
                                     message.Content = JsonConvert.SerializeObject(prompt);
                                     break;
                                 }
-                            case ChatGroupMemberChangeType.DelMember:
+                            case ChatGroupMemberChangeType.UserRemoved:
                                 {
                                     UpdateChatMemberList(groupId, message.InstanceReceiveTime);
 
@@ -250,17 +250,17 @@ namespace Bellanex.ChatClient
                 default:
                     sysmsg.Prompt = "消息因未知原因被服务器退回";
                     break;
-                case SystemNotificationSubTypes.ReceiverReject.DraftBoxFull:
+                case SystemNotificationSubTypes.ReceiverReject.NotFriends:
                     // Rejection into the draft box is taken to mean the stored routing is stale,
                     // so it is cleared and fetched again for the next send.
                     UpdateRouteBy(check.ReceiverID, true);
                     Logger?.Error($"Message rejected: potentially missing RouteBy. CTID: {clientid}; IRT: {serverid}. Will delete local routing and query remote for routing token.");
                     sysmsg.Prompt = "您不是对方的好友,不能发送消息";
                     break;
-                case SystemNotificationSubTypes.ReceiverReject.LeftGroup:
+                case SystemNotificationSubTypes.ReceiverReject.Not_In_Chat_Group:
                     sysmsg.Prompt = "您已退出或被移出群聊,不能发送消息";
                     break;
-                case SystemNotificationSubTypes.ReceiverReject.CantSendExceptAdmin:
+                case SystemNotificationSubTypes.ReceiverReject.Chat_Group_NotAdmin:
                     sysmsg.Prompt = "群聊已开启禁言,只有管理员可以发送消息";
                     break;
             }
@@ -298,7 +298,7 @@ namespace Bellanex.ChatClient
                     return false;
                 }
 
-                original.Type = (int)MessageType.SystemMessage;
+                original.Type = (int)MessageType.SystemNotification;
                 original.CompositedContent = 0;
 
                 if (sqLiteChatMessage.SenderType == 0 && sqLiteChatMessage.SenderID == Uid)
@@ -350,7 +350,7 @@ namespace Bellanex.ChatClient
                     return false;
                 }
 
-                original.Type = (int)MessageType.SystemMessage;
+                original.Type = (int)MessageType.SystemNotification;
                 original.CompositedContent = 0;
                 sysmsg.Prompt = "此消息已经被管理员删除";
                 original.Content = JsonConvert.SerializeObject(sysmsg);
@@ -387,7 +387,7 @@ namespace Bellanex.ChatClient
         {
             // 客户端和服务端信息的TrackingID是通过后者来重新确认的
             sqLiteChatMessage.ClientTrackID = sysmsg.SubType;
-            sqLiteChatMessage.Type = (int)MessageType.SelfMessage;
+            sqLiteChatMessage.Type = (int)MessageType.InstantTextMessage;
             sqLiteChatMessage.Content = sysmsg.Prompt;
 
             // 删除已经成功发送到服务端的消息
@@ -580,7 +580,7 @@ namespace Bellanex.ChatClient
                             {
                                 Type = (byte)APIUploadMediaFileTypes.Cover,
                                 OriginalFile = origFile
-                            }, fs, "cover.jpg");
+                            }, fs, "cover.jpg", true);
                             kv.Url = cvu.Result.Path;
                             this.FireEvent(ViewModelEventType.UploadStatus, null);
                         }
@@ -702,7 +702,7 @@ namespace Bellanex.ChatClient
         {
             // A task posted again by ResumeSending may already have been confirmed and dequeued;
             // if so, there is nothing to send.
-            if (_sqliteConnection.Get<SendingQueue>(arg.ClientTrackID) == null)
+            if (_sqliteConnection.Find<SendingQueue>(arg.ClientTrackID) == null)
             {
                 return;
             }

@@ -208,7 +208,7 @@ namespace Bellanex.ChatClient
         public async Task BridgeGapInHistory(long groupId, long joinedAt)
         {
             // Find returns whichever matching row comes first, not necessarily the oldest one.
-            var existing = _sqliteConnection.Find<SQLiteChatMessage>(x => x.SessionID == groupId && x.SessionType == (byte)UidType.Group && x.TimeStamp < joinedAt);
+            var existing = _sqliteConnection.Find<SQLiteChatMessage>(x => x.SessionID == groupId && x.SessionType == (byte)UidType.GroupChat && x.TimeStamp < joinedAt);
             if (existing == null)
             {
                 return;

@@ -57,9 +57,9 @@ namespace Bellanex.ChatClient
                 ReceiverID = receiveruid,
                 ReceiverType = (byte)ridtype,
                 SenderID = this.Uid,
-                SenderType = (byte)AccessPoint.API.Models.ReceiverType.User,
+                SenderType = (byte)global::AccessPoint.API.Models.ReceiverType.User,
                 TimeStamp = now,
-                Status = (byte)MessageStatus.Pending,
+                Status = (byte)MessageStatus.Sending,
                 Type = (byte)MessageContentType.TextMessage,
                 ClientTrackID = now,
                 SessionID = receiveruid,
@@ -134,15 +134,15 @@ namespace Bellanex.ChatClient
                     {
                         switch(contactInfoUpdate.Reason)
                         {
-                            case MessageTypes.ContactUpdateReasons.AddToContact:
+                            case MessageTypes.ContactUpdateReasons.AddUserFriend:
                                 // These contact updates are waited on synchronously, so this
                                 // method returns only after the profile is stored.
                                 AddUserProfileToContacts(x, instanceTime).Wait();
                                 break;
-                            case MessageTypes.ContactUpdateReasons.Unfriended:
+                            case MessageTypes.ContactUpdateReasons.DeleteUserFriend:
                                 UpdateUserProfileForContact(x, instanceTime, true).Wait();
                                 break;
-                            case MessageTypes.ContactUpdateReasons.Update:
+                            case MessageTypes.ContactUpdateReasons.DisplayInfoChanged:
                                 UpdateUserProfileForContact(x, instanceTime, false).Wait();
                                 break;
                         }
@@ -417,7 +417,7 @@ namespace Bellanex.ChatClient
                 // shown.
                 case (long)MessageTypes.SystemNotificationSubTypes.FriendVerificationRequestStart:
                     //只处理类型为User，用户发给用户的请求，忽略其他来源的系统通知。
-                    if (sqLiteChatMessage.SenderType != (byte)AccessPoint.API.Models.ReceiverType.User)
+                    if (sqLiteChatMessage.SenderType != (byte)global::AccessPoint.API.Models.ReceiverType.User)
                     {
                         return false;
                     }
@@ -468,7 +468,7 @@ namespace Bellanex.ChatClient
                             var user = GetUserInfoFromLocalCache(sqLiteChatMessage.ReceiverID);
                             // The prompt is rewritten with a readable text, and the message
                             // content is re-serialized so the stored message shows it.
-                            sysmsg.Prompt = user == null ? "您已添加好友,现在可以聊天了" : "您已添加" + GetUserDisplayName(user.Uid, updateLocalCache: false) + "为好友,现在可以聊天了";
+                            sysmsg.Prompt = user == null ? "您已添加好友,现在可以聊天了" : "您已添加" + GetUserDisplayName(user.Uid, originalOnly: false) + "为好友,现在可以聊天了";
                             sqLiteChatMessage.Content = JsonConvert.SerializeObject(sysmsg);
                             var unhandled = this.CleanupAddFriendsRequestList();
                             SetPromtNumber(VM.PromptsCatalog.AddFriendRequest, unhandled);
@@ -478,7 +478,7 @@ namespace Bellanex.ChatClient
                         {
                             //对方对我的好友请求已经被接受
                             var user = GetUserInfoFromLocalCache(sqLiteChatMessage.SenderID);
-                            sysmsg.Prompt = user == null ? "对方已经接受了好友请求,现在可以聊天了" : GetUserDisplayName(user.Uid, updateLocalCache: false) + "已经接受了好友请求,现在可以聊天了";
+                            sysmsg.Prompt = user == null ? "对方已经接受了好友请求,现在可以聊天了" : GetUserDisplayName(user.Uid, originalOnly: false) + "已经接受了好友请求,现在可以聊天了";
                             sqLiteChatMessage.Content = JsonConvert.SerializeObject(sysmsg);
                         }
 

@@ -437,12 +437,12 @@ namespace Bellanex.ChatClient
           {
             switch (platform)
             {
-              case Interfaces.Platform.Android_XiaoMi:
-                WebApis.RemovePushInfo(null, devicetoken, Interfaces.Platform.Android_XiaoMi, Uid, SessionKey);
+              case Interfaces.Platform.Android:
+                WebApis.RemovePushInfo(null, devicetoken, Interfaces.Platform.Android, Uid, SessionKey);
                 break;
 
-              case Interfaces.Platform.iOS:
-                WebApis.RemovePushInfo(pushProvider, devicetoken, Interfaces.Platform.iOS, Uid, SessionKey);
+              case Interfaces.Platform.IOS:
+                WebApis.RemovePushInfo(pushProvider, devicetoken, Interfaces.Platform.IOS, Uid, SessionKey);
                 break;
             }
           }
@@ -559,7 +559,7 @@ namespace Bellanex.ChatClient
       }
       catch
       {
-        if (p == Interfaces.Platform.Android_GCM)
+        if (p == Interfaces.Platform.Android)
         {
           try
           {

@@ -92,7 +92,7 @@ namespace Bellanex.ChatClient
 				SaveGroupChat(o);
 				var gsetting = WebApis.ChatGroupGetSetting(groupid, Uid, _chatClient.SessionKey);
 				var info = SaveGroupChat(groupid, gsetting);
-				if (info.ChatGroupType == ChatGroupType.ZhiHui)
+				if (info.ChatGroupType == ChatGroupType.ChatGroup_ZhiHui_Group)
 				{
 					// A zero id is treated the same as a missing one, so no announcement is
 					// fetched for it.
@@ -204,8 +204,8 @@ namespace Bellanex.ChatClient
 			g.IsGroupPushDisabled = gsetting.MuteButAdmin;
 			g.AddUserPolicy = gsetting.AddUserPolicy;
 			g.AreMembersInvisible = gsetting.MemberInvisible;
-			// IsFriendingRestricted is set straight from CouldViewMemberInfo, with no inversion.
-			g.IsFriendingRestricted = gsetting.CouldViewMemberInfo;
+			// IsFriendingRestricted is the CouldNotViewMemberInfo the client sends: the negation.
+			g.IsFriendingRestricted = !gsetting.CouldViewMemberInfo;
 			// With one mute window its own end is used; with two or more, the window runs from the
 			// first start to the second end, and any further entries are ignored. An empty or null
 			// list leaves the stored times unchanged.
@@ -228,7 +228,7 @@ namespace Bellanex.ChatClient
 
 		public ChatGroupInfo CreateGeneralGroup(string name, List<global::AccessPoint.API.Models.APICreateGroupChatItem> members)
 		{
-			var resp = WebApis.GroupChatCreate(name, members, ChatGroupType.General, 0, Uid, SessionKey);
+			var resp = WebApis.GroupChatCreate(name, members, ChatGroupType.ChatGroup_Public, 0, Uid, SessionKey);
 			// FILETIME of the current UTC time, so the new group is always fetched from the server
 			// unless a cached row has an even later Version.
 			var g = this.FetchGroup(resp, DateTime.Now.ToUniversalTime().ToFileTime());
@@ -522,13 +522,13 @@ namespace Bellanex.ChatClient
 			return new AccountPreferences
 			{
 				UserId = Uid,
-				StoreVisibility = StoreVisibility.Private,
+				StoreVisibility = StoreVisibility.Disabled,
 			};
 		}
 
 		public StoreVisibility GetGlobalStoreVisibility()
 		{
-			return StoreVisibility.Private;
+			return StoreVisibility.Disabled;
 		}
 
 		public async Task<School> SetSchoolStoreVisibility(long schoolId, StoreVisibility value)

@@ -114,12 +114,12 @@ namespace Bellanex.ChatClient
                 case UidType.User:
                     var userInfo = GetUserInfoFromLocalCache(id);
                     return userInfo?.AvatarUri;
-                case UidType.Group:
+                case UidType.GroupChat:
                     var chatGroupInfo = GetChatGroupInfoFromLocalCache(id);
                     return chatGroupInfo?.Avatar;
                 // Announcements have no avatar of their own; the group named by ChatId supplies
                 // it.
-                case UidType.SchoolAnnouncement:
+                case UidType.Zhihui:
                     var announcementInfo = GetAnnouncementById(id);
                     // Matches only when the announcement was found and its ChatId is not null.
                     if (announcementInfo?.ChatId is {} cid)
@@ -497,7 +497,7 @@ namespace Bellanex.ChatClient
 
         public void DeleteFriendRequest(long userId)
         {
-            _sqliteConnection.Delete((object)userId);
+            _sqliteConnection.Delete<AddFriendsRequest>(userId);
         }
 
         public string GetPhoneNumber(long id)

@@ -299,7 +299,7 @@ namespace Bellanex.ChatClient
                                         Logger?.Error("Username or password is null. Skipping credentials sync.");
                                         return;
                                     }
-                                    this.SyncCredentials?.Invoke(this, new VM.UserCredentialsEventArgs()
+                                    this.SyncCredentials?.Invoke(this, new UserCredentialsEventArgs()
                                     {
                                         Username = username,
                                         Password = password,
@@ -515,7 +515,7 @@ namespace Bellanex.ChatClient
                 }
                 // Group details are fetched only when no local copy exists; cached groups are
                 // never refreshed here.
-                if (msg.ReceiverType == (byte)UidType.ChatGroup && this.GetChatGroupInfoFromLocalCache(msg.ReceiverID) == null)
+                if (msg.ReceiverType == (byte)UidType.GroupChat && this.GetChatGroupInfoFromLocalCache(msg.ReceiverID) == null)
                 {
                     this.FetchGroup(msg.ReceiverID, msg.InstanceReceiveTime);
                 }
@@ -943,7 +943,7 @@ namespace Bellanex.ChatClient
         public void CalculateSessionInfo(long sender_id, byte sender_type, long receiver_id, byte receiver_type, out long session_id, out byte session_type)
         {
             // 是群聊消息
-            if (receiver_type == (byte)UidType.ChatGroup)
+            if (receiver_type == (byte)UidType.GroupChat)
             {
                 session_id = receiver_id;
                 session_type = receiver_type;

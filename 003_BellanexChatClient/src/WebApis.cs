@@ -5,6 +5,7 @@ using System.Security.Cryptography.X509Certificates;
 using NLog;
 using AccessPoint.API.Models;
 using Bellanex.Interfaces;
+using Polly;
 
 namespace Bellanex.ChatClient
 {
@@ -706,7 +707,7 @@ namespace Bellanex.ChatClient
         {
             // The request goes through the same endpoint as GetUsersInfoByMsgID. Only RouteBy
             // tells the server how to read Id.
-            var ret = SendJson(new APIReqGetUsersInfo { Id = chatgroup, RouteBy = APIRelationshipVia.HistoryMessageId }, @"api/Account/GetUsersInfo", myuid, sesskey);
+            var ret = SendJson(new APIReqGetUsersInfo { Id = chatgroup, RouteBy = APIRelationshipVia.ChatGroup }, @"api/Account/GetUsersInfo", myuid, sesskey);
             if (ret.ErrorCode != 0)
             {
                 throw new ChatClientException(ret.ErrorCode, ret.ErrorMessage);
@@ -716,7 +717,7 @@ namespace Bellanex.ChatClient
         }
         public static System.Collections.Generic.List<APIUserInfo> GetUsersInfoByMsgID(long instancereceivetime, long myuid, byte[] sesskey)
         {
-            var ret = SendJson(new APIReqGetUsersInfo { Id = instancereceivetime, RouteBy = APIRelationshipVia.InstanceReceiveTime }, @"api/Account/GetUsersInfo", myuid, sesskey);
+            var ret = SendJson(new APIReqGetUsersInfo { Id = instancereceivetime, RouteBy = APIRelationshipVia.Message }, @"api/Account/GetUsersInfo", myuid, sesskey);
             if (ret.ErrorCode != 0)
             {
                 throw new ChatClientException(ret.ErrorCode, ret.ErrorMessage);
@@ -1043,7 +1044,7 @@ namespace Bellanex.ChatClient
         /// </summary>
         public static Bellanex.Chat.Common.Protocol.SyncResponseMessage GetGroupChatMessages(long gid, long since, long totime, int msgmaxnum, long myuid, byte[] sesskey)
         {
-            var ret = SendJson(new APIGetMessages { id = gid, uidtype = UidType.ChatGroup, sinceTime = since, toTime = totime, maxmsgnum = msgmaxnum }, "api/GroupChat/GetHistoryMessages", myuid, sesskey);
+            var ret = SendJson(new APIGetMessages { id = gid, uidtype = UidType.GroupChat, sinceTime = since, toTime = totime, maxmsgnum = msgmaxnum }, "api/GroupChat/GetHistoryMessages", myuid, sesskey);
             if (ret.ErrorCode != 0)
             {
                 throw new ChatClientException(ret.ErrorCode, ret.ErrorMessage);

@@ -9,7 +9,9 @@ namespace Bellanex.Interfaces
 
         ChatGroup_School = 2,
         ChatGroup_SchoolClass = 3,
-        ChatGroup_ZhiHui_Group=4
+        ChatGroup_ZhiHui_Group=4,
+        // A group whose subscribers only read.
+        Channel = 5
 
     }
 }

@@ -8,6 +8,8 @@ namespace Bellanex.Interfaces
         Read = 0,
         Sending = 1,
         Failed = 2,
-        Unread = 4
+        Unread = 4,
+        // A local prompt shown in a conversation (a friend request), never sent.
+        Promt = 5
     }
 }

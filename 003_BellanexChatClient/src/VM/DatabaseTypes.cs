@@ -150,9 +150,9 @@ namespace Bellanex.ChatClient.VM
 
             rc.AddUserPolicy = response.Settings.AddUserPolicy;
             rc.AreMembersInvisible = response.Settings.MemberInvisible;
-            // IsFriendingRestricted is taken from CouldViewMemberInfo without negation. Check the
-            // meaning on both sides before changing this.
-            rc.IsFriendingRestricted = response.Settings.CouldViewMemberInfo;
+            // A restricted group is one whose members could not view member info (the flag the
+            // client sends as CouldNotViewMemberInfo), so CouldViewMemberInfo is negated.
+            rc.IsFriendingRestricted = !response.Settings.CouldViewMemberInfo;
 
             rc.IsMessagingRestricted = response.Settings.RejectButAdmin;
             rc.IsGroupPushDisabled = response.Settings.MuteButAdmin;

@@ -52,6 +52,7 @@ namespace Bellanex.Interfaces
         * */
         public enum ReceiverReject : long
         {
+            CommonError = 0,
             Not_In_Chat_Group = 1,
             Chat_Group_NotAdmin = 2,
             NotFriends = 3,

@@ -12,6 +12,11 @@ namespace Bellanex.Interfaces
         GroupChat,
         School,
         SchoolClass,
-        Zhihui
+        Zhihui,
+        // The roles a school member is seen in (group member and relationship choice), and no type.
+        Teacher,
+        Parent,
+        Student,
+        None = 255
     }
 }
