@@ -19,14 +19,18 @@
  *                                   posted message to its sender (and the ReceiverReject refusal)
  *                                   comes as a pushed system notification message (Type 2, Content
  *                                   JSON {Type, SubType, Prompt}: MyMessageEcho with SubType = the
- *                                   client track id and Prompt = the posted text).
+ *                                   client track id and Prompt = the posted content; SenderID the
+ *                                   sender, ReceiverID/Type and CompositedContent those of the post.
+ *                                   ReceiverReject: SubType a SystemNotificationSubTypes.ReceiverReject
+ *                                   value, Prompt "<client track id> <server receive time>").
  *   Sync         client -> server : SyncRequest (LowerBound, UpperBound, MaxCount, Flags)
  *   SyncResult   server -> client : SyncResponseMessage with the requested bounds and the messages
  *                                   received in (LowerBound, UpperBound]
  *   Post         client -> server : SendMessage; a post to one's own uid of Type
- *                                   UserToUserSystemNotification (the badge-reset ClientControl
- *                                   notice, Prompt "id type") is relayed as a Push to the user's
- *                                   other connected devices only
+ *                                   UserToUserSystemNotification (the badge-reset notice: Content
+ *                                   JSON {Type 9 = ClientControl, SubType 1 = BadgeNumberReset,
+ *                                   Prompt "<id> <HomeItemType>"}) is relayed as a Push to the
+ *                                   user's other connected devices only
  *   Heartbeat    client -> server : HeartbeatMessage (client time)
  *   HeartbeatAck server -> client : HeartbeatMessage (the same body echoed back)
  *   Error        server -> client : ErrorProtocolMessage (ErrCode is an ErrorCodes value; 7 =
