@@ -229,7 +229,7 @@ namespace Bellanex.Client.AndroidClient.Activities
 		{
 			var file = new Java.IO.File(GetAttachmentPath(directory, files.Files[0].Name));
 			// The authority must match the provider declared for the app, or GetUriForFile throws.
-			var uri = FileProvider.GetUriForFile(this, "com.bellanex.fileprovider", file);
+			var uri = FileProvider.GetUriForFile(this, "com.bellanex.FileProvider", file);
 
 			var intent = new Intent()
 				.SetAction(Intent.ActionView)
