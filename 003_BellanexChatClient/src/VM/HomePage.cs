@@ -316,7 +316,8 @@ namespace Bellanex.ChatClient.VM
         /// <summary>The name the user gave the conversation, else the user's or the group's own.</summary>
         string GetTitle(long id, int type)
         {
-            var prefs = _db.Table<SessionPreferences>().Where(x => x.SessionId == id && x.SessionType == (UidType)type).FirstOrDefault();
+            var sessionType = (UidType)type;
+            var prefs = _db.Find<SessionPreferences>(x => x.SessionType == sessionType && x.SessionId == id);
             if (!string.IsNullOrWhiteSpace(prefs?.PreferredName))
                 return prefs.PreferredName;
             if (type == (int)UidType.User)
