@@ -63,7 +63,7 @@ namespace Bellanex.Tests.ChatClient
         }
 
         [Fact]
-        public void A_batch_cut_short_is_completed_by_Sync_and_the_answer_closes_the_gap()
+        public async Task A_batch_cut_short_is_completed_by_Sync_and_the_answer_closes_the_gap()
         {
             using var server = new FakeChatServer(Me);
             // Right after login the server pushes two messages but says it holds messages up to 5000.
@@ -86,12 +86,12 @@ namespace Bellanex.Tests.ChatClient
                 Assert.Equal(5000, request.UpperBound);
                 Assert.Equal(2000, vm.GetLastMessageTimestamp());
 
-                server.SendAsync(ProtocolFrame.SyncResult, new SyncResponseMessage
+                await server.SendAsync(ProtocolFrame.SyncResult, new SyncResponseMessage
                 {
                     LowerBound = 2000,
                     UpperBound = 5000,
                     Messages = new List<MessageForClient> { TextFrom(Peer, 5000, "three") }
-                }).Wait();
+                });
 
                 WaitFor(() => vm.GetLastMessageTimestamp() == 5000);
                 var stored = vm.GetSessionMessages(Peer, UidType.User);
@@ -105,7 +105,7 @@ namespace Bellanex.Tests.ChatClient
         }
 
         [Fact]
-        public void A_posted_message_leaves_Sending_when_the_server_echoes_it()
+        public async Task A_posted_message_leaves_Sending_when_the_server_echoes_it()
         {
             using var server = new FakeChatServer(Me);
             using var platform = new TestPlatform(server.Port);
@@ -128,7 +128,7 @@ namespace Bellanex.Tests.ChatClient
                 Assert.Equal(text, Encoding.UTF8.GetString(post.Content));
 
                 var echo = new SystemNotificationMessage { Type = (long)SystemNotificationType.MyMessageEcho, SubType = post.ClientTrackID, Prompt = text };
-                server.SendAsync(ProtocolFrame.Push, new SyncResponseMessage
+                await server.SendAsync(ProtocolFrame.Push, new SyncResponseMessage
                 {
                     LowerBound = -1,
                     UpperBound = 7000,
@@ -141,7 +141,7 @@ namespace Bellanex.Tests.ChatClient
                             Content = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(echo))
                         }
                     }
-                }).Wait();
+                });
 
                 WaitFor(() => sentTrackId == local.ClientTrackID);
                 var confirmed = vm.GetMessageByClientId(local.ClientTrackID);
