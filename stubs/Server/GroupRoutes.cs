@@ -140,8 +140,19 @@ namespace Bellanex.StubServer
 
         static void AddUser(Store s, Call c, long gid, long uid, bool asAdmin)
         {
-            var g = Member(s, c, gid);
-            if (g.Settings.AddUserPolicy == 1 || asAdmin) Admin(g, c);
+            if (!s.Groups.TryGetValue(gid, out var g) || g.Closed) throw new ApiError(15, "群聊不存在");
+            if (uid == c.Me.Uid && !g.Members.ContainsKey(uid) && g.SchoolId.HasValue && s.Schools.TryGetValue(g.SchoolId.Value, out var school)
+                && school.Staff.TryGetValue(uid, out var roles))
+            {
+                // A teacher enrolls in a group of the school; a restricted school lets only its admins.
+                if (school.OnlyAdminCanJoinChatGroup && !roles.HasFlag(Bellanex.Models.Common.UserRoleInSchool.Administrator))
+                    throw new ApiError(26, "只有学校管理员可以加入班级");
+            }
+            else
+            {
+                g = Member(s, c, gid);
+                if (g.Settings.AddUserPolicy == 1 || asAdmin) Admin(g, c);
+            }
             s.GetUser(uid);
             if (g.Members.ContainsKey(uid)) throw new ApiError(24, "对方已在群聊中");
             s.AddMember(g, uid, asAdmin);
