@@ -154,6 +154,44 @@ namespace Bellanex.Tests.ChatClient
         }
 
         [Fact]
+        public async Task Reading_a_conversation_resets_its_badge_on_the_other_devices()
+        {
+            using var server = new FakeChatServer(Me);
+            using var platform = new TestPlatform(server.Port);
+            var vm = new ViewModelClient(platform);
+            try
+            {
+                vm.Connect("teacher", "secret");
+                int Score() => vm.MyHomePage.GetHomePageItems().Single(x => x.TypedID == Peer && x.Type == (int)UidType.User).Score;
+                await server.SendAsync(ProtocolFrame.Push, new SyncResponseMessage { LowerBound = -1, UpperBound = 1000, Messages = new List<MessageForClient> { TextFrom(Peer, 1000, "hi") } });
+                WaitFor(() => vm.GetLastMessageTimestamp() == 1000);
+                Assert.Equal(1, Score());
+
+                // Read here: the reset goes to the server addressed to myself.
+                vm.SessionBeenRead(Peer, HomeItemType.Messages);
+                Assert.Equal(0, Score());
+                var notice = server.Next(ProtocolFrame.Post).Body.ToObject<SendMessage>();
+                Assert.Equal(Me, notice.ReceiverID);
+                Assert.Equal((byte)MessageContentType.UserToUserSystemNotification, notice.Type);
+
+                // Another device of mine, with the conversation unread, gets the notice relayed.
+                await server.SendAsync(ProtocolFrame.Push, new SyncResponseMessage { LowerBound = 1000, UpperBound = 2000, Messages = new List<MessageForClient> { TextFrom(Peer, 2000, "again") } });
+                WaitFor(() => vm.GetLastMessageTimestamp() == 2000);
+                Assert.Equal(1, Score());
+                var relayed = new MessageForClient
+                {
+                    InstanceReceiveTime = 3000, TimeStamp = 3000, SenderID = Me, SenderType = (byte)UidType.User,
+                    ReceiverID = Me, ReceiverType = (byte)UidType.User, Type = notice.Type, Content = notice.Content
+                };
+                await server.SendAsync(ProtocolFrame.Push, new SyncResponseMessage { LowerBound = 2000, UpperBound = 3000, Messages = new List<MessageForClient> { relayed } });
+                WaitFor(() => vm.GetLastMessageTimestamp() == 3000);
+                Assert.Equal(0, Score());
+                Assert.Equal(new[] { "again", "hi" }, vm.GetSessionMessages(Peer, UidType.User).Select(x => x.Content));
+            }
+            finally { vm.Dispose(); }
+        }
+
+        [Fact]
         public void Content_over_30000_characters_is_refused_before_anything_is_stored()
         {
             using var platform = new TestPlatform(1);

@@ -28,8 +28,8 @@
  *                                   received in (LowerBound, UpperBound]
  *   Post         client -> server : SendMessage; a post to one's own uid of Type
  *                                   UserToUserSystemNotification (the badge-reset notice: Content
- *                                   JSON {Type 9 = ClientControl, SubType 1 = BadgeNumberReset,
- *                                   Prompt "<id> <HomeItemType>"}) is relayed as a Push to the
+ *                                   JSON {Type 4 = ClientControl, i.e. MessageReadStatusUpdate,
+ *                                   SubType 2 = BadgeNumberReset, Prompt "<id> <HomeItemType>"}) is relayed as a Push to the
  *                                   user's other connected devices only
  *   Heartbeat    client -> server : HeartbeatMessage (client time)
  *   HeartbeatAck server -> client : HeartbeatMessage (the same body echoed back)

@@ -11,12 +11,13 @@ namespace Bellanex.Models
 namespace Bellanex.MessageTypes
 {
     /// <summary>
-    /// System notification types beyond Bellanex.Interfaces.SystemNotificationType (1-8).
-    /// ClientControl notices go from a client to the user's other devices (badge reset).
+    /// ClientControl notices go from a client to the user's other devices (badge reset). They are
+    /// read there as SystemNotificationType.MessageReadStatusUpdate (UpdateReadStatus), whose
+    /// number they carry.
     /// </summary>
     public static class SystemNotificationTypes
     {
-        public const long ClientControl = 9;
+        public const long ClientControl = 4;
     }
 
     /// <summary>
@@ -42,8 +43,9 @@ namespace Bellanex.MessageTypes
         public const long FriendVerificationRequestStart = 1;
         public const long FriendVerificationRequestAccepted = 2;
 
-        // SystemNotificationTypes.ClientControl; Prompt "<id> <HomeItemType>"
-        public const long BadgeNumberReset = 1;
+        // SystemNotificationTypes.ClientControl; Prompt "<id> <HomeItemType>", the conversation
+        // read (SubType 2 of MessageReadStatusUpdate)
+        public const long BadgeNumberReset = 2;
     }
 }
 
