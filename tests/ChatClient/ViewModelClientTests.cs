@@ -252,9 +252,13 @@ namespace Bellanex.Tests.ChatClient
         }
 
         [Fact]
-        public void ClientConfig_is_read_from_its_text_form_and_saved_back_in_it()
+        public void ClientConfig_reads_the_apps_connection_data_and_saves_back_in_the_same_form()
         {
-            var text = "{\"ServerAddressList\":[\"127.0.0.1\"],\"Port\":5081,\"APIPort\":5080,\"APIUseTls\":false}";
+            // The settings file that ships with the app (AndroidConfig hands its text over).
+            var dir = new System.IO.DirectoryInfo(AppContext.BaseDirectory);
+            while (!System.IO.File.Exists(System.IO.Path.Combine(dir.FullName, "Bellanex.sln")))
+                dir = dir.Parent;
+            var text = System.IO.File.ReadAllText(System.IO.Path.Combine(dir.FullName, "011_BellanexClientAndroidClient", "Assets", "connection.data"));
             var cfg = ClientConfig.LoadFromString(text);
             Assert.Equal(5081, cfg.Port);
             Assert.Equal("127.0.0.1", cfg.GetHostName());
