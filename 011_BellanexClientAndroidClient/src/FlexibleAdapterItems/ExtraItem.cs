@@ -1,14 +1,61 @@
+using System.Collections.Generic;
+using Android.Views;
+using Bellanex.Client.AndroidClient.Utilities;
+using DavideSteduto.FlexibleAdapter;
+using DavideSteduto.FlexibleAdapter.Items;
+
 namespace Bellanex.Client.AndroidClient.FlexibleAdapterItems
 {
     /// <summary>
-    /// Fixed action row of an options list: a tinted icon and a caption, told apart in OnItemClick
-    /// by CallbackCode. It is the ContactItem row; a row built without a code carries 0.
+    /// Fixed action row of an options list (item_extra): a tinted icon and a caption. CallbackCode
+    /// tells the rows apart in OnItemClick; a row built without one carries 0.
     /// </summary>
-    internal class ExtraItem : ContactItem
+    internal class ExtraItem : AbstractFlexibleItem
     {
+        public int IconResource { get; }
+
+        public int TintResource { get; }
+
+        public string Title { get; }
+
+        public int CallbackCode { get; }
+
+        public override int LayoutRes => Resource.Layout.item_extra;
+
         public ExtraItem(int drawableResource, int colorResource, string title, int callbackCode = 0)
-            : base(drawableResource, colorResource, title, callbackCode)
         {
+            IconResource = drawableResource;
+            TintResource = colorResource;
+            Title = title;
+            CallbackCode = callbackCode;
+        }
+
+        public override void BindViewHolder(FlexibleAdapter adapter, Java.Lang.Object viewHolder, int position, IList<Java.Lang.Object> payloads)
+        {
+            if (!(viewHolder is ExtraItemViewHolder holder)) return;
+
+            holder.R.ExtraItemIcon.SetImageDrawable(UIHelpers.TintVectorDrawable(holder.R.ExtraItemIcon.Context, IconResource, TintResource));
+            holder.R.ExtraItemTitle.Text = Title;
+        }
+
+        public override Java.Lang.Object CreateViewHolder(View view, FlexibleAdapter adapter)
+        {
+            return new ExtraItemViewHolder(view, adapter);
+        }
+
+        /// <summary>
+        /// Identity is the callback code and the caption, so rows of one list stay apart.
+        /// </summary>
+        public override bool Equals(Java.Lang.Object obj)
+        {
+            return obj is ExtraItem item && CallbackCode == item.CallbackCode && Title == item.Title;
+        }
+
+        public override int GetHashCode() => CallbackCode;
+
+        public override string ToString()
+        {
+            return "-";
         }
     }
 }
