@@ -18,6 +18,7 @@ using Bellanex.ChatClient;
 using Bellanex.ChatClient.VM;
 using Bellanex.Client.AndroidClient.FlexibleAdapterItems;
 using Bellanex.Client.AndroidClient.Models;
+using Recipient = Bellanex.Client.AndroidClient.Models.Recipient;
 using Bellanex.Client.AndroidClient.Utilities;
 using Bellanex.Interfaces;
 using DavideSteduto.FlexibleAdapter;

@@ -78,7 +78,7 @@ namespace Bellanex.Client.AndroidClient.Activities
 
 			// This is the locally held school and may be null. The header is filled from it only
 			// when present, before the server copy arrives.
-			school = Bellanex.Client.Main.Client.GetSchool(id);
+			school = Main.Client.GetSchool(id);
 
 			optionsAdapter = new FlexibleAdapter(null, this);
 			SchoolProfileOptions.SetLayoutManager(new SmoothScrollLinearLayoutManager(this));
@@ -375,7 +375,7 @@ namespace Bellanex.Client.AndroidClient.Activities
 				{
 					// The spinner position is cast straight to the enum, so the order of the
 					// spinner entries must match the StoreVisibility values.
-					var result = await Bellanex.Client.Main.Client.SetSchoolStoreVisibility(school.SchooldID, (Interfaces.StoreVisibility)e.Position).ConfigureAwait(false);
+					var result = await Main.Client.SetSchoolStoreVisibility(school.SchooldID, (Interfaces.StoreVisibility)e.Position).ConfigureAwait(false);
 					// The returned school replaces the local object, so later rollbacks use the
 					// value the server confirmed.
 					school = result;

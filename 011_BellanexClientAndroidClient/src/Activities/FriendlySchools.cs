@@ -114,7 +114,7 @@ namespace Bellanex.Client.AndroidClient.Activities
                     // order the server returns.
                     var items = partners
                         .Select(x => new School { SchooldID = x.School_ID, Avatar = x.Avatar, DisplayName = x.DisplayName })
-                        .Select(x => new SchoolItem(x, application: false))
+                        .Select(x => new SchoolItem(x, selectable: false))
                         .OrderBy(x => x.PhoneticName)
                         .ToList();
 

@@ -46,7 +46,7 @@ namespace Bellanex.Client.AndroidClient.Activities
             }
 
             // Above authenticated that all required extras are present and valid.
-            if (Main.Client.GetUserInfoFromLocalCache(userId) is UserInfo info)
+            if (Main.Client.GetUserInfoFromLocalCache(userId) is Bellanex.ChatClient.VM.UserInfo info)
             {
                 ProfilePicture.SetImageDrawable(UIHelpers.TintVectorDrawable(ProfilePicture.Context, Resource.Drawable.ic_action_interaction_account_circle, Resource.Color.md_grey_600));
                 if (!string.IsNullOrEmpty(info?.AvatarUri))

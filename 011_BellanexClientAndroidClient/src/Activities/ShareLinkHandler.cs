@@ -122,7 +122,7 @@ namespace Bellanex.Client.AndroidClient.Activities
                 }
                 // This title, when present, overrides the extractor title above, so the last
                 // source to report wins.
-                WebsitePreview preview = WebsitePreviewHelpers.ExtractWebsitePreview(url: rawMessage.Website, doc: d);
+                WebsitePreview preview = WebsitePreviewHelpers.ExtractWebsitePreview(uri: rawMessage.Website, html: d);
                 if (!string.IsNullOrEmpty(preview.Title))
                 {
                     rawMessage.Title = preview.Title;

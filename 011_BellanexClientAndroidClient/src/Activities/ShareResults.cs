@@ -9,6 +9,7 @@ using DavideSteduto.FlexibleAdapter.Common;
 using Bellanex.ChatClient.VM;
 using Bellanex.Client.AndroidClient.FlexibleAdapterItems;
 using Bellanex.Client.AndroidClient.Models;
+using Recipient = Bellanex.Client.AndroidClient.Models.Recipient;
 using Bellanex.Interfaces;
 using Newtonsoft.Json;
 using System;
@@ -119,9 +120,7 @@ namespace Bellanex.Client.AndroidClient.Activities
                 SQLiteChatMessage m = Main.Client.PreparePostMessage(message, r.Id, r.Type, messageType);
                 r.MessageTrackingNumber = m.ClientTrackID;
                 Main.Client.PostMessageAsync(m,
-                    groupId: default,
-                    extensionType: default,
-                    magicCode: default);
+                    routeby: default);
             }
         }
         void Refresh()

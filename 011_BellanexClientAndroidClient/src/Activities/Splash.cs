@@ -73,7 +73,7 @@ namespace Bellanex.Client.AndroidClient.Activities
         {
             if (Main.Client == null)
             {
-                this.ApplicationContext.InitClient(isUpdateClientRequested: false);
+                this.ApplicationContext.InitClient(logout: false);
             }
             Task.Run(() =>
             {

@@ -62,7 +62,7 @@ public class DashboardMe : Android.Support.V4.App.Fragment, FlexibleAdapter.IOnI
     private me R;
     private FlexibleAdapter adapter;
 
-    private UserInfo self;
+    private Bellanex.ChatClient.VM.UserInfo self;
     private bool viewCreated;
 
     /// <inheritdoc/>
@@ -438,7 +438,7 @@ public class DashboardMe : Android.Support.V4.App.Fragment, FlexibleAdapter.IOnI
             case ContactSupportCallback:
                 // The support chat opens as a conversation with the fixed id 1000, typed as
                 // UidType.Dog.
-                this.StartActivity(new Intent(this.Activity, typeof(Chat))
+                this.StartActivity(new Intent(this.Activity, typeof(Activities.Chat))
                     .PutExtra("ID", 1000L)
                     .PutExtra("Type", (int)UidType.Dog));
                 break;

@@ -429,7 +429,7 @@ namespace Bellanex.Client.AndroidClient.Fragments
 				StartActivity(playIntent);
 
 			// Sends the file path and the duration measured during recording, in seconds.
-			if (Activity is Chat chatActivity)
+			if (Activity is Activities.Chat chatActivity)
 				chatActivity.SendMessageWithAudio(audioPath, audioLength.TotalSeconds);
 
 			Dismiss();

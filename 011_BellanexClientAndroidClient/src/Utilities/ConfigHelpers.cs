@@ -10,7 +10,7 @@ namespace Bellanex.Client.AndroidClient.Utilities
 {
     internal static class ConfigHelpers
     {
-        public static void InitClient(Context app, bool logout = false)
+        public static void InitClient(this Context app, bool logout = false)
         {
             if (!logout)
             {

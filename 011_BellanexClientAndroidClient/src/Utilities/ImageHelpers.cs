@@ -33,7 +33,7 @@ namespace Bellanex.Client.AndroidClient.Utilities
             return inSampleSize;
         }
 
-        public static Bitmap DownsampleBitmap(string path, int longestEdge)
+        public static Bitmap DownsampleBitmap(this string path, int longestEdge)
         {
             // The first pass reads only the dimensions, so no pixel memory is allocated.
             var options = new BitmapFactory.Options {InJustDecodeBounds = true};

@@ -41,12 +41,12 @@ namespace Bellanex.Client.AndroidClient.Utilities
 {
     public static class UIHelpers
     {
-        public static Color ColorFromResource(Context context, int resourceId)
+        public static Color ColorFromResource(this Context context, int resourceId)
         {
             return new Color(ContextCompat.GetColor(context, resourceId));
         }
 
-        public static Drawable TintVectorDrawable(Context context, int drawableId, int colorId)
+        public static Drawable TintVectorDrawable(this Context context, int drawableId, int colorId)
         {
             // Mutate lets the tint apply only to this drawable and not to others that share the
             // same resource state.
@@ -818,7 +818,7 @@ namespace Bellanex.Client.AndroidClient.Utilities
 
     public static class MetadataHelpers
     {
-        public static bool HasH265(string path)
+        public static bool HasH265(this string path)
         {
             var extractor = new Android.Media.MediaExtractor();
             extractor.SetDataSource(path);
