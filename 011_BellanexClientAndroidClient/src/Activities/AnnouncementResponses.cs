@@ -128,7 +128,7 @@ namespace Bellanex.Client.AndroidClient.Activities
 				item = new MemberResponseItem (x.UserId, announcement.ChatId, x.ResponseType, timestamp);
 				if (!sectionHeaders.TryGetValue (x.ResponseType, out AbstractHeaderItem header)) {
 					switch (x.ResponseType) {
-					case ResponseType.Done:
+					case ResponseType.Acknowledged:
 						header = new SimpleHeaderItem (GetString (Resource.String.title_done));
 						break;
 					case ResponseType.WillNotDo:

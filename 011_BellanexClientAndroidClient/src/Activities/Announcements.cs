@@ -77,7 +77,7 @@ namespace Bellanex.Client.AndroidClient.Activities
 
 		void OnClientUpdated (ViewModelClient client, ViewModelEventType eventType, object arg)
 		{
-			if (eventType == ViewModelEventType.YaoqunzhihuiChanged)
+			if (eventType == ViewModelEventType.HomePageItem)
 				Task.Run (Refresh);
 		}
 

@@ -108,7 +108,7 @@ namespace Bellanex.Client.AndroidClient.Activities
 
 		private EmojiPopup emojiKeyboard = null;
 		private string pendingMessage = null;
-		private CompositedMessageType pendingMessageType = CompositedMessageType.Text;
+		private CompositedMessageType pendingMessageType = CompositedMessageType.PlainText;
 		private int mentions = 0;
 		private int caretIndex = 0;
 		private bool doNotProcessEditing = false;
@@ -184,18 +184,18 @@ namespace Bellanex.Client.AndroidClient.Activities
 
 			var previousVisibility = ShowSender;
 
-			if (SessionType == UidType.Chatgroup)
+			if (SessionType == UidType.GroupChat)
 			{
 				var chatGroupInfo = Main.Client.GetChatGroupInfoFromLocalCache(SessionId);
 				
 				if (chatGroupInfo != null)
 				{
-					var preferences = Main.Client.GetSessionPreferences(UidType.Chatgroup, SessionId);
+					var preferences = Main.Client.GetSessionPreferences(UidType.GroupChat, SessionId);
 					ShowSender = preferences?.ShowFrom ?? false;
 
 					var isAdmin = Main.Client.GetGroupMemberInfo(SessionId, Main.Client.Uid)?.IsAdmin ?? false;
 
-					if (chatGroupInfo.Status != ChatGroupStatus.Good)
+					if (chatGroupInfo.Status != ChatGroupStatus.OK)
 					{
 						ChatReplyBar.Visibility = Android.Views.ViewStates.Invisible;
 						ChatBlockedNote.SetText(Resource.String.bad_chat_group_note);
@@ -252,7 +252,7 @@ namespace Bellanex.Client.AndroidClient.Activities
 			if (mentions == 0)
 			{
 				Main.Client.SaveDraft(
-					SessionId, SessionType, replyBar.ReplyEditor.Text, CompositedMessageType.Text
+					SessionId, SessionType, replyBar.ReplyEditor.Text, CompositedMessageType.PlainText
 				);
 			}
 			else
@@ -262,7 +262,7 @@ namespace Bellanex.Client.AndroidClient.Activities
 					JsonConvert.SerializeObject(
 						replyBar.ReplyEditor.EditableText.GetMessage(SessionId)
 					),
-					CompositedMessageType.TextWithAt
+					CompositedMessageType.PlainTextWithAt
 				);
 			}
 
@@ -401,17 +401,17 @@ namespace Bellanex.Client.AndroidClient.Activities
 
 			if (temp == null)
 			{
-				Main.Client.SaveDraft(SessionId, SessionType, string.Empty, CompositedMessageType.Text);
+				Main.Client.SaveDraft(SessionId, SessionType, string.Empty, CompositedMessageType.PlainText);
 				return;
 			}
 
 			switch (type)
 			{
-				case CompositedMessageType.Text:
+				case CompositedMessageType.PlainText:
 					replyBar.ReplyEditor.Text = temp;
 					break;
 
-				case CompositedMessageType.TextWithAt:
+				case CompositedMessageType.PlainTextWithAt:
 
 					var obj = JsonConvert.DeserializeObject<MessagePlainTextWithAt>(temp);
 
@@ -429,7 +429,7 @@ namespace Bellanex.Client.AndroidClient.Activities
 					break;
 			}
 
-			Main.Client.SaveDraft(SessionId, SessionType, string.Empty, CompositedMessageType.Text);
+			Main.Client.SaveDraft(SessionId, SessionType, string.Empty, CompositedMessageType.PlainText);
 		}
 
 		private void OnActionButtonClicked(object sender, EventArgs e)
@@ -668,14 +668,14 @@ namespace Bellanex.Client.AndroidClient.Activities
 
 								return;
 
-							case UidType.Chatgroup:
+							case UidType.GroupChat:
 								var chatGroup = Main.Client.GetChatGroupInfoFromLocalCache(SessionId);
 
 								if (chatGroup != null)
 								{
 									SupportActionBar.Title = chatGroup.OriginalName;
 
-									if (chatGroup.Status == ChatGroupStatus.Disbanded)
+									if (chatGroup.Status == ChatGroupStatus.Removed)
 									{
 										SupportActionBar.Title += GetString(Resource.String.archived);
 									}
@@ -779,7 +779,7 @@ namespace Bellanex.Client.AndroidClient.Activities
 				return;
 			}
 
-			var messageType = CompositedMessageType.Text;
+			var messageType = CompositedMessageType.PlainText;
 			var editor = (VannikTech.Emojis.EmojiEditText)replyBar.ReplyEditor;
 			string content;
 
@@ -789,7 +789,7 @@ namespace Bellanex.Client.AndroidClient.Activities
 				doNotProcessEditing = true;
 				content = JsonConvert.SerializeObject(replyBar.ReplyEditor.EditableText.GetMessage(SessionId));
 				doNotProcessEditing = false;
-				messageType = CompositedMessageType.TextWithAt;
+				messageType = CompositedMessageType.PlainTextWithAt;
 			}
 			else
 			{
@@ -804,7 +804,7 @@ namespace Bellanex.Client.AndroidClient.Activities
 				try
 				{
 					Main.Client.SaveDraft(
-						SessionId, SessionType, string.Empty, CompositedMessageType.Text
+						SessionId, SessionType, string.Empty, CompositedMessageType.PlainText
 					);
 
 					var sentMessage = Main.Client.PreparePostMessage(content, SessionId, SessionType, messageType);
@@ -839,7 +839,7 @@ namespace Bellanex.Client.AndroidClient.Activities
 		{
 			// Mentions exist only in group chats. For other session types the '@' has already been
 			// deleted by the caller.
-			if (SessionType != UidType.Chatgroup)
+			if (SessionType != UidType.GroupChat)
 			{
 				return;
 			}
@@ -882,11 +882,11 @@ namespace Bellanex.Client.AndroidClient.Activities
 		{
 			MenuInflater.Inflate(Resource.Menu.chat_actions, menu);
 
-			if (SessionType == UidType.Chatgroup)
+			if (SessionType == UidType.GroupChat)
 			{
 				var groupInfo = Main.Client.GetChatGroupInfoFromLocalCache(SessionId);
 
-				if (groupInfo == null || groupInfo.Status != ChatGroupStatus.Good)
+				if (groupInfo == null || groupInfo.Status != ChatGroupStatus.OK)
 				{
 					menu.FindItem(Resource.Id.chat_session_profile).SetVisible(false);
 				}
@@ -920,7 +920,7 @@ namespace Bellanex.Client.AndroidClient.Activities
 							StartActivityForResult(new Intent(this, typeof(UserInfo)).PutExtra(ExtraSessionId, SessionId).PutExtra("CurrentSession", true), ClearHistoryCallback);
 							break;
 
-						case UidType.Chatgroup:
+						case UidType.GroupChat:
 							StartActivityForResult(new Intent(this, typeof(GroupInfo)).PutExtra(ExtraSessionId, SessionId), ClearHistoryCallback);
 							break;
 					}
@@ -1076,7 +1076,7 @@ namespace Bellanex.Client.AndroidClient.Activities
 											}),
 											SessionId,
 											SessionType,
-											CompositedMessageType.NewZhihui
+											CompositedMessageType.Zhihui
 										);
 
 										Main.Client.PostMessageAsync(sentMessage, SessionVoucher == -1L ? 0 : SessionVoucher, MessagingOption.Normal, null);
@@ -1188,7 +1188,7 @@ namespace Bellanex.Client.AndroidClient.Activities
 
 			if (chatGroup != null)
 			{
-				if (chatGroup.Status != ChatGroupStatus.Good ||
+				if (chatGroup.Status != ChatGroupStatus.OK ||
 				    chatGroup.IsMessagingRestricted && Main.Client.GetGroupMemberInfo(SessionId, Main.Client.Uid)?.IsAdmin != true)
 				{
 					return;
@@ -1250,7 +1250,7 @@ namespace Bellanex.Client.AndroidClient.Activities
 					};
 
 					var sentMessage = Main.Client.PreparePostMessage(
-						JsonConvert.SerializeObject(toSend), SessionId, SessionType, CompositedMessageType.File
+						JsonConvert.SerializeObject(toSend), SessionId, SessionType, CompositedMessageType.FileBundle
 					);
 
 					MessageAdded?.Invoke(this, sentMessage);
@@ -1313,7 +1313,7 @@ namespace Bellanex.Client.AndroidClient.Activities
 					}
 
 					var sentMessage = Main.Client.PreparePostMessage(
-						JsonConvert.SerializeObject(image), SessionId, SessionType, CompositedMessageType.Image
+						JsonConvert.SerializeObject(image), SessionId, SessionType, CompositedMessageType.Images
 					);
 
 					MessageAdded?.Invoke(this, sentMessage);
@@ -1369,7 +1369,7 @@ namespace Bellanex.Client.AndroidClient.Activities
 					),
 					SessionId,
 					SessionType,
-					CompositedMessageType.Media
+					CompositedMessageType.MediaBundle
 				);
 
 				MessageAdded?.Invoke(this, sentMessage);
@@ -1405,7 +1405,7 @@ namespace Bellanex.Client.AndroidClient.Activities
 				};
 
 				var sentMessage = Main.Client.PreparePostMessage(
-					JsonConvert.SerializeObject(voice), SessionId, SessionType, CompositedMessageType.Voice
+					JsonConvert.SerializeObject(voice), SessionId, SessionType, CompositedMessageType.Audio
 				);
 
 				MessageAdded?.Invoke(this, sentMessage);
@@ -1453,7 +1453,7 @@ namespace Bellanex.Client.AndroidClient.Activities
 					);
 				}
 
-				pendingMessageType = CompositedMessageType.Text;
+				pendingMessageType = CompositedMessageType.PlainText;
 				pendingMessage = null;
 			}
 		}
@@ -1464,7 +1464,7 @@ namespace Bellanex.Client.AndroidClient.Activities
 			{
 				// Once an image upload succeeds, the local file is deleted. Deletion errors are
 				// ignored.
-				case ViewModelEventType.ImageUploadSuccessful:
+				case ViewModelEventType.ImageUpload:
 					if (arg is ViewModelEventImageUpload e)
 					{
 						try

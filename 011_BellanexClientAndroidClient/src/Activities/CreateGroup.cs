@@ -457,9 +457,9 @@ namespace Bellanex.Client.AndroidClient.Activities
                                     Avatar = Main.Client.GetUserInfoFromLocalCache(userId)?.AvatarUri,
                                     Id = userId,
                                     Name = Main.Client.GetUserDisplayName(userId),
-                                    Type = UidType.Personal,
+                                    Type = UidType.User,
                                     Voucher = voucher,
-                                    VoucherType = APIRelationshipVia.WorkForWhichSchool,
+                                    VoucherType = APIRelationshipVia.School,
                                     IsAdmin = false
                                 };
 
@@ -501,7 +501,7 @@ namespace Bellanex.Client.AndroidClient.Activities
 
                                 var recipient = new Recipient
                                 {
-                                    VoucherType = APIRelationshipVia.PhoneBook,
+                                    VoucherType = APIRelationshipVia.Phone,
                                     Phone = n,
                                     IsAdmin = false
                                 };
@@ -526,7 +526,7 @@ namespace Bellanex.Client.AndroidClient.Activities
                     // Phone book recipients have no account id, so they are shown from their name
                     // and number; every other recipient is looked up in the local user cache by
                     // id.
-                    if (x.VoucherType == APIRelationshipVia.PhoneBook)
+                    if (x.VoucherType == APIRelationshipVia.Phone)
                         return new PhoneBookContact(x.Name, x.Phone);
 
                     return new UserItem(Main.Client.GetUserInfoFromLocalCache(x.Id));
@@ -612,17 +612,17 @@ namespace Bellanex.Client.AndroidClient.Activities
             // number, and any other source by the stored name.
             switch (recipient.VoucherType)
             {
-                case APIRelationshipVia.MyColleague:
+                case APIRelationshipVia.Contact:
                     message = GetString(Resource.String.RemoveFromAddingListMessageTemplate,
                         Main.Client.GetUserDisplayName(recipient.Id));
                     break;
 
-                case APIRelationshipVia.WorkForWhichSchool:
+                case APIRelationshipVia.School:
                     message = GetString(Resource.String.RemoveFromAddingListMessageTemplate,
                         Main.Client.GetUserDisplayName(recipient.Id));
                     break;
 
-                case APIRelationshipVia.PhoneBook:
+                case APIRelationshipVia.Phone:
                     message = GetString(Resource.String.RemoveFromAddingListAsContactMessageTemplate, recipient.Phone);
                     break;
 

@@ -77,7 +77,7 @@ namespace Bellanex.Client.AndroidClient.Activities
 				UIHelpers.ReportUnrecoverableError(this, "Group is null.");
 				return;
 			}
-			else if (group.Status == ChatGroupStatus.Disbanded)
+			else if (group.Status == ChatGroupStatus.Removed)
 			{
 				Toast.MakeText(this, Resource.String.infoGroupNoLongerExists, ToastLength.Long).Show();
 				// A disbanded group only gets a toast before the screen closes; nothing else is
@@ -217,7 +217,7 @@ namespace Bellanex.Client.AndroidClient.Activities
 
 		private void PopulateOptions()
 		{
-			var prefs = Main.Client.GetSessionPreferences(Interfaces.UidType.Group, group.GID);
+			var prefs = Main.Client.GetSessionPreferences(Interfaces.UidType.GroupChat, group.GID);
 			List<DavideSteduto.FlexibleAdapter.Items.IFlexible> extras = new List<DavideSteduto.FlexibleAdapter.Items.IFlexible>()
 			{
 				new ExtraItem(Resource.Drawable.ic_group_admin_view, Resource.Color.colorSecondaryText, GetString(Resource.String.titleGroupManage), ViewPreferencesCallback),
@@ -347,7 +347,7 @@ namespace Bellanex.Client.AndroidClient.Activities
 		{
 			try
 			{
-				Main.Client.MuteSession(group.GID, Interfaces.UidType.Group, isEnabled);
+				Main.Client.MuteSession(group.GID, Interfaces.UidType.GroupChat, isEnabled);
 				return true;
 			}
 			catch (ChatClientException ex)
@@ -394,8 +394,8 @@ namespace Bellanex.Client.AndroidClient.Activities
 					{
 						// Only local data is removed: the session and its home-page entry.
 						// Failures are ignored and the screen closes regardless.
-						Main.Client.DeleteLocalSession(group.GID, (byte)UidType.Group);
-						Main.Client.MyHomePage.DeleteHomePageItem(group.GID, (byte)UidType.Group);
+						Main.Client.DeleteLocalSession(group.GID, (byte)UidType.GroupChat);
+						Main.Client.MyHomePage.DeleteHomePageItem(group.GID, (byte)UidType.GroupChat);
 					}
 					catch
 					{
@@ -449,7 +449,7 @@ namespace Bellanex.Client.AndroidClient.Activities
 									.PutExtra("Link", response.Result.AppLink)
 									.PutExtra("Expiration", response.Result.ExpireTime)
 									.PutExtra("Id", group.GID)
-									.PutExtra("IdType", (int)UidType.Group));
+									.PutExtra("IdType", (int)UidType.GroupChat));
 							});
 						}
 						catch (ChatClientException ex)

@@ -151,7 +151,7 @@ namespace Bellanex.Client.AndroidClient.Activities
             // unknown school hides it too. Both tab menus must contain i_edit, because FindItem is
             // used without a null check.
             var school = Main.Client.GetSchool(schoolId);
-            if (school is null || !school.Roles.HasFlag(UserRoleInSchool.SystemAdministrator))
+            if (school is null || !school.Roles.HasFlag(UserRoleInSchool.Administrator))
                 menu.FindItem(Resource.Id.i_edit).SetVisible(false);
 
             return true;

@@ -108,7 +108,7 @@ namespace Bellanex.Client.AndroidClient.Activities
 
 		void ClientUpdatedEventHandler(ViewModelClient client, ViewModelEventType type, object? arg)
 		{
-			if (type == ViewModelEventType.UserInfoUpdated)
+			if (type == ViewModelEventType.SchoolListUpdate)
 			{
 				// A user info change only rebuilds the list from local client data; it does not go
 				// back to the server.
@@ -386,7 +386,7 @@ namespace Bellanex.Client.AndroidClient.Activities
 											StartActivity(new Intent(this, typeof(UserInfo)).PutExtra("ID", userInfo.Uid));
 										});
 										break;
-									case Interfaces.UidType.Group:
+									case Interfaces.UidType.GroupChat:
 										var group = Main.Client.BarcodeLinkToGroupInfo(link);
 										RunOnUiThread(() =>
 										{

@@ -137,7 +137,7 @@ namespace Bellanex.Client.AndroidClient.Activities
                     {
                         Name = x.Title,
                         Phone = x.Body.Replace(" ", string.Empty), // Trim extra white space chars, just in case
-                        VoucherType = APIRelationshipVia.OverPhone,
+                        VoucherType = APIRelationshipVia.Phone,
                         IsAdmin = false
                     }).ToList();
 

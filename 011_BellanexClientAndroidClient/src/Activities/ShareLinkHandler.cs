@@ -274,7 +274,7 @@ namespace Bellanex.Client.AndroidClient.Activities
                     Android.Content.Intent intent = new Android.Content.Intent(this,
                         typeof(ShareResults))
                         .PutExtra(ShareResults.ExtraMessage, s)
-                        .PutExtra(ShareResults.ExtraMessageType, (Int32)CompositedMessageType.WebsitePreviewMessageType)
+                        .PutExtra(ShareResults.ExtraMessageType, (Int32)CompositedMessageType.WebsitePreview)
                         .PutExtra(ShareResults.ExtraRecipients,
                             JsonConvert.SerializeObject(conversations.Recipients.Concat(contacts.Recipients).ToList()));
                     StartActivity(intent);

@@ -45,8 +45,8 @@ namespace Bellanex.Client.AndroidClient.Activities
             Int32 t = Intent.GetIntExtra(ExtraMessageType, 0);
             // The type must lie between TextMessageType and StickerMessageType. A missing extra
             // reads as 0 and is rejected whenever 0 falls outside that range.
-            if (t < (Byte)CompositedMessageType.TextMessageType ||
-                t > (Byte)CompositedMessageType.StickerMessageType)
+            if (t < (Byte)CompositedMessageType.PlainText ||
+                t > (Byte)CompositedMessageType.MultiPartTextMessage)
             {
                 ShowError();
                 return;

@@ -167,7 +167,7 @@ namespace Bellanex.Client.AndroidClient.Activities
             }
             StartActivity(new Intent(this, typeof(Chat))
                 .PutExtra(ExtraUserId, user.Uid)
-                .PutExtra("Type", (int)MessageType.Normal)
+                .PutExtra("Type", (int)UidType.User)
                 .PutExtra(ExtraVoucher, voucher)
             );
         }
@@ -266,8 +266,8 @@ namespace Bellanex.Client.AndroidClient.Activities
                     // result and Finish then happen regardless.
                     try
                     {
-                        Main.Client.DeleteLocalSession(user.Uid, (byte)MessageType.Normal);
-                        Main.Client.MyHomePage.DeleteHomePageItem(user.Uid, (byte)MessageType.Normal);
+                        Main.Client.DeleteLocalSession(user.Uid, (byte)UidType.User);
+                        Main.Client.MyHomePage.DeleteHomePageItem(user.Uid, (byte)UidType.User);
                     }
                     catch { }
                     RunOnUiThread(() =>

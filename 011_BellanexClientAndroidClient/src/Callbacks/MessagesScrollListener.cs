@@ -46,7 +46,7 @@ namespace Bellanex.Client.AndroidClient.Callbacks
 				for (var i = startIndex; i <= lastIndex; i++)
 				{
 					if (!(adapter.GetItem(i) is AbstractMessageItem item)) continue;
-					if (item.Status != MessageStatus.Received) continue;
+					if (item.Status != MessageStatus.Unread) continue;
 					try
 					{
 						Main.Client.MessageRead(item.ServerId);

@@ -52,7 +52,7 @@ namespace Bellanex.Client.AndroidClient.FlexibleAdapterItems
             // While confirmation is required and the user has not confirmed, the body shows a
             // request prompt instead of the content.
             holder.MessageBody.Text = Announcement.RequiresConfirmation
-                && Main.Client.GetSelfResponse(Announcement.ZhihuiID) != ResponseType.Confirmed
+                && Main.Client.GetSelfResponse(Announcement.ZhihuiID) != ResponseType.Acknowledged
                     ? holder.MessageBody.Context.GetString(Resource.String.request_confirmation)
                     : Announcement.Content;
 

@@ -49,12 +49,12 @@ namespace Bellanex.Client.AndroidClient.FlexibleAdapterItems
             Type = Bellanex.Interfaces.UidType.User;
             Mobile = mobile;
             Voucher = 0;
-            VoucherType = APIRelationshipVia.ContactsByMobile;
+            VoucherType = APIRelationshipVia.Phone;
             IsAdmin = admin;
             Name = name != null ? $"{name} ({mobile})" : mobile;
         }
 
-        public Recipient(UserInfo user, bool admin, long voucher = 0, APIRelationshipVia voucherType = APIRelationshipVia.Unknown) : this()
+        public Recipient(UserInfo user, bool admin, long voucher = 0, APIRelationshipVia voucherType = default) : this()
         {
             Id = user.Uid;
             Name = user.Name;
@@ -65,7 +65,7 @@ namespace Bellanex.Client.AndroidClient.FlexibleAdapterItems
             Mobile = string.Empty;
         }
 
-        public Recipient(long sessionId, Bellanex.Interfaces.UidType sessionType, string name , bool admin, long voucher = 0, APIRelationshipVia voucherType = APIRelationshipVia.Unknown) : this()
+        public Recipient(long sessionId, Bellanex.Interfaces.UidType sessionType, string name , bool admin, long voucher = 0, APIRelationshipVia voucherType = default) : this()
         {
             Id = sessionId;
             Name = name;
@@ -134,12 +134,12 @@ namespace Bellanex.Client.AndroidClient.FlexibleAdapterItems
         {
             // Contacts added by number have no uid; the display name, which holds the number, is
             // sent as the relationship string.
-            if (recipient.VoucherType == APIRelationshipVia.ContactsByMobile)
+            if (recipient.VoucherType == APIRelationshipVia.Phone)
             {
                 return new APICreateGroupChatItem
                 {
                     IsAdmin            = recipient.IsAdmin,
-                    Relationship       = APIRelationshipVia.ContactsByMobile,
+                    Relationship       = APIRelationshipVia.Phone,
                     RelationshipViaStr = recipient.Name,
                 };
             }

@@ -44,7 +44,7 @@ namespace Bellanex.Client.AndroidClient.FlexibleAdapterItems {
 
             Name = teacher.DisplayName;
             Avatar = teacher.AvatarUri;
-            IsAdmin = teacher.UserRoleInSchool.HasFlag(UserRoleInSchool.Admin);
+            IsAdmin = teacher.UserRoleInSchool.HasFlag(UserRoleInSchool.Administrator);
 
             // Pinyin is upper case with spaces between syllables, so searches ignore case and the
             // bubble shows a capital letter. Empty names leave it null.

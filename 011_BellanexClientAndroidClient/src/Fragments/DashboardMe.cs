@@ -266,12 +266,12 @@ public class DashboardMe : Android.Support.V4.App.Fragment, FlexibleAdapter.IOnI
                 {
                     loading.Dismiss();
                     // Transponder receives the link, its expiry, and the caller's own id typed as
-                    // UidType.Dog.
+                    // UidType.User.
                     this.StartActivity(new Intent(this.Activity, typeof(Transponder))
                         .PutExtra("Link", response.Result.AppLink)
                         .PutExtra("Expiration", response.Result.ExpireTime)
                         .PutExtra("Id", Main.Client.Uid)
-                        .PutExtra("IdType", (int) UidType.Dog));
+                        .PutExtra("IdType", (int) UidType.User));
                 });
             }
             catch (ChatClientException ex)
@@ -315,7 +315,7 @@ public class DashboardMe : Android.Support.V4.App.Fragment, FlexibleAdapter.IOnI
         }
 
         // 恢复当前快捷图标
-        UIHelpers.SetProfileInfo(Main.Client.Uid, UidType.Dog, R.ProfilePicture, R.ProfileNickname);
+        UIHelpers.SetProfileInfo(Main.Client.Uid, UidType.User, R.ProfilePicture, R.ProfileNickname);
 
         // A null self, or a null Name, falls back to the placeholder string.
         R.ProfileMobile.Text = this.self?.Name ?? GetString(Resource.String.general_message_profile_no_info);
@@ -437,10 +437,10 @@ public class DashboardMe : Android.Support.V4.App.Fragment, FlexibleAdapter.IOnI
 
             case ContactSupportCallback:
                 // The support chat opens as a conversation with the fixed id 1000, typed as
-                // UidType.Dog.
+                // UidType.User.
                 this.StartActivity(new Intent(this.Activity, typeof(Activities.Chat))
                     .PutExtra("ID", 1000L)
-                    .PutExtra("Type", (int)UidType.Dog));
+                    .PutExtra("Type", (int)UidType.User));
                 break;
 
             case ShowAboutCallback:
@@ -612,13 +612,13 @@ public class DashboardMe : Android.Support.V4.App.Fragment, FlexibleAdapter.IOnI
         // 处理事件
         switch (type)
         {
-            case ViewModelEventType.UserDataUpdated:
+            case ViewModelEventType.MyProfileUpdated:
                 this.Activity.RunOnUiThread(this.Reload);
                 break;
 
             // 有消息添加或被删除，则刷新
-            case ViewModelEventType.ChatMessageAdded:
-            case ViewModelEventType.ChatMessageRemoved:
+            case ViewModelEventType.SessionUpdate:
+            case ViewModelEventType.MessageDeleted:
                 // A message event reloads only while no profile is loaded. This retries a failed
                 // cache lookup without reloading on every message.
                 if (this.self == null)

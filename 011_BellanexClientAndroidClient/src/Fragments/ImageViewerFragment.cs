@@ -274,7 +274,7 @@ namespace Bellanex.Client.AndroidClient.Fragments
                                         });
                                     }
                                         break;
-                                    case UidType.Group:
+                                    case UidType.GroupChat:
                                     {
                                         var group = Main.Client.BarcodeLinkToGroupInfo(link);
                                         Activity?.RunOnUiThread(() =>

@@ -280,7 +280,7 @@ namespace Bellanex.Client.AndroidClient.Fragments
 
                         break;
                     }
-                case ViewModelEventType.FileUploadProgress:
+                case ViewModelEventType.UploadProgress:
                     {
                         // Upload progress is handled directly on the calling thread, not through
                         // refreshAction. Only the sent media, file and voice items expose
@@ -308,7 +308,7 @@ namespace Bellanex.Client.AndroidClient.Fragments
 
                         break;
                     }
-                case ViewModelEventType.NewMessagesLoaded:
+                case ViewModelEventType.SessionUpdate:
                     {
                         if (!(arg is List<SQLiteChatMessage> newMessages)) break;
 
@@ -364,7 +364,7 @@ namespace Bellanex.Client.AndroidClient.Fragments
                             // Sending item. It is logged together with the client ids of all items
                             // still marked Sending, then processing continues as for any other
                             // message.
-                            if (message.SenderID == Main.Client.Uid && message.SenderType == (int)UidType.Peer 
+                            if (message.SenderID == Main.Client.Uid && message.SenderType == (int)UidType.User 
                                 && message.Status == 0)
                             {
                                 if (DateTime.UtcNow - DateTime.FromFileTimeUtc(message.TimeStamp) <= TimeSpan.FromMinutes(10))
@@ -422,7 +422,7 @@ namespace Bellanex.Client.AndroidClient.Fragments
                         }
                         break;
                     }
-                case ViewModelEventType.ImageUploadProgress:
+                case ViewModelEventType.ImageUpload:
                     {
                         if (!(arg is ViewModelEventImageUpload args)) break;
 
@@ -448,7 +448,7 @@ namespace Bellanex.Client.AndroidClient.Fragments
 
                         break;
                     }
-                case ViewModelEventType.VideoUploadProgress:
+                case ViewModelEventType.VideoThumbnailUpload:
                     {
                         if (!(arg is ViewModelEventImageUpload args)) break;
 
@@ -528,7 +528,7 @@ namespace Bellanex.Client.AndroidClient.Fragments
                             if (announcementObject is null) break;
                             var intent = new Intent(Context, typeof(Activities.Chat))
                                 .PutExtra("ID", announcementObject.ChatId)
-                                .PutExtra("Type", (int)UidType.Chat)
+                                .PutExtra("Type", (int)UidType.GroupChat)
                                 .PutExtra("Announcement", JsonConvert.SerializeObject(announcementObject));
                             StartActivity(intent);
 
@@ -597,7 +597,7 @@ namespace Bellanex.Client.AndroidClient.Fragments
 
                         if (view == h.MessageBubble)
                         {
-                            if (bundle.Type == MessageType.Image)
+                            if (bundle.Type == MediaType.Image)
                             {
                                 var all = adapter.CurrentItems.OfType<IMediaMessage>().Reverse().ToList();
                                 var index = all.IndexOf(bundle);
@@ -610,7 +610,7 @@ namespace Bellanex.Client.AndroidClient.Fragments
                                     .PutExtra("InitialIndex", index);
                                 StartActivityForResult(intent, MediaViewerCallback);
                             }
-                            else if (bundle.Type == MessageType.Video)
+                            else if (bundle.Type == MediaType.Video)
                             {
                                 // Video playback is refused below Jelly Bean with an explanatory
                                 // dialog.
@@ -753,7 +753,7 @@ namespace Bellanex.Client.AndroidClient.Fragments
                 {
                     // Subtracting one tick (100 ns) makes the fetch strictly before the oldest
                     // known message, so that message is not requested again.
-                    if (conversationType == UidType.Chat)
+                    if (conversationType == UidType.GroupChat)
                         await Main.Client.RefreshGroupChatHistory(conversationId, DateTime.FromFileTimeUtc(lastMessageTimestamp - 1)).ConfigureAwait(false);
                     else await Main.Client.RefreshPeerChatHistory(conversationId, conversationType, DateTime.FromFileTimeUtc(lastMessageTimestamp - 1)).ConfigureAwait(false);
                 }
@@ -811,28 +811,28 @@ namespace Bellanex.Client.AndroidClient.Fragments
             // values go to the default branch.
             switch ((CompositedMessageType)message.CompositedContent)
             {
-                case CompositedMessageType.Plain:
+                case CompositedMessageType.PlainText:
                     {
                         item = isFromSelf
                             ? (AbstractMessageItem)new PlainMessageSent(message)
                             : new PlainMessageReceived(message, showSender);
                         break;
                     }
-                case CompositedMessageType.Announcement:
+                case CompositedMessageType.Zhihui:
                     {
                         item = isFromSelf
                             ? (AbstractMessageItem)new AnnouncementSent(message)
                             : new AnnouncementReceived(message, showSender);
                         break;
                     }
-                case CompositedMessageType.Image:
+                case CompositedMessageType.Images:
                     {
                         item = isFromSelf
                             ? (AbstractMessageItem)new MediaMessageSent(message)
                             : new MediaMessageReceived(message, showSender);
                         break;
                     }
-                case CompositedMessageType.AtMessage:
+                case CompositedMessageType.PlainTextWithAt:
                     {
                         ICharSequence content;
                         try
@@ -869,14 +869,14 @@ namespace Bellanex.Client.AndroidClient.Fragments
                             : new MediaBundleReceived(message, showSender);
                         break;
                     }
-                case CompositedMessageType.FileSent:
+                case CompositedMessageType.FileBundle:
                     {
                         item = isFromSelf
                             ? (AbstractMessageItem)new FileBundleSent(message)
                             : new FileBundleReceived(message, showSender);
                         break;
                     }
-                case CompositedMessageType.Voicemail:
+                case CompositedMessageType.Audio:
                     {
                         item = isFromSelf
                             ? (AbstractMessageItem)new VoicemailSent(message)
@@ -890,7 +890,7 @@ namespace Bellanex.Client.AndroidClient.Fragments
                             : new WebsitePreviewReceived(message, showSender);
                         break;
                     }
-                case CompositedMessageType.TintedMessage:
+                case CompositedMessageType.MultiPartTextMessage:
                     {
                         var parts = MessageParser.MultiPartTextMessage.Parse(message.Content);
                         var plain = MessageFormatter.MultiPartTextMessage.Create(Main.MessageResolver).GetDisplayString(parts, Main.Client.Uid);
@@ -917,7 +917,7 @@ namespace Bellanex.Client.AndroidClient.Fragments
                 default:
                     {
                         // As a fallback
-                        message.CompositedContent = (byte)CompositedMessageType.Plain;
+                        message.CompositedContent = (byte)CompositedMessageType.PlainText;
                         var span = new SpannableString(GetString(Resource.String.LabelErrorTitle));
                         span.SetSpan(new ForegroundColorSpan(Color.Red), 0, span.Length(), SpanTypes.ExclusiveExclusive);
 
@@ -1026,7 +1026,7 @@ namespace Bellanex.Client.AndroidClient.Fragments
                                 case Resource.Id.ActionForward:
                                     {
                                         if (!(Activity is Activities.Chat chatActivity)) break;
-                                        chatActivity.ForwardMessage(plain.Body.ToString(), CompositedMessageType.Plain);
+                                        chatActivity.ForwardMessage(plain.Body.ToString(), CompositedMessageType.PlainText);
                                         break;
                                     }
                                 case Resource.Id.ActionCopy:
@@ -1101,7 +1101,7 @@ namespace Bellanex.Client.AndroidClient.Fragments
                                                 Activity?.RunOnUiThread(() =>
                                                 {
                                                     var chatActivity = Activity as Activities.Chat;
-                                                    chatActivity?.ForwardMessage(pendingMessage, CompositedMessageType.Image);
+                                                    chatActivity?.ForwardMessage(pendingMessage, CompositedMessageType.Images);
                                                 });
                                             }
                                             catch (ChatClientException exception)
@@ -1318,7 +1318,7 @@ namespace Bellanex.Client.AndroidClient.Fragments
                                                 Activity?.RunOnUiThread(() =>
                                                 {
                                                     var chatActivity = Activity as Activities.Chat;
-                                                    chatActivity?.ForwardMessage(pendingMessage, CompositedMessageType.FileSent);
+                                                    chatActivity?.ForwardMessage(pendingMessage, CompositedMessageType.FileBundle);
                                                 });
                                             }
                                             catch (ChatClientException exception)
@@ -1394,7 +1394,7 @@ namespace Bellanex.Client.AndroidClient.Fragments
                                                 Activity?.RunOnUiThread(() =>
                                                 {
                                                     var chatActivity = Activity as Activities.Chat;
-                                                    chatActivity?.ForwardMessage(pendingMessage, CompositedMessageType.Voicemail);
+                                                    chatActivity?.ForwardMessage(pendingMessage, CompositedMessageType.Audio);
                                                 });
                                             }
                                             catch (ChatClientException exception)
@@ -1484,7 +1484,7 @@ namespace Bellanex.Client.AndroidClient.Fragments
         
         void OnProfileIconLongClicked(object sender, MessageLongClickEventArgs e)
         {
-            if (conversationType != UidType.Chat) return;
+            if (conversationType != UidType.GroupChat) return;
 
             if (!(e.Message is AbstractMessageItem message)) return;
             if (message.SenderId == Main.Client.Uid || message.SenderId <= 99999) return;
@@ -1515,7 +1515,7 @@ namespace Bellanex.Client.AndroidClient.Fragments
                 {
                     try
                     {
-                        if (conversationType == UidType.Chat)
+                        if (conversationType == UidType.GroupChat)
                             await Main.Client.RefreshGroupChatHistory(conversationId, DateTime.FromFileTimeUtc(lastMessageTimestamp - 1)).ConfigureAwait(false);
                         else await Main.Client.RefreshPeerChatHistory(conversationId, conversationType, DateTime.FromFileTimeUtc(lastMessageTimestamp - 1)).ConfigureAwait(false);
                     }

@@ -191,7 +191,7 @@ namespace Bellanex.Client.AndroidClient.Fragments
                         // Users who are neither teacher nor manager cannot join, so they only get
                         // a notice; staff are asked whether to join.
                         if (!(school.Roles.HasFlag(UserRoleInSchool.Teacher) ||
-                             school.Roles.HasFlag(UserRoleInSchool.Manager)))
+                             school.Roles.HasFlag(UserRoleInSchool.Administrator)))
                         {
                             Activity.RunOnUiThread(() =>
                                 {

@@ -152,7 +152,7 @@ namespace Bellanex.Client.AndroidClient.Fragments
                 // If the current user is not in the returned list, the role falls back to the
                 // school's cached roles to decide whether admin actions are shown.
                 this.isAdmin = (users.FirstOrDefault(x => x.Uid == Main.Client.Uid)?.UserRoleInSchool ?? this.school.Roles)
-                               .HasFlag(UserRoleInSchool.Admin);
+                               .HasFlag(UserRoleInSchool.Administrator);
 
                 // The adapter must be updated on the UI thread because Refresh runs on a pool
                 // thread.

@@ -35,7 +35,7 @@ namespace Bellanex.Client.AndroidClient.Fragments
         public IEnumerable<Models.Recipient> Recipients =>
             from UserItem x in adapter.CurrentItems
             where x.IsSelected
-            select new Models.Recipient { Avatar = x.Avatar, Id = x.Id, Name = x.Name, Type = UidType.Friend, VoucherType = APIRelationshipVia.Contacts, IsAdmin = false };
+            select new Models.Recipient { Avatar = x.Avatar, Id = x.Id, Name = x.Name, Type = UidType.User, VoucherType = APIRelationshipVia.Contact, IsAdmin = false };
 
         public override void OnCreate(Android.OS.Bundle savedInstanceState)
         {

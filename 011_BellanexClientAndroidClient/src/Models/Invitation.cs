@@ -1,6 +1,7 @@
 using AccessPoint.API.Models;
 using AccessPoint.API.V1.Models;
 using System;
+using VoucherType = AccessPoint.API.Models.APIRelationshipVia;
 
 namespace Bellanex.Client.AndroidClient.Models
 {
@@ -15,7 +16,7 @@ namespace Bellanex.Client.AndroidClient.Models
 			Name = name ?? string.Empty;
 			UserId = 0;
 			Voucher = 0;
-			VoucherType = VoucherType.MobileNumber;
+			VoucherType = VoucherType.Phone;
 			MobileNumber = mobileNumber;
 		}
 
@@ -24,7 +25,7 @@ namespace Bellanex.Client.AndroidClient.Models
 			Name = string.Empty;
 			UserId = userId;
 			Voucher = 0;
-			VoucherType = VoucherType.Friendship;
+			VoucherType = VoucherType.Contact;
 			MobileNumber = string.Empty;
 		}
 
@@ -52,7 +53,7 @@ namespace Bellanex.Client.AndroidClient.Models
 			if (other == null) return false;
 			// Mobile-number invitations compare by number. All others compare by user ID only,
 			// ignoring the voucher.
-			if (VoucherType == VoucherType.MobileNumber)
+			if (VoucherType == VoucherType.Phone)
 				return MobileNumber == other.MobileNumber;
 			return UserId == other.UserId;
 		}
@@ -94,9 +95,9 @@ namespace Bellanex.Client.AndroidClient.Models
 		{
 			switch (recipient.VoucherType)
 			{
-				case APIRelationshipVia.MobileNumber:
+				case APIRelationshipVia.Phone:
 					return new Invitation(recipient.Name);
-				case APIRelationshipVia.Friendship:
+				case APIRelationshipVia.Contact:
 					return new Invitation(recipient.Id);
 				default:
 					return new Invitation(recipient.Id, recipient.VoucherType, recipient.Voucher);

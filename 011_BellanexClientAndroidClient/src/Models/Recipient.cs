@@ -27,7 +27,7 @@ namespace Bellanex.Client.AndroidClient.Models
 			Name = Main.Client.GetUserDisplayName(user.Uid, -1, false);
 			IsAdmin = false;
 			Voucher = 0;
-			VoucherType = APIRelationshipVia.Friendship;
+			VoucherType = APIRelationshipVia.Contact;
 		}
 
 		/// <summary>
@@ -76,7 +76,7 @@ namespace Bellanex.Client.AndroidClient.Models
 			// Two mobile-number recipients compare by phone. Every other pair compares by ID only.
 			if (!(obj is Recipient other)) return false;
 			if (VoucherType == other.VoucherType &&
-			    VoucherType == APIRelationshipVia.MobileNumber) return Phone == other.Phone;
+			    VoucherType == APIRelationshipVia.Phone) return Phone == other.Phone;
 			return Id == other.Id;
 		}
 
@@ -84,18 +84,18 @@ namespace Bellanex.Client.AndroidClient.Models
 		{
 			// Mobile-number recipients hash by Phone, which must be set. Others hash by ID and
 			// type.
-			return VoucherType == APIRelationshipVia.MobileNumber ? Phone.GetHashCode() : HashCode.Combine(Id, Type);
+			return VoucherType == APIRelationshipVia.Phone ? Phone.GetHashCode() : HashCode.Combine(Id, Type);
 		}
 
 		public static APICreateGroupChatItem ToCreateGroupRequest(Recipient recipient)
 		{
 			// The phone is sent with "+86" and spaces removed. For example, "+86 138 0000 0000"
 			// becomes "13800000000".
-			if (recipient.VoucherType == APIRelationshipVia.MobileNumber)
+			if (recipient.VoucherType == APIRelationshipVia.Phone)
 				return new APICreateGroupChatItem
 				{
 					IsAdmin = recipient.IsAdmin,
-					Relationship = APIRelationshipVia.MobileNumber,
+					Relationship = APIRelationshipVia.Phone,
 					RelationshipViaStr = recipient.Phone.Replace("+86", string.Empty).Replace(" ", string.Empty)
 				};
 
@@ -113,10 +113,10 @@ namespace Bellanex.Client.AndroidClient.Models
 		public static APIAddUserToChatGroup ToAddMemberRequest(Recipient recipient)
 		{
 			// JoinType is 1 for admin and 0 otherwise. Mobile-number members carry no user ID.
-			if (recipient.VoucherType == APIRelationshipVia.MobileNumber)
+			if (recipient.VoucherType == APIRelationshipVia.Phone)
 				return new APIAddUserToChatGroup
 				{
-					Relationship = APIRelationshipVia.MobileNumber,
+					Relationship = APIRelationshipVia.Phone,
 					RelationshipViaStr = recipient.Phone.Replace("+86", string.Empty).Replace(" ", string.Empty),
 					JoinType = (byte)(recipient.IsAdmin ? 1 : 0)
 				};

@@ -1,4 +1,5 @@
 using System;
+using VoucherType = AccessPoint.API.Models.APIRelationshipVia;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
@@ -25,12 +26,12 @@ namespace Bellanex.Client.AndroidClient.Utilities
                 {
                     switch (invitee.VoucherType)
                     {
-                        case VoucherType.MobileNumber:
+                        case VoucherType.Phone:
                             await client.AccessPointClient.School
                                 .AddTeacherByMobileAsync(schoolId, invitee.MobileNumber, invitee.Name)
                                 .ConfigureAwait(false);
                             break;
-                        case VoucherType.Friendship:
+                        case VoucherType.Contact:
                             await client.AccessPointClient.School
                                 .AddTeacherFromContactsAsync(schoolId, invitee.UserId)
                                 .ConfigureAwait(false);

@@ -173,7 +173,7 @@ namespace Bellanex.Client.AndroidClient.Utilities
                 }
                     break;
 
-                case UidType.Group:
+                case UidType.GroupChat:
                 {
                     var info = Main.Client.GetChatGroupInfoFromLocalCache(id);
 
@@ -215,7 +215,7 @@ namespace Bellanex.Client.AndroidClient.Utilities
                 }
                     break;
 
-                case UidType.University:
+                case UidType.School:
                 {
                     var info = Main.Client.GetSchool(id);
 
@@ -267,7 +267,7 @@ namespace Bellanex.Client.AndroidClient.Utilities
                 }
                     break;
 
-                case UidType.Announcement:
+                case UidType.Zhihui:
                 {
                     if (imageView == null)
                     {

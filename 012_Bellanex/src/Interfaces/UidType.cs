@@ -17,6 +17,8 @@ namespace Bellanex.Interfaces
         Teacher,
         Parent,
         Student,
+        // An automated account (the app shows it with the plain placeholder).
+        Bot,
         None = 255
     }
 }
