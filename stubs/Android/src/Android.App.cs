@@ -63,13 +63,23 @@ namespace Android.App
             return new Java.IO.File(path);
         }
 
+        static readonly NotificationManager notifications = new NotificationManager();
+        static readonly ClipboardManager clipboard = new ClipboardManager();
+        static readonly DownloadManager downloads = new DownloadManager();
+
         internal static Java.Lang.Object GetSystemService(Context context, string name)
         {
             switch (name)
             {
                 case Context.LayoutInflaterService: return new LayoutInflater(context);
-                case Context.NotificationService: return new NotificationManager();
+                case Context.NotificationService: return notifications;
                 case Context.InputMethodService: return new Android.Views.InputMethods.InputMethodManager();
+                case Context.ClipboardService: return clipboard;
+                case Context.VibratorService: return new Android.OS.Vibrator();
+                case Context.PowerService: return new Android.OS.PowerManager();
+                case Context.SensorService: return new Android.Hardware.SensorManager();
+                case Context.SearchService: return new SearchManager();
+                case Context.DownloadService: return downloads;
                 default: return null;
             }
         }
@@ -142,6 +152,8 @@ namespace Android.App
         public Activity Parent => null;
         public virtual IWindowManager WindowManager => null;
         public View CurrentFocus => null;
+        public ComponentName ComponentName => new ComponentName(this, GetType());
+        public void SetFinishOnTouchOutside(bool finish) { }
 
         protected virtual void OnCreate(Bundle savedInstanceState) => Application?.Dispatch(c => c.OnActivityCreated(this, savedInstanceState));
         protected virtual void OnStart() => Application?.Dispatch(c => c.OnActivityStarted(this));
@@ -165,6 +177,7 @@ namespace Android.App
         public virtual void OnUserInteraction() { }
         public virtual bool OnKeyDown([GeneratedEnum] Keycode keyCode, KeyEvent e) => false;
         public virtual bool DispatchTouchEvent(MotionEvent ev) => false;
+        public virtual bool DispatchKeyEvent(KeyEvent e) => false;
 
         /// <summary>The host's entry points: run the protected lifecycle methods.</summary>
         public void PerformCreate(Bundle savedInstanceState) => OnCreate(savedInstanceState);
@@ -246,8 +259,7 @@ namespace Android.App
         public bool AlwaysRetainTaskState { get; set; }
         public bool HardwareAccelerated { get; set; }
         public string TaskAffinity { get; set; }
-        public string ParentActivity { get; set; }
-        public Type ParentActivityType { get; set; }
+        public Type ParentActivity { get; set; }
         public Android.Content.PM.LaunchMode LaunchMode { get; set; }
         public Android.Content.PM.ScreenOrientation ScreenOrientation { get; set; }
         public Android.Content.PM.ConfigChanges ConfigurationChanges { get; set; }
@@ -266,6 +278,9 @@ namespace Android.App
         public bool Debuggable { get; set; }
         public bool LargeHeap { get; set; }
         public bool UsesCleartextTraffic { get; set; }
+        public string Description { get; set; }
+        public bool ResizeableActivity { get; set; }
+        public bool SupportsRtl { get; set; }
         public string NetworkSecurityConfig { get; set; }
     }
 
@@ -301,6 +316,8 @@ namespace Android.App
         public string[] DataHosts { get; set; }
         public string DataPath { get; set; }
         public string DataPathPrefix { get; set; }
+        public string[] DataPathPrefixes { get; set; }
+        public string[] DataPaths { get; set; }
         public string DataPathPattern { get; set; }
         public string DataMimeType { get; set; }
         public string[] DataMimeTypes { get; set; }
@@ -314,6 +331,12 @@ namespace Android.App
     /// <summary>No notifications are shown on this machine.</summary>
     public class NotificationManager : Java.Lang.Object
     {
+        readonly Dictionary<string, NotificationChannel> channels = new Dictionary<string, NotificationChannel>();
+        public IList<NotificationChannel> NotificationChannels => channels.Values.ToList();
+        public void CreateNotificationChannel(NotificationChannel channel) => channels[channel.Id] = channel;
+        public void DeleteNotificationChannel(string channelId) => channels.Remove(channelId);
+        public NotificationChannel GetNotificationChannel(string channelId) => channels.TryGetValue(channelId, out var c) ? c : null;
+        public bool AreNotificationsEnabled() => true;
         public void Notify(int id, Notification notification) { }
         public void Notify(string tag, int id, Notification notification) { }
         public void Cancel(int id) { }

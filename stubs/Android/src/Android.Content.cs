@@ -33,6 +33,8 @@ namespace Android.Content
         public const string LayoutInflaterService = "layout_inflater";
         public const string TelephonyService = "phone";
         public const string ActivityService = "activity";
+        public const string SearchService = "search";
+        public const string DownloadService = "download";
 
         public Context() { }
         public Context(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer) { }
@@ -68,6 +70,7 @@ namespace Android.Content
         public virtual Java.Lang.Object GetSystemService(string name) => AndroidHost.GetSystemService(this, name);
 
         public virtual Android.Content.PM.Permission CheckSelfPermission(string permission) => Android.Content.PM.Permission.Granted;
+        public virtual Android.Content.PM.ApplicationInfo ApplicationInfo => new Android.Content.PM.ApplicationInfo { DataDir = AndroidHost.Directory("data").AbsolutePath, PackageName = PackageName };
     }
 
     public class ContextWrapper : Context
@@ -77,6 +80,24 @@ namespace Android.Content
         public ContextWrapper(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer) { }
         public Context BaseContext { get; private set; }
         protected virtual void AttachBaseContext(Context @base) { BaseContext = @base; }
+    }
+
+    /// <summary>A clipboard kept in memory for the process.</summary>
+    public class ClipboardManager : Java.Lang.Object
+    {
+        public ClipData PrimaryClip { get; set; }
+        public bool HasPrimaryClip => PrimaryClip != null;
+        public string Text { get => PrimaryClip?.Text; set => PrimaryClip = ClipData.NewPlainText("", value); }
+    }
+
+    public class ClipData : Java.Lang.Object
+    {
+        ClipData(string label, string text) { Label = label; Text = text; }
+        public string Label { get; }
+        public string Text { get; }
+        public int ItemCount => 1;
+        public static ClipData NewPlainText(string label, string text) => new ClipData(label, text);
+        public static ClipData NewPlainText(Java.Lang.ICharSequence label, Java.Lang.ICharSequence text) => new ClipData(label?.ToString(), text?.ToString());
     }
 
     public class ComponentName : Java.Lang.Object
@@ -152,6 +173,10 @@ namespace Android.Content
         public string Package { get; set; }
         public ICollection<string> Categories => categories;
         public Bundle Extras => extras;
+        public string DataString => Data?.ToString();
+
+        /// <summary>The activity that handles this intent: its component when it names one; no other app is installed here.</summary>
+        public ComponentName ResolveActivity(Android.Content.PM.PackageManager pm) => Component;
 
         Bundle Store => extras ?? (extras = new Bundle());
 
@@ -217,6 +242,17 @@ namespace Android.Content
         public int Priority { get; set; }
     }
 
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = false, Inherited = false)]
+    public sealed class BroadcastReceiverAttribute : Attribute
+    {
+        public string Name { get; set; }
+        public bool Enabled { get; set; }
+        public bool Exported { get; set; }
+        public string Permission { get; set; }
+        public string Process { get; set; }
+        public string Label { get; set; }
+    }
+
     public abstract class BroadcastReceiver : Java.Lang.Object
     {
         protected BroadcastReceiver() { }
@@ -244,6 +280,10 @@ namespace Android.Content
         }
 
         public string GetType(Android.Net.Uri uri) => null;
+        public Bundle Call(Android.Net.Uri uri, string method, string arg, Bundle extras) => null;
+
+        /// <summary>No content provider has data here: every query gives an empty cursor.</summary>
+        public Android.Database.ICursor Query(Android.Net.Uri uri, string[] projection, string selection, string[] selectionArgs, string sortOrder) => new Android.Database.EmptyCursor();
     }
 
     public interface ISharedPreferencesOnSharedPreferenceChangeListener : IJavaObject
@@ -373,6 +413,12 @@ namespace Android.Content.PM
     [Flags]
     public enum PackageInfoFlags { Activities = 1, MetaData = 128, Signatures = 64 }
 
+    public class ApplicationInfo : Java.Lang.Object
+    {
+        public string DataDir { get; set; }
+        public string PackageName { get; set; }
+    }
+
     public class PackageInfo : Java.Lang.Object
     {
         public string PackageName { get; set; }
@@ -389,5 +435,6 @@ namespace Android.Content.PM
             new PackageInfo { PackageName = packageName, VersionName = Android.App.AndroidHost.VersionName, VersionCode = Android.App.AndroidHost.VersionCode, LongVersionCode = Android.App.AndroidHost.VersionCode };
 
         public virtual bool HasSystemFeature(string name) => false;
+        public virtual Android.Graphics.Drawables.Drawable GetApplicationIcon(string packageName) => new Android.Graphics.Drawables.Drawable();
     }
 }

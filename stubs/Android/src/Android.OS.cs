@@ -114,6 +114,9 @@ namespace Android.OS
 
     public enum BuildVersionCodes
     {
+        JellyBean = 16,
+        JellyBeanMr1 = 17,
+        JellyBeanMr2 = 18,
         Kitkat = 19,
         Lollipop = 21,
         LollipopMr1 = 22,
@@ -130,8 +133,8 @@ namespace Android.OS
     {
         public static string Manufacturer => "unknown";
         public static string Brand => "unknown";
-        public static string Model => Environment.MachineName;
-        public static string Device => Environment.MachineName;
+        public static string Model => System.Environment.MachineName;
+        public static string Device => System.Environment.MachineName;
         public static string Product => "unknown";
         public static string Serial => "unknown";
 

@@ -12,6 +12,7 @@ using Android.Views;
 
 namespace Android.Support.V4.App
 {
+    using View = global::Android.Views.View;
     public class Fragment : Java.Lang.Object
     {
         public Fragment() { }
@@ -103,6 +104,7 @@ namespace Android.Support.V4.App
         public Dialog Dialog { get; private set; }
         public bool Cancelable { get; set; } = true;
         public bool ShowsDialog { get; set; } = true;
+        public int Theme { get; private set; }
 
         public virtual Dialog OnCreateDialog(Bundle savedInstanceState) => new Dialog(Activity);
 
@@ -115,11 +117,18 @@ namespace Android.Support.V4.App
             if (ShowsDialog) { Dialog = OnCreateDialog(savedInstanceState); if (View != null) Dialog?.SetContentView(View); }
         }
 
+        /// <summary>The dialog shows when the fragment starts, as the host does.</summary>
+        public override void OnStart()
+        {
+            base.OnStart();
+            Dialog?.Show();
+        }
+
         public virtual void Dismiss() { Dialog?.Dismiss(); FragmentManager?.BeginTransaction().Remove(this).Commit(); }
         public virtual void DismissAllowingStateLoss() => Dismiss();
         public virtual void OnDismiss(IDialogInterface dialog) { }
         public virtual void OnCancel(IDialogInterface dialog) { }
-        public void SetStyle(int style, int theme) { }
+        public void SetStyle(int style, int theme) { Theme = theme; }
     }
 
     public class FragmentActivity : Android.App.Activity
@@ -147,6 +156,16 @@ namespace Android.Support.V4.App
         internal ViewGroup Container(int id) => (parent?.View ?? Activity?.Window.DecorView)?.FindViewById(id) as ViewGroup;
 
         public IList<Fragment> Fragments => fragments.ToList();
+
+        /// <summary>Adds a fragment with its view placed in the given container (a pager page).</summary>
+        internal void AddTo(Fragment fragment, ViewGroup container)
+        {
+            fragment.Id = container.Id;
+            fragment.ParentFragment = parent;
+            fragments.Add(fragment);
+            fragment.Attach(Activity, container);
+            Activity?.OnAttachFragment(fragment);
+        }
         public FragmentTransaction BeginTransaction() => new FragmentTransaction(this, parent);
         public Fragment FindFragmentByTag(string tag) => fragments.FirstOrDefault(f => f.Tag == tag);
         public Fragment FindFragmentById(int id) => fragments.LastOrDefault(f => f.Id == id);
@@ -218,6 +237,8 @@ namespace Android.Support.V4.App
         public FragmentTransaction Attach(Fragment fragment) { steps.Add(() => fragment.IsDetached = false); return this; }
         public FragmentTransaction Detach(Fragment fragment) { steps.Add(() => fragment.IsDetached = true); return this; }
         public FragmentTransaction AddToBackStack(string name) => this;
+        public const int TransitFragmentOpen = 4097;
+        public const int TransitFragmentClose = 8194;
         public FragmentTransaction SetTransition(int transit) => this;
         public FragmentTransaction SetCustomAnimations(int enter, int exit) => this;
         public FragmentTransaction SetCustomAnimations(int enter, int exit, int popEnter, int popExit) => this;
@@ -229,6 +250,34 @@ namespace Android.Support.V4.App
     }
 
     /// <summary>Permission checks and requests: everything is granted on this machine.</summary>
+    public class TaskStackBuilder : Java.Lang.Object
+    {
+        readonly List<Intent> intents = new List<Intent>();
+        TaskStackBuilder() { }
+        public static TaskStackBuilder Create(Context context) => new TaskStackBuilder();
+        public TaskStackBuilder AddNextIntent(Intent nextIntent) { intents.Add(nextIntent); return this; }
+        public TaskStackBuilder AddNextIntentWithParentStack(Intent nextIntent) => AddNextIntent(nextIntent);
+        public Intent[] GetIntents() => intents.ToArray();
+    }
+
+    public static class ShareCompat
+    {
+        public class IntentBuilder : Java.Lang.Object
+        {
+            readonly Intent intent = new Intent(Intent.ActionSend);
+            IntentBuilder() { }
+            public static IntentBuilder From(Android.App.Activity launchingActivity) => new IntentBuilder();
+            public IntentBuilder SetType(string mimeType) { intent.SetType(mimeType); return this; }
+            public IntentBuilder SetText(string text) { intent.PutExtra(Intent.ExtraText, text); return this; }
+            public IntentBuilder SetText(Java.Lang.ICharSequence text) => SetText(text?.ToString());
+            public IntentBuilder SetSubject(string subject) { intent.PutExtra(Intent.ExtraSubject, subject); return this; }
+            public IntentBuilder SetStream(Android.Net.Uri streamUri) { intent.PutExtra(Intent.ExtraStream, streamUri); return this; }
+            public IntentBuilder SetChooserTitle(string title) => this;
+            public Intent Intent => intent;
+            public void StartChooser() => AndroidHost.RecordActivity(AndroidHost.Application, Intent.CreateChooser(intent, ""), -1);
+        }
+    }
+
     public static class ActivityCompat
     {
         public static void RequestPermissions(Android.App.Activity activity, string[] permissions, int requestCode) => activity.RequestPermissions(permissions, requestCode);
@@ -239,6 +288,7 @@ namespace Android.Support.V4.App
 
 namespace Android.Support.V4.Content
 {
+    using View = global::Android.Views.View;
     public static class ContextCompat
     {
         public static Android.Content.PM.Permission CheckSelfPermission(Context context, string permission) => Android.Content.PM.Permission.Granted;
@@ -246,6 +296,8 @@ namespace Android.Support.V4.Content
         public static Android.Graphics.Drawables.Drawable GetDrawable(Context context, int id) => context.Resources.GetDrawable(id);
         public static Android.Content.Res.ColorStateList GetColorStateList(Context context, int id) => new Android.Content.Res.ColorStateList(new[] { new int[0] }, new[] { GetColor(context, id) });
         public static void StartForegroundService(Context context, Intent intent) => context.StartService(intent);
+        public static Java.IO.File GetDataDir(Context context) => Android.App.AndroidHost.Directory("data");
+        public static Java.IO.File[] GetExternalFilesDirs(Context context, string type) => new[] { context.GetExternalFilesDir(type) };
     }
 }
 
@@ -256,6 +308,11 @@ namespace Android.Content
         void Cancel();
         void Dismiss();
     }
+
+    public interface IDialogInterfaceOnShowListener : IJavaObject { void OnShow(IDialogInterface dialog); }
+    public interface IDialogInterfaceOnDismissListener : IJavaObject { void OnDismiss(IDialogInterface dialog); }
+    public interface IDialogInterfaceOnCancelListener : IJavaObject { void OnCancel(IDialogInterface dialog); }
+    public interface IDialogInterfaceOnClickListener : IJavaObject { void OnClick(IDialogInterface dialog, int which); }
 }
 
 namespace Android.App
@@ -277,6 +334,20 @@ namespace Android.App
         public event EventHandler CancelEvent;
         public event EventHandler ShowEvent;
 
+        IDialogInterfaceOnShowListener showListener;
+        IDialogInterfaceOnDismissListener dismissListener;
+        IDialogInterfaceOnCancelListener cancelListener;
+        bool created;
+
+        protected virtual void OnCreate(Bundle savedInstanceState) { }
+        protected virtual void OnStart() { }
+        protected virtual void OnStop() { }
+        public virtual void OnBackPressed() => Cancel();
+
+        public void SetOnShowListener(IDialogInterfaceOnShowListener listener) => showListener = listener;
+        public void SetOnDismissListener(IDialogInterfaceOnDismissListener listener) => dismissListener = listener;
+        public void SetOnCancelListener(IDialogInterfaceOnCancelListener listener) => cancelListener = listener;
+
         public virtual void SetContentView(View view) { ContentView = view; Window.SetContentView(view); }
         public virtual void SetContentView(int layoutResID) => SetContentView(new LayoutInflater(Context).Inflate(layoutResID, null));
         public View FindViewById(int id) => ContentView?.FindViewById(id);
@@ -284,10 +355,45 @@ namespace Android.App
         public void SetCancelable(bool flag) { }
         public void SetCanceledOnTouchOutside(bool cancel) { }
         public virtual void SetTitle(string title) { }
-        public virtual void Show() { IsShowing = true; ShowEvent?.Invoke(this, EventArgs.Empty); }
-        public virtual void Dismiss() { if (!IsShowing) return; IsShowing = false; DismissEvent?.Invoke(this, EventArgs.Empty); }
-        public virtual void Cancel() { CancelEvent?.Invoke(this, EventArgs.Empty); Dismiss(); }
+        /// <summary>Runs OnCreate the first time, then OnStart, and tells the show listeners.</summary>
+        public virtual void Show()
+        {
+            if (IsShowing) return;
+            if (!created) { created = true; OnCreate(null); }
+            IsShowing = true;
+            OnStart();
+            showListener?.OnShow(this);
+            ShowEvent?.Invoke(this, EventArgs.Empty);
+        }
+
+        public virtual void Dismiss()
+        {
+            if (!IsShowing) return;
+            IsShowing = false;
+            OnStop();
+            dismissListener?.OnDismiss(this);
+            DismissEvent?.Invoke(this, EventArgs.Empty);
+        }
+
+        public virtual void Cancel() { cancelListener?.OnCancel(this); CancelEvent?.Invoke(this, EventArgs.Empty); Dismiss(); }
         public void Hide() { IsShowing = false; }
+    }
+
+    public class AlertDialog : Dialog
+    {
+        public AlertDialog(Context context) : base(context) { }
+        public string Message { get; private set; }
+        public void SetMessage(string message) => Message = message;
+        public void SetMessage(Java.Lang.ICharSequence message) => Message = message?.ToString();
+    }
+
+    /// <summary>A progress dialog with no screen: keeps its message and progress.</summary>
+    public class ProgressDialog : AlertDialog
+    {
+        public ProgressDialog(Context context) : base(context) { }
+        public bool Indeterminate { get; set; }
+        public int Progress { get; set; }
+        public int Max { get; set; } = 100;
     }
 }
 

@@ -8,6 +8,7 @@ using Android.Views;
 
 namespace Android.Support.V7.App
 {
+    using View = global::Android.Views.View;
     public class AppCompatActivity : Android.Support.V4.App.FragmentActivity
     {
         ActionBar actionBar;
@@ -54,6 +55,8 @@ namespace Android.Support.V7.App
         public string Title => title;
         public string Message => message;
 
+        public interface IOnClickListener : IDialogInterfaceOnClickListener { }
+
         public void PerformButton(DialogButtonType which)
         {
             handlers[-(int)which - 1]?.Invoke(this, new DialogClickEventArgs((int)which));
@@ -84,6 +87,15 @@ namespace Android.Support.V7.App
             public Builder SetNegativeButton(int textId, EventHandler<DialogClickEventArgs> handler) => Button(DialogButtonType.Negative, handler);
             public Builder SetNeutralButton(string text, EventHandler<DialogClickEventArgs> handler) => Button(DialogButtonType.Neutral, handler);
             public Builder SetNeutralButton(int textId, EventHandler<DialogClickEventArgs> handler) => Button(DialogButtonType.Neutral, handler);
+            public Builder SetPositiveButton(Java.Lang.ICharSequence text, EventHandler<DialogClickEventArgs> handler) => Button(DialogButtonType.Positive, handler);
+            public Builder SetNegativeButton(Java.Lang.ICharSequence text, EventHandler<DialogClickEventArgs> handler) => Button(DialogButtonType.Negative, handler);
+            public Builder SetNeutralButton(Java.Lang.ICharSequence text, EventHandler<DialogClickEventArgs> handler) => Button(DialogButtonType.Neutral, handler);
+            Builder Button(DialogButtonType which, IDialogInterfaceOnClickListener listener) => Button(which, listener == null ? (EventHandler<DialogClickEventArgs>)null : (s, e) => listener.OnClick(dialog, e.Which));
+            public Builder SetPositiveButton(int textId, IDialogInterfaceOnClickListener listener) => Button(DialogButtonType.Positive, listener);
+            public Builder SetNegativeButton(int textId, IDialogInterfaceOnClickListener listener) => Button(DialogButtonType.Negative, listener);
+            public Builder SetNeutralButton(int textId, IDialogInterfaceOnClickListener listener) => Button(DialogButtonType.Neutral, listener);
+            public Builder SetMessage(Java.Lang.ICharSequence message) { dialog.message = message?.ToString(); return this; }
+            public Builder SetTitle(Java.Lang.ICharSequence title) { dialog.title = title?.ToString(); return this; }
             public AlertDialog Create() => dialog;
             public AlertDialog Show() { dialog.Show(); return dialog; }
         }
@@ -98,5 +110,20 @@ namespace Android.Content
     {
         public DialogClickEventArgs(int which) { Which = which; }
         public int Which { get; }
+    }
+}
+
+namespace Android.Support.V7.App
+{
+    using View = global::Android.Views.View;
+    public class AppCompatDialog : Android.App.Dialog
+    {
+        public AppCompatDialog(Context context) : base(context) { }
+        public AppCompatDialog(Context context, int theme) : base(context) { }
+    }
+
+    public class AppCompatDialogFragment : Android.Support.V4.App.DialogFragment
+    {
+        public override Android.App.Dialog OnCreateDialog(Bundle savedInstanceState) => new AppCompatDialog(Context);
     }
 }

@@ -13,6 +13,7 @@ using Android.Widget;
 
 namespace Android.Support.V7.Widget
 {
+    using View = global::Android.Views.View;
     public class RecyclerView : ViewGroup
     {
         Adapter adapter;
@@ -111,9 +112,9 @@ namespace Android.Support.V7.Widget
             public virtual int GetItemViewType(int position) => 0;
             public virtual long GetItemId(int position) => -1;
             public bool HasStableIds { get; set; }
-            public virtual void OnViewRecycled(Java.Lang.Object holder) { }
-            public virtual void OnViewAttachedToWindow(Java.Lang.Object holder) { }
-            public virtual void OnViewDetachedFromWindow(Java.Lang.Object holder) { }
+            public virtual void OnViewRecycled(ViewHolder holder) { }
+            public virtual void OnViewAttachedToWindow(ViewHolder holder) { }
+            public virtual void OnViewDetachedFromWindow(ViewHolder holder) { }
             public virtual void OnAttachedToRecyclerView(RecyclerView recyclerView) { }
             public virtual void OnDetachedFromRecyclerView(RecyclerView recyclerView) { }
             public void RegisterAdapterDataObserver(AdapterDataObserver observer) => observers.Add(observer);
@@ -381,5 +382,180 @@ namespace Android.Graphics
         public int Width() => Right - Left;
         public int Height() => Bottom - Top;
         public void Set(int left, int top, int right, int bottom) { Left = left; Top = top; Right = right; Bottom = bottom; }
+    }
+}
+
+namespace Android.Support.V7.Widget
+{
+    using View = global::Android.Views.View;
+    public class SearchView : LinearLayoutCompat
+    {
+        IOnQueryTextListener listener;
+
+        public SearchView(Context context) : base(context) { }
+        public SearchView(Context context, IAttributeSet attrs) : base(context, attrs) { }
+
+        public int InputType { get; set; }
+        public int ImeOptions { get; set; }
+        public string QueryHint { get; set; }
+        public string Query { get; private set; } = "";
+        public bool Iconified { get; set; } = true;
+        public void SetSearchableInfo(Android.App.SearchableInfo searchable) { }
+        public void SetOnQueryTextListener(IOnQueryTextListener l) => listener = l;
+        public event EventHandler<QueryTextChangeEventArgs> QueryTextChange;
+        public event EventHandler<QueryTextSubmitEventArgs> QueryTextSubmit;
+
+        /// <summary>Sets the query as typing would: the listener hears the change, and the submit when asked.</summary>
+        public void SetQuery(string query, bool submit)
+        {
+            Query = query ?? "";
+            listener?.OnQueryTextChange(Query);
+            QueryTextChange?.Invoke(this, new QueryTextChangeEventArgs(false, Query));
+            if (!submit) return;
+            listener?.OnQueryTextSubmit(Query);
+            QueryTextSubmit?.Invoke(this, new QueryTextSubmitEventArgs(false, Query));
+        }
+
+        public interface IOnQueryTextListener : IJavaObject
+        {
+            bool OnQueryTextChange(string newText);
+            bool OnQueryTextSubmit(string query);
+        }
+
+        public class QueryTextChangeEventArgs : EventArgs
+        {
+            public QueryTextChangeEventArgs(bool handled, string newText) { Handled = handled; NewText = newText; }
+            public bool Handled { get; set; }
+            public string NewText { get; }
+        }
+
+        public class QueryTextSubmitEventArgs : EventArgs
+        {
+            public QueryTextSubmitEventArgs(bool handled, string query) { Handled = handled; Query = query; }
+            public bool Handled { get; set; }
+            public string Query { get; }
+        }
+    }
+
+    public class LinearLayoutCompat : ViewGroup
+    {
+        public LinearLayoutCompat(Context context) : base(context) { }
+        public LinearLayoutCompat(Context context, IAttributeSet attrs) : base(context, attrs) { }
+    }
+
+    public class AppCompatSpinner : Spinner
+    {
+        public AppCompatSpinner(Context context) : base(context) { }
+        public AppCompatSpinner(Context context, IAttributeSet attrs) : base(context, attrs) { }
+    }
+
+    public class AppCompatSeekBar : SeekBar
+    {
+        public AppCompatSeekBar(Context context) : base(context) { }
+        public AppCompatSeekBar(Context context, IAttributeSet attrs) : base(context, attrs) { }
+    }
+
+    public class Space : View
+    {
+        public Space(Context context) : base(context) { }
+        public Space(Context context, IAttributeSet attrs) : base(context, attrs) { }
+    }
+
+    /// <summary>A popup menu with no screen: its menu is kept; PerformItemClick fires MenuItemClick.</summary>
+    public class PopupMenu : Java.Lang.Object
+    {
+        readonly Menu menu;
+
+        public PopupMenu(Context context, View anchor) { Context = context; Anchor = anchor; menu = new Android.Support.V7.View.Menu.MenuBuilder(context); }
+        public PopupMenu(Context context, View anchor, int gravity) : this(context, anchor) { }
+
+        public Context Context { get; }
+        public View Anchor { get; }
+        public IMenu Menu => menu;
+        public MenuInflater MenuInflater => new MenuInflater(Context);
+        public bool IsShowing { get; private set; }
+        public event EventHandler<MenuItemClickEventArgs> MenuItemClick;
+        public event EventHandler<DismissEventArgs> DismissEvent;
+
+        public void Inflate(int menuRes) => MenuInflater.Inflate(menuRes, menu);
+        public void Show() => IsShowing = true;
+        public void Dismiss() { IsShowing = false; DismissEvent?.Invoke(this, new DismissEventArgs(this)); }
+        public void SetForceShowIcon(bool forceShowIcon) { }
+
+        public bool PerformItemClick(int itemId)
+        {
+            var item = menu.FindItem(itemId);
+            if (item == null) return false;
+            var args = new MenuItemClickEventArgs(true, item);
+            MenuItemClick?.Invoke(this, args);
+            return args.Handled;
+        }
+
+        public class MenuItemClickEventArgs : EventArgs
+        {
+            public MenuItemClickEventArgs(bool handled, IMenuItem item) { Handled = handled; Item = item; }
+            public bool Handled { get; set; }
+            public IMenuItem Item { get; }
+        }
+
+        public class DismissEventArgs : EventArgs
+        {
+            public DismissEventArgs(PopupMenu menu) { Menu = menu; }
+            public PopupMenu Menu { get; }
+        }
+    }
+
+    public class ShareActionProvider : ActionProvider
+    {
+        public ShareActionProvider(Context context) : base(context) { }
+        public Android.Content.Intent ShareIntent { get; private set; }
+        public void SetShareIntent(Android.Content.Intent shareIntent) => ShareIntent = shareIntent;
+    }
+}
+
+namespace Android.Support.V7.Widget.Helper
+{
+    using View = global::Android.Views.View;
+    public class ItemTouchHelper : RecyclerView.ItemDecoration
+    {
+        public const int Up = 1, Down = 2, Left = 4, Right = 8, Start = 16, End = 32;
+        public ItemTouchHelper(Callback callback) { }
+        public void AttachToRecyclerView(RecyclerView recyclerView) { }
+
+        public abstract class Callback : Java.Lang.Object
+        {
+            public static int MakeMovementFlags(int dragFlags, int swipeFlags) => dragFlags | swipeFlags << 8;
+            public abstract int GetMovementFlags(RecyclerView recyclerView, RecyclerView.ViewHolder viewHolder);
+            public abstract bool OnMove(RecyclerView recyclerView, RecyclerView.ViewHolder viewHolder, RecyclerView.ViewHolder target);
+            public abstract void OnSwiped(RecyclerView.ViewHolder viewHolder, int direction);
+        }
+
+        public abstract class SimpleCallback : Callback
+        {
+            protected SimpleCallback(int dragDirs, int swipeDirs) { DragDirs = dragDirs; SwipeDirs = swipeDirs; }
+            public int DragDirs { get; }
+            public int SwipeDirs { get; }
+            public override int GetMovementFlags(RecyclerView recyclerView, RecyclerView.ViewHolder viewHolder) => MakeMovementFlags(DragDirs, SwipeDirs);
+        }
+    }
+}
+
+namespace Android.Support.V7.View.Menu
+{
+    using View = global::Android.Views.View;
+    public class MenuBuilder : Android.Views.Menu
+    {
+        public MenuBuilder(Context context) : base(context) { }
+    }
+
+    /// <summary>Shows a menu builder's items at an anchor: nothing is drawn here.</summary>
+    public class MenuPopupHelper : Java.Lang.Object
+    {
+        public MenuPopupHelper(Context context, MenuBuilder menu, Android.Views.View anchorView) { }
+        public MenuPopupHelper(Context context, MenuBuilder menu, Android.Views.View anchorView, bool overflowOnly, int popupStyleAttr, int popupStyleRes) { }
+        public int Gravity { get; set; }
+        public void SetForceShowIcon(bool forceShowIcon) { }
+        public void Show() { }
+        public void Dismiss() { }
     }
 }

@@ -14,7 +14,12 @@ namespace Android.Text
         void OnTextChanged(Java.Lang.ICharSequence s, int start, int before, int count);
     }
 
-    public interface ISpanned : Java.Lang.ICharSequence { }
+    public interface ISpanned : Java.Lang.ICharSequence
+    {
+        Java.Lang.Object[] GetSpans(int start, int end, Java.Lang.Class type);
+        int GetSpanStart(Java.Lang.Object tag);
+        int GetSpanEnd(Java.Lang.Object tag);
+    }
     public interface ISpannable : ISpanned
     {
         void SetSpan(Java.Lang.Object what, int start, int end, SpanTypes flags);
@@ -23,7 +28,10 @@ namespace Android.Text
     public interface IEditable : ISpannable
     {
         IEditable Append(string text);
+        IEditable Append(char text);
+        IEditable Append(Java.Lang.ICharSequence text);
         IEditable Insert(int where, string text);
+        IEditable Insert(int where, Java.Lang.ICharSequence text);
         IEditable Replace(int st, int en, string text);
         IEditable Delete(int st, int en);
         void Clear();
@@ -36,7 +44,7 @@ namespace Android.Text
 
     public class SpannableString : Java.Lang.Object, ISpannable
     {
-        protected readonly List<Tuple<Java.Lang.Object, int, int>> spans = new List<Tuple<Java.Lang.Object, int, int>>();
+        internal readonly List<Tuple<Java.Lang.Object, int, int>> spans = new List<Tuple<Java.Lang.Object, int, int>>();
         protected string value;
 
         public SpannableString(string source) { value = source ?? ""; }
@@ -44,10 +52,11 @@ namespace Android.Text
 
         public void SetSpan(Java.Lang.Object what, int start, int end, SpanTypes flags) => spans.Add(Tuple.Create(what, start, end));
         public void RemoveSpan(Java.Lang.Object what) => spans.RemoveAll(s => s.Item1 == what);
-        public T[] GetSpans<T>(int start, int end) where T : Java.Lang.Object
+        public Java.Lang.Object[] GetSpans(int start, int end, Java.Lang.Class type)
         {
-            var found = new List<T>();
-            foreach (var s in spans) if (s.Item1 is T t && s.Item2 < end && s.Item3 > start) found.Add(t);
+            var found = new List<Java.Lang.Object>();
+            foreach (var s in spans)
+                if ((type == null || type.Type.IsInstanceOfType(s.Item1)) && s.Item2 <= end && s.Item3 >= start) found.Add(s.Item1);
             return found.ToArray();
         }
         public int GetSpanStart(Java.Lang.Object what) => spans.Find(s => s.Item1 == what)?.Item2 ?? -1;
@@ -68,8 +77,24 @@ namespace Android.Text
         public SpannableStringBuilder(Java.Lang.ICharSequence text) : base(text) { }
 
         public IEditable Append(string text) { value += text; return this; }
-        public SpannableStringBuilder Append(Java.Lang.ICharSequence text) { value += text?.ToString(); return this; }
-        public IEditable Insert(int where, string text) { value = value.Insert(where, text ?? ""); return this; }
+        public IEditable Append(char text) { value += text; return this; }
+        public IEditable Append(Java.Lang.ICharSequence text) => Insert(value.Length, text);
+        public IEditable Insert(int where, string text) => Insert(where, new Java.Lang.String(text ?? ""));
+
+        /// <summary>Inserts the text and its spans; spans after the insertion point move along.</summary>
+        public IEditable Insert(int where, Java.Lang.ICharSequence text)
+        {
+            var inserted = text?.ToString() ?? "";
+            for (var i = 0; i < spans.Count; i++)
+            {
+                var s = spans[i];
+                spans[i] = Tuple.Create(s.Item1, s.Item2 >= where ? s.Item2 + inserted.Length : s.Item2, s.Item3 >= where ? s.Item3 + inserted.Length : s.Item3);
+            }
+            if (text is SpannableString other)
+                foreach (var s in other.spans) spans.Add(Tuple.Create(s.Item1, s.Item2 + where, s.Item3 + where));
+            value = value.Insert(where, inserted);
+            return this;
+        }
         public IEditable Replace(int st, int en, string text) { value = value.Substring(0, st) + text + value.Substring(en); return this; }
         public IEditable Delete(int st, int en) { value = value.Remove(st, en - st); return this; }
         public void Clear() { value = ""; spans.Clear(); }
@@ -95,7 +120,7 @@ namespace Android.Text
     {
         Null = 0, ClassText = 1, ClassNumber = 2, ClassPhone = 3, ClassDatetime = 4,
         TextFlagMultiLine = 131072, TextFlagNoSuggestions = 524288, TextFlagCapSentences = 16384,
-        TextVariationPassword = 128, TextVariationVisiblePassword = 144, TextVariationEmailAddress = 32, TextVariationUri = 16,
+        TextVariationPassword = 128, TextVariationFilter = 176, TextVariationVisiblePassword = 144, TextVariationEmailAddress = 32, TextVariationUri = 16,
         NumberVariationPassword = 16,
     }
 
@@ -105,6 +130,15 @@ namespace Android.Text
         public static bool IsEmpty(Java.Lang.ICharSequence str) => str == null || str.Length() == 0;
 
         public enum TruncateAt { Start, Middle, End, Marquee }
+
+        /// <summary>Shortens the text with an ellipsis to fit the width, measured as the paint measures.</summary>
+        public static string Ellipsize(string text, TextPaint p, float avail, TruncateAt where)
+        {
+            if (text == null || p.MeasureText(text) <= avail) return text;
+            var keep = text;
+            while (keep.Length > 0 && p.MeasureText(keep + "\u2026") > avail) keep = keep.Substring(0, keep.Length - 1);
+            return keep + "\u2026";
+        }
     }
 }
 

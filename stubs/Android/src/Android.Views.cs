@@ -131,6 +131,9 @@ namespace Android.Views
         }
 
         public virtual bool OnTouchEvent(MotionEvent e) => false;
+        public virtual bool DispatchKeyEvent(KeyEvent e) => false;
+        public IBinder WindowToken => Parent == null ? null : windowToken;
+        readonly IBinder windowToken = new Android.OS.Binder();
 
         public bool RequestFocus()
         {
@@ -490,6 +493,7 @@ namespace Android.Views
     {
         public WindowManagerLayoutParams() : base(MatchParent, MatchParent) { }
         public float ScreenBrightness { get; set; } = -1f;
+        public int CopyFrom(WindowManagerLayoutParams o) { ScreenBrightness = o.ScreenBrightness; Width = o.Width; Height = o.Height; return 0; }
     }
 
     [Flags]
@@ -506,11 +510,16 @@ namespace Android.Views
     {
         int ItemId { get; }
         int GroupId { get; }
-        string TitleFormatted { get; }
+        int Order { get; }
+        Java.Lang.ICharSequence TitleFormatted { get; }
         bool IsChecked { get; }
+        bool IsCheckable { get; }
         bool IsVisible { get; }
         bool IsEnabled { get; }
+        bool IsActionViewExpanded { get; }
         View ActionView { get; }
+        Drawable Icon { get; }
+        ActionProvider ActionProvider { get; }
         IMenuItem SetTitle(string title);
         IMenuItem SetTitle(int title);
         IMenuItem SetIcon(int iconRes);
@@ -521,8 +530,20 @@ namespace Android.Views
         IMenuItem SetCheckable(bool checkable);
         IMenuItem SetShowAsAction(ShowAsAction actionEnum);
         IMenuItem SetActionView(View view);
+        IMenuItem SetOnActionExpandListener(IMenuItemOnActionExpandListener listener);
         bool ExpandActionView();
         bool CollapseActionView();
+    }
+
+    public interface IMenuItemOnActionExpandListener : IJavaObject
+    {
+        bool OnMenuItemActionCollapse(IMenuItem item);
+        bool OnMenuItemActionExpand(IMenuItem item);
+    }
+
+    public class ActionProvider : Java.Lang.Object
+    {
+        public ActionProvider(Context context) { }
     }
 
     public interface IMenu : IJavaObject
@@ -531,21 +552,117 @@ namespace Android.Views
         IMenuItem GetItem(int index);
         IMenuItem FindItem(int id);
         IMenuItem Add(string title);
+        IMenuItem Add(int titleRes);
         IMenuItem Add(int groupId, int itemId, int order, string title);
         IMenuItem Add(int groupId, int itemId, int order, int titleRes);
         void RemoveItem(int id);
         void Clear();
+        void SetGroupVisible(int group, bool visible);
         bool HasVisibleItems { get; }
+    }
+
+    /// <summary>A menu that keeps its items (id, title, visibility, checked state ...).</summary>
+    public class Menu : Java.Lang.Object, IMenu
+    {
+        readonly Context context;
+        readonly List<MenuItem> items = new List<MenuItem>();
+
+        public Menu(Context context) { this.context = context; }
+
+        public int Size() => items.Count;
+        public IMenuItem GetItem(int index) => items[index];
+        public IMenuItem FindItem(int id) => items.FirstOrDefault(i => i.ItemId == id);
+        public IMenuItem Add(string title) => Add(0, 0, 0, title);
+        public IMenuItem Add(int titleRes) => Add(0, 0, 0, titleRes);
+        public IMenuItem Add(int groupId, int itemId, int order, int titleRes) => Add(groupId, itemId, order, context?.GetString(titleRes));
+        public IMenuItem Add(int groupId, int itemId, int order, string title)
+        {
+            var item = new MenuItem(context, groupId, itemId, order);
+            item.SetTitle(title);
+            items.Add(item);
+            return item;
+        }
+        public void RemoveItem(int id) => items.RemoveAll(i => i.ItemId == id);
+        public void Clear() => items.Clear();
+        public void SetGroupVisible(int group, bool visible) { foreach (var i in items.Where(i => i.GroupId == group)) i.SetVisible(visible); }
+        public bool HasVisibleItems => items.Any(i => i.IsVisible);
+    }
+
+    public class MenuItem : Java.Lang.Object, IMenuItem
+    {
+        readonly Context context;
+        IMenuItemOnActionExpandListener expandListener;
+
+        public MenuItem(Context context, int groupId, int itemId, int order) { this.context = context; GroupId = groupId; ItemId = itemId; Order = order; }
+
+        public int ItemId { get; }
+        public int GroupId { get; }
+        public int Order { get; }
+        public Java.Lang.ICharSequence TitleFormatted { get; private set; }
+        public bool IsChecked { get; private set; }
+        public bool IsCheckable { get; private set; }
+        public bool IsVisible { get; private set; } = true;
+        public bool IsEnabled { get; private set; } = true;
+        public bool IsActionViewExpanded { get; private set; }
+        public View ActionView { get; private set; }
+        public Drawable Icon { get; private set; }
+        public ActionProvider ActionProvider { get; set; }
+
+        public IMenuItem SetTitle(string title) { TitleFormatted = title == null ? null : new Java.Lang.String(title); return this; }
+        public IMenuItem SetTitle(int title) => SetTitle(context?.GetString(title));
+        public IMenuItem SetIcon(int iconRes) { Icon = new Drawable(); return this; }
+        public IMenuItem SetIcon(Drawable icon) { Icon = icon; return this; }
+        public IMenuItem SetVisible(bool visible) { IsVisible = visible; return this; }
+        public IMenuItem SetEnabled(bool enabled) { IsEnabled = enabled; return this; }
+        public IMenuItem SetChecked(bool @checked) { IsChecked = @checked; return this; }
+        public IMenuItem SetCheckable(bool checkable) { IsCheckable = checkable; return this; }
+        public IMenuItem SetShowAsAction(ShowAsAction actionEnum) => this;
+        public IMenuItem SetActionView(View view) { ActionView = view; return this; }
+        public IMenuItem SetOnActionExpandListener(IMenuItemOnActionExpandListener listener) { expandListener = listener; return this; }
+        public bool ExpandActionView() { IsActionViewExpanded = true; return expandListener?.OnMenuItemActionExpand(this) ?? true; }
+        public bool CollapseActionView() { IsActionViewExpanded = false; return expandListener?.OnMenuItemActionCollapse(this) ?? true; }
     }
 
     [Flags]
     public enum ShowAsAction { Never = 0, IfRoom = 1, Always = 2, WithText = 4, CollapseActionView = 8 }
 
-    /// <summary>A menu that keeps its items; menu XML is not read, so inflating a menu adds nothing.</summary>
+    /// <summary>Reads the app's menu XML files (Resources/menu/name.xml): each item's id, title, visibility and checked state.</summary>
     public class MenuInflater : Java.Lang.Object
     {
-        public MenuInflater(Context context) { }
-        public void Inflate(int menuRes, IMenu menu) { }
+        const string AndroidNs = "http://schemas.android.com/apk/res/android";
+        readonly Context context;
+
+        public MenuInflater(Context context) { this.context = context; }
+
+        public void Inflate(int menuRes, IMenu menu)
+        {
+            var name = ResourceLookup.NameOf("Menu", menuRes);
+            var dir = ResourceLookup.ResourceDirectory;
+            if (name == null || dir == null) throw new Resources.NotFoundException($"Menu resource 0x{menuRes:x8}");
+            var path = Path.Combine(dir, "menu", name + ".xml");
+            if (!File.Exists(path)) throw new Resources.NotFoundException($"Menu resource 0x{menuRes:x8}");
+            AddItems(XDocument.Load(path).Root, menu, 0);
+        }
+
+        void AddItems(XElement parent, IMenu menu, int groupId)
+        {
+            var order = 0;
+            foreach (var element in parent.Elements())
+            {
+                if (element.Name.LocalName == "group")
+                {
+                    AddItems(element, menu, ResourceLookup.IdOfReference((string)element.Attribute(XName.Get("id", AndroidNs))));
+                    continue;
+                }
+                if (element.Name.LocalName != "item") continue;
+                var id = ResourceLookup.IdOfReference((string)element.Attribute(XName.Get("id", AndroidNs)));
+                var item = menu.Add(groupId, id, order++, ResourceLookup.Resolve((string)element.Attribute(XName.Get("title", AndroidNs))));
+                if ((string)element.Attribute(XName.Get("visible", AndroidNs)) == "false") item.SetVisible(false);
+                if ((string)element.Attribute(XName.Get("enabled", AndroidNs)) == "false") item.SetEnabled(false);
+                if ((string)element.Attribute(XName.Get("checkable", AndroidNs)) == "true") item.SetCheckable(true);
+                if ((string)element.Attribute(XName.Get("checked", AndroidNs)) == "true") item.SetChecked(true);
+            }
+        }
     }
 
     public enum Keycode { Unknown = 0, Back = 4, Del = 67, Enter = 66, Menu = 82, Search = 84, VolumeUp = 24, VolumeDown = 25 }
@@ -595,10 +712,14 @@ namespace Android.Views.InputMethods
 
     [Flags] public enum HideSoftInputFlags { None = 0, ImplicitOnly = 1, NotAlways = 2 }
     [Flags] public enum ShowFlags { Implicit = 1, Forced = 2 }
-    public enum ImeAction { Unspecified = 0, None = 1, Go = 2, Search = 3, Send = 4, Next = 5, Done = 6, Previous = 7 }
+    [Flags]
+    public enum ImeAction { Unspecified = 0, None = 1, Go = 2, Search = 3, Send = 4, Next = 5, Done = 6, Previous = 7, ImeFlagNoFullscreen = 33554432 }
+
+    [Flags]
+    public enum ImeFlags { NoFullscreen = 33554432, NoExtractUi = 268435456, NoEnterAction = 1073741824 }
 }
 
 namespace Android.Graphics
 {
-    public class Canvas : Java.Lang.Object { }
+    public partial class Canvas : Java.Lang.Object { }
 }

@@ -119,6 +119,7 @@ namespace Android.Widget
 
     public class EditText : TextView
     {
+        public bool ShowSoftInputOnFocus { get; set; } = true;
         public EditText(Context context) : base(context) { }
         public EditText(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public EditText(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
@@ -356,30 +357,6 @@ namespace Android.Widget
     }
 }
 
-namespace Android.Graphics
-{
-    public class Bitmap : Java.Lang.Object
-    {
-        public Bitmap(int width, int height) { Width = width; Height = height; }
-        public int Width { get; }
-        public int Height { get; }
-        public bool IsRecycled { get; private set; }
-        public void Recycle() { IsRecycled = true; }
-        public enum Config { Alpha8, Rgb565, Argb4444, Argb8888 }
-        public static Bitmap CreateBitmap(int width, int height, Config config) => new Bitmap(width, height);
-    }
-
-    public enum TypefaceStyle { Normal = 0, Bold = 1, Italic = 2, BoldItalic = 3 }
-
-    public class Typeface : Java.Lang.Object
-    {
-        public static readonly Typeface Default = new Typeface();
-        public static readonly Typeface DefaultBold = new Typeface();
-        public static readonly Typeface Monospace = new Typeface();
-        public static Typeface Create(Typeface family, TypefaceStyle style) => family ?? Default;
-    }
-}
-
 namespace Android.Graphics.Drawables
 {
     public class BitmapDrawable : Drawable
@@ -392,4 +369,67 @@ namespace Android.Graphics.Drawables
 namespace Android.Util
 {
     public enum ComplexUnitType { Px = 0, Dip = 1, Sp = 2, Pt = 3, In = 4, Mm = 5 }
+}
+
+namespace Android.Widget
+{
+    public interface IAdapter : IJavaObject
+    {
+        int Count { get; }
+    }
+
+    public abstract class AdapterView : ViewGroup
+    {
+        protected AdapterView(Context context) : base(context) { }
+        protected AdapterView(Context context, IAttributeSet attrs) : base(context, attrs) { }
+
+        public const int InvalidPosition = -1;
+
+        public event EventHandler<ItemSelectedEventArgs> ItemSelected;
+        public event EventHandler<NothingSelectedEventArgs> NothingSelected;
+        public event EventHandler<ItemClickEventArgs> ItemClick;
+
+        int selected = InvalidPosition;
+        public int SelectedItemPosition => selected;
+
+        /// <summary>Selecting a position fires ItemSelected, as the user's choice would.</summary>
+        public virtual void SetSelection(int position)
+        {
+            if (position == selected) return;
+            selected = position;
+            ItemSelected?.Invoke(this, new ItemSelectedEventArgs(this, null, position, position));
+        }
+
+        public class ItemSelectedEventArgs : EventArgs
+        {
+            public ItemSelectedEventArgs(AdapterView parent, View view, int position, long id) { Parent = parent; View = view; Position = position; Id = id; }
+            public AdapterView Parent { get; }
+            public View View { get; }
+            public int Position { get; }
+            public long Id { get; }
+        }
+
+        public class NothingSelectedEventArgs : EventArgs
+        {
+            public NothingSelectedEventArgs(AdapterView parent) { Parent = parent; }
+            public AdapterView Parent { get; }
+        }
+
+        public class ItemClickEventArgs : EventArgs
+        {
+            public ItemClickEventArgs(AdapterView parent, View view, int position, long id) { Parent = parent; View = view; Position = position; Id = id; }
+            public AdapterView Parent { get; }
+            public View View { get; }
+            public int Position { get; }
+            public long Id { get; }
+        }
+    }
+
+    public class Spinner : AdapterView
+    {
+        public Spinner(Context context) : base(context) { }
+        public Spinner(Context context, IAttributeSet attrs) : base(context, attrs) { }
+        public IAdapter Adapter { get; set; }
+        public void SetSelection(int position, bool animate) => SetSelection(position);
+    }
 }

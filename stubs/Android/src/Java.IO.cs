@@ -12,7 +12,10 @@ namespace Java.IO
         public File(File parent, string child) : this(System.IO.Path.Combine(parent.AbsolutePath, child)) { }
         public File(string parent, string child) : this(System.IO.Path.Combine(parent, child)) { }
 
+        public static readonly string Separator = "/";
         public string AbsolutePath { get; }
+        public string CanonicalPath => System.IO.Path.GetFullPath(AbsolutePath);
+        public bool Mkdir() { System.IO.Directory.CreateDirectory(AbsolutePath); return true; }
         public string Path { get; }
         public string Name => System.IO.Path.GetFileName(AbsolutePath);
         public string Parent => System.IO.Path.GetDirectoryName(AbsolutePath);

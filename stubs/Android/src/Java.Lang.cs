@@ -50,6 +50,10 @@ namespace Java.Lang
         public string Name => Type.FullName;
         public string SimpleName => Type.Name;
         public static Class FromType(Type type) => new Class(type);
+
+        /// <summary>Java classes by name: there is no JVM here, so none is found.</summary>
+        public static Class ForName(string className) => throw new ClassNotFoundException(className);
+        public Java.Lang.Reflect.Method GetMethod(string name, params Class[] parameterTypes) => null;
     }
 
     public interface ICharSequence : IJavaObject, IEnumerable<char>
@@ -138,6 +142,21 @@ namespace Java.Lang
         public Exception() { }
         public Exception(string message) : base(message) { }
     }
+
+    public class ClassNotFoundException : Exception
+    {
+        public ClassNotFoundException(string message) : base(message) { }
+    }
+
+    public class Error : Throwable
+    {
+        public Error() { }
+        public Error(string message) : base(message) { }
+    }
+
+    public class VirtualMachineError : Error { }
+
+    public class OutOfMemoryError : VirtualMachineError { }
 
     public class RuntimeException : Exception
     {
