@@ -393,7 +393,7 @@ namespace Bellanex.Client.AndroidClient.Activities
 											loading.Dismiss();
 											// -1 is sent as the school ID when the group has no
 											// school attached.
-											StartActivity(new Intent(this, typeof(GroupPreview)).PutExtra("LinkID", id).PutExtra("GroupID", group.info.GID).PutExtra("GroupName", group.info.OriginalName).PutExtra("GroupAvatar", group.info.Avatar).PutExtra("SchoolID", group.school?.SchooldID ?? -1L).PutExtra("SchoolName", group.school?.DisplayName));
+											StartActivity(new Intent(this, typeof(GroupPreview)).PutExtra("LinkID", id).PutExtra("GroupID", group.ChatGroup.GID).PutExtra("GroupName", group.ChatGroup.OriginalName).PutExtra("GroupAvatar", group.ChatGroup.Avatar).PutExtra("SchoolID", group.School?.SchooldID ?? -1L).PutExtra("SchoolName", group.School?.DisplayName));
 										});
 										break;
 									default:

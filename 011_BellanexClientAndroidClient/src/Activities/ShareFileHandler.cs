@@ -16,8 +16,7 @@ using Android.Widget;
 
 using AndroidNetUri = Android.Net.Uri;
 
-using Bellanex.ChatClient.Extension;
-using Bellanex.ChatClient.Extension.Model;
+using Bellanex.Interfaces;
 using Bellanex.ChatClient.VM;
 using Bellanex.Client.AndroidClient.Fragments;
 using Bellanex.Client.AndroidClient.Implementations;
@@ -279,25 +278,15 @@ namespace Bellanex.Client.AndroidClient.Activities
 					OnBackPressed();
 					return true;
 				case Resource.Id.menu_recipients_done:
-					// Uploads first, then replaces the local cache path with the value UploadAsync
-					// returns before the bundle is serialized, so recipients receive that value
-					// instead of the device path. This runs only after the background copy has set
-					// rawMessage.
+					// The bundle keeps the local cache path: the client's sending queue uploads the
+					// file and sends the stored path in its place. This runs only after the
+					// background copy has set rawMessage.
 					_ = Task.Run(async () =>
 					{
-						rawMessage.Files[0].Url = await Main.Client.Uploader.UploadAsync(rawMessage.Files[0].Url);
-						var result = new ForwardActRequest
-						{
-							From = Main.Client.GetSelfUserId(),
-							To = new List<string>(),
-							Type = ChatClient.Extension.Model.Enums.MessageContentType.File,
-							Value = JsonConvert.SerializeObject(rawMessage)
-						};
-
 						var recipients = new List<Models.Recipient>();
 
-						// Same pager-order collection as SelectRecipients; To only gets
-						// recipient.To, while the full recipient list is kept for navigation.
+						// Same pager-order collection as SelectRecipients; the full recipient list
+						// is kept for navigation.
 						for (var i = 0; i < adapter.Count; i++)
 						{
 							var fragment = adapter.GetItem(i);
@@ -320,12 +309,19 @@ namespace Bellanex.Client.AndroidClient.Activities
 							}
 						}
 
-						foreach (var recipient in recipients)
+						var rs = true;
+						try
 						{
-							result.To.Add(recipient.To);
+							foreach (var recipient in recipients)
+							{
+								Main.Client.PostMessageAsync(Main.Client.PreparePostMessage(JsonConvert.SerializeObject(rawMessage), recipient.Id, recipient.Type, CompositedMessageType.FileBundle));
+							}
 						}
-
-						var rs = await Main.Client.BroadcastMessageSheetAsync(result);
+						catch (Exception ex)
+						{
+							Logger.Error(ex);
+							rs = false;
+						}
 						
 						if (rs)
 						{
@@ -337,7 +333,8 @@ namespace Bellanex.Client.AndroidClient.Activities
 								RunOnUiThread(() =>
 								{
 									var to = recipients[0];
-									Navigator.NavigateToConversation(this, to.Id, to.Type, to.Name, MessagesSection.None, 0);
+									StartActivity(new Intent(this, typeof(Chat)).PutExtra(Chat.ExtraSessionId, to.Id).PutExtra(Chat.ExtraSessionType, (int)to.Type));
+									Finish();
 								});
 							}
 							else
