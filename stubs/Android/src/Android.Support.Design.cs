@@ -60,6 +60,12 @@ namespace Android.Support.Design.Widget
         }
     }
 
+    public class CoordinatorLayout : ViewGroup
+    {
+        public CoordinatorLayout(Context context) : base(context) { }
+        public CoordinatorLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
+    }
+
     public class FloatingActionButton : ImageButton
     {
         public FloatingActionButton(Context context) : base(context) { }

@@ -444,6 +444,7 @@ namespace Android.Views
             lock (typeCache)
             {
                 if (typeCache.TryGetValue(name, out var cached)) return cached;
+                LoadReferences();
                 Type found = null;
                 var candidates = name.Contains(".") ? new[] { name } : ShortNamespaces.Select(ns => ns + "." + name).ToArray();
                 foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
@@ -458,6 +459,19 @@ namespace Android.Views
                 typeCache[name] = found;
                 return found;
             }
+        }
+
+        static bool referencesLoaded;
+
+        /// <summary>Loads the assemblies the program references, so view types from libraries are found before first use.</summary>
+        static void LoadReferences()
+        {
+            if (referencesLoaded) return;
+            referencesLoaded = true;
+            var entry = Assembly.GetEntryAssembly();
+            if (entry == null) return;
+            foreach (var name in entry.GetReferencedAssemblies())
+                try { Assembly.Load(name); } catch (Exception) { }
         }
 
         sealed class XmlAttributeSet : Java.Lang.Object, IAttributeSet
