@@ -27,6 +27,7 @@ using FFImageLoading.Transformations;
 using Plugin.Media;
 using VikramKakkar.SublimePicker.Helpers;
 using IParcelable = Android.OS.IParcelable;
+using JetBrains.Annotations;
 
 namespace Bellanex.Client.AndroidClient.Activities
 {

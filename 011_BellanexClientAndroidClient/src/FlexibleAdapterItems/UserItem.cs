@@ -76,7 +76,7 @@ namespace Bellanex.Client.AndroidClient.FlexibleAdapterItems
         /// </summary>
         /// <param name="user">The user.</param>
         /// <param name="selectable">if set to <c>true</c> [selectable].</param>
-        public UserItem(AccessPoint.API.Models.APIUserInfo user, bool selectable) : base((Object)null)
+        public UserItem(global::AccessPoint.API.Models.APIUserInfo user, bool selectable) : base((Object)null)
         {
             Id = user.Uid;
             Name = user.DisplayName;
