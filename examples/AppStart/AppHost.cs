@@ -1,0 +1,190 @@
+// The Android host's part for the app (011), as the example and the tests run it: gives the app a
+// data folder, its Assets and Resources, creates the [Application] class and calls OnCreate, starts
+// the launcher activity, then runs each activity the app starts (StartActivity, StartActivityForResult
+// with OnActivityResult back to the caller) and each Finish, printing each screen as it is shown.
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using Android.App;
+using Android.Content;
+using Android.Content.Res;
+using Android.Runtime;
+using Android.Views;
+using Android.Widget;
+
+namespace Bellanex.AppStart
+{
+    public sealed class AppHost : IDisposable
+    {
+        sealed class Entry
+        {
+            public Activity Activity;
+            public Activity Caller;
+            public int RequestCode;
+        }
+
+        readonly Assembly app;
+        readonly TextWriter output;
+        readonly string home;
+        readonly ConcurrentQueue<(Context Caller, Intent Intent, int RequestCode)> starts = new ConcurrentQueue<(Context, Intent, int)>();
+        readonly List<Entry> stack = new List<Entry>();
+        readonly List<string> shown = new List<string>();
+
+        public AppHost(Assembly app, string dataDirectory, string assetsDirectory, string resourceDirectory, TextWriter output)
+        {
+            this.app = app;
+            this.output = output ?? TextWriter.Null;
+            AndroidHost.DataDirectory = dataDirectory;
+            AndroidHost.AssetsDirectory = assetsDirectory;
+            AndroidHost.ResourceDirectory = resourceDirectory;
+            AndroidHost.ResourceClass = app.GetTypes().First(t => t.Name == "Resource" && t.GetNestedType("Layout") != null);
+            // On Android, Environment.SpecialFolder.Personal is the app's files folder (Context.FilesDir);
+            // here it resolves to $HOME, so HOME points at that same folder.
+            FilesDirectory = Path.Combine(dataDirectory, "files");
+            Directory.CreateDirectory(FilesDirectory);
+            home = Environment.GetEnvironmentVariable("HOME");
+            Environment.SetEnvironmentVariable("HOME", FilesDirectory);
+            AndroidHost.ActivityStarted += OnActivityStarted;
+        }
+
+        public string FilesDirectory { get; }
+        public Application Application { get; private set; }
+        public Activity Current { get { lock (stack) return stack.LastOrDefault()?.Activity; } }
+        /// <summary>The screens shown so far, by class name, in order.</summary>
+        public IReadOnlyList<string> Shown { get { lock (shown) return shown.ToList(); } }
+
+        /// <summary>Creates the application and calls OnCreate, then starts the launcher activity.</summary>
+        public void Start()
+        {
+            var types = app.GetTypes();
+            var appType = types.Single(t => typeof(Application).IsAssignableFrom(t) && t.GetCustomAttribute<ApplicationAttribute>() != null);
+            Application = (Application)Activator.CreateInstance(appType, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null,
+                new object[] { IntPtr.Zero, JniHandleOwnership.DoNotTransfer }, null);
+            Application.OnCreate();
+            var launcher = types.Single(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
+            starts.Enqueue((Application, new Intent(Intent.ActionMain).AddCategory(Intent.CategoryLauncher).SetClass(Application, launcher), -1));
+        }
+
+        /// <summary>Runs what is pending until nothing has been pending for the quiet time.</summary>
+        public void Run(TimeSpan quiet)
+        {
+            var idleSince = DateTime.UtcNow;
+            while (DateTime.UtcNow - idleSince < quiet)
+            {
+                if (Step()) idleSince = DateTime.UtcNow;
+                else Thread.Sleep(20);
+            }
+        }
+
+        /// <summary>Runs what is pending until the condition holds; false when it doesn't in time.</summary>
+        public bool RunUntil(Func<bool> condition, TimeSpan timeout)
+        {
+            var until = DateTime.UtcNow + timeout;
+            while (true)
+            {
+                Step();
+                if (condition()) return true;
+                if (DateTime.UtcNow > until) return false;
+                Thread.Sleep(20);
+            }
+        }
+
+        void OnActivityStarted(Context caller, Intent intent, int requestCode) => starts.Enqueue((caller, intent, requestCode));
+
+        bool Step()
+        {
+            var done = false;
+            while (starts.TryDequeue(out var start))
+            {
+                Launch(start.Caller, start.Intent, start.RequestCode);
+                done = true;
+            }
+            Entry finishing;
+            while ((finishing = stack.LastOrDefault(e => e.Activity.IsFinishing)) != null)
+            {
+                Close(finishing, true);
+                done = true;
+            }
+            return done;
+        }
+
+        void Launch(Context caller, Intent intent, int requestCode)
+        {
+            var type = intent.Component?.Type;
+            if (type == null || !typeof(Activity).IsAssignableFrom(type))
+            {
+                output.WriteLine($"-- no activity here for {intent.Action} {intent.Data}");
+                return;
+            }
+            if (intent.Flags.HasFlag(ActivityFlags.ClearTask))
+                foreach (var old in stack.AsEnumerable().Reverse().ToList()) Close(old, false);
+            var top = stack.LastOrDefault();
+            var entry = new Entry { Activity = (Activity)Activator.CreateInstance(type), Caller = caller as Activity, RequestCode = requestCode };
+            var callerEntry = stack.LastOrDefault(e => e.Activity == caller);
+            if (intent.Flags.HasFlag(ActivityFlags.ForwardResult) && callerEntry != null)
+            {
+                // The started one answers the caller's own caller in its place.
+                entry.Caller = callerEntry.Caller;
+                entry.RequestCode = callerEntry.RequestCode;
+                callerEntry.RequestCode = -1;
+            }
+            entry.Activity.Intent = intent;
+            top?.Activity.PerformPause();
+            lock (stack) stack.Add(entry);
+            entry.Activity.PerformCreate(null);
+            entry.Activity.PerformStart();
+            entry.Activity.PerformResume();
+            top?.Activity.PerformStop();
+            Show(entry.Activity);
+        }
+
+        void Close(Entry entry, bool answer)
+        {
+            var wasTop = entry == stack.LastOrDefault();
+            if (wasTop) entry.Activity.PerformPause();
+            entry.Activity.PerformStop();
+            entry.Activity.PerformDestroy();
+            lock (stack) stack.Remove(entry);
+            output.WriteLine($"-- {entry.Activity.GetType().Name} closed");
+            if (!answer) return;
+            var next = wasTop ? stack.LastOrDefault() : null;
+            next?.Activity.PerformStart();
+            if (entry.RequestCode >= 0 && entry.Caller != null && stack.Any(e => e.Activity == entry.Caller))
+                entry.Caller.PerformActivityResult(entry.RequestCode, entry.Activity.ResultCode, entry.Activity.ResultData);
+            if (next == null) return;
+            next.Activity.PerformResume();
+            Show(next.Activity);
+        }
+
+        void Show(Activity activity)
+        {
+            var name = activity.GetType().Name;
+            lock (shown) shown.Add(name);
+            var title = activity.Title ?? ResourceLookup.Resolve(activity.GetType().GetCustomAttribute<ActivityAttribute>()?.Label);
+            output.WriteLine($"== {name}" + (string.IsNullOrEmpty(title) ? "" : $" ({title})"));
+            Print(activity.Window.DecorView, "   ");
+        }
+
+        /// <summary>The visible texts of the screen: each text view's id, text, hint and error.</summary>
+        void Print(View view, string indent)
+        {
+            if (view == null || view.Visibility != ViewStates.Visible) return;
+            if (view is TextView text && (text.Text.Length > 0 || !string.IsNullOrEmpty(text.Hint)))
+                output.WriteLine(indent + (ResourceLookup.NameOf("Id", view.Id) ?? view.GetType().Name) + ": \"" + text.Text + "\""
+                    + (string.IsNullOrEmpty(text.Hint) ? "" : $" (hint: {text.Hint})")
+                    + (string.IsNullOrEmpty(text.Error) ? "" : $" (error: {text.Error})"));
+            if (view is ViewGroup group)
+                for (var i = 0; i < group.ChildCount; i++) Print(group.GetChildAt(i), indent);
+        }
+
+        public void Dispose()
+        {
+            AndroidHost.ActivityStarted -= OnActivityStarted;
+            Environment.SetEnvironmentVariable("HOME", home);
+        }
+    }
+}
