@@ -62,7 +62,7 @@ namespace ZXing.Mobile
                 for (var x = 0; x < width; x++)
                     pixels[y * width + x] = matrix[x, y] ? on : off;
             var bitmap = Bitmap.CreateBitmap(width, height, Bitmap.Config.Argb8888);
-            //PIXELS bitmap.SetPixels(pixels, 0, width, 0, 0, width, height);
+            bitmap.SetPixels(pixels, 0, width, 0, 0, width, height);
             return bitmap;
         }
     }

@@ -1,5 +1,6 @@
-// Stand-in for FFImageLoading (Xamarin.FFImageLoading): the decoding step. The stand-in bitmaps carry
-// their size, so decoding reads the width and height from the PNG, GIF, BMP, JPEG or WebP header.
+// Stand-in for FFImageLoading (Xamarin.FFImageLoading): part of the decoding step. The Android
+// stand-in decodes PNG only; for the other formats the width and height are read from the GIF, BMP,
+// JPEG or WebP header, and the image is a bitmap of that size.
 namespace FFImageLoading
 {
     static class ImageHeader

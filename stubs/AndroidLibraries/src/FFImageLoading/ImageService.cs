@@ -134,8 +134,13 @@ namespace FFImageLoading
             if (key != null && memoryCache.TryGetValue(key, out var hit)) return hit;
             var bytes = await LoadBytesAsync(parameters, token).ConfigureAwait(false);
             token.ThrowIfCancellationRequested();
-            var size = ImageHeader.ReadSize(bytes) ?? throw new InvalidDataException($"Not an image: {parameters.Path ?? "stream"}");
-            var bitmap = Bitmap.CreateBitmap(size.Width, size.Height, Bitmap.Config.Argb8888);
+            // The stand-in decodes PNG pixels; other formats give a bitmap of the picture's size.
+            var bitmap = BitmapFactory.DecodeByteArray(bytes, 0, bytes.Length);
+            if (bitmap == null)
+            {
+                var size = ImageHeader.ReadSize(bytes) ?? throw new InvalidDataException($"Not an image: {parameters.Path ?? "stream"}");
+                bitmap = Bitmap.CreateBitmap(size.Width, size.Height, Bitmap.Config.Argb8888);
+            }
             var drawable = new SelfDisposingBitmapDrawable(bitmap);
             if (key != null) memoryCache[key] = drawable;
             return drawable;
