@@ -1,0 +1,61 @@
+namespace Bellanex.Tests.App
+{
+    using System;
+    using System.IO;
+    using Android.App;
+    using Bellanex.AppStart;
+    using Bellanex.ChatClient;
+    using Bellanex.Client.AndroidClient.Implementations;
+    using Bellanex.Tests.Server;
+    using Xunit;
+
+    /// <summary>
+    /// The app run by the example's host (AppHost) in this process against the server replacement
+    /// on free loopback ports: its own data folder, its Resources as built, and its Assets with
+    /// connection.data pointing at the server.
+    /// </summary>
+    sealed class RunningApp : IDisposable
+    {
+        public readonly LiveServer Live = new LiveServer();
+        public readonly AppHost Host;
+        readonly string _root = Path.Combine(Path.GetTempPath(), "bellanex-app-" + Guid.NewGuid().ToString("N"));
+
+        public RunningApp()
+        {
+            var assets = Path.Combine(_root, "Assets");
+            Directory.CreateDirectory(assets);
+            foreach (var file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "Assets")))
+                File.Copy(file, Path.Combine(assets, Path.GetFileName(file)));
+            File.WriteAllText(Path.Combine(assets, "connection.data"),
+                "{\"ServerAddressList\":[\"127.0.0.1\"],\"Port\":" + Live.Server.ChatPort + ",\"APIPort\":" + Live.Server.HttpPort + ",\"APIUseTls\":false}");
+            // As in a new process: the app's client is made anew by Splash.
+            GlobalConfig.Instance.VMClient = null;
+            Host = new AppHost(typeof(Bellanex.Client.AndroidClient.Main).Assembly, Path.Combine(_root, "data"), assets,
+                Path.Combine(AppContext.BaseDirectory, "Resources"), TextWriter.Null);
+        }
+
+        /// <summary>Logs in on the app's data folder through the app's own platform info and stores the login.</summary>
+        public void StoreLogin(string name, string password)
+        {
+            using var vm = new ViewModelClient(new AndroidConfig(new Android.Content.Context()));
+            vm.Connect(name, password);
+            vm.SaveLogin(name, password);
+        }
+
+        public T WaitForScreen<T>() where T : Activity
+        {
+            Assert.True(Host.RunUntil(() => Host.Current is T, TimeSpan.FromSeconds(20)),
+                $"{typeof(T).Name} not shown; on screen: {Host.Current?.GetType().Name}");
+            return (T)Host.Current;
+        }
+
+        public void Dispose()
+        {
+            Host.Dispose();
+            try { GlobalConfig.Instance.VMClient?.Dispose(); } catch { }
+            GlobalConfig.Instance.VMClient = null;
+            Live.Dispose();
+            try { Directory.Delete(_root, true); } catch { }
+        }
+    }
+}
