@@ -157,7 +157,7 @@ namespace Bellanex.Client.AndroidClient.Activities
 				.SetOnSoftKeyboardCloseListener(this).Build(replyBar.ReplyEditor);
 
 			Main.Client.NewEvent += OnUpdateSession;
-			Main.Client.SessionBeenRead(SessionId, SessionType);
+			Main.Client.SessionBeenRead(SessionId, (HomeItemType)SessionType);
 
 			// The caret is placed at the end of any text already in the editor.
 			replyBar.ReplyEditor.SetSelection(replyBar.ReplyEditor.TextFormatted.Length());

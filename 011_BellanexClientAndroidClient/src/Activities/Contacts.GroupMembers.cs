@@ -236,7 +236,7 @@ namespace Bellanex.Client.AndroidClient.Activities
 
             if (searchItem?.ActionView is SearchView searchView)
             {
-                searchView.InputType = Android.Text.InputTypes.TextVariationFilter;
+                searchView.InputType = (int)Android.Text.InputTypes.TextVariationFilter;
                 // Done closes the keyboard rather than submitting a search, and NoFullscreen keeps
                 // the list visible while typing.
                 searchView.ImeOptions = (int)Android.Views.InputMethods.ImeAction.Done | (int)Android.Views.InputMethods.ImeFlags.NoFullscreen;

@@ -11,5 +11,7 @@ namespace Bellanex.Client.AndroidClient.Activities
         public Android.Support.V7.Widget.RecyclerView CreateGroupInvitationsList => FindViewById<Android.Support.V7.Widget.RecyclerView>(Resource.Id.CreateGroupInvitationsList);
 
         public Android.Support.Design.Widget.TextInputLayout CreateGroupNameEditor => FindViewById<Android.Support.Design.Widget.TextInputLayout>(Resource.Id.CreateGroupNameEditor);
+
+        public Android.Support.V7.Widget.AppCompatTextView CreateGroupNote => FindViewById<Android.Support.V7.Widget.AppCompatTextView>(Resource.Id.CreateGroupNote);
     }
 }

@@ -281,7 +281,7 @@ namespace Bellanex.Client.AndroidClient.Activities
 
                         StartActivity(new Intent(this, typeof(Chat))
                                 .PutExtra(ExtraGroupId, Group.GID)
-                                .PutExtra(Chat.ExtraChatType, ChatGroupTypeFilter.CounselingGroup));
+                                .PutExtra(Chat.ExtraSessionType, (int)UidType.GroupChat));
                         Finish();
                     });
 
@@ -527,9 +527,9 @@ namespace Bellanex.Client.AndroidClient.Activities
                     // and number; every other recipient is looked up in the local user cache by
                     // id.
                     if (x.VoucherType == APIRelationshipVia.Phone)
-                        return new PhoneBookContact(x.Name, x.Phone);
+                        return (IFlexible)new PhoneBookContact(x.Name, x.Phone);
 
-                    return new UserItem(Main.Client.GetUserInfoFromLocalCache(x.Id));
+                    return new UserItem(Main.Client.GetUserInfoFromLocalCache(x.Id), false);
                 })
                 .ToList<IFlexible>();
 

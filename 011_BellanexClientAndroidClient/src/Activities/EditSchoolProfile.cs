@@ -65,7 +65,7 @@ namespace Bellanex.Client.AndroidClient.Activities
 			base.OnCreate (savedInstanceState);
 			SetContentView (Resource.Layout.edit_school_profile);
 
-			EnableNavigableActionBar (SupportActionBar, Resource.String.school_profile_actionbar);
+			UIHelpers.EnableNavigableActionBar (SupportActionBar, Resource.String.school_profile_actionbar);
 
 			// A missing extra gives -1. Any id that is not positive closes the screen before
 			// anything is loaded.
@@ -150,7 +150,7 @@ namespace Bellanex.Client.AndroidClient.Activities
 					// Only a member whose role includes ViceMaster may edit. Every failure here,
 					// including network errors, is treated as lacking permission.
 					var memberInfo = (await Main.Client.AccessPointClient.School.GetTeachersAsync(id).ConfigureAwait(false)).Result?.FirstOrDefault(x => x.Uid == Main.Client.Uid);
-					if (memberInfo == null || !memberInfo.UserRoleInSchool.HasFlag(Bellanex.Models.Common.UserRoleInSchool.ViceMaster))
+					if (memberInfo == null || !memberInfo.UserRoleInSchool.HasFlag(Bellanex.Models.Common.UserRoleInSchool.Administrator))
 						throw new InvalidOperationException();
 				}catch
 				{

@@ -344,9 +344,9 @@ namespace Bellanex.Client.AndroidClient.Activities
 
                 // Only links that resolve to a school are accepted; any other link type gets the
                 // invalid QR code dialog without closing the screen.
-                if (ViewModelClient.BarcodeLinkToUidType(result.Uri) == Interfaces.UidType.School)
+                if (ViewModelClient.BarcodeLinkToUidType(result.decodedLink) == Interfaces.UidType.School)
                 {
-                    var school = Main.Client.BarcodeLinkToSchool(result.Uri);
+                    var school = Main.Client.BarcodeLinkToSchool(result.decodedLink);
                     RunOnUiThread(() => AddPartner(school));
                 }
                 else

@@ -116,10 +116,10 @@ namespace Bellanex.Client.AndroidClient.Activities
             isAdmin = Main.Client.GetGroupMemberInfo(group.GID, Main.Client.Uid)?.IsAdmin ?? false;
 
             // The third output of the conversion is not used on this screen; the discard only
-            // satisfies the ref parameter.
+            // satisfies the out parameter.
             bool _ = false;
             Helpers.TimesOfDayFromUtc(group.GroupPushDisabledStartAt, group.GroupPushDisabledEndAt,
-                                      ref dndStarts, ref dndEnds, ref _);
+                                      out dndStarts, out dndEnds, out _);
 
             changeIcon           = new item_extra(ChangeGroupIcon);
             changeName           = new item_extra(ChangeGroupName);

@@ -82,7 +82,7 @@ namespace Bellanex.Client.AndroidClient.Activities
                         // The chat screen is opened with the group ID returned by the server and
                         // the group chat type. This screen then finishes, so back does not return
                         // to the preview.
-                        StartActivity(new Intent(this, typeof(Chat)).PutExtra("ID", result.GID).PutExtra("Type", (int)ChatType.Group));
+                        StartActivity(new Intent(this, typeof(Chat)).PutExtra("ID", result.GID).PutExtra("Type", (int)Interfaces.UidType.GroupChat));
                         Finish();
                     });
                 }

@@ -14,7 +14,6 @@ using Bellanex.Interfaces;
 using NLog;
 using Plugin.Media;
 using Plugin.Media.Abstractions;
-using ZXing;
 using ZXing.Mobile;
 using AlertDialog = Android.Support.V7.App.AlertDialog;
 
@@ -121,7 +120,7 @@ namespace Bellanex.Client.AndroidClient.Activities
             {
                 var result = await scanner.Scan(new MobileBarcodeScanningOptions
                 {
-                    PossibleFormats = new List<BarcodeFormat> { BarcodeFormat.QR_CODE }
+                    PossibleFormats = new List<ZXing.BarcodeFormat> { ZXing.BarcodeFormat.QR_CODE }
                 }).ConfigureAwait(false);
 
                 RunOnUiThread(() =>

@@ -159,7 +159,7 @@ namespace Bellanex.Client.AndroidClient.Activities
                 // The adapter and header are views, so they are updated on the UI thread.
                 RunOnUiThread(() =>
                 {
-                    adapter.UpdateDataSet(results.Select(x => new UserItem(x)).ToList(), true);
+                    adapter.UpdateDataSet(results.Select(x => new UserItem(x, false)).ToList(), true);
                     SearchResultHeader.Text = GetString(Resource.String.search_resultWithCountFormat, results.Count);
                 });
             }, cancelToken.Token);

@@ -121,7 +121,7 @@ namespace Bellanex.Client.AndroidClient.Activities
 
             // Only FileBundle messages are kept. Each one is shown by the first file in its
             // bundle, and null if the bundle has no file list.
-            var _res = Main.Client.GetSessionMessages(conversationId, conversationType).Where(x => x.CompositedContent == (short)UserContentType.FileBundle);
+            var _res = Main.Client.GetSessionMessages(conversationId, conversationType).Where(x => x.CompositedContent == (short)CompositedMessageType.FileBundle);
 
             var res = _res.Select(x =>
             {

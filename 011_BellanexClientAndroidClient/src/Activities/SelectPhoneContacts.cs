@@ -21,6 +21,7 @@ using Newtonsoft.Json;
 using TinyPinyin;
 using Bellanex.Client.AndroidClient.FlexibleAdapterItems;
 using Bellanex.Client.AndroidClient.Models;
+using Recipient = Bellanex.Client.AndroidClient.Models.Recipient;
 using Bellanex.Client.AndroidClient.Utilities;
 using AccessPoint.API.Models;
 

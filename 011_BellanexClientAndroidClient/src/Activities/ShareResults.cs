@@ -128,7 +128,7 @@ namespace Bellanex.Client.AndroidClient.Activities
             // The items are rebuilt from recipients on every status change, and the menu is
             // refreshed to reflect whether everything has finished.
             adapter.UpdateDataSet(recipients.Select(x => new ShareStatusItem(x)).ToList(),
-                notifyChangeOfUnfilteredItems: true);
+                animate: true);
             InvalidateOptionsMenu();
         }
         void ShowError()

@@ -113,7 +113,7 @@ namespace Bellanex.Client.AndroidClient.Activities
                     try
                     {
                         Main.Client.Connect();
-                        Main.Client.UpdateContactsListStatus(timestamp: DateTime.Now.ToFileTimeUtc());
+                        Main.Client.UpdateContactsListStatus(requestTime: DateTime.Now.ToFileTimeUtc());
                     }
                     catch (Exception ex)
                     {

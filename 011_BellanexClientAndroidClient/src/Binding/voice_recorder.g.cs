@@ -23,6 +23,8 @@ namespace Binding {
 		
 		private Android.Widget.ProgressBar __VolumeBar;
 		
+		private Android.Support.V7.Widget.AppCompatTextView __VolumeBarHelp;
+		
 		private Android.Support.V7.Widget.AppCompatTextView __Duration;
 		
 		private Android.Support.V7.Widget.AppCompatTextView __Timestamp;
@@ -133,6 +135,15 @@ namespace Binding {
 		public Android.Support.V7.Widget.AppCompatTextView Timestamp {
 			get {
 				return this.FindView<Android.Support.V7.Widget.AppCompatTextView>(global::Bellanex.Client.AndroidClient.Resource.Id.Timestamp, ref __Timestamp);
+			}
+		}
+		
+		/// <summary>
+		///  This field may be <c>null</c>, if the layout does not contain the associated item.
+		/// </summary>
+		public Android.Support.V7.Widget.AppCompatTextView VolumeBarHelp {
+			get {
+				return this.FindView<Android.Support.V7.Widget.AppCompatTextView>(global::Bellanex.Client.AndroidClient.Resource.Id.VolumeBarHelp, ref __VolumeBarHelp);
 			}
 		}
 	}

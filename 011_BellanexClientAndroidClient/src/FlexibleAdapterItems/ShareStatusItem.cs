@@ -34,7 +34,7 @@ namespace Bellanex.Client.AndroidClient.FlexibleAdapterItems {
     /// under way.
     /// </summary>
     public class ShareStatusItem : AbstractFlexibleItem {
-        public ShareStatusItem(Recipient recipient) {
+        public ShareStatusItem(Models.Recipient recipient) {
             AvatarUrl = Main.Client.GetSessionAvatar(recipient.Id, recipient.Type);
             Name = recipient.Name;
             Status = recipient.Status;

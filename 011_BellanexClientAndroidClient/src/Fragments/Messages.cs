@@ -229,7 +229,7 @@ namespace Bellanex.Client.AndroidClient.Fragments
             // session as read. This runs off the UI thread.
             _ = Task.Run(() =>
             {
-                Main.Client.SessionBeenRead(conversationId, conversationType);
+                Main.Client.SessionBeenRead(conversationId, (HomeItemType)conversationType);
             });
         }
 
@@ -800,7 +800,7 @@ namespace Bellanex.Client.AndroidClient.Fragments
         /// </summary>
         AbstractFlexibleItem MessageProjector(SQLiteChatMessage message)
         {
-            if (message.Type == (int)ModelType.System)
+            if (message.Type == (int)MessageType.SystemNotification)
             {
                 return new PlainSystemMessage(message);
             }

@@ -10,7 +10,7 @@ namespace Bellanex.Client.AndroidClient.Utilities
         /// <summary>
         /// A null exception or an unknown code falls through to the generic communication message.
         /// </summary>
-        public static string TranslateError(APICommonException original)
+        public static string TranslateError(this APICommonException original)
         {
             switch (original?.ErrorInfo.Code)
             {

@@ -50,7 +50,7 @@ namespace Bellanex.Client.AndroidClient.Utilities
             return (options.OutWidth, options.OutHeight);
         }
 
-        public static async Task<string> ImageToJPEG55(Context context, string path, int upperBound)
+        public static async Task<string> ImageToJPEG55(this Context context, string path, int upperBound)
         {
             var options = new BitmapFactory.Options {InJustDecodeBounds = true};
             BitmapFactory.DecodeFile(path, options);

@@ -339,7 +339,7 @@ namespace Bellanex.Client.AndroidClient.Utilities
             }
         }
 
-        public static void EnableNavigableActionBar(ActionBar actionBar, int stringResource)
+        public static void EnableNavigableActionBar(this ActionBar actionBar, int stringResource = Resource.String.app_name)
         {
             actionBar.SetTitle(stringResource);
             actionBar.SetHomeButtonEnabled(true);
@@ -349,7 +349,7 @@ namespace Bellanex.Client.AndroidClient.Utilities
         /// <summary>
         /// The error text is not shown. The user sees a generic message and the activity closes.
         /// </summary>
-        public static void ReportUnrecoverableError(FragmentActivity activity, string error)
+        public static void ReportUnrecoverableError(this FragmentActivity activity, string error)
         {
             activity.RunOnUiThread(() =>
             {
@@ -528,7 +528,7 @@ namespace Bellanex.Client.AndroidClient.Utilities
         /// Moves user mentions out of the editable into a list of MentionAtLocation and leaves only
         /// plain text. This changes the passed editable in place.
         /// </summary>
-        public static MessagePlainTextWithAt GetMessage(IEditable text, long sessionId)
+        public static MessagePlainTextWithAt GetMessage(this IEditable text, long sessionId)
         {
             // Only ClickableUserSpan mentions are collected. With none, null is returned and the
             // text is left as it is.
