@@ -1,6 +1,8 @@
-// Stand-in for Mono.Android's Android.App namespace (android.app): Activity, Application, Service and
-// the manifest attributes, with lifecycle methods that do nothing of their own, plus AndroidHost, the
-// record a host program reads: the intents started, services started and broadcasts sent.
+// Stand-in for Mono.Android's Android.App namespace (android.app): Application, Activity, Service and
+// their manifest attributes, dialogs, notifications (shown nowhere), TaskStackBuilder, PendingIntent,
+// the search and download services, and AndroidHost, the record a host program reads (the intents
+// started, services started, broadcasts sent) and where it finds the app's files. Lifecycle methods
+// are virtual and do nothing of their own.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -347,16 +349,164 @@ namespace Android.App
     public class FragmentManager : Java.Lang.Object { }
 }
 
-namespace Android.Content.PM
+namespace Android.App
 {
-    public enum LaunchMode { Multiple = 0, SingleTop = 1, SingleTask = 2, SingleInstance = 3 }
+    public enum NotificationImportance { Unspecified = -1000, None = 0, Min = 1, Low = 2, Default = 3, High = 4, Max = 5 }
+    public enum NotificationVisibility { Secret = -1, Private = 0, Public = 1 }
+
+    public class NotificationChannel : Java.Lang.Object
+    {
+        public NotificationChannel(string id, string name, NotificationImportance importance) { Id = id; Name = name; Importance = importance; }
+        public string Id { get; }
+        public string Name { get; set; }
+        public NotificationImportance Importance { get; set; }
+        public string Description { get; set; }
+        public NotificationVisibility LockscreenVisibility { get; set; }
+        public int LightColor { get; set; }
+        public void EnableLights(bool lights) { }
+        public void EnableVibration(bool vibration) { }
+        public void SetShowBadge(bool showBadge) { }
+        public void SetVibrationPattern(long[] vibrationPattern) { }
+        public void SetSound(Android.Net.Uri sound, Java.Lang.Object audioAttributes) { }
+    }
+
+    [Flags]
+    public enum PendingIntentFlags { OneShot = 1073741824, NoCreate = 536870912, CancelCurrent = 268435456, UpdateCurrent = 134217728, Immutable = 67108864 }
+
+    public class PendingIntent : Java.Lang.Object
+    {
+        PendingIntent(Intent intent) { Intent = intent; }
+        public Intent Intent { get; }
+        public static PendingIntent GetActivity(Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent(intent);
+        public static PendingIntent GetBroadcast(Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent(intent);
+        public static PendingIntent GetService(Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent(intent);
+        internal static PendingIntent For(Intent intent) => new PendingIntent(intent);
+    }
+
+    public class TaskStackBuilder : Java.Lang.Object
+    {
+        readonly List<Intent> intents = new List<Intent>();
+        TaskStackBuilder() { }
+        public static TaskStackBuilder Create(Context context) => new TaskStackBuilder();
+        public TaskStackBuilder AddNextIntent(Intent nextIntent) { intents.Add(nextIntent); return this; }
+        public TaskStackBuilder AddNextIntentWithParentStack(Intent nextIntent) => AddNextIntent(nextIntent);
+        public TaskStackBuilder AddParentStack(Java.Lang.Class sourceActivityClass) => this;
+        public PendingIntent GetPendingIntent(int requestCode, PendingIntentFlags flags) => intents.Count == 0 ? null : PendingIntent.For(intents[intents.Count - 1]);
+        public void StartActivities() { foreach (var i in intents) AndroidHost.RecordActivity(AndroidHost.Application, i, -1); }
+    }
+
+    public class SearchableInfo : Java.Lang.Object { }
+
+    public class SearchManager : Java.Lang.Object
+    {
+        public SearchableInfo GetSearchableInfo(ComponentName componentName) => new SearchableInfo();
+    }
+
+    /// <summary>No download service here: requests are recorded in Requests and get an id.</summary>
+    public class DownloadManager : Java.Lang.Object
+    {
+        public readonly List<Request> Requests = new List<Request>();
+
+        public long Enqueue(Request request) { Requests.Add(request); return Requests.Count; }
+
+        public class Request : Java.Lang.Object
+        {
+            public Request(Android.Net.Uri uri) { Uri = uri; }
+            public Android.Net.Uri Uri { get; }
+            public string Title { get; private set; }
+            public Request SetTitle(string title) { Title = title; return this; }
+            public Request SetTitle(Java.Lang.ICharSequence title) { Title = title?.ToString(); return this; }
+            public Request SetDescription(string description) => this;
+            public Request SetVisibleInDownloadsUi(bool isVisible) => this;
+            public Request SetNotificationVisibility(DownloadVisibility visibility) => this;
+            public Request SetDestinationInExternalPublicDir(string dirType, string subPath) => this;
+            public Request SetMimeType(string mimeType) => this;
+            public Request AddRequestHeader(string header, string value) => this;
+            public void AllowScanningByMediaScanner() { }
+        }
+    }
+
+    public enum DownloadVisibility { Visible = 0, VisibleNotifyCompleted = 1, Hidden = 2, VisibleNotifyOnlyCompletion = 3 }
 }
 
-namespace Android.Content.Res
+namespace Android.App
 {
-    public class Configuration : Java.Lang.Object
+
+    /// <summary>A dialog with no screen: Show / Dismiss keep IsShowing and fire the events.</summary>
+    public class Dialog : Java.Lang.Object, IDialogInterface
     {
-        public int ScreenWidthDp { get; set; } = 360;
-        public int ScreenHeightDp { get; set; } = 640;
+        public Dialog(Context context) { Context = context; }
+        public Dialog(Context context, int themeResId) : this(context) { }
+
+        public Context Context { get; }
+        public bool IsShowing { get; private set; }
+        public View ContentView { get; private set; }
+        public Window Window => window ?? (window = new Window(Context));
+        Window window;
+
+        public event EventHandler DismissEvent;
+        public event EventHandler CancelEvent;
+        public event EventHandler ShowEvent;
+
+        IDialogInterfaceOnShowListener showListener;
+        IDialogInterfaceOnDismissListener dismissListener;
+        IDialogInterfaceOnCancelListener cancelListener;
+        bool created;
+
+        protected virtual void OnCreate(Bundle savedInstanceState) { }
+        protected virtual void OnStart() { }
+        protected virtual void OnStop() { }
+        public virtual void OnBackPressed() => Cancel();
+
+        public void SetOnShowListener(IDialogInterfaceOnShowListener listener) => showListener = listener;
+        public void SetOnDismissListener(IDialogInterfaceOnDismissListener listener) => dismissListener = listener;
+        public void SetOnCancelListener(IDialogInterfaceOnCancelListener listener) => cancelListener = listener;
+
+        public virtual void SetContentView(View view) { ContentView = view; Window.SetContentView(view); }
+        public virtual void SetContentView(int layoutResID) => SetContentView(new LayoutInflater(Context).Inflate(layoutResID, null));
+        public View FindViewById(int id) => ContentView?.FindViewById(id);
+        public T FindViewById<T>(int id) where T : View => ContentView?.FindViewById(id) as T;
+        public void SetCancelable(bool flag) { }
+        public void SetCanceledOnTouchOutside(bool cancel) { }
+        public virtual void SetTitle(string title) { }
+        /// <summary>Runs OnCreate the first time, then OnStart, and tells the show listeners.</summary>
+        public virtual void Show()
+        {
+            if (IsShowing) return;
+            if (!created) { created = true; OnCreate(null); }
+            IsShowing = true;
+            OnStart();
+            showListener?.OnShow(this);
+            ShowEvent?.Invoke(this, EventArgs.Empty);
+        }
+
+        public virtual void Dismiss()
+        {
+            if (!IsShowing) return;
+            IsShowing = false;
+            OnStop();
+            dismissListener?.OnDismiss(this);
+            DismissEvent?.Invoke(this, EventArgs.Empty);
+        }
+
+        public virtual void Cancel() { cancelListener?.OnCancel(this); CancelEvent?.Invoke(this, EventArgs.Empty); Dismiss(); }
+        public void Hide() { IsShowing = false; }
+    }
+
+    public class AlertDialog : Dialog
+    {
+        public AlertDialog(Context context) : base(context) { }
+        public string Message { get; private set; }
+        public void SetMessage(string message) => Message = message;
+        public void SetMessage(Java.Lang.ICharSequence message) => Message = message?.ToString();
+    }
+
+    /// <summary>A progress dialog with no screen: keeps its message and progress.</summary>
+    public class ProgressDialog : AlertDialog
+    {
+        public ProgressDialog(Context context) : base(context) { }
+        public bool Indeterminate { get; set; }
+        public int Progress { get; set; }
+        public int Max { get; set; } = 100;
     }
 }

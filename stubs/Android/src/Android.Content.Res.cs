@@ -1,6 +1,6 @@
-// Stand-in for Mono.Android's Android.Content.Res namespace (android.content.res): Resources reading the
-// app's own values files, AssetManager reading its Assets folder, and the id/name lookup through the
-// app's Resource class that the layout inflater uses.
+// Stand-in for Mono.Android's Android.Content.Res namespace (android.content.res): Resources reading
+// the app's own values files, AssetManager reading its Assets folder, and ResourceLookup, the id/name
+// mapping through the app's Resource class that the layout and menu inflaters use.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -9,6 +9,18 @@ using System.Linq;
 using System.Reflection;
 using System.Xml.Linq;
 using Android.App;
+using Android.OS;
+using Android.Runtime;
+using Android.Views;
+
+namespace Android.Content.Res
+{
+    public class Configuration : Java.Lang.Object
+    {
+        public int ScreenWidthDp { get; set; } = 360;
+        public int ScreenHeightDp { get; set; } = 640;
+    }
+}
 
 namespace Android.Content.Res
 {
@@ -251,25 +263,5 @@ namespace Android.Content.Res
         public int[] Colors { get; }
         public int DefaultColor => Colors != null && Colors.Length > 0 ? Colors[0] : 0;
         public static ColorStateList ValueOf(Android.Graphics.Color color) => new ColorStateList(new[] { new int[0] }, new[] { color.ToArgb() });
-    }
-}
-
-namespace Android.Util
-{
-    public class DisplayMetrics : Java.Lang.Object
-    {
-        public float Density { get; set; } = 2f;
-        public float ScaledDensity { get; set; } = 2f;
-        public int DensityDpi { get; set; } = 320;
-        public int WidthPixels { get; set; } = 720;
-        public int HeightPixels { get; set; } = 1280;
-    }
-
-    public interface IAttributeSet : Android.Runtime.IJavaObject
-    {
-        int AttributeCount { get; }
-        string GetAttributeName(int index);
-        string GetAttributeValue(int index);
-        string GetAttributeValue(string namespaceUri, string attribute);
     }
 }

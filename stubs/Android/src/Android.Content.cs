@@ -1,10 +1,11 @@
-// Stand-in for Mono.Android's Android.Content namespace (android.content): Context and its wrappers,
-// a working Intent with extras, BroadcastReceiver, and a working in-memory ISharedPreferences.
+// Stand-in for Mono.Android's Android.Content namespace (android.content): Context and its wrappers, a
+// working Intent with extras, BroadcastReceiver (broadcasts reach registered receivers), a working
+// in-memory ISharedPreferences with change listeners, the clipboard, dialog interfaces.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using Android.App;
 using Android.Content.Res;
+using Android.Graphics.Drawables;
 using Android.OS;
 using Android.Runtime;
 
@@ -396,45 +397,32 @@ namespace Android.Content
     }
 }
 
-namespace Android.Content.PM
+namespace Android.Content
 {
-    public enum Permission { Granted = 0, Denied = -1 }
+    public abstract class ContentProvider : Java.Lang.Object { }
+}
 
-    public enum ScreenOrientation { Unspecified = -1, Landscape = 0, Portrait = 1, User = 2, Behind = 3, Sensor = 4, Nosensor = 5, FullSensor = 10, Locked = 14 }
-
-    [Flags]
-    public enum ConfigChanges
+namespace Android.Content
+{
+    public interface IDialogInterface : IJavaObject
     {
-        Mcc = 1, Mnc = 2, Locale = 4, Touchscreen = 8, Keyboard = 16, KeyboardHidden = 32, Navigation = 64,
-        Orientation = 128, ScreenLayout = 256, UiMode = 512, ScreenSize = 1024, SmallestScreenSize = 2048,
-        Density = 4096, LayoutDirection = 8192, FontScale = 1073741824,
+        void Cancel();
+        void Dismiss();
     }
 
-    [Flags]
-    public enum PackageInfoFlags { Activities = 1, MetaData = 128, Signatures = 64 }
+    public interface IDialogInterfaceOnShowListener : IJavaObject { void OnShow(IDialogInterface dialog); }
+    public interface IDialogInterfaceOnDismissListener : IJavaObject { void OnDismiss(IDialogInterface dialog); }
+    public interface IDialogInterfaceOnCancelListener : IJavaObject { void OnCancel(IDialogInterface dialog); }
+    public interface IDialogInterfaceOnClickListener : IJavaObject { void OnClick(IDialogInterface dialog, int which); }
+}
 
-    public class ApplicationInfo : Java.Lang.Object
+namespace Android.Content
+{
+    public enum DialogButtonType { Positive = -1, Negative = -2, Neutral = -3 }
+
+    public class DialogClickEventArgs : EventArgs
     {
-        public string DataDir { get; set; }
-        public string PackageName { get; set; }
-    }
-
-    public class PackageInfo : Java.Lang.Object
-    {
-        public string PackageName { get; set; }
-        public string VersionName { get; set; }
-        public int VersionCode { get; set; }
-        public long LongVersionCode { get; set; }
-    }
-
-    public class PackageManager : Java.Lang.Object
-    {
-        internal static readonly PackageManager Instance = new PackageManager();
-
-        public virtual PackageInfo GetPackageInfo(string packageName, PackageInfoFlags flags) =>
-            new PackageInfo { PackageName = packageName, VersionName = Android.App.AndroidHost.VersionName, VersionCode = Android.App.AndroidHost.VersionCode, LongVersionCode = Android.App.AndroidHost.VersionCode };
-
-        public virtual bool HasSystemFeature(string name) => false;
-        public virtual Android.Graphics.Drawables.Drawable GetApplicationIcon(string packageName) => new Android.Graphics.Drawables.Drawable();
+        public DialogClickEventArgs(int which) { Which = which; }
+        public int Which { get; }
     }
 }

@@ -1,11 +1,70 @@
 // Stand-in for Mono.Android's Android.OS namespace (android.os): a working Bundle, a Handler that runs
-// what is posted, and fixed build facts for a machine with no device.
+// what is posted, fixed build facts, storage directories under the host's data directory, and the
+// device services (vibrator, power) that do nothing here.
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Threading;
 using System.Threading.Tasks;
 using Android.Runtime;
+using Android.Views;
+
+namespace Android.OS
+{
+    public class VibrationEffect : Java.Lang.Object
+    {
+        public const int DefaultAmplitude = -1;
+        public static VibrationEffect CreateOneShot(long milliseconds, int amplitude) => new VibrationEffect();
+        public static VibrationEffect CreateWaveform(long[] timings, int repeat) => new VibrationEffect();
+        public static VibrationEffect CreateWaveform(long[] timings, int[] amplitudes, int repeat) => new VibrationEffect();
+    }
+
+    /// <summary>No vibrator here: HasVibrator is false and Vibrate does nothing.</summary>
+    public class Vibrator : Java.Lang.Object
+    {
+        public bool HasVibrator => false;
+        public void Vibrate(long milliseconds) { }
+        public void Vibrate(long[] pattern, int repeat) { }
+        public void Vibrate(VibrationEffect vibe) { }
+        public void Cancel() { }
+    }
+
+    [Flags]
+    public enum WakeLockFlags { Partial = 1, ScreenDim = 6, ScreenBright = 10, Full = 26, ProximityScreenOff = 32, AcquireCausesWakeup = 268435456, OnAfterRelease = 536870912 }
+
+    /// <summary>No power management here: no wake lock level is supported.</summary>
+    public class PowerManager : Java.Lang.Object
+    {
+        public bool IsWakeLockLevelSupported(int level) => false;
+        public bool IsScreenOn => true;
+        public bool IsInteractive => true;
+        public WakeLock NewWakeLock(WakeLockFlags levelAndFlags, string tag) => new WakeLock();
+        public bool IsIgnoringBatteryOptimizations(string packageName) => true;
+
+        public class WakeLock : Java.Lang.Object
+        {
+            public bool IsHeld { get; private set; }
+            public void Acquire() => IsHeld = true;
+            public void Acquire(long timeout) => IsHeld = true;
+            public void Release() => IsHeld = false;
+        }
+    }
+
+    /// <summary>Storage directories under the host's data directory.</summary>
+    public static class Environment
+    {
+        public const string MediaMounted = "mounted";
+        public static string DirectoryDcim => "DCIM";
+        public static string DirectoryDocuments => "Documents";
+        public static string DirectoryDownloads => "Download";
+        public static string DirectoryPictures => "Pictures";
+        public static string DirectoryMovies => "Movies";
+        public static string DirectoryMusic => "Music";
+        public static string ExternalStorageState => MediaMounted;
+        public static Java.IO.File ExternalStorageDirectory => Android.App.AndroidHost.Directory("external");
+        public static Java.IO.File GetExternalStoragePublicDirectory(string type) => Android.App.AndroidHost.Directory(System.IO.Path.Combine("external", type ?? ""));
+        public static Java.IO.File DataDirectory => Android.App.AndroidHost.Directory("data");
+    }
+}
 
 namespace Android.OS
 {

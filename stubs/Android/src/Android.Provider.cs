@@ -64,4 +64,3 @@ namespace Android.Provider
         public const string ExtraAppPackage = "android.provider.extra.APP_PACKAGE";
     }
 }
-

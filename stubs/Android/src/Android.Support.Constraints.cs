@@ -1,5 +1,5 @@
 // Stand-in for the Android constraint layout library (Xamarin.Android.Support.Constraint.Layout):
-// Android.Support.Constraints.ConstraintLayout and Guideline; constraints are kept, not solved.
+// ConstraintLayout, Guideline and ConstraintSet; constraints are kept, not solved.
 using System;
 using Android.Content;
 using Android.Runtime;

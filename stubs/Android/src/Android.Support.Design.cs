@@ -1,13 +1,11 @@
 // Stand-in for the Android support design library (Xamarin.Android.Support.Design):
-// Android.Support.Design.Widget (BottomNavigationView, FloatingActionButton, TextInputLayout,
-// BottomSheetDialog(Fragment), Snackbar) and Android.Support.Design.Button.MaterialButton.
+// Android.Support.Design.Widget (BottomNavigationView with its menu, FloatingActionButton,
+// TextInputLayout, bottom sheets, Snackbar) and Android.Support.Design.Button.MaterialButton.
 // The widgets keep their state; selecting a navigation item fires its event.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using Android.Content;
 using Android.OS;
-using Android.Runtime;
 using Android.Util;
 using Android.Views;
 using Android.Widget;

@@ -1,6 +1,7 @@
 // Stand-in for the Android support library's Android.Support.V4.App namespace (Xamarin.Android.Support
-// .Fragment / .Compat): Fragment with virtual, empty lifecycle methods, FragmentActivity, and a
-// FragmentManager whose transactions run the fragments' lifecycle and place their views.
+// .Fragment / .Compat): Fragment with virtual, empty lifecycle methods, DialogFragment, FragmentActivity,
+// a FragmentManager whose transactions run the fragments' lifecycle and place their views, the pager
+// adapters, ActivityCompat (permissions granted), NotificationCompat, ShareCompat, TaskStackBuilder.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -9,6 +10,47 @@ using Android.Content;
 using Android.OS;
 using Android.Runtime;
 using Android.Views;
+
+namespace Android.Support.V4.App
+{
+    public class NotificationCompat : Java.Lang.Object
+    {
+        public const int PriorityDefault = 0;
+        public const int PriorityHigh = 1;
+        public const int PriorityLow = -1;
+        public const int VisibilityPrivate = 0;
+        public const int VisibilityPublic = 1;
+        public const int VisibilitySecret = -1;
+
+        /// <summary>Builds a notification; nothing is shown on this machine.</summary>
+        public class Builder : Java.Lang.Object
+        {
+            public Builder(Context context, string channelId) { }
+            public Builder(Context context) { }
+            public Builder SetContentTitle(string title) => this;
+            public Builder SetContentTitle(Java.Lang.ICharSequence title) => this;
+            public Builder SetContentText(string text) => this;
+            public Builder SetContentText(Java.Lang.ICharSequence text) => this;
+            public Builder SetTicker(string tickerText) => this;
+            public Builder SetTicker(Java.Lang.ICharSequence tickerText) => this;
+            public Builder SetPriority(int pri) => this;
+            public Builder SetVisibility(int visibility) => this;
+            public Builder SetDefaults(int defaults) => this;
+            public Builder SetSmallIcon(int icon) => this;
+            public Builder SetLargeIcon(Android.Graphics.Bitmap icon) => this;
+            public Builder SetColor(int argb) => this;
+            public Builder SetContentIntent(Android.App.PendingIntent intent) => this;
+            public Builder SetAutoCancel(bool autoCancel) => this;
+            public Builder SetOngoing(bool ongoing) => this;
+            public Builder SetNumber(int number) => this;
+            public Builder SetChannelId(string channelId) => this;
+            public Builder SetWhen(long when) => this;
+            public Builder SetShowWhen(bool show) => this;
+            public Builder SetProgress(int max, int progress, bool indeterminate) => this;
+            public Android.App.Notification Build() => new Android.App.Notification();
+        }
+    }
+}
 
 namespace Android.Support.V4.App
 {
@@ -286,122 +328,56 @@ namespace Android.Support.V4.App
     }
 }
 
-namespace Android.Support.V4.Content
+namespace Android.Support.V4.App
 {
     using View = global::Android.Views.View;
-    public static class ContextCompat
+    /// <summary>Each page is its fragment, added to the pager through the fragment manager.</summary>
+    public abstract class FragmentPagerAdapter : Android.Support.V4.View.PagerAdapter
     {
-        public static Android.Content.PM.Permission CheckSelfPermission(Context context, string permission) => Android.Content.PM.Permission.Granted;
-        public static int GetColor(Context context, int id) => context.Resources.GetColor(id);
-        public static Android.Graphics.Drawables.Drawable GetDrawable(Context context, int id) => context.Resources.GetDrawable(id);
-        public static Android.Content.Res.ColorStateList GetColorStateList(Context context, int id) => new Android.Content.Res.ColorStateList(new[] { new int[0] }, new[] { GetColor(context, id) });
-        public static void StartForegroundService(Context context, Intent intent) => context.StartService(intent);
-        public static Java.IO.File GetDataDir(Context context) => Android.App.AndroidHost.Directory("data");
-        public static Java.IO.File[] GetExternalFilesDirs(Context context, string type) => new[] { context.GetExternalFilesDir(type) };
-    }
-}
+        readonly FragmentManager manager;
 
-namespace Android.Content
-{
-    public interface IDialogInterface : IJavaObject
-    {
-        void Cancel();
-        void Dismiss();
-    }
+        protected FragmentPagerAdapter(FragmentManager fm) { manager = fm; }
 
-    public interface IDialogInterfaceOnShowListener : IJavaObject { void OnShow(IDialogInterface dialog); }
-    public interface IDialogInterfaceOnDismissListener : IJavaObject { void OnDismiss(IDialogInterface dialog); }
-    public interface IDialogInterfaceOnCancelListener : IJavaObject { void OnCancel(IDialogInterface dialog); }
-    public interface IDialogInterfaceOnClickListener : IJavaObject { void OnClick(IDialogInterface dialog, int which); }
-}
+        public abstract Fragment GetItem(int position);
+        public virtual long GetItemId(int position) => position;
 
-namespace Android.App
-{
-
-    /// <summary>A dialog with no screen: Show / Dismiss keep IsShowing and fire the events.</summary>
-    public class Dialog : Java.Lang.Object, IDialogInterface
-    {
-        public Dialog(Context context) { Context = context; }
-        public Dialog(Context context, int themeResId) : this(context) { }
-
-        public Context Context { get; }
-        public bool IsShowing { get; private set; }
-        public View ContentView { get; private set; }
-        public Window Window => window ?? (window = new Window(Context));
-        Window window;
-
-        public event EventHandler DismissEvent;
-        public event EventHandler CancelEvent;
-        public event EventHandler ShowEvent;
-
-        IDialogInterfaceOnShowListener showListener;
-        IDialogInterfaceOnDismissListener dismissListener;
-        IDialogInterfaceOnCancelListener cancelListener;
-        bool created;
-
-        protected virtual void OnCreate(Bundle savedInstanceState) { }
-        protected virtual void OnStart() { }
-        protected virtual void OnStop() { }
-        public virtual void OnBackPressed() => Cancel();
-
-        public void SetOnShowListener(IDialogInterfaceOnShowListener listener) => showListener = listener;
-        public void SetOnDismissListener(IDialogInterfaceOnDismissListener listener) => dismissListener = listener;
-        public void SetOnCancelListener(IDialogInterfaceOnCancelListener listener) => cancelListener = listener;
-
-        public virtual void SetContentView(View view) { ContentView = view; Window.SetContentView(view); }
-        public virtual void SetContentView(int layoutResID) => SetContentView(new LayoutInflater(Context).Inflate(layoutResID, null));
-        public View FindViewById(int id) => ContentView?.FindViewById(id);
-        public T FindViewById<T>(int id) where T : View => ContentView?.FindViewById(id) as T;
-        public void SetCancelable(bool flag) { }
-        public void SetCanceledOnTouchOutside(bool cancel) { }
-        public virtual void SetTitle(string title) { }
-        /// <summary>Runs OnCreate the first time, then OnStart, and tells the show listeners.</summary>
-        public virtual void Show()
+        internal override void Instantiate(Android.Support.V4.View.ViewPager pager, int position)
         {
-            if (IsShowing) return;
-            if (!created) { created = true; OnCreate(null); }
-            IsShowing = true;
-            OnStart();
-            showListener?.OnShow(this);
-            ShowEvent?.Invoke(this, EventArgs.Empty);
+            var fragment = GetItem(position);
+            if (fragment != null && !manager.fragments.Contains(fragment)) manager.AddTo(fragment, pager);
         }
 
-        public virtual void Dismiss()
+        internal override void SetPrimary(int position)
         {
-            if (!IsShowing) return;
-            IsShowing = false;
-            OnStop();
-            dismissListener?.OnDismiss(this);
-            DismissEvent?.Invoke(this, EventArgs.Empty);
+            for (var i = 0; i < Count; i++)
+            {
+                var fragment = GetItem(i);
+                if (fragment != null) fragment.UserVisibleHint = i == position;
+            }
+        }
+    }
+
+    public abstract class FragmentStatePagerAdapter : Android.Support.V4.View.PagerAdapter
+    {
+        readonly FragmentManager manager;
+
+        protected FragmentStatePagerAdapter(FragmentManager fm) { manager = fm; }
+
+        public abstract Fragment GetItem(int position);
+
+        internal override void Instantiate(Android.Support.V4.View.ViewPager pager, int position)
+        {
+            var fragment = GetItem(position);
+            if (fragment != null && !manager.fragments.Contains(fragment)) manager.AddTo(fragment, pager);
         }
 
-        public virtual void Cancel() { cancelListener?.OnCancel(this); CancelEvent?.Invoke(this, EventArgs.Empty); Dismiss(); }
-        public void Hide() { IsShowing = false; }
-    }
-
-    public class AlertDialog : Dialog
-    {
-        public AlertDialog(Context context) : base(context) { }
-        public string Message { get; private set; }
-        public void SetMessage(string message) => Message = message;
-        public void SetMessage(Java.Lang.ICharSequence message) => Message = message?.ToString();
-    }
-
-    /// <summary>A progress dialog with no screen: keeps its message and progress.</summary>
-    public class ProgressDialog : AlertDialog
-    {
-        public ProgressDialog(Context context) : base(context) { }
-        public bool Indeterminate { get; set; }
-        public int Progress { get; set; }
-        public int Max { get; set; } = 100;
-    }
-}
-
-namespace Java.Lang
-{
-    public class IllegalStateException : RuntimeException
-    {
-        public IllegalStateException() { }
-        public IllegalStateException(string message) : base(message) { }
+        internal override void SetPrimary(int position)
+        {
+            for (var i = 0; i < Count; i++)
+            {
+                var fragment = GetItem(i);
+                if (fragment != null) fragment.UserVisibleHint = i == position;
+            }
+        }
     }
 }

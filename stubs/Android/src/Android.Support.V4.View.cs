@@ -1,14 +1,11 @@
-// Stand-in for the Android support library's Android.Support.V4.View and Android.Support.V4.Widget
-// namespaces (Xamarin.Android.Support.Core.UI / .Compat): ViewPager with PagerAdapter, which places
-// each page's fragment in the pager; SwipeRefreshLayout; ContentLoadingProgressBar; ViewCompat and
-// MenuItemCompat helpers.
+// Stand-in for the support library's Android.Support.V4.View namespace: ViewPager with PagerAdapter
+// (each page's fragment is placed in the pager), ViewCompat and MenuItemCompat helpers.
 using System;
 using System.Collections.Generic;
 using Android.Content;
 using Android.Runtime;
 using Android.Util;
 using Android.Views;
-using Android.Widget;
 
 namespace Android.Support.V4.View
 {
@@ -123,100 +120,5 @@ namespace Android.Support.V4.View
     public static class MenuItemCompat
     {
         public static ActionProvider GetActionProvider(IMenuItem item) => item.ActionProvider;
-    }
-}
-
-namespace Android.Support.V4.App
-{
-    using View = global::Android.Views.View;
-    /// <summary>Each page is its fragment, added to the pager through the fragment manager.</summary>
-    public abstract class FragmentPagerAdapter : Android.Support.V4.View.PagerAdapter
-    {
-        readonly FragmentManager manager;
-
-        protected FragmentPagerAdapter(FragmentManager fm) { manager = fm; }
-
-        public abstract Fragment GetItem(int position);
-        public virtual long GetItemId(int position) => position;
-
-        internal override void Instantiate(Android.Support.V4.View.ViewPager pager, int position)
-        {
-            var fragment = GetItem(position);
-            if (fragment != null && !manager.fragments.Contains(fragment)) manager.AddTo(fragment, pager);
-        }
-
-        internal override void SetPrimary(int position)
-        {
-            for (var i = 0; i < Count; i++)
-            {
-                var fragment = GetItem(i);
-                if (fragment != null) fragment.UserVisibleHint = i == position;
-            }
-        }
-    }
-
-    public abstract class FragmentStatePagerAdapter : Android.Support.V4.View.PagerAdapter
-    {
-        readonly FragmentManager manager;
-
-        protected FragmentStatePagerAdapter(FragmentManager fm) { manager = fm; }
-
-        public abstract Fragment GetItem(int position);
-
-        internal override void Instantiate(Android.Support.V4.View.ViewPager pager, int position)
-        {
-            var fragment = GetItem(position);
-            if (fragment != null && !manager.fragments.Contains(fragment)) manager.AddTo(fragment, pager);
-        }
-
-        internal override void SetPrimary(int position)
-        {
-            for (var i = 0; i < Count; i++)
-            {
-                var fragment = GetItem(i);
-                if (fragment != null) fragment.UserVisibleHint = i == position;
-            }
-        }
-    }
-}
-
-namespace Android.Support.V4.Widget
-{
-    using View = global::Android.Views.View;
-    public class SwipeRefreshLayout : ViewGroup
-    {
-        public SwipeRefreshLayout(Context context) : base(context) { }
-        public SwipeRefreshLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
-
-        public bool Refreshing { get; set; }
-        public event EventHandler Refresh;
-        public void SetColorSchemeResources(params int[] colorResIds) { }
-        public void SetColorSchemeColors(params int[] colors) { }
-        public void SetOnRefreshListener(IOnRefreshListener listener) => refreshListener = listener;
-        IOnRefreshListener refreshListener;
-
-        /// <summary>Starts a refresh as the user's pull would: Refreshing becomes true and Refresh fires.</summary>
-        public void PerformRefresh()
-        {
-            Refreshing = true;
-            refreshListener?.OnRefresh();
-            Refresh?.Invoke(this, EventArgs.Empty);
-        }
-
-        public interface IOnRefreshListener : IJavaObject { void OnRefresh(); }
-    }
-
-    public class ContentLoadingProgressBar : ProgressBar
-    {
-        public ContentLoadingProgressBar(Context context) : base(context) { }
-        public ContentLoadingProgressBar(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public void Show() => Visibility = ViewStates.Visible;
-        public void Hide() => Visibility = ViewStates.Gone;
-    }
-
-    public class NestedScrollView : FrameLayout
-    {
-        public NestedScrollView(Context context) : base(context) { }
-        public NestedScrollView(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 }

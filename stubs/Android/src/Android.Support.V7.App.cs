@@ -1,5 +1,6 @@
-// Stand-in for the Android support library's Android.Support.V7.App namespace (Xamarin.Android.Support
-// .v7.AppCompat): AppCompatActivity, its ActionBar, and AlertDialog with its Builder.
+// Stand-in for the support library's Android.Support.V7.App namespace (Xamarin.Android.Support
+// .v7.AppCompat): AppCompatActivity, its ActionBar, AppCompat dialogs, and AlertDialog whose buttons'
+// handlers run when the host calls PerformButton.
 using System;
 using Android.Content;
 using Android.OS;
@@ -99,17 +100,6 @@ namespace Android.Support.V7.App
             public AlertDialog Create() => dialog;
             public AlertDialog Show() { dialog.Show(); return dialog; }
         }
-    }
-}
-
-namespace Android.Content
-{
-    public enum DialogButtonType { Positive = -1, Negative = -2, Neutral = -3 }
-
-    public class DialogClickEventArgs : EventArgs
-    {
-        public DialogClickEventArgs(int which) { Which = which; }
-        public int Which { get; }
     }
 }
 

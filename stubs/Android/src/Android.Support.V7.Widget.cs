@@ -1,7 +1,7 @@
-// Stand-in for the Android support library's Android.Support.V7.Widget namespace (Xamarin.Android
-// .Support.v7.RecyclerView / .AppCompat / .CardView): RecyclerView with its Adapter, ViewHolder and
-// LayoutManagers, the AppCompat widgets and Toolbar. The RecyclerView creates and binds a holder for
-// each item of its adapter whenever the adapter is set or notifies a change; nothing is drawn.
+// Stand-in for the support library's Android.Support.V7.Widget namespaces (RecyclerView, AppCompat,
+// CardView): RecyclerView creates and binds a holder for each item of its adapter whenever the
+// adapter is set or notifies a change (nothing is drawn); the AppCompat widgets, Toolbar, SearchView,
+// PopupMenu with its menu, ItemTouchHelper.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -369,22 +369,6 @@ namespace Android.Support.V7.Widget
     }
 }
 
-namespace Android.Graphics
-{
-    public class Rect : Java.Lang.Object
-    {
-        public Rect() { }
-        public Rect(int left, int top, int right, int bottom) { Set(left, top, right, bottom); }
-        public int Left { get; set; }
-        public int Top { get; set; }
-        public int Right { get; set; }
-        public int Bottom { get; set; }
-        public int Width() => Right - Left;
-        public int Height() => Bottom - Top;
-        public void Set(int left, int top, int right, int bottom) { Left = left; Top = top; Right = right; Bottom = bottom; }
-    }
-}
-
 namespace Android.Support.V7.Widget
 {
     using View = global::Android.Views.View;
@@ -537,25 +521,5 @@ namespace Android.Support.V7.Widget.Helper
             public int SwipeDirs { get; }
             public override int GetMovementFlags(RecyclerView recyclerView, RecyclerView.ViewHolder viewHolder) => MakeMovementFlags(DragDirs, SwipeDirs);
         }
-    }
-}
-
-namespace Android.Support.V7.View.Menu
-{
-    using View = global::Android.Views.View;
-    public class MenuBuilder : Android.Views.Menu
-    {
-        public MenuBuilder(Context context) : base(context) { }
-    }
-
-    /// <summary>Shows a menu builder's items at an anchor: nothing is drawn here.</summary>
-    public class MenuPopupHelper : Java.Lang.Object
-    {
-        public MenuPopupHelper(Context context, MenuBuilder menu, Android.Views.View anchorView) { }
-        public MenuPopupHelper(Context context, MenuBuilder menu, Android.Views.View anchorView, bool overflowOnly, int popupStyleAttr, int popupStyleRes) { }
-        public int Gravity { get; set; }
-        public void SetForceShowIcon(bool forceShowIcon) { }
-        public void Show() { }
-        public void Dismiss() { }
     }
 }

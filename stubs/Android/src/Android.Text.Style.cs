@@ -1,6 +1,5 @@
 // Stand-in for Mono.Android's Android.Text.Style namespace (android.text.style): span objects that
 // keep their values; ClickableSpan's OnClick is what the code overrides.
-using System;
 using Android.Graphics;
 using Android.Views;
 
@@ -47,15 +46,5 @@ namespace Android.Text.Style
         public URLSpan(string url) { URL = url; }
         public string URL { get; }
         public override void OnClick(View widget) => widget?.Context?.StartActivity(new Android.Content.Intent(Android.Content.Intent.ActionView, Android.Net.Uri.Parse(URL)));
-    }
-}
-
-namespace Android.Text
-{
-    public class TextPaint : Android.Graphics.Paint
-    {
-        public TextPaint() { }
-        public TextPaint(Android.Graphics.PaintFlags flags) : base(flags) { }
-        public int LinkColor { get; set; }
     }
 }

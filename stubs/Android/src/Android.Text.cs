@@ -1,9 +1,19 @@
-// Stand-in for Mono.Android's Android.Text namespace (android.text): text watchers, editable and
-// spannable strings over plain .NET strings (spans are kept, not drawn).
+// Stand-in for Mono.Android's Android.Text and Android.Text.Method namespaces (android.text): text
+// watchers, editable and spannable strings over .NET strings (spans are kept with their ranges).
 using System;
-using System.Collections;
 using System.Collections.Generic;
+using System.Collections;
 using Android.Runtime;
+
+namespace Android.Text
+{
+    public class TextPaint : Android.Graphics.Paint
+    {
+        public TextPaint() { }
+        public TextPaint(Android.Graphics.PaintFlags flags) : base(flags) { }
+        public int LinkColor { get; set; }
+    }
+}
 
 namespace Android.Text
 {

@@ -1,16 +1,16 @@
 // Stand-in for Mono.Android's Android.Views namespace (android.view): views that keep the state the
-// code sets, fire their events from PerformClick and the like, a tree FindViewById searches, and a
-// LayoutInflater that builds that tree from the app's layout XML files.
+// code sets, fire their events from PerformClick and the like, a tree FindViewById searches, menus read
+// from the app's menu XML, and a LayoutInflater that builds the tree from the app's layout XML files.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Xml.Linq;
-using Android.Content;
 using Android.Content.Res;
-using Android.Graphics;
+using Android.Content;
 using Android.Graphics.Drawables;
+using Android.Graphics;
 using Android.OS;
 using Android.Runtime;
 using Android.Util;
@@ -706,34 +706,4 @@ namespace Android.Views
     }
 
     public enum GravityFlags { NoGravity = 0, Top = 48, Bottom = 80, Left = 3, Right = 5, CenterVertical = 16, CenterHorizontal = 1, Center = 17, Start = 8388611, End = 8388613, FillHorizontal = 7 }
-}
-
-namespace Android.Views.Animations
-{
-    public class Animation : Java.Lang.Object { }
-}
-
-namespace Android.Views.InputMethods
-{
-    /// <summary>No soft keyboard here: showing and hiding do nothing.</summary>
-    public class InputMethodManager : Java.Lang.Object
-    {
-        public bool HideSoftInputFromWindow(IBinder windowToken, HideSoftInputFlags flags) => true;
-        public bool ShowSoftInput(View view, ShowFlags flags) => true;
-        public void ToggleSoftInput(ShowFlags showFlags, HideSoftInputFlags hideFlags) { }
-        public bool IsAcceptingText => false;
-    }
-
-    [Flags] public enum HideSoftInputFlags { None = 0, ImplicitOnly = 1, NotAlways = 2 }
-    [Flags] public enum ShowFlags { Implicit = 1, Forced = 2 }
-    [Flags]
-    public enum ImeAction { Unspecified = 0, None = 1, Go = 2, Search = 3, Send = 4, Next = 5, Done = 6, Previous = 7, ImeFlagNoFullscreen = 33554432 }
-
-    [Flags]
-    public enum ImeFlags { NoFullscreen = 33554432, NoExtractUi = 268435456, NoEnterAction = 1073741824 }
-}
-
-namespace Android.Graphics
-{
-    public partial class Canvas : Java.Lang.Object { }
 }

@@ -1,11 +1,11 @@
 // Stand-in for Mono.Android's Android.Webkit namespace (android.webkit): a WebView that keeps the URL
-// or data it is given and the clients set on it; no page is loaded or rendered on this machine.
+// or data it is given and the clients set on it (no page is loaded or rendered here); MimeTypeMap
+// from a small table of common types.
 using System;
 using System.Collections.Generic;
 using Android.Content;
 using Android.Runtime;
 using Android.Util;
-using Android.Views;
 using Android.Widget;
 
 namespace Android.Webkit
@@ -132,14 +132,5 @@ namespace Android.Webkit
         {
             void Invoke(string origin, bool allow, bool retain);
         }
-    }
-}
-
-namespace Android.Widget
-{
-    public class AbsoluteLayout : ViewGroup
-    {
-        public AbsoluteLayout(Context context) : base(context) { }
-        public AbsoluteLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 }

@@ -1,15 +1,24 @@
 // Stand-in for Mono.Android's Android.Widget namespace (android.widget): widgets that keep their text,
-// state, adapters and listeners and fire their events when the code performs the action.
+// state, adapters and listeners and fire their events when the code performs the action; Toast
+// records its text.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using Android.Content;
-using Android.Graphics;
 using Android.Graphics.Drawables;
+using Android.Graphics;
 using Android.Runtime;
 using Android.Text;
 using Android.Util;
 using Android.Views;
+
+namespace Android.Widget
+{
+    public class AbsoluteLayout : ViewGroup
+    {
+        public AbsoluteLayout(Context context) : base(context) { }
+        public AbsoluteLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
+    }
+}
 
 namespace Android.Widget
 {
@@ -355,20 +364,6 @@ namespace Android.Widget
         public void SetGravity(GravityFlags gravity, int xOffset, int yOffset) { }
         public void Cancel() { }
     }
-}
-
-namespace Android.Graphics.Drawables
-{
-    public class BitmapDrawable : Drawable
-    {
-        public BitmapDrawable(Bitmap bitmap) { Bitmap = bitmap; }
-        public Bitmap Bitmap { get; }
-    }
-}
-
-namespace Android.Util
-{
-    public enum ComplexUnitType { Px = 0, Dip = 1, Sp = 2, Pt = 3, In = 4, Mm = 5 }
 }
 
 namespace Android.Widget

@@ -1,6 +1,14 @@
-// Stand-in for Mono.Android's Java.IO namespace (java.io): File over the managed file system.
+// Stand-in for Mono.Android's Java.IO namespace (java.io): File over the managed file system, and the
+// exceptions and descriptor type the code names.
 using System;
+using Android.Content;
 using Android.Runtime;
+using Android.Views;
+
+namespace Java.IO
+{
+    public class FileDescriptor : Java.Lang.Object { }
+}
 
 namespace Java.IO
 {

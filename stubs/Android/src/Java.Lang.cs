@@ -1,8 +1,21 @@
-// Stand-in for Mono.Android's Java.Lang namespace (java.lang): plain managed objects, no JVM behind them.
+// Stand-in for Mono.Android's Java.Lang and Java.Lang.Reflect namespaces (java.lang): plain managed
+// objects with no JVM behind them, boxed values, Java strings and exceptions; Java reflection finds
+// no class.
 using System;
-using System.Collections;
 using System.Collections.Generic;
+using System.Collections;
+using Android.Content;
+using Android.OS;
 using Android.Runtime;
+
+namespace Java.Lang
+{
+    public class IllegalStateException : RuntimeException
+    {
+        public IllegalStateException() { }
+        public IllegalStateException(string message) : base(message) { }
+    }
+}
 
 namespace Java.Lang
 {
@@ -162,5 +175,18 @@ namespace Java.Lang
     {
         public RuntimeException() { }
         public RuntimeException(string message) : base(message) { }
+    }
+}
+
+namespace Java.Lang.Reflect
+{
+    public class Method : Java.Lang.Object
+    {
+        public Java.Lang.Object Invoke(Java.Lang.Object receiver, params Java.Lang.Object[] args) => null;
+    }
+
+    public static class Array
+    {
+        public static int GetLength(Java.Lang.Object array) => 0;
     }
 }

@@ -1,6 +1,5 @@
-// Stand-in for Mono.Android's Java.Util, Java.Net and Java.Lang.Reflect namespaces: the few types the
-// app names, over their .NET counterparts (Java.Util.Regex / .Concurrent are in AddedForLibraries.cs).
-using System;
+// Stand-in for Mono.Android's Java.Util namespace (java.util): Locale. (Java.Util.Regex and
+// Java.Util.Concurrent are in AddedForLibraries.cs.)
 using Android.Runtime;
 
 namespace Java.Util
@@ -13,31 +12,5 @@ namespace Java.Util
         public string Country { get; } = "";
         public static Locale Default => new Locale(System.Globalization.CultureInfo.CurrentCulture.TwoLetterISOLanguageName);
         public override string ToString() => string.IsNullOrEmpty(Country) ? Language : Language + "_" + Country;
-    }
-}
-
-namespace Java.Net
-{
-    public class URL : Java.Lang.Object
-    {
-        public URL(string spec) { Uri = new Uri(spec); }
-        public Uri Uri { get; }
-        public string Host => Uri.Host;
-        public string Path => Uri.AbsolutePath;
-        public string Protocol => Uri.Scheme;
-        public override string ToString() => Uri.ToString();
-    }
-}
-
-namespace Java.Lang.Reflect
-{
-    public class Method : Java.Lang.Object
-    {
-        public Java.Lang.Object Invoke(Java.Lang.Object receiver, params Java.Lang.Object[] args) => null;
-    }
-
-    public static class Array
-    {
-        public static int GetLength(Java.Lang.Object array) => 0;
     }
 }
