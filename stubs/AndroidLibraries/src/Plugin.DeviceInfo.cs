@@ -1,5 +1,7 @@
-// Stand-in for Xam.Plugin.DeviceInfo: the facts are read from this machine.
+// Stand-in for Xam.Plugin.DeviceInfo: the facts are this machine's, as the Android stand-in's Build
+// gives them (its name as id and model, the Android release as version).
 using System;
+using Android.OS;
 
 namespace Plugin.DeviceInfo.Abstractions
 {
@@ -14,11 +16,11 @@ namespace Plugin.DeviceInfo
 
     public class DeviceInfoImplementation
     {
-        public string Id => Environment.MachineName;
-        public string Model => Environment.OSVersion.Platform.ToString();
+        public string Id => System.Environment.MachineName;
+        public string Model => Build.Model;
         public Idiom Idiom => Idiom.Phone;
         public Platform Platform => Platform.Android;
-        public string Version => VersionNumber.ToString();
-        public Version VersionNumber => Environment.OSVersion.Version;
+        public string Version => Build.VERSION.Release;
+        public Version VersionNumber => System.Version.TryParse(Version.Contains('.') ? Version : Version + ".0", out var v) ? v : new Version(0, 0);
     }
 }
