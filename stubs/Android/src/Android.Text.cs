@@ -58,7 +58,11 @@ namespace Android.Text
         protected string value;
 
         public SpannableString(string source) { value = source ?? ""; }
-        public SpannableString(Java.Lang.ICharSequence source) { value = source?.ToString() ?? ""; }
+        public SpannableString(Java.Lang.ICharSequence source)
+        {
+            value = source?.ToString() ?? "";
+            if (source is SpannableString other) spans.AddRange(other.spans);
+        }
 
         public void SetSpan(Java.Lang.Object what, int start, int end, SpanTypes flags) => spans.Add(Tuple.Create(what, start, end));
         public void RemoveSpan(Java.Lang.Object what) => spans.RemoveAll(s => s.Item1 == what);
@@ -86,28 +90,36 @@ namespace Android.Text
         public SpannableStringBuilder(string text) : base(text) { }
         public SpannableStringBuilder(Java.Lang.ICharSequence text) : base(text) { }
 
-        public IEditable Append(string text) { value += text; return this; }
-        public IEditable Append(char text) { value += text; return this; }
+        /// <summary>The text view whose content this is: its watchers hear each edit.</summary>
+        internal Android.Widget.TextView Owner { get; set; }
+
+        public IEditable Append(string text) => Insert(value.Length, text);
+        public IEditable Append(char text) => Insert(value.Length, text.ToString());
         public IEditable Append(Java.Lang.ICharSequence text) => Insert(value.Length, text);
         public IEditable Insert(int where, string text) => Insert(where, new Java.Lang.String(text ?? ""));
+        public IEditable Insert(int where, Java.Lang.ICharSequence text) => Replace(where, where, text);
+        public IEditable Replace(int st, int en, string text) => Replace(st, en, new Java.Lang.String(text ?? ""));
+        public IEditable Delete(int st, int en) => Replace(st, en, "");
+        public void Clear() { Replace(0, value.Length, ""); spans.Clear(); }
 
-        /// <summary>Inserts the text and its spans; spans after the insertion point move along.</summary>
-        public IEditable Insert(int where, Java.Lang.ICharSequence text)
+        /// <summary>Replaces [st, en) with the text and its spans; spans after the edit move along, spans inside it go.</summary>
+        public IEditable Replace(int st, int en, Java.Lang.ICharSequence text)
         {
             var inserted = text?.ToString() ?? "";
+            var delta = inserted.Length - (en - st);
+            Owner?.EditStarting(st, en - st, inserted.Length);
+            spans.RemoveAll(s => s.Item2 >= st && s.Item3 <= en && en > st);
             for (var i = 0; i < spans.Count; i++)
             {
                 var s = spans[i];
-                spans[i] = Tuple.Create(s.Item1, s.Item2 >= where ? s.Item2 + inserted.Length : s.Item2, s.Item3 >= where ? s.Item3 + inserted.Length : s.Item3);
+                spans[i] = Tuple.Create(s.Item1, s.Item2 >= en ? s.Item2 + delta : s.Item2, s.Item3 >= en ? s.Item3 + delta : s.Item3);
             }
             if (text is SpannableString other)
-                foreach (var s in other.spans) spans.Add(Tuple.Create(s.Item1, s.Item2 + where, s.Item3 + where));
-            value = value.Insert(where, inserted);
+                foreach (var s in other.spans) spans.Add(Tuple.Create(s.Item1, s.Item2 + st, s.Item3 + st));
+            value = value.Substring(0, st) + inserted + value.Substring(en);
+            Owner?.EditDone(st, en - st, inserted.Length);
             return this;
         }
-        public IEditable Replace(int st, int en, string text) { value = value.Substring(0, st) + text + value.Substring(en); return this; }
-        public IEditable Delete(int st, int en) { value = value.Remove(st, en - st); return this; }
-        public void Clear() { value = ""; spans.Clear(); }
     }
 
     public class TextChangedEventArgs : EventArgs

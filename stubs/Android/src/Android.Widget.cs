@@ -53,13 +53,31 @@ namespace Android.Widget
         {
             var before = text ?? new Java.Lang.String("");
             value = value ?? new Java.Lang.String("");
-            var editable = value as IEditable ?? new SpannableStringBuilder(value.ToString());
-            var args = new TextChangedEventArgs(before, 0, before.Length(), value.Length());
-            foreach (var w in watchers.ToArray()) w.BeforeTextChanged(before, 0, before.Length(), value.Length());
-            BeforeTextChanged?.Invoke(this, args);
-            text = value;
-            foreach (var w in watchers.ToArray()) w.OnTextChanged(value, 0, before.Length(), value.Length());
-            TextChanged?.Invoke(this, new TextChangedEventArgs(value, 0, before.Length(), value.Length()));
+            EditStarting(0, before.Length(), value.Length());
+            if (this is EditText)
+            {
+                // An edit text holds an editable of its own, so edits made through EditableText reach its watchers.
+                var editable = new SpannableStringBuilder(value);
+                editable.Owner = this;
+                text = editable;
+            }
+            else text = value;
+            EditDone(0, before.Length(), value.Length());
+        }
+
+        internal void EditStarting(int start, int count, int after)
+        {
+            var current = text ?? new Java.Lang.String("");
+            foreach (var w in watchers.ToArray()) w.BeforeTextChanged(current, start, count, after);
+            BeforeTextChanged?.Invoke(this, new TextChangedEventArgs(current, start, count, after));
+        }
+
+        internal void EditDone(int start, int before, int count)
+        {
+            var current = text ?? new Java.Lang.String("");
+            var editable = current as IEditable ?? new SpannableStringBuilder(current);
+            foreach (var w in watchers.ToArray()) w.OnTextChanged(current, start, before, count);
+            TextChanged?.Invoke(this, new TextChangedEventArgs(current, start, before, count));
             foreach (var w in watchers.ToArray()) w.AfterTextChanged(editable);
             AfterTextChanged?.Invoke(this, new AfterTextChangedEventArgs(editable));
         }
@@ -97,7 +115,18 @@ namespace Android.Widget
         public void SetCompoundDrawables(Drawable left, Drawable top, Drawable right, Drawable bottom) { }
         public int LineCount => Text.Split('\n').Length;
         public int Length() => Text.Length;
-        public IEditable EditableText => text as IEditable ?? new SpannableStringBuilder(Text);
+        public IEditable EditableText
+        {
+            get
+            {
+                if (text is IEditable editable) return editable;
+                if (!(this is EditText)) return null;
+                var owned = new SpannableStringBuilder(text);
+                owned.Owner = this;
+                text = owned;
+                return owned;
+            }
+        }
         public bool LinksClickable { get; set; }
         public MatchOptions AutoLinkMask { get; set; }
         public IInputFilter[] GetFilters() => new IInputFilter[0];
