@@ -166,7 +166,7 @@ namespace Android.Content.Res
         string Text(string kind, int id)
         {
             var name = ResourceLookup.NameOf(kind, id);
-            var text = name == null ? null : ResourceLookup.Resolve(ResourceLookup.Value(kind.ToLowerInvariant(), name));
+            var text = name == null ? null : ResourceLookup.Resolve(ResourceLookup.Value(kind == "Dimension" ? "dimen" : kind.ToLowerInvariant(), name));
             if (text == null) throw new NotFoundException($"{kind} resource 0x{id:x8}");
             return text;
         }
@@ -203,7 +203,7 @@ namespace Android.Content.Res
 
         public float GetDimension(int id)
         {
-            var text = Text("Dimen", id);
+            var text = Text("Dimension", id);
             var number = new string(text.TakeWhile(c => char.IsDigit(c) || c == '.' || c == '-').ToArray());
             return float.Parse(number, CultureInfo.InvariantCulture) * DisplayMetrics.Density;
         }
