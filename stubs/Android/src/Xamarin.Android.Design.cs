@@ -30,12 +30,21 @@ namespace Xamarin.Android.Design
 
         View Find(int resourceId) => boundActivity != null ? boundActivity.FindViewById(resourceId) : boundView.FindViewById(resourceId);
 
-        /// <summary>Finds the view once and keeps it in the generated class's field; null when it is not there and no handler gives one.</summary>
+        /// <summary>
+        /// Finds the view once and keeps it in the generated class's field. When the client has no such
+        /// view, the handler's answer is used, or else a new default view of the type (outside the tree).
+        /// </summary>
         protected T FindView<T>(int resourceId, ref T cachedField) where T : View
         {
             if (cachedField != null) return cachedField;
             var view = Find(resourceId) as T;
             if (view == null && onLayoutItemNotFound != null) view = onLayoutItemNotFound(resourceId, typeof(T)) as T;
+            if (view == null)
+            {
+                var context = (global::Android.Content.Context)boundActivity ?? boundView.Context;
+                var constructor = typeof(T).GetConstructor(new[] { typeof(global::Android.Content.Context) });
+                if (constructor != null) view = (T)constructor.Invoke(new object[] { context });
+            }
             return cachedField = view;
         }
 
