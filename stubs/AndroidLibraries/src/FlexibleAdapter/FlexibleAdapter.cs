@@ -104,7 +104,7 @@ namespace DavideSteduto.FlexibleAdapter
         Object filter;
         Object lastFilter;
         RecyclerView recyclerView;
-        Java.Lang.Object fastScroller;
+        readonly Dictionary<RecyclerView.ViewHolder, (IFlexible Item, int Position)> bound = new Dictionary<RecyclerView.ViewHolder, (IFlexible, int)>();
 
         IEndlessScrollListener endlessListener;
         IFlexible progressItem;
@@ -384,10 +384,9 @@ namespace DavideSteduto.FlexibleAdapter
 
         public bool AnimationOnForwardScrolling { get; private set; }
 
-        public FlexibleAdapter SetFastScroller(Java.Lang.Object scroller)
+        public FlexibleAdapter SetFastScroller(global::DavideSteduto.FlexibleAdapter.FastScroller.FastScroller scroller)
         {
-            fastScroller = scroller;
-            (scroller as global::DavideSteduto.FlexibleAdapter.FastScroller.FastScroller)?.SetAdapter(this);
+            scroller?.SetAdapter(this);
             return this;
         }
 
@@ -431,6 +430,7 @@ namespace DavideSteduto.FlexibleAdapter
             var item = GetItem(position);
             if (item == null) return;
             holder.ItemView.Activated = IsSelected(position);
+            bound[holder] = (item, position);
             item.BindViewHolder(this, holder, position, payloads ?? new List<Object>());
             CheckEndless(position);
         }
@@ -438,8 +438,9 @@ namespace DavideSteduto.FlexibleAdapter
         public override void OnViewRecycled(RecyclerView.ViewHolder holder)
         {
             base.OnViewRecycled(holder);
-            var position = holder.AdapterPosition;
-            GetItem(position)?.UnbindViewHolder(this, holder, position);
+            // The item the holder was bound to lets go of it, wherever that item is now.
+            if (bound.Remove(holder, out var was))
+                was.Item.UnbindViewHolder(this, holder, was.Position);
         }
     }
 }
