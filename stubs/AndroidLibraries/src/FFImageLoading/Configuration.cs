@@ -120,7 +120,9 @@ namespace FFImageLoading.Config
         }
 
         public TimeSpan DiskCacheDuration { get; set; } = TimeSpan.FromDays(30);
-        public string DiskCachePath { get; set; } = Path.Combine(Path.GetTempPath(), "image_cache");
+        /// <summary>In the app's cache folder (the temporary folder while there is no application).</summary>
+        public string DiskCachePath { get; set; } =
+            Path.Combine(Android.App.Application.Context?.CacheDir?.AbsolutePath ?? Path.GetTempPath(), "image_cache");
         public IDiskCache DiskCache { get; set; }
         public IMD5Helper MD5Helper { get; set; } = new MD5Helper();
         public IMiniLogger Logger { get; set; }
