@@ -113,7 +113,7 @@ namespace Bellanex.Client.AndroidClient
             // The handle is kept so OnTerminate can flush and dispose the SDK.
             Sentry = SentrySdk.Init(options =>
             {
-                options.Dsn = new Sentry.Dsn("https://SENTRY_PUBLIC_KEY@sentry.io/SENTRY_PROJECT_ID");
+                options.Dsn = new Sentry.Dsn("https://SENTRY_PUBLIC_KEY@127.0.0.1/SENTRY_PROJECT_ID");
                 options.Environment = "Release";
                 options.Debug = false;
                 options.Release = AppHelpers.GetReleaseVersion(AppContext);
