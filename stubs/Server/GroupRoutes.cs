@@ -27,7 +27,8 @@ namespace Bellanex.StubServer
                     else if (item.UidType == (byte)UidType.User && s.Users.ContainsKey(item.Uid))
                         s.AddMember(g, item.Uid, item.IsAdmin);
                 }
-                s.GroupPrompt(g, c.Me.Uid, Notices.GroupCreated, "");
+                // The creator's client fetches the new group itself; the members hear of it.
+                s.GroupPrompt(g, c.Me.Uid, Notices.GroupCreated, "", g.Members.Keys.Where(uid => uid != c.Me.Uid).ToList());
                 return g.Gid;
             });
             http.Legacy("api/Account/GetChatGroupList", c => s.Groups.Values.Where(g => !g.Closed && g.Members.ContainsKey(c.Me.Uid)).Select(g => g.Gid).ToList());

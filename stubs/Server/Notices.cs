@@ -54,10 +54,14 @@ namespace Bellanex.StubServer
             s.Notify(to ?? g.Members.Keys.ToList(), by, UidType.User, g.Gid, UidType.GroupChat, (long)SystemNotificationType.Prompt, subType, prompt);
         }
 
+        /// <summary>
+        /// Tells the members, except the one who made the change (whose client updates itself),
+        /// who joined or left.
+        /// </summary>
         public static void MemberChange(this Store s, ChatGroup g, long by, ChatGroupMemberChangeType type, List<long> users, long? linkOwner = null)
         {
             var info = new APIChatGroupMemberChangeInfo { RequestBy = by, LinkOwner = linkOwner, Type = type, Users = users };
-            s.GroupPrompt(g, by, GroupMemberChanged, Json.Write(info));
+            s.GroupPrompt(g, by, GroupMemberChanged, Json.Write(info), g.Members.Keys.Where(uid => uid != by).ToList());
         }
     }
 }

@@ -44,7 +44,6 @@ namespace Bellanex.StubServer
                 cls.GroupId = g.Gid;
                 s.Classes[cls.Id] = cls;
                 school.Classes.Add(cls.Id);
-                s.GroupPrompt(g, c.Me.Uid, Notices.GroupCreated, "");
                 return ClassInfo(s, cls);
             });
             http.V1("POST", "School/RemoveClass", c =>

@@ -87,10 +87,14 @@ namespace Bellanex.Tests.Server
             }
         }
 
+        /// <summary>
+        /// Stops the server; the clients lose their connection and are told not to reconnect.
+        /// They are not disposed: ViewModelClient.Dispose closes the database under a receive loop
+        /// that may still be handling a message, which can crash the process.
+        /// </summary>
         public void Dispose()
         {
-            foreach (var vm in _clients)
-                try { vm.Dispose(); } catch { }
+            foreach (var vm in _clients) vm.MaxConnectionFailCount = 0;
             Server.DisposeAsync().AsTask().Wait();
             foreach (var root in _roots)
                 try { System.IO.Directory.Delete(root, true); } catch { }
