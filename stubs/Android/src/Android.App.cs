@@ -25,7 +25,7 @@ namespace Android.App
         public static string ResourceDirectory { get; set; }
         /// <summary>The app's Assets folder.</summary>
         public static string AssetsDirectory { get; set; }
-        /// <summary>Where files, cache and the like go.</summary>
+        /// <summary>The app's data folder: files, cache, shared_prefs and the like go here.</summary>
         public static string DataDirectory { get; set; } = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "android-host");
         /// <summary>The app's Resource class (with nested Id, Layout, String ...); found by reflection when not set.</summary>
         public static Type ResourceClass { get; set; }

@@ -3,6 +3,7 @@
 // in-memory ISharedPreferences with change listeners, the clipboard, dialog interfaces.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Android.App;
 using Android.Content.Res;
 using Android.Graphics.Drawables;
@@ -71,7 +72,7 @@ namespace Android.Content
         public virtual Java.Lang.Object GetSystemService(string name) => AndroidHost.GetSystemService(this, name);
 
         public virtual Android.Content.PM.Permission CheckSelfPermission(string permission) => Android.Content.PM.Permission.Granted;
-        public virtual Android.Content.PM.ApplicationInfo ApplicationInfo => new Android.Content.PM.ApplicationInfo { DataDir = AndroidHost.Directory("data").AbsolutePath, PackageName = PackageName };
+        public virtual Android.Content.PM.ApplicationInfo ApplicationInfo => new Android.Content.PM.ApplicationInfo { DataDir = AndroidHost.Directory("").AbsolutePath, PackageName = PackageName };
     }
 
     public class ContextWrapper : Context
@@ -321,20 +322,67 @@ namespace Android.Content
         void UnregisterOnSharedPreferenceChangeListener(ISharedPreferencesOnSharedPreferenceChangeListener listener);
     }
 
-    /// <summary>A named preferences store kept for the life of the process; listeners hear each committed key.</summary>
+    /// <summary>
+    /// A named preferences store kept, as on a device, in the app's data folder (shared_prefs/name.xml,
+    /// the platform's XML form): read on first use, written at each commit; listeners hear each
+    /// committed key.
+    /// </summary>
     internal sealed class SharedPreferences : Java.Lang.Object, ISharedPreferences
     {
         static readonly Dictionary<string, SharedPreferences> stores = new Dictionary<string, SharedPreferences>();
         readonly Dictionary<string, object> values = new Dictionary<string, object>();
         readonly List<ISharedPreferencesOnSharedPreferenceChangeListener> listeners = new List<ISharedPreferencesOnSharedPreferenceChangeListener>();
+        readonly string path;
+
+        SharedPreferences(string path)
+        {
+            this.path = path;
+            if (!System.IO.File.Exists(path)) return;
+            foreach (var e in System.Xml.Linq.XDocument.Load(path).Root.Elements())
+            {
+                var key = (string)e.Attribute("name");
+                var value = (string)e.Attribute("value");
+                if (key == null) continue;
+                switch (e.Name.LocalName)
+                {
+                    case "string": values[key] = e.Value; break;
+                    case "int": values[key] = int.Parse(value, System.Globalization.CultureInfo.InvariantCulture); break;
+                    case "long": values[key] = long.Parse(value, System.Globalization.CultureInfo.InvariantCulture); break;
+                    case "float": values[key] = float.Parse(value, System.Globalization.CultureInfo.InvariantCulture); break;
+                    case "boolean": values[key] = value == "true"; break;
+                    case "set": values[key] = e.Elements("string").Select(s => s.Value).ToList(); break;
+                }
+            }
+        }
 
         internal static SharedPreferences Get(string name)
         {
+            var path = System.IO.Path.Combine(AndroidHost.Directory("shared_prefs").AbsolutePath, (name ?? "") + ".xml");
             lock (stores)
             {
-                if (!stores.TryGetValue(name ?? "", out var store)) stores[name ?? ""] = store = new SharedPreferences();
+                if (!stores.TryGetValue(path, out var store)) stores[path] = store = new SharedPreferences(path);
                 return store;
             }
+        }
+
+        void Save()
+        {
+            var map = new System.Xml.Linq.XElement("map");
+            foreach (var kv in values)
+            {
+                var name = new System.Xml.Linq.XAttribute("name", kv.Key);
+                switch (kv.Value)
+                {
+                    case string s: map.Add(new System.Xml.Linq.XElement("string", name, s)); break;
+                    case int i: map.Add(new System.Xml.Linq.XElement("int", name, new System.Xml.Linq.XAttribute("value", i))); break;
+                    case long l: map.Add(new System.Xml.Linq.XElement("long", name, new System.Xml.Linq.XAttribute("value", l))); break;
+                    case float f: map.Add(new System.Xml.Linq.XElement("float", name, new System.Xml.Linq.XAttribute("value", f.ToString(System.Globalization.CultureInfo.InvariantCulture)))); break;
+                    case bool b: map.Add(new System.Xml.Linq.XElement("boolean", name, new System.Xml.Linq.XAttribute("value", b ? "true" : "false"))); break;
+                    case IEnumerable<string> set: map.Add(new System.Xml.Linq.XElement("set", name, set.Select(x => new System.Xml.Linq.XElement("string", x)))); break;
+                }
+            }
+            System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(path));
+            new System.Xml.Linq.XDocument(new System.Xml.Linq.XDeclaration("1.0", "utf-8", "yes"), map).Save(path);
         }
 
         T Read<T>(string key, T defValue) { lock (values) return values.TryGetValue(key, out var v) && v is T t ? t : defValue; }
@@ -383,6 +431,7 @@ namespace Android.Content
                         owner.values[kv.Key] = kv.Value;
                         changed.Add(kv.Key);
                     }
+                    owner.Save();
                 }
                 ISharedPreferencesOnSharedPreferenceChangeListener[] current;
                 lock (owner.listeners) current = owner.listeners.ToArray();

@@ -62,7 +62,7 @@ namespace Android.OS
         public static string ExternalStorageState => MediaMounted;
         public static Java.IO.File ExternalStorageDirectory => Android.App.AndroidHost.Directory("external");
         public static Java.IO.File GetExternalStoragePublicDirectory(string type) => Android.App.AndroidHost.Directory(System.IO.Path.Combine("external", type ?? ""));
-        public static Java.IO.File DataDirectory => Android.App.AndroidHost.Directory("data");
+        public static Java.IO.File DataDirectory => Android.App.AndroidHost.Directory("");
     }
 }
 

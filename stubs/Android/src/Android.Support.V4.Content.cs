@@ -28,7 +28,7 @@ namespace Android.Support.V4.Content
         public static Android.Graphics.Drawables.Drawable GetDrawable(Context context, int id) => context.Resources.GetDrawable(id);
         public static Android.Content.Res.ColorStateList GetColorStateList(Context context, int id) => new Android.Content.Res.ColorStateList(new[] { new int[0] }, new[] { GetColor(context, id) });
         public static void StartForegroundService(Context context, Intent intent) => context.StartService(intent);
-        public static Java.IO.File GetDataDir(Context context) => Android.App.AndroidHost.Directory("data");
+        public static Java.IO.File GetDataDir(Context context) => Android.App.AndroidHost.Directory("");
         public static Java.IO.File[] GetExternalFilesDirs(Context context, string type) => new[] { context.GetExternalFilesDir(type) };
     }
 }
