@@ -81,7 +81,7 @@ namespace Bellanex.StubServer
             http.Legacy("api/Account/GetUsersInfo", c =>
             {
                 var req = c.Arg<APIReqGetUsersInfo>();
-                if (req.RouteBy == APIRelationshipVia.ChatGroup || req.RouteBy == Relation("HistoryMessageId"))
+                if (req.RouteBy == APIRelationshipVia.ChatGroup)
                 {
                     // The members of a group the caller belongs to.
                     if (!s.Groups.TryGetValue(req.Id, out var g) || !g.Members.ContainsKey(c.Me.Uid)) throw new ApiError(7, "您不在此群聊中");
@@ -223,12 +223,6 @@ namespace Bellanex.StubServer
                 s.SelfStatus(c.Me.Uid, req.IdType == UidType.GroupChat ? Notices.GroupMuteStateChanged : Notices.UserMuteStateChanged, req.Id.ToString());
                 return null;
             });
-        }
-
-        /// <summary>An APIRelationshipVia member by name, or an impossible value where this build has none.</summary>
-        public static APIRelationshipVia Relation(string name)
-        {
-            return Enum.TryParse<APIRelationshipVia>(name, out var v) ? v : (APIRelationshipVia)int.MinValue;
         }
 
         static void SendRegisterCode(Store s, string guid, string captcha, string mobile)
