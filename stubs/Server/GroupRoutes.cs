@@ -65,7 +65,7 @@ namespace Bellanex.StubServer
                 Admin(g, c);
                 if (!g.Members.TryGetValue(req.UserID, out var m)) throw new ApiError(21, "对方不在此群聊中");
                 m.IsAdmin = req.IsAdmin;
-                s.GroupPrompt(g, c.Me.Uid, Notices.GroupCreated, "");
+                s.GroupPrompt(g, c.Me.Uid, Notices.GroupChanged, "");
                 return null;
             });
 
@@ -104,7 +104,7 @@ namespace Bellanex.StubServer
                 var path = $"g{g.Gid}/{Guid.NewGuid():N}{Path.GetExtension(c.File?.FileName ?? "")}";
                 s.Blobs["media/" + path] = new StoredFile { Path = path, Data = c.FileBytes(), Owner = c.Me.Uid };
                 g.Avatar = server.MediaUri(path);
-                s.GroupPrompt(g, c.Me.Uid, Notices.GroupCreated, "");
+                s.GroupPrompt(g, c.Me.Uid, Notices.GroupChanged, "");
                 return new APIAvatarInfo { AvatarUri = g.Avatar };
             });
 
@@ -134,7 +134,7 @@ namespace Bellanex.StubServer
                 var g = Member(s, c, gid(c));
                 Admin(g, c);
                 change(c, g);
-                s.GroupPrompt(g, c.Me.Uid, Notices.GroupCreated, "");
+                s.GroupPrompt(g, c.Me.Uid, Notices.GroupChanged, "");
                 return null;
             });
         }

@@ -72,14 +72,9 @@ namespace Bellanex.StubServer
                 var form = await ctx.Request.ReadFormAsync();
                 call.File = form.Files.FirstOrDefault();
                 call.Form = new JObject();
+                // The request's top-level values come as fields under their own names.
                 foreach (var field in form)
-                {
-                    var text = field.Value.ToString();
-                    if (form.Count == 1 && text.TrimStart().StartsWith("{"))
-                        call.Form = JObject.Parse(text);
-                    else
-                        call.Form[field.Key] = text;
-                }
+                    call.Form[field.Key] = field.Value.ToString();
             }
             else
             {

@@ -82,10 +82,12 @@ namespace Bellanex.StubServer
             return 0;
         }
 
-        /// <summary>A posted message the user can see, by its receive time.</summary>
+        /// <summary>A posted message the user can see, or a notice the user was sent, by its receive time.</summary>
         public Msg FindMessage(long uid, long instanceReceiveTime)
         {
-            return Messages.TryGetValue(instanceReceiveTime, out var m) && CanSee(uid, m) ? m : null;
+            if (Messages.TryGetValue(instanceReceiveTime, out var m))
+                return CanSee(uid, m) ? m : null;
+            return Users.TryGetValue(uid, out var u) ? u.Inbox.FirstOrDefault(x => x.InstanceReceiveTime == instanceReceiveTime) : null;
         }
 
         /// <summary>

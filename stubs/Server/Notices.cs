@@ -26,14 +26,14 @@ namespace Bellanex.StubServer
         public const long FriendRequestAccepted = 2;
         // SystemNotificationType.Prompt subtypes (addressed to a group)
         public const long GroupCreated = SystemNotificationSubTypes.Prompt.Chat_Group_Created;
+        // The same subtype also makes the members refetch a changed group (settings, admins, avatar).
+        public const long GroupChanged = GroupCreated;
         public const long GroupNameChanged = SystemNotificationSubTypes.Prompt.Chat_Group_Name_Change;
         public const long GroupMemberChanged = SystemNotificationSubTypes.Prompt.Chat_Group_Member_Changed;
         // SystemNotificationType.MessageReadStatusUpdate subtype: Prompt "<conversation id> <type>"
         public const long ConversationRead = 2;
         // SystemNotificationType.DeleteMessage subtype: Prompt "<InstanceReceiveTime>"
         public const long DeletedByUser = 1;
-        // The client's own notification type: relayed to the user's other devices
-        public const long ClientControl = 9;
 
         /// <summary>StatusUpdated / UserInfoUpdated about "about", sent to "to": the contact list entry changed.</summary>
         public static void ContactChanged(this Store s, long to, long about, ContactUpdateReasons reason)
