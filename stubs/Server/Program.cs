@@ -4,7 +4,6 @@
 // Listens on 127.0.0.1 only: HTTP 5080 and chat socket 5081 unless given
 // --http-port N --chat-port N. The SMS codes it "sends" are written to the console.
 using System;
-using System.Threading;
 using System.Threading.Tasks;
 
 namespace Bellanex.StubServer
@@ -21,10 +20,7 @@ namespace Bellanex.StubServer
             }
             var server = await ServerHost.StartAsync(httpPort, chatPort);
             Console.WriteLine($"HTTP API on {server.HttpBase}, chat socket on 127.0.0.1:{server.ChatPort}. Ctrl+C stops.");
-            var stop = new TaskCompletionSource();
-            Console.CancelKeyPress += (s, e) => { e.Cancel = true; stop.TrySetResult(); };
-            AppDomain.CurrentDomain.ProcessExit += (s, e) => stop.TrySetResult();
-            await stop.Task;
+            await server.WaitForShutdownAsync();
             await server.DisposeAsync();
         }
     }

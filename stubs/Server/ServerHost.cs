@@ -9,6 +9,7 @@ using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Hosting.Server;
 using Microsoft.AspNetCore.Hosting.Server.Features;
 using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Logging;
 
 namespace Bellanex.StubServer
@@ -71,6 +72,9 @@ namespace Bellanex.StubServer
             lock (_store.Sync)
                 return _store.Captchas.TryGetValue(guid, out var code) ? code : null;
         }
+
+        /// <summary>Completes when the process is asked to stop (Ctrl+C, SIGTERM).</summary>
+        public Task WaitForShutdownAsync() => _app.WaitForShutdownAsync();
 
         public async Task StopAsync()
         {
