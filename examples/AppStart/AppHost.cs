@@ -29,7 +29,7 @@ namespace Bellanex.AppStart
 
         readonly Assembly app;
         readonly TextWriter output;
-        readonly string home;
+        readonly string documents;
         readonly ConcurrentQueue<(Context Caller, Intent Intent, int RequestCode)> starts = new ConcurrentQueue<(Context, Intent, int)>();
         readonly List<Entry> stack = new List<Entry>();
         readonly List<string> shown = new List<string>();
@@ -43,11 +43,11 @@ namespace Bellanex.AppStart
             AndroidHost.ResourceDirectory = resourceDirectory;
             AndroidHost.ResourceClass = app.GetTypes().First(t => t.Name == "Resource" && t.GetNestedType("Layout") != null);
             // On Android, Environment.SpecialFolder.Personal is the app's files folder (Context.FilesDir);
-            // here it resolves to $HOME, so HOME points at that same folder.
+            // .NET on Linux resolves it to the XDG documents folder, so that points at the same folder.
             FilesDirectory = Path.Combine(dataDirectory, "files");
             Directory.CreateDirectory(FilesDirectory);
-            home = Environment.GetEnvironmentVariable("HOME");
-            Environment.SetEnvironmentVariable("HOME", FilesDirectory);
+            documents = Environment.GetEnvironmentVariable("XDG_DOCUMENTS_DIR");
+            Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", FilesDirectory);
             AndroidHost.ActivityStarted += OnActivityStarted;
         }
 
@@ -169,14 +169,20 @@ namespace Bellanex.AppStart
             Print(activity.Window.DecorView, "   ");
         }
 
-        /// <summary>The visible texts of the screen: each text view's id, text, hint and error.</summary>
+        /// <summary>The visible views of the screen that have an id or a text: id, kind, text, hint and error.</summary>
         void Print(View view, string indent)
         {
             if (view == null || view.Visibility != ViewStates.Visible) return;
-            if (view is TextView text && (text.Text.Length > 0 || !string.IsNullOrEmpty(text.Hint)))
-                output.WriteLine(indent + (ResourceLookup.NameOf("Id", view.Id) ?? view.GetType().Name) + ": \"" + text.Text + "\""
-                    + (string.IsNullOrEmpty(text.Hint) ? "" : $" (hint: {text.Hint})")
-                    + (string.IsNullOrEmpty(text.Error) ? "" : $" (error: {text.Error})"));
+            var id = ResourceLookup.NameOf("Id", view.Id);
+            var text = view as TextView;
+            if (id != null || text?.Text.Length > 0)
+            {
+                output.WriteLine(indent + (id ?? "") + " (" + view.GetType().Name + ")"
+                    + (text == null ? "" : $" \"{text.Text}\"")
+                    + (string.IsNullOrEmpty(text?.Hint) ? "" : $" hint: {text.Hint}")
+                    + (string.IsNullOrEmpty(text?.Error) ? "" : $" error: {text.Error}"));
+                indent += "  ";
+            }
             if (view is ViewGroup group)
                 for (var i = 0; i < group.ChildCount; i++) Print(group.GetChildAt(i), indent);
         }
@@ -184,7 +190,7 @@ namespace Bellanex.AppStart
         public void Dispose()
         {
             AndroidHost.ActivityStarted -= OnActivityStarted;
-            Environment.SetEnvironmentVariable("HOME", home);
+            Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", documents);
         }
     }
 }

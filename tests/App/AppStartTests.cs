@@ -117,7 +117,7 @@ namespace Bellanex.Tests.App
             var bob = app.Live.User("bob");
             app.Host.Start();
             var dashboard = app.WaitForScreen<Dashboard>();
-            app.Live.MakeFriends(Main.Client, "bob", bob);
+            app.Live.MakeFriends(bob, "ann", Main.Client);
 
             dashboard.StartActivity(new Intent(dashboard, typeof(Chat))
                 .PutExtra(Chat.ExtraSessionId, bob.Uid).PutExtra(Chat.ExtraSessionType, (int)UidType.User));

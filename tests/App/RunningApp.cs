@@ -28,6 +28,8 @@ namespace Bellanex.Tests.App
                 File.Copy(file, Path.Combine(assets, Path.GetFileName(file)));
             File.WriteAllText(Path.Combine(assets, "connection.data"),
                 "{\"ServerAddressList\":[\"127.0.0.1\"],\"Port\":" + Live.Server.ChatPort + ",\"APIPort\":" + Live.Server.HttpPort + ",\"APIUseTls\":false}");
+            // A client's construction points WebApis at the server, for the test's own registrations.
+            Live.NewClient();
             // As in a new process: the app's client is made anew by Splash.
             GlobalConfig.Instance.VMClient = null;
             Host = new AppHost(typeof(Bellanex.Client.AndroidClient.Main).Assembly, Path.Combine(_root, "data"), assets,
@@ -45,7 +47,7 @@ namespace Bellanex.Tests.App
         public T WaitForScreen<T>() where T : Activity
         {
             Assert.True(Host.RunUntil(() => Host.Current is T, TimeSpan.FromSeconds(20)),
-                $"{typeof(T).Name} not shown; on screen: {Host.Current?.GetType().Name}");
+                $"{typeof(T).Name} not shown; shown: {string.Join(", ", Host.Shown)}");
             return (T)Host.Current;
         }
 
