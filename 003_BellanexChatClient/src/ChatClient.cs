@@ -43,6 +43,7 @@ namespace Bellanex.ChatClient
         Socket _socket;
         NetworkStream _stream;
         Task _receiveLoop;
+        volatile int _raisingThread;
         TaskCompletionSource<bool> _heartbeatAck;
 
         public ChatClient(ClientDeviceInfo deviceInfo)
@@ -329,6 +330,10 @@ namespace Bellanex.ChatClient
         {
             CloseConnection();
             Status = ClientStatus.NotConnected;
+            // Let the receive loop finish the event in hand, so that the owner may close what its
+            // handlers use; a handler that disposes the client doesn't wait for itself.
+            if (_raisingThread != Environment.CurrentManagedThreadId)
+                _receiveLoop?.Wait(TimeSpan.FromSeconds(10));
         }
 
         void CloseConnection()
@@ -377,6 +382,8 @@ namespace Bellanex.ChatClient
 
         void Raise(ClientEventType type, object arg)
         {
+            var raisingThread = _raisingThread;
+            _raisingThread = Environment.CurrentManagedThreadId;
             try
             {
                 OnNewEvent?.Invoke(this, type, arg);
@@ -384,6 +391,10 @@ namespace Bellanex.ChatClient
             catch (Exception ex)
             {
                 Logger.Error(ex, "Error in a chat client event handler.");
+            }
+            finally
+            {
+                _raisingThread = raisingThread;
             }
         }
     }
