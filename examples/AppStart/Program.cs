@@ -12,7 +12,7 @@ namespace Bellanex.AppStart
         public static int Main(string[] args)
         {
             var data = Path.GetFullPath(args.Length > 0 ? args[0]
-                : Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Bellanex.AppStart"));
+                : Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "Bellanex.AppStart"));
             Console.WriteLine($"The app's data folder: {data}");
             using var host = new AppHost(typeof(Bellanex.Client.AndroidClient.Main).Assembly, data,
                 Path.Combine(AppContext.BaseDirectory, "Assets"), Path.Combine(AppContext.BaseDirectory, "Resources"), Console.Out);
