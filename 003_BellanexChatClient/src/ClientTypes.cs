@@ -22,6 +22,7 @@ namespace Bellanex.ChatClient
         ImageUpload,
         MediaFileReceived,
         MessageDeleted,
+        MessageRead,
         MessageRejected,
         MyProfileUpdated,
         NameUpdate,

@@ -407,6 +407,8 @@ namespace Bellanex.ChatClient
 
             MyMessageSent.Set();
             MessageSent?.Invoke(this, new MessageSentEventArgs(sysmsg.SubType));
+            // The screens learn of the confirmation by the client id of the message.
+            this.FireEvent(ViewModelEventType.MessageRead, sysmsg.SubType);
         }
 
         /// <summary>

@@ -32,7 +32,8 @@ namespace Bellanex.ChatClient.VM
     {
         None,
         Read,
-        Acknowledged
+        Acknowledged,
+        WillNotDo
     }
 
     public enum MediaType
