@@ -17,8 +17,14 @@ namespace Android.Support.V7.App
         public AppCompatActivity() { }
         protected AppCompatActivity(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
-        public ActionBar SupportActionBar => actionBar;
-        public void SetSupportActionBar(Android.Support.V7.Widget.Toolbar toolbar) { actionBar = new ActionBar(toolbar); }
+        /// <summary>The window's own action bar, where the activity's theme gives one (a NoActionBar or dialog theme doesn't).</summary>
+        public ActionBar SupportActionBar => actionBar ??= ThemeHasActionBar() ? new ActionBar(null, this) : null;
+        bool ThemeHasActionBar()
+        {
+            var theme = (Attribute.GetCustomAttribute(GetType(), typeof(Android.App.ActivityAttribute)) as Android.App.ActivityAttribute)?.Theme ?? "";
+            return !theme.Contains("NoActionBar") && !theme.Contains("Dialog");
+        }
+        public void SetSupportActionBar(Android.Support.V7.Widget.Toolbar toolbar) { actionBar = new ActionBar(toolbar, this); }
         public virtual bool OnSupportNavigateUp() { OnBackPressed(); return true; }
         public override MenuInflater MenuInflater => new MenuInflater(this);
     }
@@ -26,11 +32,13 @@ namespace Android.Support.V7.App
     public class ActionBar : Java.Lang.Object
     {
         readonly Android.Support.V7.Widget.Toolbar toolbar;
-        internal ActionBar(Android.Support.V7.Widget.Toolbar toolbar) { this.toolbar = toolbar; }
+        readonly Context context;
+        string title, subtitle;
+        internal ActionBar(Android.Support.V7.Widget.Toolbar toolbar, Context context) { this.toolbar = toolbar; this.context = context; }
 
-        public string Title { get => toolbar?.Title; set { if (toolbar != null) toolbar.Title = value; } }
-        public string Subtitle { get => toolbar?.Subtitle; set { if (toolbar != null) toolbar.Subtitle = value; } }
-        public void SetTitle(int resId) => Title = toolbar?.Context?.GetString(resId);
+        public string Title { get => toolbar != null ? toolbar.Title : title; set { if (toolbar != null) toolbar.Title = value; else title = value; } }
+        public string Subtitle { get => toolbar != null ? toolbar.Subtitle : subtitle; set { if (toolbar != null) toolbar.Subtitle = value; else subtitle = value; } }
+        public void SetTitle(int resId) => Title = context?.GetString(resId);
         public void SetDisplayHomeAsUpEnabled(bool showHomeAsUp) { }
         public void SetHomeButtonEnabled(bool enabled) { }
         public void SetDisplayShowHomeEnabled(bool showHome) { }
