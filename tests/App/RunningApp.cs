@@ -56,6 +56,8 @@ namespace Bellanex.Tests.App
             Host.Dispose();
             try { GlobalConfig.Instance.VMClient?.Dispose(); } catch { }
             GlobalConfig.Instance.VMClient = null;
+            // As at the app process's end: the log target the app set up (posting to its server) goes.
+            NLog.LogManager.Configuration = null;
             Live.Dispose();
             try { Directory.Delete(_root, true); } catch { }
         }
