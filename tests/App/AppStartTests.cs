@@ -108,7 +108,7 @@ namespace Bellanex.Tests.App
             Assert.Equal((mobile, "pw-new"), (storedName, storedPassword));
         }
 
-        [Fact(Skip = "stubs/Android: SupportActionBar is null unless SetSupportActionBar is called; Chat uses the theme's action bar")]
+        [Fact]
         public void A_text_sent_in_Chat_reaches_the_friends_client()
         {
             using var app = new RunningApp();
