@@ -27,6 +27,8 @@ namespace Bellanex.StubServer
             var chat = new ChatSocket(store, chatPort);
             var handle = new ServerHandle(app, chat, store);
             var http = new Http(app, store);
+            // The app's connectivity check asks for the server's root.
+            app.MapMethods("/", new[] { "GET", "HEAD" }, () => Microsoft.AspNetCore.Http.Results.Ok());
             AccountRoutes.Map(app, http, store, handle);
             MessageRoutes.Map(http, store);
             GroupRoutes.Map(http, store, handle);

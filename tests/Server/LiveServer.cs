@@ -70,6 +70,8 @@ namespace Bellanex.Tests.Server
         /// <summary>a asks b to be friends (as the user-info screen does) and b agrees.</summary>
         public void MakeFriends(ViewModelClient a, string bName, ViewModelClient b)
         {
+            // A client started from a stored login knows its uid before its session is open.
+            WaitFor(() => a.SessionKey != null && b.SessionKey != null);
             WebApis.RequestAddContact(bName, "hello", a.Uid, a.SessionKey);
             WaitFor(() => b.GetPendingFriendRequestsList().Any(r => r.Uid == a.Uid));
             var request = b.GetPendingFriendRequestsList().First(r => r.Uid == a.Uid);

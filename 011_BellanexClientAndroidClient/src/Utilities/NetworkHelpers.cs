@@ -1,6 +1,8 @@
 using System;
 using System.Net.Http;
 using System.Threading.Tasks;
+using Bellanex.ChatClient;
+using Bellanex.Client.AndroidClient.Implementations;
 
 namespace Bellanex.Client.AndroidClient.Utilities
 {
@@ -13,7 +15,9 @@ namespace Bellanex.Client.AndroidClient.Utilities
         public static async Task<bool> Ping()
         {
             var client = new HttpClient();
-            var request = new HttpRequestMessage(HttpMethod.Head, new Uri("https://bellanex.com/"));
+            // The main server is the one the app's connection settings name.
+            var mainServer = ClientConfig.LoadFromString(new AndroidConfig(Main.AppContext).GetClientConfig()).GetNotLoggedInAPIServer();
+            var request = new HttpRequestMessage(HttpMethod.Head, new Uri(mainServer));
             try
             {
                 var result = await client.SendAsync(request).ConfigureAwait(true);
