@@ -54,7 +54,9 @@ namespace Bellanex.Tests.App
         public void Dispose()
         {
             Host.Dispose();
-            try { GlobalConfig.Instance.VMClient?.Dispose(); } catch { }
+            // The app's client is told not to reconnect and left undisposed, as LiveServer's are:
+            // Dispose would close its database under the work the running app started.
+            if (GlobalConfig.Instance.VMClient != null) GlobalConfig.Instance.VMClient.MaxConnectionFailCount = 0;
             GlobalConfig.Instance.VMClient = null;
             // As at the app process's end: the log target the app set up (posting to its server) goes.
             NLog.LogManager.Configuration = null;
