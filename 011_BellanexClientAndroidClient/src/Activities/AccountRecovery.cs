@@ -62,26 +62,7 @@ namespace Bellanex.Client.AndroidClient.Activities
             LoadCaptcha();
         }
 
-        /// <summary>
-        /// Each captcha image is tied to the GUID that GetCaptcha stores, so a new image replaces
-        /// the answer the SMS request sends.
-        /// </summary>
-        private void LoadCaptcha()
-        {
-            Task.Run(() =>
-            {
-                try
-                {
-                    var image = WebApis.GetCaptcha();
-                    var bitmap = BitmapFactory.DecodeByteArray(image, 0, image.Length);
-                    RunOnUiThread(() => RecoveryCaptchaImage.SetImageBitmap(bitmap));
-                }
-                catch (Exception ex)
-                {
-                    Logger?.Error(ex);
-                }
-            });
-        }
+        private void LoadCaptcha() => AccountRegister.LoadCaptcha(this, RecoveryCaptchaImage);
 
         private void SendCode(object sender, EventArgs e)
         {

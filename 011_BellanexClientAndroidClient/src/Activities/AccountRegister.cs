@@ -51,19 +51,21 @@ namespace Bellanex.Client.AndroidClient.Activities
             LoadCaptcha();
         }
 
+        private void LoadCaptcha() => LoadCaptcha(this, R.RegisterCaptchaImage);
+
         /// <summary>
         /// Each captcha image is tied to the GUID that GetCaptcha stores, so a new image replaces
-        /// the answer the SMS request sends.
+        /// the answer the SMS request sends. AccountRecovery loads its captcha the same way.
         /// </summary>
-        private void LoadCaptcha()
+        internal static void LoadCaptcha(Activity activity, Android.Widget.ImageView image)
         {
             Task.Run(() =>
             {
                 try
                 {
-                    var image = WebApis.GetCaptcha();
-                    var bitmap = BitmapFactory.DecodeByteArray(image, 0, image.Length);
-                    RunOnUiThread(() => R.RegisterCaptchaImage.SetImageBitmap(bitmap));
+                    var data = WebApis.GetCaptcha();
+                    var bitmap = BitmapFactory.DecodeByteArray(data, 0, data.Length);
+                    activity.RunOnUiThread(() => image.SetImageBitmap(bitmap));
                 }
                 catch (Exception ex)
                 {
