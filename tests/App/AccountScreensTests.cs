@@ -53,6 +53,8 @@ namespace Bellanex.Tests.App
             app.StoreLogin("dan", "pw-dan");
             app.Host.Start();
             var dashboard = app.WaitForScreen<Dashboard>();
+            // Started from a stored login, the client knows its uid before its session is open.
+            LiveServer.WaitFor(() => Main.Client.SessionKey != null);
             dashboard.StartActivity(new Android.Content.Intent(dashboard, typeof(EditAccount)));
             var edit = app.WaitForScreen<EditAccount>();
 
