@@ -1,9 +1,8 @@
-// Stand-in for the school's HTTP API: announcements (api/Notification/...). An announcement is
-// posted to its group as a message that names it; its receivers fetch it and answer, and the
-// sender reads the answers back.
+// Stand-in for the school's HTTP API: announcements (api/Notification/...). The server keeps an
+// announcement and its receivers (the app posts the message that names it to the group); its
+// receivers fetch it and answer, and the sender reads the answers back.
 using System.Collections.Generic;
 using System.Linq;
-using System.Text;
 using AccessPoint.API.Models;
 using Bellanex.Interfaces;
 
@@ -42,23 +41,6 @@ namespace Bellanex.StubServer
                 };
                 foreach (var uid in receivers) a.Receivers[uid] = new APINotificationStatusInfoItem { User_ID = uid, Status = 0, Records = new List<APIZhiHuiDeliveryRecord>() };
                 s.Announcements[a.Id] = a;
-
-                // The group hears of it through a message that carries the announcement's id.
-                var tag = new { ZhihuiId = a.Id, GroupChatID = g.Gid, Title = a.Title, Content = a.Content, Type = a.ContentType };
-                var m = new Msg
-                {
-                    InstanceReceiveTime = s.NextReceiveTime(),
-                    SenderID = c.Me.Uid,
-                    SenderType = (byte)UidType.User,
-                    ReceiverID = g.Gid,
-                    ReceiverType = (byte)UidType.GroupChat,
-                    Type = Wire.Text,
-                    CompositedContent = Wire.Announcement,
-                    Content = Encoding.UTF8.GetBytes(Json.Write(tag))
-                };
-                m.TimeStamp = m.InstanceReceiveTime;
-                s.Messages[m.InstanceReceiveTime] = m;
-                foreach (var uid in g.Members.Keys) s.Deliver(uid, m.Copy());
                 return new APINotificationInfo { ID = a.Id, GroupID = g.Gid };
             });
             http.Legacy("api/Notification/GetNotification", c =>

@@ -21,7 +21,6 @@ namespace Bellanex.StubServer
         public const byte Text = ProtocolConstants.REQUEST_BODY_TYPE_TEXT;
         public const byte SystemNotification = ProtocolConstants.REQUEST_BODY_TYPE_SYSTEM_NOTIFICATION;
         public const byte UserToUserSystemNotification = (byte)MessageContentType.UserToUserSystemNotification;
-        public const byte Announcement = (byte)MessageCompositedType.AnnouncementCreated;
 
         public static MessageForClient ToClient(Msg m) => new MessageForClient
         {

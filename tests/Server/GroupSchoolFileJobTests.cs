@@ -74,6 +74,9 @@ namespace Bellanex.Tests.Server
 
             var posted = ann.PostAnnouncement(new APISendNotification { ChatGroup_ID = group.GID, ContentType = 1, RequireConfirm = 1, Title = "Trip", Content = "Bring lunch" });
             Assert.NotNull(posted);
+            // The message that names it is the app's to post (Chat posts it when CreateAnnouncement returns).
+            ann.PostMessageAsync(ann.PreparePostMessage(Newtonsoft.Json.JsonConvert.SerializeObject(new MessageZhihui { ZhihuiId = posted.ZhihuiID, GroupChatID = group.GID, Title = "Trip", Content = "Bring lunch" }),
+                group.GID, UidType.GroupChat, CompositedMessageType.Zhihui));
 
             LiveServer.WaitFor(() => bob.GetAnnouncementById(posted.ZhihuiID) != null);
             Assert.Equal("Bring lunch", bob.GetAnnouncementById(posted.ZhihuiID).Content);
