@@ -105,7 +105,9 @@ namespace Bellanex.StubServer
             {
                 var req = c.Arg<APIProcessUploadedMediaFile>();
                 var blob = Uploaded(s, c, req.MediaFile);
-                var media = new StoredFile { Type = req.Type, Path = req.MediaFile, Owner = blob.Owner, Data = blob.Data };
+                // A cover names its video (OriginalFile): the media path serves the video, and ?type=thumb the cover.
+                var video = req.Type == (byte)APIUploadMediaFileTypes.Cover ? Find(s, "file", req.OriginalFile) : null;
+                var media = new StoredFile { Type = req.Type, Path = req.MediaFile, Owner = blob.Owner, Data = video?.Data ?? blob.Data, Thumb = video == null ? null : blob.Data };
                 s.Blobs["media/" + req.MediaFile] = media;
                 return Info(media);
             });
@@ -197,7 +199,7 @@ namespace Bellanex.StubServer
                 ctx.Response.StatusCode = 404;
                 return System.Threading.Tasks.Task.CompletedTask;
             }
-            return Http.WriteBytes(ctx, f.Data, "application/octet-stream");
+            return Http.WriteBytes(ctx, ctx.Request.Query["type"] == "thumb" ? f.Thumb ?? f.Data : f.Data, "application/octet-stream");
         }
     }
 

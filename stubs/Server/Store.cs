@@ -125,6 +125,8 @@ namespace Bellanex.StubServer
         public byte Type;
         public string Path;
         public byte[] Data;
+        // A video's cover, served for ?type=thumb.
+        public byte[] Thumb;
         public long Owner;
         public long? ExpireTime;
     }
