@@ -73,10 +73,10 @@ namespace Bellanex.StubServer
             }
             if (!Users.ContainsKey(receiverId))
                 return (long)SystemNotificationSubTypes.ReceiverReject.NotFriends;
-            // Friends reach each other; others only through a school both belong to (RouteBy).
+            // Friends reach each other, anyone the support account; others only through a school both belong to (RouteBy).
             bool viaSchool = routeBy > 0 && Schools.TryGetValue(routeBy, out var school)
                              && (school.Staff.ContainsKey(senderId) || school.Staff.ContainsKey(receiverId));
-            if (receiverId != senderId && !AreFriends(senderId, receiverId) && !viaSchool)
+            if (receiverId != senderId && receiverId != SupportUid && !AreFriends(senderId, receiverId) && !viaSchool)
                 return (long)SystemNotificationSubTypes.ReceiverReject.NotFriends;
             receivers.Add(receiverId);
             return 0;

@@ -178,6 +178,14 @@ namespace Bellanex.StubServer
         /// <summary>Set by the chat socket: hands a message to every connected device of a user.</summary>
         public Action<long, Msg> Push;
 
+        /// <summary>The support account (the app's 联系客服 chat): any user may write to it; it receives and, having no password, writes nothing back.</summary>
+        public const long SupportUid = 1000;
+
+        public Store()
+        {
+            Users[SupportUid] = new UserAccount { Uid = SupportUid, Name = "support", DisplayName = "客服", PasswordSalt = new byte[16], PasswordHash = new byte[32] };
+        }
+
         public long NewId() => ++_nextId;
 
         /// <summary>Unique, ascending receive times in file-time units (UTC).</summary>
