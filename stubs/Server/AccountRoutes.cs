@@ -228,8 +228,8 @@ namespace Bellanex.StubServer
         static void SendRegisterCode(Store s, string guid, string captcha, string mobile)
         {
             s.CheckCaptcha(guid, captcha);
-            if (string.IsNullOrWhiteSpace(mobile) || mobile.Length != 11 || !mobile.All(char.IsDigit)) throw new ApiError(3, "请输入11位手机号");
-            if (s.Users.Values.Any(u => u.MobileNum == mobile)) throw new ApiError(4, "手机号已被注册");
+            if (string.IsNullOrWhiteSpace(mobile) || mobile.Length != 11 || !mobile.All(char.IsDigit)) throw new ApiError(3, "请输入11位手机号", "SendVerifyCodeFailed");
+            if (s.Users.Values.Any(u => u.MobileNum == mobile)) throw new ApiError(4, "手机号已被注册", "PhoneNumberAlreadyRegistered");
             var code = Store.Digits(6);
             s.SendSms(mobile, $"您的注册验证码是 {code}", code);
         }
@@ -237,7 +237,7 @@ namespace Bellanex.StubServer
         static void SendResetCode(Store s, string guid, string captcha, string mobile)
         {
             s.CheckCaptcha(guid, captcha);
-            if (!s.Users.Values.Any(u => u.MobileNum == mobile)) throw new ApiError(5, "手机号尚未注册");
+            if (!s.Users.Values.Any(u => u.MobileNum == mobile)) throw new ApiError(5, "手机号尚未注册", "PhoneNumberNotRegistered");
             var code = Store.Digits(6);
             s.SendSms(mobile, $"您的重置密码验证码是 {code}", code);
         }

@@ -97,7 +97,7 @@ namespace Bellanex.StubServer
             {
                 var req = c.Arg<APIUpdateFileInfo>();
                 var blob = Uploaded(s, c, req.PathName);
-                if (blob.Data.LongLength != req.FileSize) throw new ApiError(50, "文件大小不一致，请重新上传");
+                if (blob.Data.LongLength != req.FileSize) throw new ApiError(50, "文件大小不一致，请重新上传", "InvalidMediaInfo");
                 s.Blobs["file/" + req.PathName] = blob;
                 return null;
             });
@@ -179,14 +179,14 @@ namespace Bellanex.StubServer
         /// <summary>The object the caller put in the store under an upload token for this path name.</summary>
         static StoredFile Uploaded(Store s, Call c, string pathName)
         {
-            var token = s.UploadTokens.Values.FirstOrDefault(t => t.PathName == pathName && t.Owner == c.Me.Uid) ?? throw new ApiError(51, "文件不存在");
-            return s.Blobs.TryGetValue($"oss/{token.Bucket}/{token.Key}", out var blob) ? blob : throw new ApiError(51, "文件尚未上传");
+            var token = s.UploadTokens.Values.FirstOrDefault(t => t.PathName == pathName && t.Owner == c.Me.Uid) ?? throw new ApiError(51, "文件不存在", "FileNotFoundOrExpired");
+            return s.Blobs.TryGetValue($"oss/{token.Bucket}/{token.Key}", out var blob) ? blob : throw new ApiError(51, "文件尚未上传", "FileNotFoundOrExpired");
         }
 
         static StoredFile Find(Store s, string area, string path)
         {
-            if (path == null || !s.Blobs.TryGetValue(area + "/" + path, out var f)) throw new ApiError(51, "文件不存在");
-            if (f.ExpireTime.HasValue && f.ExpireTime.Value < DateTime.UtcNow.ToFileTimeUtc()) throw new ApiError(52, "文件已过期");
+            if (path == null || !s.Blobs.TryGetValue(area + "/" + path, out var f)) throw new ApiError(51, "文件不存在", "FileNotFoundOrExpired");
+            if (f.ExpireTime.HasValue && f.ExpireTime.Value < DateTime.UtcNow.ToFileTimeUtc()) throw new ApiError(52, "文件已过期", "FileNotFoundOrExpired");
             return f;
         }
 
@@ -225,8 +225,8 @@ namespace Bellanex.StubServer
         public AppLinkEntry ResolveAppLink(string prefix, string linkId)
         {
             if (linkId == null || !AppLinks.TryGetValue(linkId, out var e) || e.Prefix != prefix)
-                throw new ApiError(53, "二维码无效");
-            if (e.ExpireTime < DateTime.UtcNow.ToFileTimeUtc()) throw new ApiError(54, "二维码已过期");
+                throw new ApiError(53, "二维码无效", "BadAppLink");
+            if (e.ExpireTime < DateTime.UtcNow.ToFileTimeUtc()) throw new ApiError(54, "二维码已过期", "BadAppLink");
             return e;
         }
     }

@@ -119,7 +119,7 @@ namespace Bellanex.StubServer
                 if (!g.Members.ContainsKey(c.Me.Uid))
                 {
                     if (g.Settings.AddUserPolicy == 1 && !(g.Members.TryGetValue(link.Owner, out var owner) && owner.IsAdmin))
-                        throw new ApiError(23, "只有管理员可以邀请新成员");
+                        throw new ApiError(23, "只有管理员可以邀请新成员", "NoPermission");
                     s.AddMember(g, c.Me.Uid, false);
                     s.MemberChange(g, c.Me.Uid, ChatGroupMemberChangeType.UserJoined, new List<long> { c.Me.Uid }, link.Owner);
                 }
@@ -147,7 +147,7 @@ namespace Bellanex.StubServer
             {
                 // A teacher enrolls in a group of the school; a restricted school lets only its admins.
                 if (school.OnlyAdminCanJoinChatGroup && !roles.HasFlag(Bellanex.Models.Common.UserRoleInSchool.Administrator))
-                    throw new ApiError(26, "只有学校管理员可以加入班级");
+                    throw new ApiError(26, "只有学校管理员可以加入班级", "NoPermission");
             }
             else
             {
@@ -170,7 +170,7 @@ namespace Bellanex.StubServer
 
         public static void Admin(ChatGroup g, Call c)
         {
-            if (!g.Members[c.Me.Uid].IsAdmin) throw new ApiError(25, "只有管理员可以进行此操作");
+            if (!g.Members[c.Me.Uid].IsAdmin) throw new ApiError(25, "只有管理员可以进行此操作", "NoPermission");
         }
     }
 

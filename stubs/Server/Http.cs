@@ -28,7 +28,7 @@ namespace Bellanex.StubServer
         {
             if (Form != null) return Form.ToObject<T>();
             var v = Json.Read<T>(Body);
-            if (v == null) throw new ApiError(400, "参数不正确");
+            if (v == null) throw new ApiError(400, "参数不正确", "InvalidRequest");
             return v;
         }
 
@@ -37,7 +37,7 @@ namespace Bellanex.StubServer
 
         public byte[] FileBytes()
         {
-            if (File == null) throw new ApiError(400, "没有上传文件");
+            if (File == null) throw new ApiError(400, "没有上传文件", "InvalidRequest");
             using (var ms = new MemoryStream())
             {
                 File.CopyTo(ms);
@@ -137,7 +137,7 @@ namespace Bellanex.StubServer
                 }
                 catch (ApiError e)
                 {
-                    var error = new APICommonResult<ErrorInfo>(false, e.Code.ToString())
+                    var error = new APICommonResult<ErrorInfo>(false, e.Name ?? e.Code.ToString())
                     {
                         Message = e.Message,
                         Result = new ErrorInfo { Errors = new Dictionary<string, string[]> { { "", new[] { e.Message } } } }

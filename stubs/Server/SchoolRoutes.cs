@@ -93,7 +93,7 @@ namespace Bellanex.StubServer
                 var school = Admin(s, c, req.SchoolID);
                 long uid;
                 if (req.UserID == 0)
-                    uid = s.Users.Values.FirstOrDefault(u => u.MobileNum == req.RelationshipViaStr)?.Uid ?? throw new ApiError(9, "此手机号尚未注册");
+                    uid = s.Users.Values.FirstOrDefault(u => u.MobileNum == req.RelationshipViaStr)?.Uid ?? throw new ApiError(9, "此手机号尚未注册", "PhoneNumberNotRegistered");
                 else if (req.Relationship == APIRelationshipVia.Contact && !c.Me.Friends.ContainsKey(req.UserID))
                     throw new ApiError(12, "对方不是您的好友");
                 else
@@ -208,14 +208,14 @@ namespace Bellanex.StubServer
         static School Staff(Store s, Call c, long id)
         {
             var school = Find(s, id);
-            if (!school.Staff.ContainsKey(c.Me.Uid)) throw new ApiError(38, "您不是本校教师");
+            if (!school.Staff.ContainsKey(c.Me.Uid)) throw new ApiError(38, "您不是本校教师", "NoPermission");
             return school;
         }
 
         static School Admin(Store s, Call c, long id)
         {
             var school = Staff(s, c, id);
-            if (!school.Staff[c.Me.Uid].HasFlag(UserRoleInSchool.Administrator)) throw new ApiError(39, "只有学校管理员可以进行此操作");
+            if (!school.Staff[c.Me.Uid].HasFlag(UserRoleInSchool.Administrator)) throw new ApiError(39, "只有学校管理员可以进行此操作", "NoPermission");
             return school;
         }
     }

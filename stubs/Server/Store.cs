@@ -12,11 +12,12 @@ using Newtonsoft.Json;
 
 namespace Bellanex.StubServer
 {
-    /// <summary>A refusal of a request: its code and the message shown to the user.</summary>
+    /// <summary>A refusal of a request: its code, the message shown to the user and the name the v1 form sends where the client has one.</summary>
     public class ApiError : Exception
     {
         public int Code { get; }
-        public ApiError(int code, string message) : base(message) { Code = code; }
+        public string Name { get; }
+        public ApiError(int code, string message, string name = null) : base(message) { Code = code; Name = name; }
     }
 
     public class UserAccount
@@ -257,9 +258,9 @@ namespace Bellanex.StubServer
         public void CheckCaptcha(string guid, string value)
         {
             if (guid == null || !Captchas.TryGetValue(guid, out var code))
-                throw new ApiError(1, "验证码已过期，请刷新");
+                throw new ApiError(1, "验证码已过期，请刷新", "SendVerifyCodeFailed");
             Captchas.Remove(guid);
-            if (code != value) throw new ApiError(1, "验证码不正确");
+            if (code != value) throw new ApiError(1, "验证码不正确", "SendVerifyCodeFailed");
         }
 
         /// <summary>The SMS gateway: the code goes to the console and is kept for the test's own read-back.</summary>
