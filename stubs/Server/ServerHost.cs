@@ -16,8 +16,8 @@ namespace Bellanex.StubServer
 {
     public static class ServerHost
     {
-        /// <summary>Starts the HTTP API and the chat socket; port 0 takes a free port.</summary>
-        public static async Task<ServerHandle> StartAsync(int httpPort, int chatPort)
+        /// <summary>Starts the HTTP API and the chat socket; port 0 takes a free port. The app's update description is served from the file named, if any.</summary>
+        public static async Task<ServerHandle> StartAsync(int httpPort, int chatPort, string updateDescription = null)
         {
             var store = new Store();
             var builder = WebApplication.CreateSlimBuilder(new WebApplicationOptions { ApplicationName = typeof(ServerHost).Assembly.GetName().Name });
@@ -29,6 +29,9 @@ namespace Bellanex.StubServer
             var http = new Http(app, store);
             // The app's connectivity check asks for the server's root.
             app.MapMethods("/", new[] { "GET", "HEAD" }, () => Microsoft.AspNetCore.Http.Results.Ok());
+            // The app's update check reads the description (UpdateManifest's JSON) here; without a file, 404.
+            if (updateDescription != null)
+                app.MapGet("/AppDownload/Android.json", () => Microsoft.AspNetCore.Http.Results.File(System.IO.Path.GetFullPath(updateDescription), "application/json"));
             AccountRoutes.Map(app, http, store, handle);
             MessageRoutes.Map(http, store);
             GroupRoutes.Map(http, store, handle);

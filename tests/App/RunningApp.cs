@@ -12,16 +12,17 @@ namespace Bellanex.Tests.App
     /// <summary>
     /// The app run by the example's host (AppHost) in this process against the server replacement
     /// on free loopback ports: its own data folder, its Resources as built, and its Assets with
-    /// connection.data pointing at the server.
+    /// connection.data pointing at the server (serving the update description file given, if any).
     /// </summary>
     sealed class RunningApp : IDisposable
     {
-        public readonly LiveServer Live = new LiveServer();
+        public readonly LiveServer Live;
         public readonly AppHost Host;
         readonly string _root = Path.Combine(Path.GetTempPath(), "bellanex-app-" + Guid.NewGuid().ToString("N"));
 
-        public RunningApp()
+        public RunningApp(string updateDescription = null)
         {
+            Live = new LiveServer(updateDescription);
             var assets = Path.Combine(_root, "Assets");
             Directory.CreateDirectory(assets);
             foreach (var file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "Assets")))

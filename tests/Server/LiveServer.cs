@@ -20,9 +20,9 @@ namespace Bellanex.Tests.Server
         readonly List<ViewModelClient> _clients = new List<ViewModelClient>();
         readonly List<string> _roots = new List<string>();
 
-        public LiveServer()
+        public LiveServer(string updateDescription = null)
         {
-            Server = ServerHost.StartAsync(0, 0).GetAwaiter().GetResult();
+            Server = ServerHost.StartAsync(0, 0, updateDescription).GetAwaiter().GetResult();
         }
 
         sealed class Platform : IPlatformInfo

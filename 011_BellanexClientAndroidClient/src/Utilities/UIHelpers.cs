@@ -689,11 +689,14 @@ namespace Bellanex.Client.AndroidClient.Utilities
 
     internal static class UpdateHelpers
     {
-        public const string ManifestUrl = "https://app.example/AppDownload/Android.json";
+        // The update description and the download page are on the main server that the connection settings name.
+        static string MainServer => Bellanex.ChatClient.ClientConfig.LoadFromString(new Implementations.AndroidConfig(Main.AppContext).GetClientConfig()).GetNotLoggedInAPIServer();
+
+        public static string ManifestUrl => MainServer + "/AppDownload/Android.json";
 
         public const string MarketUrl = "market://details?id=com.bellanex.android";
 
-        public const string OfficialUrl = "https://app.example/Download/";
+        public static string OfficialUrl => MainServer + "/Download/";
 
         /// <summary>
         /// Fetches the update manifest and compares its LatestVersionCode with the installed one.
