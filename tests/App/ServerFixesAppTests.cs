@@ -1,0 +1,139 @@
+namespace Bellanex.Tests.App
+{
+    using System;
+    using System.Collections.Generic;
+    using System.IO;
+    using System.Linq;
+    using global::AccessPoint.API.Models;
+    using Android.Content;
+    using Android.Support.Design.Widget;
+    using Android.Support.V7.Widget;
+    using Android.Views;
+    using Android.Widget;
+    using Bellanex.Client.AndroidClient;
+    using Bellanex.Client.AndroidClient.Activities;
+    using Bellanex.Interfaces;
+    using Bellanex.Tests.Server;
+    using Xunit;
+
+    /// <summary>
+    /// Announcements, the support chat and the update check, from the app's start through its own
+    /// views against the server replacement.
+    /// </summary>
+    [Collection("ViewModelClient")]
+    public class ServerFixesAppTests
+    {
+        static void Enter(Android.App.Activity screen, int id, string text) => screen.FindViewById<TextView>(id).Text = text;
+        static void Click(Android.App.Activity screen, int id) => screen.FindViewById<View>(id).PerformClick();
+
+        static bool Shows(View view, string text) => view is TextView t && t.Text == text
+            || view is ViewGroup g && Enumerable.Range(0, g.ChildCount).Any(i => Shows(g.GetChildAt(i), text));
+
+        /// <summary>The row of a list that shows the text, or null.</summary>
+        static View Row(View view, string text)
+        {
+            if (!(view is ViewGroup group)) return null;
+            for (var i = 0; i < group.ChildCount; i++)
+            {
+                var child = group.GetChildAt(i);
+                if (group is RecyclerView && Shows(child, text)) return child;
+                if (Row(child, text) is View row) return row;
+            }
+            return null;
+        }
+
+        /// <summary>Sent and taken by the server (the echo replaced it): neither still sending nor refused.</summary>
+        static bool Taken(Bellanex.ChatClient.VM.SQLiteChatMessage m) => m.Status != (int)MessageStatus.Sending && m.Status != (int)MessageStatus.Failed;
+
+        static Dashboard LoggedIn(RunningApp app)
+        {
+            app.Live.Register("ann", "pw-ann", LiveServer.NewMobile());
+            app.StoreLogin("ann", "pw-ann");
+            app.Host.Start();
+            var dashboard = app.WaitForScreen<Dashboard>();
+            LiveServer.WaitFor(() => Main.Client.SessionKey != null);
+            return dashboard;
+        }
+
+        static void ClickRow(RunningApp app, Android.App.Activity screen, int textId)
+        {
+            View row = null;
+            Assert.True(app.Host.RunUntil(() => (row = Row(screen.Window.DecorView, screen.GetString(textId))) != null, TimeSpan.FromSeconds(20)));
+            row.PerformClick();
+        }
+
+        [Fact]
+        public void An_announcement_made_in_a_group_chat_arrives_once_at_each_member()
+        {
+            using var app = new RunningApp();
+            var bob = app.Live.User("bob");
+            var dashboard = LoggedIn(app);
+            var group = Main.Client.CreateGeneralGroup("parents", new List<APICreateGroupChatItem> { new APICreateGroupChatItem { Uid = bob.Uid, UidType = (byte)UidType.User } });
+            dashboard.StartActivity(new Intent(dashboard, typeof(Chat))
+                .PutExtra(Chat.ExtraSessionId, group.GID).PutExtra(Chat.ExtraSessionType, (int)UidType.GroupChat));
+            var chat = app.WaitForScreen<Chat>();
+
+            Click(chat, Resource.Id.ReplyPostAnnouncement);
+            var editor = app.WaitForScreen<CreateAnnouncement>();
+            editor.FindViewById<TextInputLayout>(Resource.Id.AnnouncementTitle).EditText.Text = "Trip";
+            editor.FindViewById<TextInputLayout>(Resource.Id.AnnouncementContent).EditText.Text = "Bring lunch";
+            var menu = new Menu(editor);
+            editor.OnCreateOptionsMenu(menu);
+            editor.OnOptionsItemSelected(menu.FindItem(Resource.Id.action_confirm));
+            app.WaitForScreen<Chat>();
+
+            // Once the server has taken the app's announcement message, a text sent after it reaches bob after it.
+            bool IsAnnouncement(Bellanex.ChatClient.VM.SQLiteChatMessage m) => m.CompositedContent == (byte)CompositedMessageType.Zhihui;
+            LiveServer.WaitFor(() => Main.Client.GetSessionMessages(group.GID, UidType.GroupChat).Any(m => IsAnnouncement(m) && Taken(m)));
+            Enter(chat, Resource.Id.ReplyEditor, "see above");
+            Click(chat, Resource.Id.ReplySend);
+            LiveServer.WaitFor(() => bob.GetSessionMessages(group.GID, UidType.GroupChat).Any(m => m.Content == "see above"));
+
+            Assert.Single(bob.GetSessionMessages(group.GID, UidType.GroupChat), IsAnnouncement);
+            Assert.Single(Main.Client.GetSessionMessages(group.GID, UidType.GroupChat), IsAnnouncement);
+        }
+
+        [Fact]
+        public void The_support_chat_from_the_me_page_takes_a_message()
+        {
+            using var app = new RunningApp();
+            var dashboard = LoggedIn(app);
+
+            ClickRow(app, dashboard, Resource.String.general_message_contact_support);
+            var chat = app.WaitForScreen<Chat>();
+            Enter(chat, Resource.Id.ReplyEditor, "I forgot my class code");
+            Click(chat, Resource.Id.ReplySend);
+
+            LiveServer.WaitFor(() => Main.Client.GetSessionMessages(1000, UidType.User)
+                .Any(m => m.Content == "I forgot my class code" && Taken(m)));
+        }
+
+        [Fact]
+        public void Abouts_update_check_reads_the_given_description_and_says_when_there_is_no_newer_version()
+        {
+            var description = Path.GetTempFileName();
+            try
+            {
+                using var app = new RunningApp(description);
+                var dashboard = LoggedIn(app);
+                ClickRow(app, dashboard, Resource.String.general_message_about);
+                var about = app.WaitForScreen<About>();
+                var none = about.GetString(Resource.String.settings_official_checkupdate_no_updates);
+                int NoneShown() { lock (Toast.Shown) return Toast.Shown.Count(t => t == none); }
+                var before = NoneShown();
+
+                // A newer version is offered (the offer's dialog), not "none".
+                File.WriteAllText(description, "{\"LatestVersion\":\"2.0\",\"LatestVersionCode\":2,\"ReleaseNotes\":[\"Class albums\"]}");
+                Click(about, Resource.Id.CheckForUpdate);
+                app.Host.Run(TimeSpan.FromSeconds(2));
+                Assert.Equal(before, NoneShown());
+
+                // The installed version (code 1) is not newer than itself.
+                File.WriteAllText(description, "{\"LatestVersion\":\"1.0\",\"LatestVersionCode\":1,\"ReleaseNotes\":[]}");
+                Click(about, Resource.Id.CheckForUpdate);
+                Assert.True(app.Host.RunUntil(() => NoneShown() == before + 1, TimeSpan.FromSeconds(20)));
+            }
+            finally { File.Delete(description); }
+        }
+    }
+}
