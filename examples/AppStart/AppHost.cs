@@ -1,7 +1,9 @@
 // The Android host's part for the app (011), as the example and the tests run it: gives the app a
 // data folder, its Assets and Resources, creates the [Application] class and calls OnCreate, starts
 // the launcher activity, then runs each activity the app starts (StartActivity, StartActivityForResult
-// with OnActivityResult back to the caller) and each Finish, printing each screen as it is shown.
+// with OnActivityResult back to the caller) and each Finish, printing each screen as it is shown and
+// each dialog and popup menu as it shows. The thread that starts and steps the host is the app's main
+// thread: what other threads post to it (RunOnUiThread, Handler.Post, View.Post) runs in each Step.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -49,6 +51,7 @@ namespace Bellanex.AppStart
             documents = Environment.GetEnvironmentVariable("XDG_DOCUMENTS_DIR");
             Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", FilesDirectory);
             AndroidHost.ActivityStarted += OnActivityStarted;
+            AndroidHost.Shown += OnShown;
         }
 
         public string FilesDirectory { get; }
@@ -60,6 +63,9 @@ namespace Bellanex.AppStart
         /// <summary>Creates the application and calls OnCreate, then starts the launcher activity.</summary>
         public void Start()
         {
+            Android.OS.Looper.PrepareMainLooper();
+            lock (AndroidHost.Dialogs) AndroidHost.Dialogs.Clear();
+            lock (AndroidHost.PopupMenus) AndroidHost.PopupMenus.Clear();
             var types = app.GetTypes();
             var appType = types.Single(t => typeof(Application).IsAssignableFrom(t) && t.GetCustomAttribute<ApplicationAttribute>() != null);
             Application = (Application)Activator.CreateInstance(appType, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null,
@@ -97,7 +103,7 @@ namespace Bellanex.AppStart
 
         bool Step()
         {
-            var done = false;
+            var done = Android.OS.Looper.MainLooper.RunQueued();
             while (starts.TryDequeue(out var start))
             {
                 Launch(start.Caller, start.Intent, start.RequestCode);
@@ -169,6 +175,28 @@ namespace Bellanex.AppStart
             Print(activity.Window.DecorView, "   ");
         }
 
+        /// <summary>Prints a dialog (title, message, buttons and views) or a popup menu (its visible items) as it shows.</summary>
+        void OnShown(Java.Lang.Object shown)
+        {
+            if (shown is Android.Support.V7.Widget.PopupMenu popup)
+            {
+                output.WriteLine("== PopupMenu");
+                for (var i = 0; i < popup.Menu.Size(); i++)
+                {
+                    var item = popup.Menu.GetItem(i);
+                    if (item.IsVisible) output.WriteLine($"   {ResourceLookup.NameOf("Id", item.ItemId) ?? item.ItemId.ToString()} \"{item.TitleFormatted}\"");
+                }
+                return;
+            }
+            var dialog = (Dialog)shown;
+            var alert = dialog as Android.Support.V7.App.AlertDialog;
+            output.WriteLine($"== {dialog.GetType().Name}" + (string.IsNullOrEmpty(alert?.Title) ? "" : $" ({alert.Title})"));
+            if (!string.IsNullOrEmpty(alert?.Message)) output.WriteLine($"   \"{alert.Message}\"");
+            foreach (var which in new[] { DialogButtonType.Positive, DialogButtonType.Negative, DialogButtonType.Neutral })
+                if (alert?.ButtonText(which) is string text) output.WriteLine($"   [{which}] \"{text}\"");
+            Print(dialog.ContentView, "   ");
+        }
+
         /// <summary>The visible views of the screen that have an id or a text: id, kind, text, hint and error.</summary>
         void Print(View view, string indent)
         {
@@ -190,6 +218,9 @@ namespace Bellanex.AppStart
         public void Dispose()
         {
             AndroidHost.ActivityStarted -= OnActivityStarted;
+            AndroidHost.Shown -= OnShown;
+            // As at the app process's end: nothing more runs on its main thread.
+            Android.OS.Looper.MainLooper.Quit();
             Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", documents);
         }
     }

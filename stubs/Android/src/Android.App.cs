@@ -1,8 +1,8 @@
 // Stand-in for Mono.Android's Android.App namespace (android.app): Application, Activity, Service and
-// their manifest attributes, dialogs, notifications (shown nowhere), TaskStackBuilder, PendingIntent,
-// the search and download services, and AndroidHost, the record a host program reads (the intents
-// started, services started, broadcasts sent) and where it finds the app's files. Lifecycle methods
-// are virtual and do nothing of their own.
+// their manifest attributes, dialogs, notifications (kept for the host, shown nowhere), TaskStackBuilder,
+// PendingIntent, the search and download services, and AndroidHost, the record a host program reads (the
+// intents started, services started, broadcasts sent, dialogs and popup menus showing) and where it finds
+// the app's files. Lifecycle methods are virtual and do nothing of their own.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -36,6 +36,20 @@ namespace Android.App
 
         /// <summary>Raised for each activity start: the context, the intent and the request code (-1 without result).</summary>
         public static event Action<Context, Intent, int> ActivityStarted;
+
+        /// <summary>The dialogs and the popup menus showing now, each in the order shown.</summary>
+        public static readonly List<Dialog> Dialogs = new List<Dialog>();
+        public static readonly List<Android.Support.V7.Widget.PopupMenu> PopupMenus = new List<Android.Support.V7.Widget.PopupMenu>();
+        /// <summary>Raised as a dialog or a popup menu shows.</summary>
+        public static event Action<Java.Lang.Object> Shown;
+
+        internal static void RecordShown<T>(List<T> showing, T shown) where T : Java.Lang.Object
+        {
+            lock (showing) showing.Add(shown);
+            Shown?.Invoke(shown);
+        }
+
+        internal static void RecordHidden<T>(List<T> showing, T hidden) { lock (showing) showing.Remove(hidden); }
 
         static readonly List<KeyValuePair<BroadcastReceiver, IntentFilter>> receivers = new List<KeyValuePair<BroadcastReceiver, IntentFilter>>();
 
@@ -208,8 +222,8 @@ namespace Android.App
         public void FinishAndRemoveTask() { IsFinishing = true; }
         public bool MoveTaskToBack(bool nonRoot) => true;
 
-        public void RunOnUiThread(Action action) => action?.Invoke();
-        public void RunOnUiThread(Java.Lang.IRunnable action) => action?.Run();
+        public void RunOnUiThread(Action action) => Looper.MainLooper.Post(action);
+        public void RunOnUiThread(Java.Lang.IRunnable action) => RunOnUiThread(() => action?.Run());
 
         public void RequestPermissions(string[] permissions, int requestCode) =>
             OnRequestPermissionsResult(requestCode, permissions, permissions.Select(_ => Android.Content.PM.Permission.Granted).ToArray());
@@ -328,22 +342,39 @@ namespace Android.App
         public bool AutoVerify { get; set; }
     }
 
-    public class Notification : Java.Lang.Object { }
+    /// <summary>A notification: its channel, its title and text in Extras, and what a tap starts.</summary>
+    public class Notification : Java.Lang.Object
+    {
+        public const string ExtraTitle = "android.title";
+        public const string ExtraText = "android.text";
+        public string ChannelId { get; internal set; }
+        public Bundle Extras { get; } = new Bundle();
+        public PendingIntent ContentIntent { get; set; }
+    }
 
-    /// <summary>No notifications are shown on this machine.</summary>
+    /// <summary>
+    /// Keeps the notifications posted and not cancelled, by id, for the host (Posted); a post to a channel
+    /// never created is dropped, as from API level O on.
+    /// </summary>
     public class NotificationManager : Java.Lang.Object
     {
         readonly Dictionary<string, NotificationChannel> channels = new Dictionary<string, NotificationChannel>();
+        readonly Dictionary<int, Notification> posted = new Dictionary<int, Notification>();
+        public IDictionary<int, Notification> Posted { get { lock (posted) return new Dictionary<int, Notification>(posted); } }
         public IList<NotificationChannel> NotificationChannels => channels.Values.ToList();
         public void CreateNotificationChannel(NotificationChannel channel) => channels[channel.Id] = channel;
         public void DeleteNotificationChannel(string channelId) => channels.Remove(channelId);
         public NotificationChannel GetNotificationChannel(string channelId) => channels.TryGetValue(channelId, out var c) ? c : null;
         public bool AreNotificationsEnabled() => true;
-        public void Notify(int id, Notification notification) { }
-        public void Notify(string tag, int id, Notification notification) { }
-        public void Cancel(int id) { }
-        public void Cancel(string tag, int id) { }
-        public void CancelAll() { }
+        public void Notify(int id, Notification notification)
+        {
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.O && GetNotificationChannel(notification.ChannelId ?? "") == null) return;
+            lock (posted) posted[id] = notification;
+        }
+        public void Notify(string tag, int id, Notification notification) => Notify(id, notification);
+        public void Cancel(int id) { lock (posted) posted.Remove(id); }
+        public void Cancel(string tag, int id) => Cancel(id);
+        public void CancelAll() { lock (posted) posted.Clear(); }
     }
 
     public class FragmentManager : Java.Lang.Object { }
@@ -373,14 +404,17 @@ namespace Android.App
     [Flags]
     public enum PendingIntentFlags { OneShot = 1073741824, NoCreate = 536870912, CancelCurrent = 268435456, UpdateCurrent = 134217728, Immutable = 67108864 }
 
+    /// <summary>An intent to start later: Send starts the activity, sends the broadcast or starts the service.</summary>
     public class PendingIntent : Java.Lang.Object
     {
-        PendingIntent(Intent intent) { Intent = intent; }
+        readonly Action<Intent> send;
+        PendingIntent(Intent intent, Action<Intent> send) { Intent = intent; this.send = send; }
         public Intent Intent { get; }
-        public static PendingIntent GetActivity(Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent(intent);
-        public static PendingIntent GetBroadcast(Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent(intent);
-        public static PendingIntent GetService(Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent(intent);
-        internal static PendingIntent For(Intent intent) => new PendingIntent(intent);
+        public void Send() => send(Intent);
+        public static PendingIntent GetActivity(Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent(intent, context.StartActivity);
+        public static PendingIntent GetBroadcast(Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent(intent, context.SendBroadcast);
+        public static PendingIntent GetService(Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent(intent, i => context.StartService(i));
+        internal static PendingIntent For(Intent intent) => new PendingIntent(intent, i => AndroidHost.RecordActivity(AndroidHost.Application, i, -1));
     }
 
     public class TaskStackBuilder : Java.Lang.Object
@@ -432,7 +466,7 @@ namespace Android.App
 namespace Android.App
 {
 
-    /// <summary>A dialog with no screen: Show / Dismiss keep IsShowing and fire the events.</summary>
+    /// <summary>A dialog with no screen: Show / Dismiss keep IsShowing, fire the events and record it in AndroidHost.Dialogs.</summary>
     public class Dialog : Java.Lang.Object, IDialogInterface
     {
         public Dialog(Context context) { Context = context; }
@@ -478,19 +512,21 @@ namespace Android.App
             OnStart();
             showListener?.OnShow(this);
             ShowEvent?.Invoke(this, EventArgs.Empty);
+            AndroidHost.RecordShown(AndroidHost.Dialogs, this);
         }
 
         public virtual void Dismiss()
         {
             if (!IsShowing) return;
             IsShowing = false;
+            AndroidHost.RecordHidden(AndroidHost.Dialogs, this);
             OnStop();
             dismissListener?.OnDismiss(this);
             DismissEvent?.Invoke(this, EventArgs.Empty);
         }
 
         public virtual void Cancel() { cancelListener?.OnCancel(this); CancelEvent?.Invoke(this, EventArgs.Empty); Dismiss(); }
-        public void Hide() { IsShowing = false; }
+        public void Hide() { IsShowing = false; AndroidHost.RecordHidden(AndroidHost.Dialogs, this); }
     }
 
     public class AlertDialog : Dialog

@@ -1,6 +1,6 @@
-// Stand-in for Mono.Android's Android.OS namespace (android.os): a working Bundle, a Handler that runs
-// what is posted, fixed build facts, storage directories under the host's data directory, and the
-// device services (vibrator, power) that do nothing here.
+// Stand-in for Mono.Android's Android.OS namespace (android.os): a working Bundle, the main thread's
+// Looper and a Handler that posts to it, fixed build facts, storage directories under the host's data
+// directory, and the device services (vibrator, power) that do nothing here.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -142,26 +142,70 @@ namespace Android.OS
 
     public class Binder : Java.Lang.Object, IBinder { }
 
+    /// <summary>
+    /// The main thread's looper: the host makes its thread the main thread (PrepareMainLooper) and runs,
+    /// in order, what other threads post (RunQueued); a post on the main thread, or with no host, runs at once.
+    /// </summary>
     public class Looper : Java.Lang.Object
     {
         static readonly Looper main = new Looper();
+        readonly Queue<Action> queue = new Queue<Action>();
+        System.Threading.Thread thread;
+        bool quit;
+
         public static Looper MainLooper => main;
         public static Looper MyLooper() => main;
         public static void Prepare() { }
+
+        /// <summary>Makes the calling thread the main thread, with nothing queued.</summary>
+        public static void PrepareMainLooper()
+        {
+            lock (main.queue) { main.thread = System.Threading.Thread.CurrentThread; main.quit = false; main.queue.Clear(); }
+        }
+
+        public bool IsCurrentThread => thread == null || thread == System.Threading.Thread.CurrentThread;
+
+        /// <summary>Drops what is queued and what is posted from now on.</summary>
+        public void Quit() { lock (queue) { quit = true; queue.Clear(); } }
+
+        internal bool Post(Action action)
+        {
+            lock (queue)
+            {
+                if (quit) return false;
+                if (!IsCurrentThread) { queue.Enqueue(action); return true; }
+            }
+            action?.Invoke();
+            return true;
+        }
+
+        /// <summary>Runs, in order, what was queued when called; true when anything ran.</summary>
+        public bool RunQueued()
+        {
+            int count;
+            lock (queue) count = queue.Count;
+            for (var i = 0; i < count; i++)
+            {
+                Action next;
+                lock (queue) { if (queue.Count == 0) break; next = queue.Dequeue(); }
+                next?.Invoke();
+            }
+            return count > 0;
+        }
     }
 
-    /// <summary>Runs what is posted: at once, or after the delay on the thread pool.</summary>
+    /// <summary>Posts to the main thread's looper: at once, or after the delay.</summary>
     public class Handler : Java.Lang.Object
     {
         public Handler() { }
         public Handler(Looper looper) { }
 
-        public bool Post(Action action) { action?.Invoke(); return true; }
-        public bool Post(Java.Lang.IRunnable runnable) { runnable?.Run(); return true; }
+        public bool Post(Action action) => Looper.MainLooper.Post(action);
+        public bool Post(Java.Lang.IRunnable runnable) => Post(() => runnable?.Run());
 
         public bool PostDelayed(Action action, long delayMillis)
         {
-            Task.Delay(TimeSpan.FromMilliseconds(Math.Max(0, delayMillis))).ContinueWith(_ => action?.Invoke());
+            Task.Delay(TimeSpan.FromMilliseconds(Math.Max(0, delayMillis))).ContinueWith(_ => Looper.MainLooper.Post(action));
             return true;
         }
 

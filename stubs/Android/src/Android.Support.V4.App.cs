@@ -1,7 +1,8 @@
 // Stand-in for the Android support library's Android.Support.V4.App namespace (Xamarin.Android.Support
-// .Fragment / .Compat): Fragment with virtual, empty lifecycle methods, DialogFragment, FragmentActivity,
-// a FragmentManager whose transactions run the fragments' lifecycle and place their views, the pager
-// adapters, ActivityCompat (permissions granted), NotificationCompat, ShareCompat, TaskStackBuilder.
+// .Fragment / .Compat): Fragment with virtual, empty lifecycle methods, DialogFragment, FragmentActivity
+// (its fragments follow its lifecycle and get the results they asked for), a FragmentManager whose
+// transactions run the fragments' lifecycle and place their views, the pager adapters, ActivityCompat
+// (permissions granted), NotificationCompat (its builder keeps what is posted), ShareCompat, TaskStackBuilder.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -22,15 +23,17 @@ namespace Android.Support.V4.App
         public const int VisibilityPublic = 1;
         public const int VisibilitySecret = -1;
 
-        /// <summary>Builds a notification; nothing is shown on this machine.</summary>
+        /// <summary>Builds a notification with its channel, title, text and content intent; nothing is shown on this machine.</summary>
         public class Builder : Java.Lang.Object
         {
-            public Builder(Context context, string channelId) { }
+            string channelId, title, text;
+            Android.App.PendingIntent contentIntent;
+            public Builder(Context context, string channelId) { this.channelId = channelId; }
             public Builder(Context context) { }
-            public Builder SetContentTitle(string title) => this;
-            public Builder SetContentTitle(Java.Lang.ICharSequence title) => this;
-            public Builder SetContentText(string text) => this;
-            public Builder SetContentText(Java.Lang.ICharSequence text) => this;
+            public Builder SetContentTitle(string title) { this.title = title; return this; }
+            public Builder SetContentTitle(Java.Lang.ICharSequence title) => SetContentTitle(title?.ToString());
+            public Builder SetContentText(string text) { this.text = text; return this; }
+            public Builder SetContentText(Java.Lang.ICharSequence text) => SetContentText(text?.ToString());
             public Builder SetTicker(string tickerText) => this;
             public Builder SetTicker(Java.Lang.ICharSequence tickerText) => this;
             public Builder SetPriority(int pri) => this;
@@ -39,15 +42,21 @@ namespace Android.Support.V4.App
             public Builder SetSmallIcon(int icon) => this;
             public Builder SetLargeIcon(Android.Graphics.Bitmap icon) => this;
             public Builder SetColor(int argb) => this;
-            public Builder SetContentIntent(Android.App.PendingIntent intent) => this;
+            public Builder SetContentIntent(Android.App.PendingIntent intent) { contentIntent = intent; return this; }
             public Builder SetAutoCancel(bool autoCancel) => this;
             public Builder SetOngoing(bool ongoing) => this;
             public Builder SetNumber(int number) => this;
-            public Builder SetChannelId(string channelId) => this;
+            public Builder SetChannelId(string channelId) { this.channelId = channelId; return this; }
             public Builder SetWhen(long when) => this;
             public Builder SetShowWhen(bool show) => this;
             public Builder SetProgress(int max, int progress, bool indeterminate) => this;
-            public Android.App.Notification Build() => new Android.App.Notification();
+            public Android.App.Notification Build()
+            {
+                var notification = new Android.App.Notification { ChannelId = channelId, ContentIntent = contentIntent };
+                notification.Extras.PutString(Android.App.Notification.ExtraTitle, title);
+                notification.Extras.PutString(Android.App.Notification.ExtraText, text);
+                return notification;
+            }
         }
     }
 }
@@ -79,7 +88,7 @@ namespace Android.Support.V4.App
         public Android.Content.Res.Resources Resources => Context?.Resources ?? Android.Content.Res.Resources.Instance;
         public FragmentManager FragmentManager => Activity?.SupportFragmentManager;
         FragmentManager childManager;
-        public FragmentManager ChildFragmentManager => childManager ?? (childManager = new FragmentManager(() => Activity, this));
+        public FragmentManager ChildFragmentManager => childManager ?? (childManager = new FragmentManager(() => Activity, this) { State = state });
         public LayoutInflater LayoutInflater => new LayoutInflater(Activity);
 
         public void SetHasOptionsMenu(bool hasMenu) => HasOptionsMenu = hasMenu;
@@ -109,12 +118,16 @@ namespace Android.Support.V4.App
         public virtual void OnPrepareOptionsMenu(IMenu menu) { }
 
         public void StartActivity(Intent intent) => (Activity ?? (Context)AndroidHost.Application).StartActivity(intent);
-        public void StartActivityForResult(Intent intent, int requestCode) => AndroidHost.RecordActivity((Context)Activity ?? AndroidHost.Application, intent, requestCode);
+        /// <summary>Started by the activity, which hands the result to this fragment.</summary>
+        public void StartActivityForResult(Intent intent, int requestCode) => RequireActivity().StartActivityFromFragment(this, intent, requestCode);
         public void RequestPermissions(string[] permissions, int requestCode) =>
             OnRequestPermissionsResult(requestCode, permissions, permissions.Select(_ => Android.Content.PM.Permission.Granted).ToArray());
 
-        /// <summary>Runs the fragment's creation steps as the host would when it is added.</summary>
-        internal void Attach(FragmentActivity activity, ViewGroup container)
+        /// <summary>0 created, 1 started, 2 resumed: where the fragment is in its lifecycle.</summary>
+        int state;
+
+        /// <summary>Runs the fragment's creation steps as the host would when it is added, then brings it to the given state.</summary>
+        internal void Attach(FragmentActivity activity, ViewGroup container, int target)
         {
             Activity = activity;
             IsRemoving = false;
@@ -123,15 +136,24 @@ namespace Android.Support.V4.App
             View = OnCreateView(new LayoutInflater(activity), container, null);
             if (View != null) { container?.AddView(View); OnViewCreated(View, null); }
             OnActivityCreated(null);
-            OnStart();
-            OnResume();
-            IsResumed = true;
+            MoveTo(target);
+        }
+
+        /// <summary>Starts, resumes, pauses or stops the fragment, then its children, to reach the state.</summary>
+        internal void MoveTo(int target)
+        {
+            if (state < 1 && target >= 1) { state = 1; OnStart(); }
+            if (state < 2 && target >= 2) { state = 2; OnResume(); IsResumed = true; }
+            if (state > 1 && target <= 1) { state = 1; IsResumed = false; OnPause(); }
+            if (state > 0 && target <= 0) { state = 0; OnStop(); }
+            childManager?.MoveTo(target);
         }
 
         internal void Detach()
         {
             IsRemoving = true;
-            if (IsResumed) { OnPause(); OnStop(); IsResumed = false; }
+            MoveTo(0);
+            childManager?.RemoveAll();
             if (View != null) { (View.Parent as ViewGroup)?.RemoveView(View); OnDestroyView(); View = null; }
             OnDestroy();
             OnDetach();
@@ -181,9 +203,38 @@ namespace Android.Support.V4.App
         protected FragmentActivity(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public FragmentManager SupportFragmentManager => manager ?? (manager = new FragmentManager(() => this, null));
+        readonly List<Fragment> requesters = new List<Fragment>();
 
         public virtual void OnAttachFragment(Fragment fragment) { }
         public void SupportInvalidateOptionsMenu() => InvalidateOptionsMenu();
+
+        /// <summary>The fragments follow the activity's start, resume, pause, stop and destroy.</summary>
+        protected override void OnStart() { base.OnStart(); SupportFragmentManager.MoveTo(1); }
+        protected override void OnResume() { base.OnResume(); SupportFragmentManager.MoveTo(2); }
+        protected override void OnPause() { SupportFragmentManager.MoveTo(1); base.OnPause(); }
+        protected override void OnStop() { SupportFragmentManager.MoveTo(0); base.OnStop(); }
+        protected override void OnDestroy() { SupportFragmentManager.RemoveAll(); base.OnDestroy(); }
+
+        /// <summary>Starts the activity for a fragment: the request code carries which fragment asked (from 1, in the upper 16 bits).</summary>
+        internal void StartActivityFromFragment(Fragment fragment, Intent intent, int requestCode)
+        {
+            int index;
+            lock (requesters)
+            {
+                if (!requesters.Contains(fragment)) requesters.Add(fragment);
+                index = requesters.IndexOf(fragment) + 1;
+            }
+            StartActivityForResult(intent, (index << 16) + (requestCode & 0xffff));
+        }
+
+        /// <summary>A result for a fragment goes to that fragment.</summary>
+        protected override void OnActivityResult(int requestCode, [GeneratedEnum] Result resultCode, Intent data)
+        {
+            Fragment fragment;
+            lock (requesters) fragment = requesters.ElementAtOrDefault((requestCode >> 16) - 1);
+            if (fragment != null) fragment.OnActivityResult(requestCode & 0xffff, (int)resultCode, data);
+            else base.OnActivityResult(requestCode, resultCode, data);
+        }
     }
 
     public class FragmentManager : Java.Lang.Object
@@ -195,6 +246,20 @@ namespace Android.Support.V4.App
         internal FragmentManager(Func<FragmentActivity> activity, Fragment parent) { this.activity = activity; this.parent = parent; }
 
         internal FragmentActivity Activity => activity();
+        /// <summary>The state (Fragment.MoveTo's) that its fragments are brought to.</summary>
+        internal int State { get; set; }
+
+        internal void MoveTo(int target)
+        {
+            State = target;
+            foreach (var fragment in fragments.ToList()) fragment.MoveTo(target);
+        }
+
+        internal void RemoveAll()
+        {
+            foreach (var fragment in fragments.ToList()) { fragments.Remove(fragment); fragment.Detach(); }
+        }
+
         internal ViewGroup Container(int id) => (parent?.View ?? Activity?.Window.DecorView)?.FindViewById(id) as ViewGroup;
 
         public IList<Fragment> Fragments => fragments.ToList();
@@ -205,7 +270,7 @@ namespace Android.Support.V4.App
             fragment.Id = container.Id;
             fragment.ParentFragment = parent;
             fragments.Add(fragment);
-            fragment.Attach(Activity, container);
+            fragment.Attach(Activity, container, State);
             Activity?.OnAttachFragment(fragment);
         }
         public FragmentTransaction BeginTransaction() => new FragmentTransaction(this, parent);
@@ -237,7 +302,7 @@ namespace Android.Support.V4.App
                 fragment.Tag = tag;
                 fragment.ParentFragment = parent;
                 manager.fragments.Add(fragment);
-                fragment.Attach(manager.Activity, containerViewId == 0 ? null : manager.Container(containerViewId));
+                fragment.Attach(manager.Activity, containerViewId == 0 ? null : manager.Container(containerViewId), manager.State);
                 manager.Activity?.OnAttachFragment(fragment);
             });
             return this;

@@ -1,6 +1,6 @@
 // Stand-in for the support library's Android.Support.V7.App namespace (Xamarin.Android.Support
-// .v7.AppCompat): AppCompatActivity, its ActionBar, AppCompat dialogs, and AlertDialog whose buttons'
-// handlers run when the host calls PerformButton.
+// .v7.AppCompat): AppCompatActivity, its ActionBar, AppCompat dialogs, and AlertDialog, which keeps its
+// buttons' texts and whose buttons' handlers run when the host calls PerformButton.
 using System;
 using Android.Content;
 using Android.OS;
@@ -56,6 +56,7 @@ namespace Android.Support.V7.App
     {
         internal string title, message;
         internal readonly EventHandler<DialogClickEventArgs>[] handlers = new EventHandler<DialogClickEventArgs>[3];
+        internal readonly string[] buttons = new string[3];
 
         protected AlertDialog(Context context) : base(context) { }
 
@@ -63,6 +64,8 @@ namespace Android.Support.V7.App
         public void SetMessage(string value) => message = value;
         public string Title => title;
         public string Message => message;
+        /// <summary>The button's text, or null where the dialog has no such button.</summary>
+        public string ButtonText(DialogButtonType which) => buttons[-(int)which - 1];
 
         public interface IOnClickListener : IDialogInterfaceOnClickListener { }
 
@@ -89,20 +92,26 @@ namespace Android.Support.V7.App
             public Builder SetView(int layoutResId) { dialog.SetContentView(layoutResId); return this; }
             public Builder SetCancelable(bool cancelable) => this;
             public Builder SetIcon(int iconId) => this;
-            Builder Button(DialogButtonType which, EventHandler<DialogClickEventArgs> handler) { dialog.handlers[-(int)which - 1] = handler; return this; }
-            public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) => Button(DialogButtonType.Positive, handler);
-            public Builder SetPositiveButton(int textId, EventHandler<DialogClickEventArgs> handler) => Button(DialogButtonType.Positive, handler);
-            public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) => Button(DialogButtonType.Negative, handler);
-            public Builder SetNegativeButton(int textId, EventHandler<DialogClickEventArgs> handler) => Button(DialogButtonType.Negative, handler);
-            public Builder SetNeutralButton(string text, EventHandler<DialogClickEventArgs> handler) => Button(DialogButtonType.Neutral, handler);
-            public Builder SetNeutralButton(int textId, EventHandler<DialogClickEventArgs> handler) => Button(DialogButtonType.Neutral, handler);
-            public Builder SetPositiveButton(Java.Lang.ICharSequence text, EventHandler<DialogClickEventArgs> handler) => Button(DialogButtonType.Positive, handler);
-            public Builder SetNegativeButton(Java.Lang.ICharSequence text, EventHandler<DialogClickEventArgs> handler) => Button(DialogButtonType.Negative, handler);
-            public Builder SetNeutralButton(Java.Lang.ICharSequence text, EventHandler<DialogClickEventArgs> handler) => Button(DialogButtonType.Neutral, handler);
-            Builder Button(DialogButtonType which, IDialogInterfaceOnClickListener listener) => Button(which, listener == null ? (EventHandler<DialogClickEventArgs>)null : (s, e) => listener.OnClick(dialog, e.Which));
-            public Builder SetPositiveButton(int textId, IDialogInterfaceOnClickListener listener) => Button(DialogButtonType.Positive, listener);
-            public Builder SetNegativeButton(int textId, IDialogInterfaceOnClickListener listener) => Button(DialogButtonType.Negative, listener);
-            public Builder SetNeutralButton(int textId, IDialogInterfaceOnClickListener listener) => Button(DialogButtonType.Neutral, listener);
+            Builder Button(DialogButtonType which, string text, EventHandler<DialogClickEventArgs> handler)
+            {
+                dialog.buttons[-(int)which - 1] = text;
+                dialog.handlers[-(int)which - 1] = handler;
+                return this;
+            }
+            public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) => Button(DialogButtonType.Positive, text, handler);
+            public Builder SetPositiveButton(int textId, EventHandler<DialogClickEventArgs> handler) => Button(DialogButtonType.Positive, Context.GetString(textId), handler);
+            public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) => Button(DialogButtonType.Negative, text, handler);
+            public Builder SetNegativeButton(int textId, EventHandler<DialogClickEventArgs> handler) => Button(DialogButtonType.Negative, Context.GetString(textId), handler);
+            public Builder SetNeutralButton(string text, EventHandler<DialogClickEventArgs> handler) => Button(DialogButtonType.Neutral, text, handler);
+            public Builder SetNeutralButton(int textId, EventHandler<DialogClickEventArgs> handler) => Button(DialogButtonType.Neutral, Context.GetString(textId), handler);
+            public Builder SetPositiveButton(Java.Lang.ICharSequence text, EventHandler<DialogClickEventArgs> handler) => Button(DialogButtonType.Positive, text?.ToString(), handler);
+            public Builder SetNegativeButton(Java.Lang.ICharSequence text, EventHandler<DialogClickEventArgs> handler) => Button(DialogButtonType.Negative, text?.ToString(), handler);
+            public Builder SetNeutralButton(Java.Lang.ICharSequence text, EventHandler<DialogClickEventArgs> handler) => Button(DialogButtonType.Neutral, text?.ToString(), handler);
+            Builder Button(DialogButtonType which, int textId, IDialogInterfaceOnClickListener listener) =>
+                Button(which, Context.GetString(textId), listener == null ? (EventHandler<DialogClickEventArgs>)null : (s, e) => listener.OnClick(dialog, e.Which));
+            public Builder SetPositiveButton(int textId, IDialogInterfaceOnClickListener listener) => Button(DialogButtonType.Positive, textId, listener);
+            public Builder SetNegativeButton(int textId, IDialogInterfaceOnClickListener listener) => Button(DialogButtonType.Negative, textId, listener);
+            public Builder SetNeutralButton(int textId, IDialogInterfaceOnClickListener listener) => Button(DialogButtonType.Neutral, textId, listener);
             public Builder SetMessage(Java.Lang.ICharSequence message) { dialog.message = message?.ToString(); return this; }
             public Builder SetTitle(Java.Lang.ICharSequence title) { dialog.title = title?.ToString(); return this; }
             public AlertDialog Create() => dialog;

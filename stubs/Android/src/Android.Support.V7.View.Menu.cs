@@ -1,5 +1,5 @@
 // Stand-in for the support library's Android.Support.V7.View.Menu namespace: MenuBuilder and a
-// MenuPopupHelper that shows nothing.
+// MenuPopupHelper that shows a popup menu's items as the popup menu itself does.
 using System;
 using System.Linq;
 using Android.Content;
@@ -13,16 +13,19 @@ namespace Android.Support.V7.View.Menu
     public class MenuBuilder : Android.Views.Menu
     {
         public MenuBuilder(Context context) : base(context) { }
+        /// <summary>The popup menu whose menu this is, if any.</summary>
+        internal Android.Support.V7.Widget.PopupMenu Popup { get; set; }
     }
 
-    /// <summary>Shows a menu builder's items at an anchor: nothing is drawn here.</summary>
+    /// <summary>Shows a menu builder's items at an anchor: a popup menu's builder shows (and is pressed) as that popup menu; nothing is drawn here.</summary>
     public class MenuPopupHelper : Java.Lang.Object
     {
-        public MenuPopupHelper(Context context, MenuBuilder menu, Android.Views.View anchorView) { }
-        public MenuPopupHelper(Context context, MenuBuilder menu, Android.Views.View anchorView, bool overflowOnly, int popupStyleAttr, int popupStyleRes) { }
+        readonly MenuBuilder menu;
+        public MenuPopupHelper(Context context, MenuBuilder menu, Android.Views.View anchorView) { this.menu = menu; }
+        public MenuPopupHelper(Context context, MenuBuilder menu, Android.Views.View anchorView, bool overflowOnly, int popupStyleAttr, int popupStyleRes) : this(context, menu, anchorView) { }
         public int Gravity { get; set; }
         public void SetForceShowIcon(bool forceShowIcon) { }
-        public void Show() { }
-        public void Dismiss() { }
+        public void Show() => menu.Popup?.Show();
+        public void Dismiss() => menu.Popup?.Dismiss();
     }
 }

@@ -445,12 +445,15 @@ namespace Android.Support.V7.Widget
         public Space(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 
-    /// <summary>A popup menu with no screen: its menu is kept; PerformItemClick fires MenuItemClick.</summary>
+    /// <summary>
+    /// A popup menu with no screen: its menu is kept; while it shows it is in AndroidHost.PopupMenus;
+    /// PerformItemClick fires MenuItemClick and closes it.
+    /// </summary>
     public class PopupMenu : Java.Lang.Object
     {
         readonly Menu menu;
 
-        public PopupMenu(Context context, View anchor) { Context = context; Anchor = anchor; menu = new Android.Support.V7.View.Menu.MenuBuilder(context); }
+        public PopupMenu(Context context, View anchor) { Context = context; Anchor = anchor; menu = new Android.Support.V7.View.Menu.MenuBuilder(context) { Popup = this }; }
         public PopupMenu(Context context, View anchor, int gravity) : this(context, anchor) { }
 
         public Context Context { get; }
@@ -462,8 +465,19 @@ namespace Android.Support.V7.Widget
         public event EventHandler<DismissEventArgs> DismissEvent;
 
         public void Inflate(int menuRes) => MenuInflater.Inflate(menuRes, menu);
-        public void Show() => IsShowing = true;
-        public void Dismiss() { IsShowing = false; DismissEvent?.Invoke(this, new DismissEventArgs(this)); }
+        public void Show()
+        {
+            if (IsShowing) return;
+            IsShowing = true;
+            Android.App.AndroidHost.RecordShown(Android.App.AndroidHost.PopupMenus, this);
+        }
+
+        public void Dismiss()
+        {
+            IsShowing = false;
+            Android.App.AndroidHost.RecordHidden(Android.App.AndroidHost.PopupMenus, this);
+            DismissEvent?.Invoke(this, new DismissEventArgs(this));
+        }
         public void SetForceShowIcon(bool forceShowIcon) { }
 
         public bool PerformItemClick(int itemId)
@@ -472,6 +486,7 @@ namespace Android.Support.V7.Widget
             if (item == null) return false;
             var args = new MenuItemClickEventArgs(true, item);
             MenuItemClick?.Invoke(this, args);
+            Dismiss();
             return args.Handled;
         }
 

@@ -168,8 +168,8 @@ namespace Android.Views
         public void SetX(float x) { TranslationX = x; }
         public void SetY(float y) { TranslationY = y; }
 
-        public bool Post(Action action) { action?.Invoke(); return true; }
-        public bool Post(Java.Lang.IRunnable action) { action?.Run(); return true; }
+        public bool Post(Action action) => Handler.Post(action);
+        public bool Post(Java.Lang.IRunnable action) => Handler.Post(action);
         public bool PostDelayed(Action action, long delayMillis) => Handler.PostDelayed(action, delayMillis);
         public bool PostDelayed(Java.Lang.IRunnable action, long delayMillis) => Handler.PostDelayed(action, delayMillis);
 
@@ -486,13 +486,13 @@ namespace Android.Views
         }
     }
 
-    /// <summary>The activity's window: holds the content view.</summary>
+    /// <summary>The activity's window: its decor view is the content frame (android.R.id.content), which holds the content view.</summary>
     public class Window : Java.Lang.Object
     {
         readonly Context context;
-        public Window(Context context) { this.context = context; }
-        public View DecorView { get; private set; }
-        public void SetContentView(View view) { DecorView = view; }
+        public Window(Context context) { this.context = context; DecorView = new Android.Widget.FrameLayout(context) { Id = Android.Resource.Id.Content }; }
+        public View DecorView { get; }
+        public void SetContentView(View view) { var frame = (ViewGroup)DecorView; frame.RemoveAllViews(); if (view != null) frame.AddView(view); }
         public View FindViewById(int id) => DecorView?.FindViewById(id);
         public void AddFlags(WindowManagerFlags flags) { }
         public void ClearFlags(WindowManagerFlags flags) { }
