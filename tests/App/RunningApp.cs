@@ -18,6 +18,8 @@ namespace Bellanex.Tests.App
     {
         public readonly LiveServer Live = new LiveServer();
         public readonly AppHost Host;
+        /// <summary>What the host prints: each screen, dialog and popup menu as it shows.</summary>
+        public readonly StringWriter Printed = new StringWriter();
         readonly string _root = Path.Combine(Path.GetTempPath(), "bellanex-app-" + Guid.NewGuid().ToString("N"));
 
         public RunningApp()
@@ -33,7 +35,7 @@ namespace Bellanex.Tests.App
             // As in a new process: the app's client is made anew by Splash.
             GlobalConfig.Instance.VMClient = null;
             Host = new AppHost(typeof(Bellanex.Client.AndroidClient.Main).Assembly, Path.Combine(_root, "data"), assets,
-                Path.Combine(AppContext.BaseDirectory, "Resources"), TextWriter.Null);
+                Path.Combine(AppContext.BaseDirectory, "Resources"), TextWriter.Synchronized(Printed));
         }
 
         /// <summary>Logs in on the app's data folder through the app's own platform info and stores the login.</summary>
