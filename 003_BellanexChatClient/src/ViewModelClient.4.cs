@@ -385,6 +385,7 @@ namespace Bellanex.ChatClient
       await UpdateMyProfileCache().ConfigureAwait(false);
       RunWithFailRetry(() =>
       {
+        FetchUserInfo().Wait();
       }, true);
       RunWithFailRetry(() =>
       {

@@ -517,18 +517,21 @@ namespace Bellanex.ChatClient
 				async @class => await UpdateGroupCache(@class.GroupChatID, false, cancellation));
 		}
 
+		/// <summary>The row FetchUserInfo stored for this account, or Default while there is none.</summary>
 		public AccountPreferences GetMyAccountPreferences()
 		{
-			return new AccountPreferences
-			{
-				UserId = Uid,
-				StoreVisibility = StoreVisibility.Disabled,
-			};
+			var uid = Uid;
+			return _sqliteConnection.Table<AccountPreferences>().FirstOrDefault(x => x.UserId == uid)
+				?? new AccountPreferences
+				{
+					UserId = uid,
+					StoreVisibility = StoreVisibility.Default,
+				};
 		}
 
 		public StoreVisibility GetGlobalStoreVisibility()
 		{
-			return StoreVisibility.Disabled;
+			return GetMyAccountPreferences().StoreVisibility;
 		}
 
 		public async Task<School> SetSchoolStoreVisibility(long schoolId, StoreVisibility value)

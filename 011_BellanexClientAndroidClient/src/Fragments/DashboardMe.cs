@@ -136,8 +136,12 @@ public class DashboardMe : Android.Support.V4.App.Fragment, FlexibleAdapter.IOnI
 
     private void OnStoreVisibilityChanged(object sender, EventArgs e)
     {
-        if (Main.Client.GetGlobalStoreVisibility() == StoreVisibility.Disabled) R.StoreOption.Visibility = ViewStates.Gone;
-        else R.StoreOption.Visibility = ViewStates.Visible;
+        // Raised by the client off the UI thread (FetchUserInfo after login).
+        this.Activity?.RunOnUiThread(() =>
+        {
+            if (Main.Client.GetGlobalStoreVisibility() == StoreVisibility.Disabled) R.StoreOption.Visibility = ViewStates.Gone;
+            else R.StoreOption.Visibility = ViewStates.Visible;
+        });
     }
 
     /// <summary>
