@@ -11,6 +11,12 @@ namespace Bellanex.Client.AndroidClient
 	[global::System.CodeDom.Compiler.GeneratedCodeAttribute("make-resource-class.sh", "1.0.0.0")]
 	public partial class Resource
 	{
+		public partial class Array
+		{
+			public const int store_visibility_account = 2131230720; // 0x7F080000
+			public const int store_visibility_school = 2131230721; // 0x7F080001
+		}
+
 		public partial class Attribute
 		{
 			public const int actionViewClass = 2130771969; // 0x7F010001
@@ -610,38 +616,38 @@ namespace Bellanex.Client.AndroidClient
 
 		public partial class Menu
 		{
-			public const int beam_share = 2131230720; // 0x7F080000
-			public const int chat_actions = 2131230721; // 0x7F080001
-			public const int chat_attachments = 2131230722; // 0x7F080002
-			public const int chat_edit_picture_action_bar = 2131230723; // 0x7F080003
-			public const int chat_options = 2131230724; // 0x7F080004
-			public const int confirm_menu = 2131230725; // 0x7F080005
-			public const int conversation_search = 2131230726; // 0x7F080006
-			public const int dashboard_store = 2131230727; // 0x7F080007
-			public const int generic_confirm = 2131230728; // 0x7F080008
-			public const int generic_group_member = 2131230729; // 0x7F080009
-			public const int group_info = 2131230730; // 0x7F08000A
-			public const int MediaMessageBallonOperations = 2131230731; // 0x7F08000B
-			public const int menu_add = 2131230732; // 0x7F08000C
-			public const int menu_chatlist_item = 2131230733; // 0x7F08000D
-			public const int menu_contact = 2131230734; // 0x7F08000E
-			public const int menu_done = 2131230735; // 0x7F08000F
-			public const int menu_remove_schoolclass = 2131230736; // 0x7F080010
-			public const int menu_school_classes = 2131230737; // 0x7F080011
-			public const int menu_school_teachers = 2131230738; // 0x7F080012
-			public const int menu_schools = 2131230739; // 0x7F080013
-			public const int MessageBallonOperations = 2131230740; // 0x7F080014
-			public const int navigation_dashboard = 2131230741; // 0x7F080015
-			public const int navigation_recipients = 2131230742; // 0x7F080016
-			public const int navigation_school = 2131230743; // 0x7F080017
-			public const int navigation_share = 2131230744; // 0x7F080018
-			public const int options_search = 2131230745; // 0x7F080019
-			public const int options_send_file_preview = 2131230746; // 0x7F08001A
-			public const int popup_menu_user_management = 2131230747; // 0x7F08001B
-			public const int search_in_messages = 2131230748; // 0x7F08001C
-			public const int select_group_member = 2131230749; // 0x7F08001D
-			public const int top_friend_requests = 2131230750; // 0x7F08001E
-			public const int top_group_members = 2131230751; // 0x7F08001F
+			public const int beam_share = 2131361792; // 0x7F0A0000
+			public const int chat_actions = 2131361793; // 0x7F0A0001
+			public const int chat_attachments = 2131361794; // 0x7F0A0002
+			public const int chat_edit_picture_action_bar = 2131361795; // 0x7F0A0003
+			public const int chat_options = 2131361796; // 0x7F0A0004
+			public const int confirm_menu = 2131361797; // 0x7F0A0005
+			public const int conversation_search = 2131361798; // 0x7F0A0006
+			public const int dashboard_store = 2131361799; // 0x7F0A0007
+			public const int generic_confirm = 2131361800; // 0x7F0A0008
+			public const int generic_group_member = 2131361801; // 0x7F0A0009
+			public const int group_info = 2131361802; // 0x7F0A000A
+			public const int MediaMessageBallonOperations = 2131361803; // 0x7F0A000B
+			public const int menu_add = 2131361804; // 0x7F0A000C
+			public const int menu_chatlist_item = 2131361805; // 0x7F0A000D
+			public const int menu_contact = 2131361806; // 0x7F0A000E
+			public const int menu_done = 2131361807; // 0x7F0A000F
+			public const int menu_remove_schoolclass = 2131361808; // 0x7F0A0010
+			public const int menu_school_classes = 2131361809; // 0x7F0A0011
+			public const int menu_school_teachers = 2131361810; // 0x7F0A0012
+			public const int menu_schools = 2131361811; // 0x7F0A0013
+			public const int MessageBallonOperations = 2131361812; // 0x7F0A0014
+			public const int navigation_dashboard = 2131361813; // 0x7F0A0015
+			public const int navigation_recipients = 2131361814; // 0x7F0A0016
+			public const int navigation_school = 2131361815; // 0x7F0A0017
+			public const int navigation_share = 2131361816; // 0x7F0A0018
+			public const int options_search = 2131361817; // 0x7F0A0019
+			public const int options_send_file_preview = 2131361818; // 0x7F0A001A
+			public const int popup_menu_user_management = 2131361819; // 0x7F0A001B
+			public const int search_in_messages = 2131361820; // 0x7F0A001C
+			public const int select_group_member = 2131361821; // 0x7F0A001D
+			public const int top_friend_requests = 2131361822; // 0x7F0A001E
+			public const int top_group_members = 2131361823; // 0x7F0A001F
 		}
 
 		public partial class Mipmap

@@ -114,6 +114,9 @@ namespace Bellanex.Client.AndroidClient.Fragments
                 case Resource.Id.dashboard_menu_store_reload:
                     R.Web.Reload();
                     return true;
+                case Resource.Id.dashboard_menu_store_stop:
+                    R.Web.StopLoading();
+                    return true;
                 default:
                     return base.OnOptionsItemSelected(item);
             }
