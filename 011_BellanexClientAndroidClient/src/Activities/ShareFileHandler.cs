@@ -214,10 +214,10 @@ namespace Bellanex.Client.AndroidClient.Activities
 
 			switch (e.Item.ItemId)
 			{
-				case Resource.Id.menu_contacts:
+				case Resource.Id.navContacts:
 					RecipientsPager.CurrentItem = 1;
 					break;
-				case Resource.Id.menu_chats:
+				case Resource.Id.navConversations:
 					RecipientsPager.CurrentItem = 0;
 					break;
 			}
@@ -244,7 +244,7 @@ namespace Bellanex.Client.AndroidClient.Activities
 				searchView.QueryHint = GetString(Resource.String.search);
 				searchView.SetSearchableInfo(manager.GetSearchableInfo(ComponentName));
 
-				if (RecipientsNavigation.SelectedItemId == Resource.Id.menu_contacts)
+				if (RecipientsNavigation.SelectedItemId == Resource.Id.navContacts)
 				{
 					searchView.SetOnQueryTextListener(contacts);
 				}
