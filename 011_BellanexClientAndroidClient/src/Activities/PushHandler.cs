@@ -35,7 +35,7 @@ namespace Bellanex.Client.AndroidClient.Activities
 			try {
 				// A missing or malformed URI throws here and ends in the catch below.
 				var uriParams = new Uri (Intent.DataString);
-				var segments = uriParams.Segments;
+				var segments = uriParams.AbsolutePath.Split ('/', StringSplitOptions.RemoveEmptyEntries);
 
 				// Opened from a link the client may not be set up yet, and Chat needs it.
 				if (Main.Client == null)
@@ -43,7 +43,7 @@ namespace Bellanex.Client.AndroidClient.Activities
 				// Exceptions from parsing the segments inside this task are not caught by the
 				// surrounding try.
 				Task.Run (() => {
-					// Segments[0] is "/"; segment 1 is the event name, 2 the session ID and 3 the
+					// Segment 0 is "msg"; segment 1 is the event name, 2 the session ID and 3 the
 					// numeric UidType.
 					switch (segments [1]) {
 					case "SessionMessageReceived":
