@@ -109,7 +109,7 @@ namespace Bellanex.Client.AndroidClient.Notifications
 		private static void CreateGeneralChannel(Context context, NotificationManager manager)
 		{
 			var generalChannel = new NotificationChannel(
-					ChannelGroup,
+					ChannelGeneral,
 					context.GetString(Resource.String.channel_group),
 					NotificationImportance.Default
 				)
