@@ -185,21 +185,22 @@ namespace Bellanex.Tests.App
         public void A_pushed_messages_notification_is_posted_and_its_tap_opens_the_chat()
         {
             using var app = new RunningApp();
+            // As on a new device: the app's setup makes its channels.
+            var manager = (NotificationManager)new Context().GetSystemService(Context.NotificationService);
+            manager.DeleteNotificationChannel(NotificationHelpers.ChannelGeneral);
             var (dashboard, friend) = DashboardWithMessage(app, "tia", "uma", "hi tia");
+            Assert.NotNull(manager.GetNotificationChannel(NotificationHelpers.ChannelGeneral));
             var info = new { Type = 0, SenderID = friend.Uid, SenderType = 0, ReceiverID = Main.Client.Uid, ReceiverType = 0 };
             var extra = Newtonsoft.Json.JsonConvert.SerializeObject(new Dictionary<string, string>
             {
                 ["msg_info"] = Bellanex.StubServer.FileRoutes.Compress(Newtonsoft.Json.JsonConvert.SerializeObject(info)),
             });
-            var manager = (NotificationManager)dashboard.GetSystemService(Context.NotificationService);
-            // The app's setup creates its general channel under another id (NotificationHelpers.CreateGeneralChannel)
-            // than the one it posts to, so that one is made here.
-            manager.CreateNotificationChannel(new NotificationChannel(NotificationHelpers.ChannelGeneral, "general", NotificationImportance.Default));
 
             // As the push SDK hands a message to the app's receiver.
             new JPushReceiver().OnMessage(dashboard.ApplicationContext, new JiGuang.JPush.Service.CustomMessage { Title = "uma", Message = "hi tia", Extra = extra });
             var posted = manager.Posted.Values.Last();
-            Assert.Equal(("uma", "hi tia"), (posted.Extras.GetString(Notification.ExtraTitle), posted.Extras.GetString(Notification.ExtraText)));
+            Assert.Equal((NotificationHelpers.ChannelGeneral, "uma", "hi tia"),
+                (posted.ChannelId, posted.Extras.GetString(Notification.ExtraTitle), posted.Extras.GetString(Notification.ExtraText)));
             posted.ContentIntent.Send();
 
             var chat = app.WaitForScreen<Chat>();

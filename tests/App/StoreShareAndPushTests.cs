@@ -21,7 +21,7 @@ namespace Bellanex.Tests.App
 
     /// <summary>
     /// The store page and the "my store" setting, a file shared into the app, a push link opening
-    /// its chat, and the notification channel, run by the example's host against the server replacement.
+    /// its chat, run by the example's host against the server replacement.
     /// </summary>
     [Collection("ViewModelClient")]
     public class StoreShareAndPushTests
@@ -163,17 +163,6 @@ namespace Bellanex.Tests.App
             var chat = app.WaitForScreen<Chat>();
             Assert.Equal((bob.Uid, (int)UidType.User),
                 (chat.Intent.GetLongExtra(Chat.ExtraSessionId, -1), chat.Intent.GetIntExtra(Chat.ExtraSessionType, -1)));
-        }
-
-        [Fact]
-        public void The_general_notification_channel_exists_after_start()
-        {
-            using var app = new RunningApp();
-            app.Host.Start();
-            app.WaitForScreen<AccountLogin>();
-
-            var manager = (NotificationManager)app.Host.Application.GetSystemService(Context.NotificationService);
-            Assert.NotNull(manager.GetNotificationChannel(NotificationHelpers.ChannelGeneral));
         }
     }
 }
