@@ -1,5 +1,6 @@
 // Stand-in for Mono.Android's Android.Text and Android.Text.Method namespaces (android.text): text
-// watchers, editable and spannable strings over .NET strings (spans are kept with their ranges).
+// watchers, editable and spannable strings over .NET strings (spans are kept with their ranges and
+// flags, and move with edits as their flags say).
 using System;
 using System.Collections.Generic;
 using System.Collections;
@@ -54,7 +55,7 @@ namespace Android.Text
 
     public class SpannableString : Java.Lang.Object, ISpannable
     {
-        internal readonly List<Tuple<Java.Lang.Object, int, int>> spans = new List<Tuple<Java.Lang.Object, int, int>>();
+        internal readonly List<Tuple<Java.Lang.Object, int, int, SpanTypes>> spans = new List<Tuple<Java.Lang.Object, int, int, SpanTypes>>();
         protected string value;
 
         public SpannableString(string source) { value = source ?? ""; }
@@ -64,13 +65,17 @@ namespace Android.Text
             if (source is SpannableString other) spans.AddRange(other.spans);
         }
 
-        public void SetSpan(Java.Lang.Object what, int start, int end, SpanTypes flags) => spans.Add(Tuple.Create(what, start, end));
+        public void SetSpan(Java.Lang.Object what, int start, int end, SpanTypes flags) { RemoveSpan(what); spans.Add(Tuple.Create(what, start, end, flags)); }
         public void RemoveSpan(Java.Lang.Object what) => spans.RemoveAll(s => s.Item1 == what);
+
+        /// <summary>The spans that overlap the range; with both non-empty, one that only touches it is left out.</summary>
         public Java.Lang.Object[] GetSpans(int start, int end, Java.Lang.Class type)
         {
             var found = new List<Java.Lang.Object>();
             foreach (var s in spans)
-                if ((type == null || type.Type.IsInstanceOfType(s.Item1)) && s.Item2 <= end && s.Item3 >= start) found.Add(s.Item1);
+                if ((type == null || type.Type.IsInstanceOfType(s.Item1)) && s.Item2 <= end && s.Item3 >= start
+                    && (s.Item2 == s.Item3 || start == end || (s.Item2 != end && s.Item3 != start)))
+                    found.Add(s.Item1);
             return found.ToArray();
         }
         public int GetSpanStart(Java.Lang.Object what) => spans.Find(s => s.Item1 == what)?.Item2 ?? -1;
@@ -102,23 +107,36 @@ namespace Android.Text
         public IEditable Delete(int st, int en) => Replace(st, en, "");
         public void Clear() { Replace(0, value.Length, ""); spans.Clear(); }
 
-        /// <summary>Replaces [st, en) with the text and its spans; spans after the edit move along, spans inside it go.</summary>
+        /// <summary>
+        /// Replaces [st, en) with the text and its spans. Spans after the edit move along; an
+        /// exclusive-exclusive span within replaced text goes. A span end at or in the edit moves as
+        /// its flag says: a point (the end of an inclusive end, the start of an exclusive start)
+        /// goes after inserted text, a mark stays before it.
+        /// </summary>
         public IEditable Replace(int st, int en, Java.Lang.ICharSequence text)
         {
             var inserted = text?.ToString() ?? "";
-            var delta = inserted.Length - (en - st);
-            Owner?.EditStarting(st, en - st, inserted.Length);
-            spans.RemoveAll(s => s.Item2 >= st && s.Item3 <= en && en > st);
+            var n = inserted.Length;
+            Owner?.EditStarting(st, en - st, n);
+            spans.RemoveAll(s => ((int)s.Item4 & 0x21) == 0x21 && en > st && s.Item2 >= st && s.Item3 <= en && (n == 0 || s.Item2 > st || s.Item3 < en));
             for (var i = 0; i < spans.Count; i++)
             {
                 var s = spans[i];
-                spans[i] = Tuple.Create(s.Item1, s.Item2 >= en ? s.Item2 + delta : s.Item2, s.Item3 >= en ? s.Item3 + delta : s.Item3);
+                spans[i] = Tuple.Create(s.Item1, Moved(s.Item2, ((int)s.Item4 & 0xF0) == 0x20, st, en, n), Moved(s.Item3, ((int)s.Item4 & 0x0F) == 2, st, en, n), s.Item4);
             }
             if (text is SpannableString other)
-                foreach (var s in other.spans) spans.Add(Tuple.Create(s.Item1, s.Item2 + st, s.Item3 + st));
+                foreach (var s in other.spans) spans.Add(Tuple.Create(s.Item1, s.Item2 + st, s.Item3 + st, s.Item4));
             value = value.Substring(0, st) + inserted + value.Substring(en);
-            Owner?.EditDone(st, en - st, inserted.Length);
+            Owner?.EditDone(st, en - st, n);
             return this;
+        }
+
+        static int Moved(int at, bool point, int st, int en, int n)
+        {
+            if (at < st) return at;
+            if (at > en) return at + n - (en - st);
+            if (st == en) return point ? st + n : st;
+            return point ? (at == st && n > 0 ? st : st + n) : (at == en ? st + n : st);
         }
     }
 
