@@ -281,7 +281,9 @@ namespace Android.Content
             throw new Java.IO.FileNotFoundException(uri?.ToString());
         }
 
-        public string GetType(Android.Net.Uri uri) => null;
+        /// <summary>The type of a FileProvider's URI (a file: URI here) from its file name's extension; null for others.</summary>
+        public string GetType(Android.Net.Uri uri) =>
+            uri?.Scheme == "file" ? Android.Webkit.MimeTypeMap.Singleton.GetMimeTypeFromExtension(System.IO.Path.GetExtension(uri.Path).TrimStart('.')) : null;
         public Bundle Call(Android.Net.Uri uri, string method, string arg, Bundle extras) => null;
 
         /// <summary>No content provider has data here: every query gives an empty cursor.</summary>

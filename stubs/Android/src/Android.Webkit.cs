@@ -1,5 +1,6 @@
 // Stand-in for Mono.Android's Android.Webkit namespace (android.webkit): a WebView that keeps the URL
-// or data it is given and the clients set on it (no page is loaded or rendered here); MimeTypeMap
+// (with the headers it was loaded with) or data it is given and the clients set on it (no page is
+// loaded or rendered here); MimeTypeMap
 // from a small table of common types.
 using System;
 using System.Collections.Generic;
@@ -36,14 +37,16 @@ namespace Android.Webkit
         public WebSettings Settings { get; } = new WebSettings();
         public string Url => history.Count == 0 ? null : history[history.Count - 1];
         public string Data { get; private set; }
+        /// <summary>The additional HTTP headers the last URL was loaded with (null without).</summary>
+        public IDictionary<string, string> Headers { get; private set; }
 
         public void SetWebViewClient(WebViewClient c) => client = c;
         public void SetWebChromeClient(WebChromeClient c) => chrome = c;
         public WebViewClient WebViewClient => client;
         public WebChromeClient WebChromeClient => chrome;
 
-        public void LoadUrl(string url) { history.Add(url); Data = null; }
-        public void LoadUrl(string url, IDictionary<string, string> additionalHttpHeaders) => LoadUrl(url);
+        public void LoadUrl(string url) => LoadUrl(url, null);
+        public void LoadUrl(string url, IDictionary<string, string> additionalHttpHeaders) { history.Add(url); Data = null; Headers = additionalHttpHeaders; }
         public void LoadData(string data, string mimeType, string encoding) { Data = data; }
         public void LoadDataWithBaseURL(string baseUrl, string data, string mimeType, string encoding, string historyUrl) { Data = data; }
         public void Reload() { }
