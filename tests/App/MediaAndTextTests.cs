@@ -24,8 +24,8 @@ namespace Bellanex.Tests.App
 
     /// <summary>
     /// What the app records, picks, draws and shares on the stand-in host: a voice message, a
-    /// picked video with its thumbnail, the captcha picture, a mention in a group chat, the store
-    /// page's request and the shared QR picture.
+    /// picked video with its thumbnail, the captcha picture, a mention in a group chat and the shared
+    /// QR picture.
     /// </summary>
     [Collection("ViewModelClient")]
     public class MediaAndTextTests
@@ -138,7 +138,9 @@ namespace Bellanex.Tests.App
 
             var bundle = Received<MessageMediaBundle>(bob, Main.Client.Uid, UidType.User, CompositedMessageType.MediaBundle);
             Assert.Equal((320, 240), (bundle.Media[0].Width, bundle.Media[0].Height));
-            var thumbnail = Download(bob.UserMediaFileStorage + bundle.Media[0].Url);
+            // The message's media link serves the video as sent, and its cover as the thumbnail.
+            Assert.Equal(File.ReadAllBytes(video), Download(bob.UserMediaFileStorage + bundle.Media[0].Url));
+            var thumbnail = Download(bob.UserMediaFileStorage + bundle.Media[0].Url + "?type=thumb");
             var picture = BitmapFactory.DecodeByteArray(thumbnail, 0, thumbnail.Length);
             Assert.Equal((320, 240), (picture.Width, picture.Height));
         }
@@ -165,7 +167,7 @@ namespace Bellanex.Tests.App
             editor.EditableText.Append("@");
             var picker = app.WaitForScreen<SelectGroupMember>();
             var list = ((SelectRecipient)picker.SupportFragmentManager.Fragments.Single()).RecipientsRecycler;
-            LiveServer.WaitFor(() => list.ChildCount == 2);
+            Assert.True(app.Host.RunUntil(() => list.ChildCount == 2, TimeSpan.FromSeconds(20)));
             Enumerable.Range(0, 2).Select(list.GetChildAt).Single(row => row.FindViewById<TextView>(Resource.Id.Name).Text == "bob").PerformClick();
             PressMenuItem(picker, Resource.Id.sgm_menu_Confirm);
             Assert.True(app.Host.RunUntil(() => app.Host.Current == chat && editor.Text == "@bob ", TimeSpan.FromSeconds(20)), editor.Text);
@@ -184,33 +186,12 @@ namespace Bellanex.Tests.App
             var (chat, _, _, _) = GroupChat(app);
             PressMenuItem(chat, Resource.Id.chat_session_profile);
             PressMenuItem(app.WaitForScreen<GroupInfo>(), Resource.Id.action_share);
+            var started = AndroidHost.StartedActivities.Count;
             PressMenuItem(app.WaitForScreen<Transponder>(), Resource.Id.menu_send);
 
             Intent share = null;
-            LiveServer.WaitFor(() => (share = AndroidHost.StartedActivities.ToArray().LastOrDefault(i => i.Action == Intent.ActionSend)) != null);
+            Assert.True(app.Host.RunUntil(() => (share = AndroidHost.StartedActivities.ToArray().Skip(started).LastOrDefault(i => i.Action == Intent.ActionSend)) != null, TimeSpan.FromSeconds(20)));
             Assert.Equal("image/png", share.Type);
-        }
-
-        [Fact(Skip = "waits on issue 19: the Dashboard shows the store page only once the client reads the account's store options")]
-        public void The_store_pages_WebView_loads_its_URL_with_the_session_headers()
-        {
-            using var app = new RunningApp();
-            app.Live.Register("ann", "pw-ann", LiveServer.NewMobile());
-            var owner = app.Live.NewClient();
-            owner.Connect("ann", "pw-ann");
-            owner.AccessPointClient.User.SetStoreVisibilityAsync(StoreVisibility.Enabled).Wait();
-            app.Host.Start();
-            var login = app.WaitForScreen<AccountLogin>();
-            login.FindViewById<TextView>(Resource.Id.LoginUsername).Text = "ann";
-            login.FindViewById<TextView>(Resource.Id.LoginPassword).Text = "pw-ann";
-            Click(login.Window.DecorView, Resource.Id.LoginButton);
-            var dashboard = app.WaitForScreen<Dashboard>();
-
-            Android.Webkit.WebView web = null;
-            Assert.True(app.Host.RunUntil(() => (web = dashboard.FindViewById<Android.Webkit.WebView>(Resource.Id.Web))?.Url != null, TimeSpan.FromSeconds(20)));
-            Assert.Equal("https://ping.bellanex.com/m", web.Url);
-            Assert.Equal(Main.Client.Uid.ToString(), web.Headers["RENVILIN-User-ID"]);
-            Assert.Equal(Convert.ToBase64String(Main.Client.SessionKey), web.Headers["RENVILIN-Session-Key"]);
         }
     }
 }

@@ -5,16 +5,19 @@ namespace Bellanex.Tests.App
     using System.IO;
     using System.Linq;
     using global::AccessPoint.API.Models;
+    using Android.App;
     using Android.Content;
     using Android.Support.Design.Widget;
     using Android.Support.V7.Widget;
     using Android.Views;
     using Android.Widget;
+    using Bellanex.AppLink;
     using Bellanex.Client.AndroidClient;
     using Bellanex.Client.AndroidClient.Activities;
     using Bellanex.Interfaces;
     using Bellanex.Tests.Server;
     using Xunit;
+    using AlertDialog = Android.Support.V7.App.AlertDialog;
 
     /// <summary>
     /// Announcements, the support chat and the update check, from the app's start through its own
@@ -94,6 +97,19 @@ namespace Bellanex.Tests.App
         }
 
         [Fact]
+        public void A_bad_QR_link_opened_in_the_app_shows_the_clients_expired_link_message()
+        {
+            using var app = new RunningApp();
+            LoggedIn(app);
+            var link = AppLinkBuilder.Build(new AppLinkInfo { Prefix = "g", LinkID = "0123456789abcdef0123" }, true);
+
+            // As Android hands a VIEW intent for the link to the activity whose filter takes it.
+            app.Host.Application.StartActivity(new Intent(Intent.ActionView, Android.Net.Uri.Parse(link)).SetClass(app.Host.Application, typeof(AppLink)));
+
+            Assert.True(app.Host.RunUntil(() => AndroidHost.Dialogs.LastOrDefault() is AlertDialog error && error.Message.Contains("二维码已失效"), TimeSpan.FromSeconds(20)));
+        }
+
+        [Fact]
         public void The_support_chat_from_the_me_page_takes_a_message()
         {
             using var app = new RunningApp();
@@ -122,11 +138,12 @@ namespace Bellanex.Tests.App
                 int NoneShown() { lock (Toast.Shown) return Toast.Shown.Count(t => t == none); }
                 var before = NoneShown();
 
-                // A newer version is offered (the offer's dialog), not "none".
+                // A newer version is offered in a dialog with its release notes, not "none".
                 File.WriteAllText(description, "{\"LatestVersion\":\"2.0\",\"LatestVersionCode\":2,\"ReleaseNotes\":[\"Class albums\"]}");
                 Click(about, Resource.Id.CheckForUpdate);
-                app.Host.Run(TimeSpan.FromSeconds(2));
+                Assert.True(app.Host.RunUntil(() => AndroidHost.Dialogs.LastOrDefault() is AlertDialog offer && offer.Title.Contains("2.0") && offer.Message.Contains("Class albums"), TimeSpan.FromSeconds(20)));
                 Assert.Equal(before, NoneShown());
+                ((AlertDialog)AndroidHost.Dialogs.Last()).PerformButton(Android.Content.DialogButtonType.Neutral);
 
                 // The installed version (code 1) is not newer than itself.
                 File.WriteAllText(description, "{\"LatestVersion\":\"1.0\",\"LatestVersionCode\":1,\"ReleaseNotes\":[]}");

@@ -76,6 +76,8 @@ namespace Bellanex.Tests.App
             var store = Assert.IsType<DashboardStore>(((Android.Support.V4.App.FragmentPagerAdapter)pager.Adapter).GetItem(pager.CurrentItem));
             var web = store.View.FindViewById<WebView>(Resource.Id.Web);
             Assert.Equal("https://ping.bellanex.com/m", web.Url);
+            Assert.Equal((Main.Client.Uid.ToString(), Convert.ToBase64String(Main.Client.SessionKey)),
+                (web.Headers["RENVILIN-User-ID"], web.Headers["RENVILIN-Session-Key"]));
             // While a page loads, the menu offers 停止, and the store acts on it.
             web.WebViewClient.OnPageStarted(web, web.Url, null);
             var stop = MenuItem(dashboard, Resource.Id.dashboard_menu_store_stop);
