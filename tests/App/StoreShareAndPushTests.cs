@@ -38,12 +38,13 @@ namespace Bellanex.Tests.App
             return app.WaitForScreen<Dashboard>();
         }
 
-        /// <summary>Taps the row of the list that shows the text.</summary>
-        static void TapRow(View page, string text)
+        /// <summary>Taps the row of the list that shows the text, once the list has it.</summary>
+        static void TapRow(RunningApp app, View page, string text)
         {
             var list = page.FindViewById<ViewGroup>(Resource.Id.recipient_list);
-            var rows = Enumerable.Range(0, list.ChildCount).Select(list.GetChildAt);
-            rows.Single(r => Shows(r, text)).PerformClick();
+            View row = null;
+            Assert.True(app.Host.RunUntil(() => (row = Enumerable.Range(0, list.ChildCount).Select(list.GetChildAt).SingleOrDefault(r => Shows(r, text))) != null, Wait));
+            row.PerformClick();
         }
 
         static bool Shows(View view, string text) =>
@@ -96,8 +97,9 @@ namespace Bellanex.Tests.App
             var dashboard = LogIn(app, "hal");
             var option = dashboard.FindViewById<View>(Resource.Id.StoreOption);
             Assert.Equal(ViewStates.Visible, option.Visibility);
-            // The third choice, 开启.
-            dashboard.FindViewById<Spinner>(Resource.Id.EnableStore).SetSelection(2);
+            var spinner = dashboard.FindViewById<Spinner>(Resource.Id.EnableStore);
+            Assert.Equal(new[] { "关闭", "询问", "开启" }, Enumerable.Range(0, spinner.Adapter.Count).Select(i => spinner.Adapter.GetItem(i).ToString()));
+            spinner.SetSelection(2);
 
             LiveServer.WaitFor(() => WebApis.GetMyUserInfo(own.Uid, own.SessionKey).StoreOptions == (byte)StoreVisibility.Enabled);
         }
@@ -130,10 +132,10 @@ namespace Bellanex.Tests.App
 
                 navigation.SelectedItemId = Resource.Id.navContacts;
                 Assert.Equal(1, pager.CurrentItem);
-                TapRow(share.SupportFragmentManager.Fragments.OfType<SelectContacts>().Single().View, Main.Client.GetUserDisplayName(bob.Uid));
+                TapRow(app, share.SupportFragmentManager.Fragments.OfType<SelectContacts>().Single().View, Main.Client.GetUserDisplayName(bob.Uid));
                 navigation.SelectedItemId = Resource.Id.navConversations;
                 Assert.Equal(0, pager.CurrentItem);
-                TapRow(share.SupportFragmentManager.Fragments.OfType<SelectConversations>().Single().View, Main.Client.GetUserDisplayName(cat.Uid));
+                TapRow(app, share.SupportFragmentManager.Fragments.OfType<SelectConversations>().Single().View, Main.Client.GetUserDisplayName(cat.Uid));
                 share.OnOptionsItemSelected(MenuItem(share, Resource.Id.menu_recipients_done));
 
                 Assert.True(app.Host.RunUntil(() => share.IsFinishing, Wait));

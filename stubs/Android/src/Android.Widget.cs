@@ -400,6 +400,16 @@ namespace Android.Widget
     public interface IAdapter : IJavaObject
     {
         int Count { get; }
+        Java.Lang.Object GetItem(int position);
+    }
+
+    /// <summary>Items shown as their text, as a spinner's android:entries gives them.</summary>
+    public class ArrayAdapter : Java.Lang.Object, IAdapter
+    {
+        readonly IList<string> objects;
+        public ArrayAdapter(Context context, int resource, IList<string> objects) { this.objects = objects; }
+        public int Count => objects.Count;
+        public Java.Lang.Object GetItem(int position) => new Java.Lang.String(objects[position]);
     }
 
     public abstract class AdapterView : ViewGroup
@@ -452,7 +462,11 @@ namespace Android.Widget
     public class Spinner : AdapterView
     {
         public Spinner(Context context) : base(context) { }
-        public Spinner(Context context, IAttributeSet attrs) : base(context, attrs) { }
+        public Spinner(Context context, IAttributeSet attrs) : base(context, attrs)
+        {
+            var entries = Android.Content.Res.ResourceLookup.IdOfReference(attrs?.GetAttributeValue(null, "entries"));
+            if (entries != 0) Adapter = new ArrayAdapter(context, 0, context.Resources.GetStringArray(entries));
+        }
         public IAdapter Adapter { get; set; }
         public void SetSelection(int position, bool animate) => SetSelection(position);
     }
