@@ -139,11 +139,10 @@ namespace Bellanex.Tests.App
             ClickRow(me.View, dashboard.GetString(Resource.String.general_message_profile_picture));
             Assert.Contains("== PopupMenu", app.Printed.ToString());
             Assert.Contains($"1 \"{dashboard.GetString(Resource.String.general_action_upload_picture)}\"", app.Printed.ToString());
-            AndroidHost.PopupMenus.Last().PerformItemClick(1);
-            // The gallery stand-in picks nothing, so the picked file is handed on as the pick's answer is.
             var picked = Path.Combine(app.Host.FilesDirectory, "picked.png");
             File.Copy(Path.Combine(AppContext.BaseDirectory, "Resources", "mipmap-mdpi", "ic_launcher.png"), picked);
-            me.PreviewAvatar(picked);
+            Plugin.Media.CrossMedia.Picked = picked;
+            AndroidHost.PopupMenus.Last().PerformItemClick(1);
             var preview = app.WaitForScreen<PreviewPhoto>();
             var menu = new Menu(preview);
             preview.OnCreateOptionsMenu(menu);

@@ -1,5 +1,6 @@
-// Stand-in for Xam.Plugin.Media (CrossMedia): picking or taking pictures and videos needs a device
-// gallery and camera, so nothing is ever picked and the calls give null.
+// Stand-in for Xam.Plugin.Media (CrossMedia): there is no device gallery or camera, so the host picks
+// for the user: a pick gives the file the host named in CrossMedia.Picked (once), else null; nothing
+// is ever taken with the camera.
 using System;
 using System.IO;
 using System.Threading.Tasks;
@@ -55,12 +56,22 @@ namespace Plugin.Media
 
         public static IMedia Current => implementation.Value;
 
+        /// <summary>The file the user picks in the gallery at the next pick; null picks nothing.</summary>
+        public static string Picked { get; set; }
+
+        static Task<MediaFile> Pick()
+        {
+            var path = Picked;
+            Picked = null;
+            return Task.FromResult(path == null ? null : new MediaFile(path, () => File.OpenRead(path)));
+        }
+
         sealed class MediaImplementation : IMedia
         {
-            public bool IsPickPhotoSupported => false;
-            public bool IsPickVideoSupported => false;
-            public Task<MediaFile> PickPhotoAsync(PickMediaOptions options = null) => Task.FromResult<MediaFile>(null);
-            public Task<MediaFile> PickVideoAsync() => Task.FromResult<MediaFile>(null);
+            public bool IsPickPhotoSupported => true;
+            public bool IsPickVideoSupported => true;
+            public Task<MediaFile> PickPhotoAsync(PickMediaOptions options = null) => Pick();
+            public Task<MediaFile> PickVideoAsync() => Pick();
             public Task<MediaFile> TakePhotoAsync(StoreCameraMediaOptions options) => Task.FromResult<MediaFile>(null);
         }
     }
