@@ -7,8 +7,9 @@ using DavideSteduto.FlexibleAdapter.Items;
 namespace Bellanex.Client.AndroidClient.FlexibleAdapterItems
 {
     /// <summary>
-    /// Fixed action row of an options list (item_extra): a tinted icon and a caption. CallbackCode
-    /// tells the rows apart in OnItemClick; a row built without one carries 0.
+    /// Fixed action row of an options list (item_extra): an icon, tinted by a colour resource or
+    /// set on a drawable resource as its background, and a caption. CallbackCode tells the rows
+    /// apart in OnItemClick; a row built without one carries 0.
     /// </summary>
     internal class ExtraItem : AbstractFlexibleItem
     {
@@ -34,7 +35,18 @@ namespace Bellanex.Client.AndroidClient.FlexibleAdapterItems
         {
             if (!(viewHolder is ExtraItemViewHolder holder)) return;
 
-            holder.R.ExtraItemIcon.SetImageDrawable(UIHelpers.TintVectorDrawable(holder.R.ExtraItemIcon.Context, IconResource, TintResource));
+            // A resource id names its type in its second byte (0x7fTTnnnn), so a drawable given in
+            // the colour's place is told apart from a colour.
+            var icon = holder.R.ExtraItemIcon;
+            if ((TintResource & 0xff0000) == (Resource.Drawable.add_option_circle & 0xff0000))
+            {
+                icon.SetImageResource(IconResource);
+                icon.SetBackgroundResource(TintResource);
+            }
+            else
+            {
+                icon.SetImageDrawable(UIHelpers.TintVectorDrawable(icon.Context, IconResource, TintResource));
+            }
             holder.R.ExtraItemTitle.Text = Title;
         }
 
