@@ -98,7 +98,7 @@ namespace Bellanex.Client.AndroidClient.Activities
         {
             base.OnCreate(savedInstanceState);
             SetContentView(Resource.Layout.group_management);
-            UIHelpers.EnableNavigableActionBar(SupportActionBar, Resource.Style.Toolbar);
+            UIHelpers.EnableNavigableActionBar(SupportActionBar, Resource.String.titleGroupManage);
 
             // Only the local cache is consulted. A group that was never cached ends in the
             // unrecoverable-error path below.
