@@ -52,6 +52,7 @@ namespace Bellanex.Client.AndroidClient.Fragments
             base.OnActivityCreated(savedInstanceState);
 
             Main.Client.NewEvent += OnClientEvent;
+            Main.Client.NewContactAdded += OnNewContactAdded;
         }
 
         public override void OnDestroyView()
@@ -59,6 +60,7 @@ namespace Bellanex.Client.AndroidClient.Fragments
             base.OnDestroyView();
 
             Main.Client.NewEvent -= OnClientEvent;
+            Main.Client.NewContactAdded -= OnNewContactAdded;
         }
 
         public override void OnStart()
@@ -77,6 +79,8 @@ namespace Bellanex.Client.AndroidClient.Fragments
                     break;
             }
         }
+
+        private void OnNewContactAdded(object sender, ContactUpdatedEventArgs e) => Task.Run(Refresh);
 
         private void Refresh()
         {
