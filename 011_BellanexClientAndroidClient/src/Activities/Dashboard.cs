@@ -1,5 +1,6 @@
 using System;
 using Android.App;
+using Android.Content;
 using Android.Content.PM;
 using Android.OS;
 using Android.Support.Design.Widget;
@@ -125,6 +126,12 @@ namespace Bellanex.Client.AndroidClient.Activities
 
         public override bool OnCreateOptionsMenu(IMenu menu)
         {
+            // The conversations page offers a new group chat.
+            if (DashboardPager.CurrentItem == 0)
+            {
+                MenuInflater.Inflate(Resource.Menu.dashboard_chats, menu);
+                return true;
+            }
             if (!IsStoreInView)
             {
                 return base.OnCreateOptionsMenu(menu);
@@ -140,6 +147,11 @@ namespace Bellanex.Client.AndroidClient.Activities
             if (IsStoreInView)
             {
                 return store.ProcessOptionItem(item);
+            }
+            if (item.ItemId == Resource.Id.dashboard_menu_new_group)
+            {
+                StartActivity(new Intent(this, typeof(CreateGroup)));
+                return true;
             }
             return base.OnOptionsItemSelected(item);
         }
