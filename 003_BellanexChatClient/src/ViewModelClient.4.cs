@@ -75,7 +75,7 @@ namespace Bellanex.ChatClient
       SaveCurrentUserDataDirectory(CurrentUserDataDirectory);
 
       // 放到后台处理
-      Task.Run(DoInitWork);
+      _initWork = Task.Run(DoInitWork);
     }
 
     async Task _Connect(ConnectionCommand cmd)
@@ -379,6 +379,9 @@ namespace Bellanex.ChatClient
         }
       }
     }
+
+    // Dispose lets it finish, so the database is not closed under its writes.
+    Task _initWork;
 
     async Task DoInitWork()
     {

@@ -224,6 +224,7 @@ namespace Bellanex.ChatClient
         public void Dispose()
         {
             Logger.Info("VMClient is disposing");
+            try { _initWork?.Wait(TimeSpan.FromSeconds(10)); } catch (AggregateException) { }
             this._chatClient?.Dispose();
             this._chatClient = null;
             this._sqliteConnection?.Dispose();
