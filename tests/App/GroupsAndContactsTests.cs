@@ -197,7 +197,7 @@ namespace Bellanex.Tests.App
                 new APICreateGroupChatItem { Uid = Main.Client.Uid, UidType = (byte)UidType.User },
                 new APICreateGroupChatItem { Uid = carl.Uid, UidType = (byte)UidType.User },
             });
-            Assert.True(app.Host.RunUntil(() => Main.Client.GetChatGroupInfoFromLocalCache(group.GID) != null, Wait));
+            Assert.True(app.Host.RunUntil(() => Main.Client.GetGroupMembersInfo(group.GID).Any(m => m.Uid == carl.Uid), Wait));
             dashboard.StartActivity(new Intent(dashboard, typeof(GroupMembers)).PutExtra(GroupMembers.ExtraGroupId, group.GID));
             Press(app, app.WaitForScreen<GroupMembers>().Window.DecorView, "carl");
             var stranger = app.WaitForScreen<UserInfo>();
