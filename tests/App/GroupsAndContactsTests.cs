@@ -4,6 +4,7 @@ namespace Bellanex.Tests.App
     using System.Collections.Generic;
     using System.Linq;
     using global::AccessPoint.API.Models;
+    using Android.App;
     using Android.Content;
     using Android.Support.Design.Button;
     using Android.Support.Design.Widget;
@@ -17,6 +18,7 @@ namespace Bellanex.Tests.App
     using Bellanex.Interfaces;
     using Bellanex.Tests.Server;
     using Xunit;
+    using AlertDialog = Android.Support.V7.App.AlertDialog;
 
     /// <summary>
     /// Groups and contacts from the app's start through its own views against the server
@@ -140,10 +142,13 @@ namespace Bellanex.Tests.App
             Choose(create, Resource.Id.menu_done);
 
             Assert.True(app.Host.RunUntil(() => MembersOnServer(group.GID).Contains(carl.Uid), Wait));
+            Assert.True(app.Host.RunUntil(() => AndroidHost.Dialogs.LastOrDefault() is AlertDialog, Wait));
+            ((AlertDialog)AndroidHost.Dialogs.Last()).PerformButton(DialogButtonType.Positive);
+            app.WaitForScreen<GroupMembers>();
         }
 
         [Fact]
-        public void GroupManagement_opens_from_GroupInfo_and_its_policy_and_mute_switches_reach_the_server()
+        public void GroupManagement_opens_from_GroupInfo_and_its_name_policy_and_mute_settings_reach_the_server()
         {
             using var app = new RunningApp();
             var bob = app.Live.User("bob");
@@ -155,6 +160,11 @@ namespace Bellanex.Tests.App
             Press(app, info.Window.DecorView, info.GetString(Resource.String.titleGroupManage));
             var manage = app.WaitForScreen<GroupManagement>();
             Assert.Equal("choir", manage.GroupName.Text);
+            manage.ChangeGroupName.PerformClick();
+            var rename = Assert.IsType<AlertDialog>(AndroidHost.Dialogs.Last());
+            rename.FindViewById<EditText>(Resource.Id.edit).Text = "chorus";
+            rename.PerformButton(DialogButtonType.Positive);
+            Assert.True(app.Host.RunUntil(() => WebApis.GetGroupChatInfo(group.GID, Main.Client.Uid, Main.Client.SessionKey).Name == "chorus", Wait));
             manage.GroupPolicyOption.FindViewById<View>(Resource.Id.SwitchWidget).PerformClick();
             manage.GroupMuteOption.FindViewById<View>(Resource.Id.SwitchWidget).PerformClick();
 

@@ -35,10 +35,9 @@ namespace Bellanex.Client.AndroidClient.FlexibleAdapterItems
         {
             if (!(viewHolder is ExtraItemViewHolder holder)) return;
 
-            // A resource id names its type in its second byte (0x7fTTnnnn), so a drawable given in
-            // the colour's place is told apart from a colour.
+            // A drawable given in the colour's place is the icon's background.
             var icon = holder.R.ExtraItemIcon;
-            if ((TintResource & 0xff0000) == (Resource.Drawable.add_option_circle & 0xff0000))
+            if (icon.Context.Resources.GetResourceTypeName(TintResource) == "drawable")
             {
                 icon.SetImageResource(IconResource);
                 icon.SetBackgroundResource(TintResource);

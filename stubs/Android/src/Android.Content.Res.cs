@@ -69,6 +69,9 @@ namespace Android.Content.Res
             }
         }
 
+        /// <summary>The kind (Drawable, Color ...) under which the Resource class names the id, or null.</summary>
+        public static string KindOf(int id) => ResourceClass?.GetNestedTypes().Select(t => t.Name).FirstOrDefault(kind => NameOf(kind, id) != null);
+
         /// <summary>The id of a named resource of the given kind, or 0.</summary>
         public static int IdOf(string kind, string name)
         {
@@ -182,6 +185,8 @@ namespace Android.Content.Res
                 "{" + (m.Groups[1].Success ? int.Parse(m.Groups[1].Value) - 1 : index++) + "}");
             return string.Format(CultureInfo.CurrentCulture, net, formatArgs.Select(a => (object)a?.ToString()).ToArray());
         }
+
+        public string GetResourceTypeName(int resid) => ResourceLookup.KindOf(resid)?.ToLowerInvariant() ?? throw new NotFoundException($"Resource 0x{resid:x8}");
 
         public Java.Lang.ICharSequence GetText(int id) => new Java.Lang.String(GetString(id));
 
