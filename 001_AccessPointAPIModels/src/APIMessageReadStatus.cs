@@ -5,6 +5,7 @@ namespace AccessPoint.API.Models
     /// </summary>
     public enum APIMessageReadStatus : byte
     {
-        Arrived = 1
+        // A message that came in and is not read yet: MessageStatus.Unread's value.
+        Arrived = 4
     }
 }
