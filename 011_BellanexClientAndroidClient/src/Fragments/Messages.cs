@@ -325,9 +325,10 @@ namespace Bellanex.Client.AndroidClient.Fragments
 
                             var messages = adapter.CurrentItems;
 
-                            // Update the pending message once its copy has arrived
+                            // Update the pending message once its copy has arrived, whether or not
+                            // the echo (MessageRead) has marked it Sent yet
                             var old = messages.OfType<AbstractMessageItem>()
-                                .Where(x => x.Status == MessageStatus.Sending)
+                                .Where(x => x.Status == MessageStatus.Sending || x.Status == MessageStatus.Sent)
                                 .FirstOrDefault(x => x.ClientId == message.ClientTrackID);
                             if (old != null)
                             {
@@ -1510,7 +1511,9 @@ namespace Bellanex.Client.AndroidClient.Fragments
         {
             Task.Run(async () =>
             {
-                var messages = Main.Client.GetSessionMessages(conversationId, conversationType, messagesCount, 30);
+                // Messages stored while the list is open (received or sent, shown as they come)
+                // move the offset, so a page keeps only those older than the oldest loaded.
+                var messages = Main.Client.GetSessionMessages(conversationId, conversationType, messagesCount, 30).FindAll(x => x.TimeStamp < lastMessageTimestamp);
                 if (messages.Count == 0)
                 {
                     try
@@ -1520,7 +1523,7 @@ namespace Bellanex.Client.AndroidClient.Fragments
                         else await Main.Client.RefreshPeerChatHistory(conversationId, conversationType, DateTime.FromFileTimeUtc(lastMessageTimestamp - 1)).ConfigureAwait(false);
                     }
                     catch { }
-                    messages = Main.Client.GetSessionMessages(conversationId, conversationType, messagesCount, 30);
+                    messages = Main.Client.GetSessionMessages(conversationId, conversationType, messagesCount, 30).FindAll(x => x.TimeStamp < lastMessageTimestamp);
                 }
 
                 // This is updated on a worker thread before the UI is updated, so the offset
