@@ -360,7 +360,7 @@ namespace Android.Views
     {
         const string AndroidNs = "http://schemas.android.com/apk/res/android";
         static readonly string[] ShortNamespaces = { "Android.Widget", "Android.Views", "Android.Webkit" };
-        static readonly Dictionary<string, Type> typeCache = new Dictionary<string, Type>();
+        static readonly Dictionary<(string, Type), Type> typeCache = new Dictionary<(string, Type), Type>();
 
         public LayoutInflater(Context context) { Context = context; }
 
@@ -439,11 +439,15 @@ namespace Android.Views
             if (id != 0) view.Id = id;
         }
 
-        static Type ResolveType(string name, bool hasChildren)
+        static Type ResolveType(string name, bool hasChildren) =>
+            FindClass(name, typeof(View)) ?? (hasChildren ? typeof(Android.Widget.FrameLayout) : typeof(View));
+
+        /// <summary>The loaded class of baseType that a (Java) class name, or a widget's short name, names; null if none.</summary>
+        internal static Type FindClass(string name, Type baseType)
         {
             lock (typeCache)
             {
-                if (typeCache.TryGetValue(name, out var cached)) return cached;
+                if (typeCache.TryGetValue((name, baseType), out var cached)) return cached;
                 LoadReferences();
                 Type found = null;
                 var candidates = name.Contains(".") ? new[] { name } : ShortNamespaces.Select(ns => ns + "." + name).ToArray();
@@ -451,12 +455,11 @@ namespace Android.Views
                 {
                     Type[] types;
                     try { types = assembly.GetTypes(); } catch (ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }
-                    found = types.FirstOrDefault(t => typeof(View).IsAssignableFrom(t) && !t.IsAbstract
+                    found = types.FirstOrDefault(t => baseType.IsAssignableFrom(t) && !t.IsAbstract
                         && candidates.Any(c => string.Equals(c, t.FullName?.Replace('+', '.'), StringComparison.OrdinalIgnoreCase)));
                     if (found != null) break;
                 }
-                found = found ?? (hasChildren ? typeof(Android.Widget.FrameLayout) : typeof(View));
-                typeCache[name] = found;
+                typeCache[(name, baseType)] = found;
                 return found;
             }
         }
@@ -544,6 +547,7 @@ namespace Android.Views
         IMenuItem SetCheckable(bool checkable);
         IMenuItem SetShowAsAction(ShowAsAction actionEnum);
         IMenuItem SetActionView(View view);
+        IMenuItem SetActionProvider(ActionProvider actionProvider);
         IMenuItem SetOnActionExpandListener(IMenuItemOnActionExpandListener listener);
         bool ExpandActionView();
         bool CollapseActionView();
@@ -620,7 +624,7 @@ namespace Android.Views
         public bool IsActionViewExpanded { get; private set; }
         public View ActionView { get; private set; }
         public Drawable Icon { get; private set; }
-        public ActionProvider ActionProvider { get; set; }
+        public ActionProvider ActionProvider { get; private set; }
 
         public IMenuItem SetTitle(string title) { TitleFormatted = title == null ? null : new Java.Lang.String(title); return this; }
         public IMenuItem SetTitle(int title) => SetTitle(context?.GetString(title));
@@ -632,6 +636,7 @@ namespace Android.Views
         public IMenuItem SetCheckable(bool checkable) { IsCheckable = checkable; return this; }
         public IMenuItem SetShowAsAction(ShowAsAction actionEnum) => this;
         public IMenuItem SetActionView(View view) { ActionView = view; return this; }
+        public IMenuItem SetActionProvider(ActionProvider actionProvider) { ActionProvider = actionProvider; return this; }
         public IMenuItem SetOnActionExpandListener(IMenuItemOnActionExpandListener listener) { expandListener = listener; return this; }
         public bool ExpandActionView() { IsActionViewExpanded = true; return expandListener?.OnMenuItemActionExpand(this) ?? true; }
         public bool CollapseActionView() { IsActionViewExpanded = false; return expandListener?.OnMenuItemActionCollapse(this) ?? true; }
@@ -640,10 +645,15 @@ namespace Android.Views
     [Flags]
     public enum ShowAsAction { Never = 0, IfRoom = 1, Always = 2, WithText = 4, CollapseActionView = 8 }
 
-    /// <summary>Reads the app's menu XML files (Resources/menu/name.xml): each item's id, title, visibility and checked state.</summary>
+    /// <summary>
+    /// Reads the app's menu XML files (Resources/menu/name.xml): each item's id, title, visibility and checked
+    /// state, and the action view (app:actionViewClass) or action provider (app:actionProviderClass) it declares,
+    /// made with the context as Android does (none when no loaded class has that name).
+    /// </summary>
     public class MenuInflater : Java.Lang.Object
     {
         const string AndroidNs = "http://schemas.android.com/apk/res/android";
+        const string AppNs = "http://schemas.android.com/apk/res-auto";
         readonly Context context;
 
         public MenuInflater(Context context) { this.context = context; }
@@ -675,8 +685,13 @@ namespace Android.Views
                 if ((string)element.Attribute(XName.Get("enabled", AndroidNs)) == "false") item.SetEnabled(false);
                 if ((string)element.Attribute(XName.Get("checkable", AndroidNs)) == "true") item.SetCheckable(true);
                 if ((string)element.Attribute(XName.Get("checked", AndroidNs)) == "true") item.SetChecked(true);
+                if ((string)element.Attribute(XName.Get("actionViewClass", AppNs)) is string view) item.SetActionView((View)Create(view, typeof(View)));
+                if ((string)element.Attribute(XName.Get("actionProviderClass", AppNs)) is string provider) item.SetActionProvider((ActionProvider)Create(provider, typeof(ActionProvider)));
             }
         }
+
+        object Create(string className, Type baseType) =>
+            LayoutInflater.FindClass(className, baseType) is Type type ? Activator.CreateInstance(type, context) : null;
     }
 
     public enum Keycode { Unknown = 0, Back = 4, Del = 67, Enter = 66, Menu = 82, Search = 84, VolumeUp = 24, VolumeDown = 25 }
