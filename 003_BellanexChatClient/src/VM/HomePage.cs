@@ -145,7 +145,12 @@ namespace Bellanex.ChatClient.VM
                 if (time > item.UpdateTime)
                     item.UpdateTime = time;
                 if (unread)
+                {
                     item.Score++;
+                    // The badge is highlighted unless the conversation is muted (MuteSession turns it off).
+                    var type = (UidType)sessionType;
+                    item.IsScoreHighlight = !(_db.Find<SessionPreferences>(x => x.SessionType == type && x.SessionId == sessionId)?.IsMuted ?? false);
+                }
                 if (string.IsNullOrEmpty(item.Title))
                     item.Title = GetTitle(sessionId, sessionType);
                 _pending[(item.Type, item.TypedID)] = item;

@@ -14,7 +14,8 @@ namespace Bellanex.Client.AndroidClient.FlexibleAdapterItems
 {
     /// <summary>
     /// One conversation of the home page (MyHomePage): Id and Type name the session, Score is its
-    /// unread count, shown as the badge.
+    /// unread count, shown as the badge, highlighted while IsScoreHighlight is set (a muted
+    /// conversation's is not).
     /// </summary>
     public sealed class HomeItem : AbstractFlexibleItem, IFilterable
     {
@@ -23,6 +24,8 @@ namespace Bellanex.Client.AndroidClient.FlexibleAdapterItems
         public HomeItemType Type { get; }
 
         public int Score { get; }
+
+        public bool IsScoreHighlight { get; }
 
         public string Title { get; }
 
@@ -35,6 +38,7 @@ namespace Bellanex.Client.AndroidClient.FlexibleAdapterItems
             Id = item.TypedID;
             Type = (HomeItemType)item.Type;
             Score = item.Score;
+            IsScoreHighlight = item.IsScoreHighlight;
             Title = item.Title;
             Content = item.Content;
             // UpdateTime is a UTC Windows file time, shown in local time.
@@ -57,11 +61,12 @@ namespace Bellanex.Client.AndroidClient.FlexibleAdapterItems
             holder.R.home_time.Text = Time.Date == DateTime.Today ? Time.ToString("HH:mm") : Time.ToString("yyyy-M-d");
             holder.R.home_badge.Text = Score > 99 ? "99+" : Score.ToString(System.Globalization.CultureInfo.InvariantCulture);
             holder.R.home_badge.Visibility = Score > 0 ? ViewStates.Visible : ViewStates.Gone;
+            holder.R.home_badge.SetBackgroundColor(holder.ItemView.Context.ColorFromResource(IsScoreHighlight ? Resource.Color.red : Resource.Color.disabled));
         }
 
         public override Object CreateViewHolder(View view, FlexibleAdapter adapter) => new HomeItemHolder(view, adapter);
 
-        public override bool Equals(Object obj) => obj is HomeItem item && Id == item.Id && Type == item.Type && Score == item.Score
+        public override bool Equals(Object obj) => obj is HomeItem item && Id == item.Id && Type == item.Type && Score == item.Score && IsScoreHighlight == item.IsScoreHighlight
             && Time == item.Time && Title == item.Title && Content == item.Content;
 
         public override int GetHashCode() => Id.GetHashCode();
