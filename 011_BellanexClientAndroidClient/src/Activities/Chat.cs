@@ -545,6 +545,10 @@ namespace Bellanex.Client.AndroidClient.Activities
 						ShowAnnouncementEditor(this, EventArgs.Empty);
 						return;
 
+					case Resource.Id.rich_text:
+						StartActivityForResult(new Intent(this, typeof(TextEditor)).PutExtra(TextEditor.ExtraSource, replyBar.ReplyEditor.Text), RichTextEditorCallback);
+						return;
+
 					case Resource.Id.file:
 						if (!OSHelpers.IsSystemVersionAtLeast(23) ||
 						    ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.ReadExternalStorage) == Permission.Granted)
@@ -1171,6 +1175,9 @@ namespace Bellanex.Client.AndroidClient.Activities
 
 							if (md != null)
 							{
+								// As for mentions, OnResume (which runs next) then keeps this text
+								// instead of restoring the saved draft over it.
+								doNotProcessEditing = true;
 								replyBar.ReplyEditor.Text = md;
 								return;
 							}
