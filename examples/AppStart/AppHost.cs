@@ -82,7 +82,7 @@ namespace Bellanex.AppStart
             while (DateTime.UtcNow - idleSince < quiet)
             {
                 if (Step()) idleSince = DateTime.UtcNow;
-                else Thread.Sleep(20);
+                else Android.OS.Looper.MainLooper.WaitForQueued(20);
             }
         }
 
@@ -95,7 +95,7 @@ namespace Bellanex.AppStart
                 Step();
                 if (condition()) return true;
                 if (DateTime.UtcNow > until) return false;
-                Thread.Sleep(20);
+                Android.OS.Looper.MainLooper.WaitForQueued(20);
             }
         }
 

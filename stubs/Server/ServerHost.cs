@@ -78,6 +78,13 @@ namespace Bellanex.StubServer
                 return _store.Captchas.TryGetValue(guid, out var code) ? code : null;
         }
 
+        /// <summary>Whether the user has marked the message read (the test's own read-back).</summary>
+        public bool HasRead(long uid, long messageId)
+        {
+            lock (_store.Sync)
+                return _store.Users.TryGetValue(uid, out var user) && user.ReadMessages.Contains(messageId);
+        }
+
         /// <summary>Completes when the process is asked to stop (Ctrl+C, SIGTERM).</summary>
         public Task WaitForShutdownAsync() => _app.WaitForShutdownAsync();
 

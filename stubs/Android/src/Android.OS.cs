@@ -173,10 +173,16 @@ namespace Android.OS
             lock (queue)
             {
                 if (quit) return false;
-                if (!IsCurrentThread) { queue.Enqueue(action); return true; }
+                if (!IsCurrentThread) { queue.Enqueue(action); System.Threading.Monitor.PulseAll(queue); return true; }
             }
             action?.Invoke();
             return true;
+        }
+
+        /// <summary>Waits (up to the timeout) until something is queued, as the main thread sleeps until a post wakes it; true when something is.</summary>
+        public bool WaitForQueued(int millisecondsTimeout)
+        {
+            lock (queue) return queue.Count > 0 || System.Threading.Monitor.Wait(queue, millisecondsTimeout);
         }
 
         /// <summary>Runs, in order, what was queued when called; true when anything ran.</summary>

@@ -64,7 +64,12 @@ namespace Android.Support.V7.Widget
         public class ScrollChangeEventArgs : EventArgs { }
 
         public virtual void ScrollToPosition(int position) => layoutManager?.ScrollToPosition(position);
-        public virtual void SmoothScrollToPosition(int position) => ScrollToPosition(position);
+        /// <summary>Scrolls at once; the scroll listeners hear it settle and come to rest (idle), as after a smooth scroll.</summary>
+        public virtual void SmoothScrollToPosition(int position)
+        {
+            ScrollToPosition(position);
+            foreach (var l in scrollListeners.ToArray()) { l.OnScrollStateChanged(this, ScrollStateSettling); l.OnScrollStateChanged(this, ScrollStateIdle); }
+        }
         public void ScrollBy(int x, int y) { foreach (var l in scrollListeners.ToArray()) l.OnScrolled(this, x, y); }
         public void SmoothScrollBy(int dx, int dy) => ScrollBy(dx, dy);
         public void StopScroll() { }
