@@ -214,6 +214,8 @@ namespace Bellanex.Client.AndroidClient.Fragments
                         adapter.AddItem(0, MessageProjector(ViewModelClient.GenerateTimestampMessage(args.TimeStamp)));
 
                     adapter.AddItem(0, MessageProjector(args));
+                    // Its stored copy is one more row before the next older page.
+                    messagesCount++;
 
                     void ScrollToBottom()
                     {
@@ -403,6 +405,7 @@ namespace Bellanex.Client.AndroidClient.Fragments
                                 void UnshiftMessage()
                                 {
                                     adapter.AddItem(0, MessageProjector(message));
+                                    messagesCount++;
                                     // The view only auto-scrolls when the newest item is fully
                                     // visible. Otherwise the user is reading older history and
                                     // only gets the scroll-down button.
@@ -1511,9 +1514,7 @@ namespace Bellanex.Client.AndroidClient.Fragments
         {
             Task.Run(async () =>
             {
-                // Messages stored while the list is open (received or sent, shown as they come)
-                // move the offset, so a page keeps only those older than the oldest loaded.
-                var messages = Main.Client.GetSessionMessages(conversationId, conversationType, messagesCount, 30).FindAll(x => x.TimeStamp < lastMessageTimestamp);
+                var messages = Main.Client.GetSessionMessages(conversationId, conversationType, messagesCount, 30);
                 if (messages.Count == 0)
                 {
                     try
@@ -1523,7 +1524,7 @@ namespace Bellanex.Client.AndroidClient.Fragments
                         else await Main.Client.RefreshPeerChatHistory(conversationId, conversationType, DateTime.FromFileTimeUtc(lastMessageTimestamp - 1)).ConfigureAwait(false);
                     }
                     catch { }
-                    messages = Main.Client.GetSessionMessages(conversationId, conversationType, messagesCount, 30).FindAll(x => x.TimeStamp < lastMessageTimestamp);
+                    messages = Main.Client.GetSessionMessages(conversationId, conversationType, messagesCount, 30);
                 }
 
                 // This is updated on a worker thread before the UI is updated, so the offset
