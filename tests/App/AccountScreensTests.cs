@@ -1,13 +1,13 @@
 namespace Bellanex.Tests.App
 {
     using Android.Support.Design.Widget;
-    using Android.Views;
     using Android.Widget;
     using Bellanex.ChatClient;
     using Bellanex.Client.AndroidClient;
     using Bellanex.Client.AndroidClient.Activities;
     using Bellanex.Tests.Server;
     using Xunit;
+    using static Bellanex.Tests.App.Screens;
 
     /// <summary>
     /// The account screens the app starts from its login and dashboard: password recovery with
@@ -16,9 +16,7 @@ namespace Bellanex.Tests.App
     [Collection("ViewModelClient")]
     public class AccountScreensTests
     {
-        static void Enter(Android.App.Activity screen, int id, string text) => screen.FindViewById<TextView>(id).Text = text;
         static void EnterIn(Android.App.Activity screen, int id, string text) => screen.FindViewById<TextInputLayout>(id).EditText.Text = text;
-        static void Click(Android.App.Activity screen, int id) => screen.FindViewById<View>(id).PerformClick();
 
         [Fact]
         public void Resetting_the_password_with_the_SMS_code_logs_in_with_the_new_one()
@@ -68,7 +66,7 @@ namespace Bellanex.Tests.App
 
             EnterIn(edit, Resource.Id.NewPasswordRepeat, "pw-2");
             Click(edit, Resource.Id.SaveButton);
-            Assert.True(app.Host.RunUntil(() => edit.IsFinishing, System.TimeSpan.FromSeconds(20)));
+            Assert.True(app.Host.RunUntil(() => edit.IsFinishing, Wait));
             Main.Client.LoadLogin(out var storedName, out var storedPassword, out _, out _);
             Assert.Equal(("dan", "pw-2"), (storedName, storedPassword));
         }

@@ -11,6 +11,7 @@ namespace Bellanex.Tests.App
     using Bellanex.Interfaces;
     using Bellanex.Tests.Server;
     using Xunit;
+    using static Bellanex.Tests.App.Screens;
 
     /// <summary>
     /// The app's first screens, driven through its own views by the example's host against the
@@ -19,9 +20,6 @@ namespace Bellanex.Tests.App
     [Collection("ViewModelClient")]
     public class AppStartTests
     {
-        static void Enter(Android.App.Activity screen, int id, string text) => screen.FindViewById<TextView>(id).Text = text;
-        static void Click(Android.App.Activity screen, int id) => screen.FindViewById<View>(id).PerformClick();
-
         [Fact]
         public void Start_without_a_stored_login_ends_on_AccountLogin()
         {

@@ -23,6 +23,7 @@ namespace Bellanex.Tests.App
     using DavideSteduto.FlexibleAdapter;
     using Newtonsoft.Json;
     using Xunit;
+    using static Bellanex.Tests.App.Screens;
     using UserInfo = Bellanex.Client.AndroidClient.Activities.UserInfo;
 
     /// <summary>
@@ -33,8 +34,6 @@ namespace Bellanex.Tests.App
     [Collection("ViewModelClient")]
     public class ChatTests
     {
-        static readonly TimeSpan Wait = TimeSpan.FromSeconds(20);
-
         /// <summary>The app signed in as ann, with bob (his own client) as a friend; on the Dashboard.</summary>
         static (Dashboard, ViewModelClient) AnnAndBob(RunningApp app)
         {
@@ -46,10 +45,6 @@ namespace Bellanex.Tests.App
             app.Live.MakeFriends(bob, "ann", Main.Client);
             return (dashboard, bob);
         }
-
-        /// <summary>The text view under the view whose text is the text, or null.</summary>
-        static TextView FindText(View view, string text) => view is TextView shown && shown.Text == text ? shown
-            : view is ViewGroup group ? Enumerable.Range(0, group.ChildCount).Select(i => FindText(group.GetChildAt(i), text)).FirstOrDefault(x => x != null) : null;
 
         static Chat OpenChat(RunningApp app, Activity from, ViewModelClient with)
         {
@@ -120,8 +115,8 @@ namespace Bellanex.Tests.App
             using var app = new RunningApp();
             var (dashboard, bob) = AnnAndBob(app);
             var chat = OpenChat(app, dashboard, bob);
-            chat.FindViewById<EditText>(Resource.Id.ReplyEditor).Text = "hi bob";
-            chat.FindViewById<View>(Resource.Id.ReplySend).PerformClick();
+            Enter(chat, Resource.Id.ReplyEditor, "hi bob");
+            Click(chat, Resource.Id.ReplySend);
 
             // The stored copy (the echo's) takes the pending row's place, once.
             Assert.True(app.Host.RunUntil(() => Rows(chat).OfType<PlainMessage>().Any(x => x.Body.ToString() == "hi bob" && x.Status == MessageStatus.Read), Wait));
@@ -146,14 +141,10 @@ namespace Bellanex.Tests.App
             SendFile(app, bob, Main.Client, "budget.png");
             LiveServer.WaitFor(() => Main.Client.GetSessionMessages(bob.Uid, UidType.User).Count(m => m.CompositedContent == (byte)CompositedMessageType.FileBundle) == 2);
             var chat = OpenChat(app, dashboard, bob);
-            var actions = new Menu(chat);
-            chat.OnCreateOptionsMenu(actions);
-            chat.OnOptionsItemSelected(actions.FindItem(Resource.Id.chat_search));
+            Choose(chat, Resource.Id.chat_search);
 
             var search = app.WaitForScreen<SearchInMessages>();
-            var options = new Menu(search);
-            search.OnCreateOptionsMenu(options);
-            ((SearchView)options.FindItem(Resource.Id.ssmsg_menu_Search).ActionView).SetQuery("MIN", false);
+            ((SearchView)MenuItem(search, Resource.Id.ssmsg_menu_Search).ActionView).SetQuery("MIN", false);
 
             var files = search.FindViewById<RecyclerView>(Resource.Id.ReloadableTable);
             Assert.True(app.Host.RunUntil(() => ((FlexibleAdapter)files.GetAdapter()).CurrentItems.OfType<SearchResultFile>().Select(x => x.Name).SequenceEqual(new[] { "minutes" }), Wait));
@@ -186,14 +177,12 @@ namespace Bellanex.Tests.App
             var reply = chat.FindViewById<EditText>(Resource.Id.ReplyEditor);
             reply.Text = "first draft";
 
-            chat.FindViewById<View>(Resource.Id.ReplyAttachment).PerformClick();
+            Click(chat, Resource.Id.ReplyAttachment);
             AndroidHost.PopupMenus.Last().PerformItemClick(Resource.Id.rich_text);
             var editor = app.WaitForScreen<TextEditor>();
             Assert.Equal("first draft", editor.EditBlock.Text);
             editor.EditBlock.Text = "second draft";
-            var menu = new Menu(editor);
-            editor.OnCreateOptionsMenu(menu);
-            editor.OnOptionsItemSelected(menu.FindItem(Resource.Id.action_confirm));
+            Choose(editor, Resource.Id.action_confirm);
 
             Assert.True(app.Host.RunUntil(() => app.Host.Current == chat, Wait));
             Assert.Equal("second draft", reply.Text);

@@ -1,6 +1,5 @@
 namespace Bellanex.Tests.App
 {
-    using System;
     using Android.Views;
     using Android.Widget;
     using Bellanex.Client.AndroidClient;
@@ -8,6 +7,7 @@ namespace Bellanex.Tests.App
     using Bellanex.Interfaces;
     using Bellanex.Tests.Server;
     using Xunit;
+    using static Bellanex.Tests.App.Screens;
 
     /// <summary>
     /// The dashboard's conversation list: what arrives shows there, and a row opens its chat.
@@ -42,7 +42,7 @@ namespace Bellanex.Tests.App
             fred.PostMessageAsync(fred.PreparePostMessage("hi eve", Main.Client.Uid, UidType.User));
 
             View row = null;
-            Assert.True(app.Host.RunUntil(() => (row = FindConversation(dashboard.Window.DecorView, "hi eve")) != null, TimeSpan.FromSeconds(20)));
+            Assert.True(app.Host.RunUntil(() => (row = FindConversation(dashboard.Window.DecorView, "hi eve")) != null, Wait));
             row.PerformClick();
             var chat = app.WaitForScreen<Chat>();
             Assert.Equal((fred.Uid, (int)UidType.User),

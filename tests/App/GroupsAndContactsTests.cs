@@ -1,6 +1,5 @@
 namespace Bellanex.Tests.App
 {
-    using System;
     using System.Collections.Generic;
     using System.Linq;
     using global::AccessPoint.API.Models;
@@ -9,15 +8,14 @@ namespace Bellanex.Tests.App
     using Android.Support.Design.Button;
     using Android.Support.Design.Widget;
     using Android.Support.V4.View;
-    using Android.Support.V7.Widget;
     using Android.Views;
     using Android.Widget;
     using Bellanex.ChatClient;
     using Bellanex.Client.AndroidClient;
     using Bellanex.Client.AndroidClient.Activities;
     using Bellanex.Interfaces;
-    using Bellanex.Tests.Server;
     using Xunit;
+    using static Bellanex.Tests.App.Screens;
     using AlertDialog = Android.Support.V7.App.AlertDialog;
 
     /// <summary>
@@ -28,49 +26,6 @@ namespace Bellanex.Tests.App
     [Collection("ViewModelClient")]
     public class GroupsAndContactsTests
     {
-        static readonly TimeSpan Wait = TimeSpan.FromSeconds(20);
-
-        static bool Shows(View view, string text) => view is TextView t && t.Text == text
-            || view is ViewGroup g && Enumerable.Range(0, g.ChildCount).Any(i => Shows(g.GetChildAt(i), text));
-
-        /// <summary>The row of a list that shows the text, or null.</summary>
-        static View Row(View view, string text)
-        {
-            if (!(view is ViewGroup group)) return null;
-            for (var i = 0; i < group.ChildCount; i++)
-            {
-                var child = group.GetChildAt(i);
-                if (group is RecyclerView && Shows(child, text)) return child;
-                if (Row(child, text) is View row) return row;
-            }
-            return null;
-        }
-
-        static void Press(RunningApp app, View screen, string text)
-        {
-            View row = null;
-            Assert.True(app.Host.RunUntil(() => (row = Row(screen, text)) != null, Wait), $"no row \"{text}\"");
-            row.PerformClick();
-        }
-
-        /// <summary>Picks the item of the screen's options menu, as a tap on it in the action bar does.</summary>
-        static void Choose(Android.App.Activity screen, int itemId)
-        {
-            var menu = new Menu(screen);
-            screen.OnCreateOptionsMenu(menu);
-            screen.OnOptionsItemSelected(menu.FindItem(itemId));
-        }
-
-        static Dashboard LoggedIn(RunningApp app)
-        {
-            app.Live.Register("ann", "pw-ann", LiveServer.NewMobile());
-            app.StoreLogin("ann", "pw-ann");
-            app.Host.Start();
-            var dashboard = app.WaitForScreen<Dashboard>();
-            LiveServer.WaitFor(() => Main.Client.SessionKey != null);
-            return dashboard;
-        }
-
         /// <summary>The dashboard's contacts page, shown through the bottom navigation.</summary>
         static View ContactsPage(RunningApp app, Dashboard dashboard)
         {

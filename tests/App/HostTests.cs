@@ -8,7 +8,6 @@ namespace Bellanex.Tests.App
     using Android.App;
     using Android.Content;
     using Android.Views;
-    using Android.Widget;
     using Bellanex.ChatClient;
     using Bellanex.ChatClient.VM;
     using Bellanex.Client.AndroidClient;
@@ -18,6 +17,7 @@ namespace Bellanex.Tests.App
     using Bellanex.Interfaces;
     using Bellanex.Tests.Server;
     using Xunit;
+    using static Bellanex.Tests.App.Screens;
     using AlertDialog = Android.Support.V7.App.AlertDialog;
 
     /// <summary>
@@ -28,27 +28,6 @@ namespace Bellanex.Tests.App
     [Collection("ViewModelClient")]
     public class HostTests
     {
-        static readonly TimeSpan Wait = TimeSpan.FromSeconds(20);
-
-        /// <summary>The shown text view under the view whose text is the text, or null.</summary>
-        static TextView FindText(View view, string text)
-        {
-            if (view == null || view.Visibility != ViewStates.Visible) return null;
-            if (view is TextView shown && shown.Text == text) return shown;
-            if (view is ViewGroup group)
-                for (var i = 0; i < group.ChildCount; i++)
-                    if (FindText(group.GetChildAt(i), text) is TextView found) return found;
-            return null;
-        }
-
-        /// <summary>Clicks the row (the nearest clickable view) that shows the text.</summary>
-        static void ClickRow(View view, string text)
-        {
-            View row = FindText(view, text);
-            while (row != null && !row.Clickable) row = row.Parent as View;
-            Assert.True(row?.PerformClick(), $"no row shows {text}");
-        }
-
         /// <summary>Whether the conversation row that shows the preview shows its unread badge.</summary>
         static bool BadgeShown(Dashboard dashboard, string preview) =>
             ((View)FindText(Page<DashboardChats>(dashboard).View, preview).Parent).FindViewById(Resource.Id.home_badge).Visibility == ViewStates.Visible;
@@ -75,7 +54,7 @@ namespace Bellanex.Tests.App
             using var app = new RunningApp();
             var (dashboard, _) = DashboardWithMessage(app, "kim", "lee", "hi kim");
 
-            ClickRow(Page<DashboardChats>(dashboard).View, "hi kim");
+            Press(app, Page<DashboardChats>(dashboard).View, "hi kim");
             var chat = app.WaitForScreen<Chat>();
 
             Assert.True(app.Host.RunUntil(() => FindText(chat.Window.DecorView, "hi kim") != null, Wait));
@@ -112,7 +91,7 @@ namespace Bellanex.Tests.App
             app.Host.Start();
             var dashboard = app.WaitForScreen<Dashboard>();
 
-            ClickRow(Page<DashboardMe>(dashboard).View, dashboard.GetString(Resource.String.general_message_logout));
+            Press(app, Page<DashboardMe>(dashboard).View, dashboard.GetString(Resource.String.general_message_logout));
             var dialog = Assert.IsType<AlertDialog>(AndroidHost.Dialogs.Last());
             Assert.Contains($"== AlertDialog ({dashboard.GetString(Resource.String.general_title_logout)})", app.Printed.ToString());
             Assert.Contains($"[Positive] \"{dashboard.GetString(Resource.String.general_action_yes)}\"", app.Printed.ToString());
@@ -136,7 +115,7 @@ namespace Bellanex.Tests.App
             LiveServer.WaitFor(() => Main.Client.SessionKey != null);
             var me = Page<DashboardMe>(dashboard);
 
-            ClickRow(me.View, dashboard.GetString(Resource.String.general_message_profile_picture));
+            Press(app, me.View, dashboard.GetString(Resource.String.general_message_profile_picture));
             Assert.Contains("== PopupMenu", app.Printed.ToString());
             Assert.Contains($"1 \"{dashboard.GetString(Resource.String.general_action_upload_picture)}\"", app.Printed.ToString());
             var picked = Path.Combine(app.Host.FilesDirectory, "picked.png");
@@ -144,9 +123,7 @@ namespace Bellanex.Tests.App
             Plugin.Media.CrossMedia.Picked = picked;
             AndroidHost.PopupMenus.Last().PerformItemClick(1);
             var preview = app.WaitForScreen<PreviewPhoto>();
-            var menu = new Menu(preview);
-            preview.OnCreateOptionsMenu(menu);
-            preview.OnOptionsItemSelected(menu.FindItem(Resource.Id.done));
+            Choose(preview, Resource.Id.done);
 
             string avatar = null;
             Assert.True(app.Host.RunUntil(() => (avatar = WebApis.GetMyUserInfo(Main.Client.Uid, Main.Client.SessionKey).AvatarUri) != null, Wait));
@@ -174,7 +151,7 @@ namespace Bellanex.Tests.App
             dashboard.StartActivity(new Intent(dashboard, typeof(Chat))
                 .PutExtra(Chat.ExtraSessionId, group.GID).PutExtra(Chat.ExtraSessionType, (int)UidType.GroupChat));
             var chat = app.WaitForScreen<Chat>();
-            chat.FindViewById<EditText>(Resource.Id.ReplyEditor).Text = "@";
+            Enter(chat, Resource.Id.ReplyEditor, "@");
 
             var select = app.WaitForScreen<SelectGroupMember>();
             Assert.True(app.Host.RunUntil(() => FindText(select.Window.DecorView, "rae") != null && FindText(select.Window.DecorView, "sol") != null, Wait));

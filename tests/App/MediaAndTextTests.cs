@@ -21,6 +21,7 @@ namespace Bellanex.Tests.App
     using Bellanex.Tests.Server;
     using Newtonsoft.Json;
     using Xunit;
+    using static Bellanex.Tests.App.Screens;
 
     /// <summary>
     /// What the app records, picks, draws and shares on the stand-in host: a voice message, a
@@ -31,14 +32,6 @@ namespace Bellanex.Tests.App
     public class MediaAndTextTests
     {
         static void Click(View view, int id) => view.FindViewById<View>(id).PerformClick();
-
-        /// <summary>Presses an item of the screen's options menu, as its toolbar would.</summary>
-        static void PressMenuItem(Activity screen, int id)
-        {
-            var menu = new Menu(screen);
-            screen.OnCreateOptionsMenu(menu);
-            screen.OnOptionsItemSelected(menu.FindItem(id));
-        }
 
         /// <summary>The app logged in as ann, with bob as her friend, in the chat with bob.</summary>
         static (Chat Chat, ViewModelClient Bob) ChatWithBob(RunningApp app)
@@ -133,7 +126,7 @@ namespace Bellanex.Tests.App
 
             // The file picker's own screen is not here: its answer (request 6, FilePickerCallback) as the host hands it back.
             chat.PerformActivityResult(6, Result.Ok, new Intent().PutExtra("result_file_path", video));
-            PressMenuItem(app.WaitForScreen<PreviewVideo>(), Resource.Id.action_send);
+            Choose(app.WaitForScreen<PreviewVideo>(), Resource.Id.action_send);
             app.WaitForScreen<Chat>();
 
             var bundle = Received<MessageMediaBundle>(bob, Main.Client.Uid, UidType.User, CompositedMessageType.MediaBundle);
@@ -153,7 +146,7 @@ namespace Bellanex.Tests.App
             Click(app.WaitForScreen<AccountLogin>().Window.DecorView, Resource.Id.RegisterButton);
             var image = app.WaitForScreen<AccountRegister>().FindViewById<ImageView>(Resource.Id.RegisterCaptchaImage);
 
-            Assert.True(app.Host.RunUntil(() => image.Bitmap != null, TimeSpan.FromSeconds(20)));
+            Assert.True(app.Host.RunUntil(() => image.Bitmap != null, Wait));
             Assert.True(image.Bitmap.Width > 1 && image.Bitmap.Height > 1);
         }
 
@@ -167,10 +160,10 @@ namespace Bellanex.Tests.App
             editor.EditableText.Append("@");
             var picker = app.WaitForScreen<SelectGroupMember>();
             var list = ((SelectRecipient)picker.SupportFragmentManager.Fragments.Single()).RecipientsRecycler;
-            Assert.True(app.Host.RunUntil(() => list.ChildCount == 2, TimeSpan.FromSeconds(20)));
+            Assert.True(app.Host.RunUntil(() => list.ChildCount == 2, Wait));
             Enumerable.Range(0, 2).Select(list.GetChildAt).Single(row => row.FindViewById<TextView>(Resource.Id.Name).Text == "bob").PerformClick();
-            PressMenuItem(picker, Resource.Id.sgm_menu_Confirm);
-            Assert.True(app.Host.RunUntil(() => app.Host.Current == chat && editor.Text == "@bob ", TimeSpan.FromSeconds(20)), editor.Text);
+            Choose(picker, Resource.Id.sgm_menu_Confirm);
+            Assert.True(app.Host.RunUntil(() => app.Host.Current == chat && editor.Text == "@bob ", Wait), editor.Text);
             editor.EditableText.Append("see you");
             Click(chat.Window.DecorView, Resource.Id.ReplySend);
 
@@ -184,13 +177,13 @@ namespace Bellanex.Tests.App
         {
             using var app = new RunningApp();
             var (chat, _, _, _) = GroupChat(app);
-            PressMenuItem(chat, Resource.Id.chat_session_profile);
-            PressMenuItem(app.WaitForScreen<GroupInfo>(), Resource.Id.action_share);
+            Choose(chat, Resource.Id.chat_session_profile);
+            Choose(app.WaitForScreen<GroupInfo>(), Resource.Id.action_share);
             var started = AndroidHost.StartedActivities.Count;
-            PressMenuItem(app.WaitForScreen<Transponder>(), Resource.Id.menu_send);
+            Choose(app.WaitForScreen<Transponder>(), Resource.Id.menu_send);
 
             Intent share = null;
-            Assert.True(app.Host.RunUntil(() => (share = AndroidHost.StartedActivities.ToArray().Skip(started).LastOrDefault(i => i.Action == Intent.ActionSend)) != null, TimeSpan.FromSeconds(20)));
+            Assert.True(app.Host.RunUntil(() => (share = AndroidHost.StartedActivities.ToArray().Skip(started).LastOrDefault(i => i.Action == Intent.ActionSend)) != null, Wait));
             Assert.Equal("image/png", share.Type);
         }
     }

@@ -8,7 +8,6 @@ namespace Bellanex.Tests.App
     using Android.App;
     using Android.Content;
     using Android.Support.Design.Widget;
-    using Android.Support.V7.Widget;
     using Android.Views;
     using Android.Widget;
     using Bellanex.AppLink;
@@ -17,6 +16,7 @@ namespace Bellanex.Tests.App
     using Bellanex.Interfaces;
     using Bellanex.Tests.Server;
     using Xunit;
+    using static Bellanex.Tests.App.Screens;
     using AlertDialog = Android.Support.V7.App.AlertDialog;
 
     /// <summary>
@@ -26,44 +26,8 @@ namespace Bellanex.Tests.App
     [Collection("ViewModelClient")]
     public class ServerFixesAppTests
     {
-        static void Enter(Android.App.Activity screen, int id, string text) => screen.FindViewById<TextView>(id).Text = text;
-        static void Click(Android.App.Activity screen, int id) => screen.FindViewById<View>(id).PerformClick();
-
-        static bool Shows(View view, string text) => view is TextView t && t.Text == text
-            || view is ViewGroup g && Enumerable.Range(0, g.ChildCount).Any(i => Shows(g.GetChildAt(i), text));
-
-        /// <summary>The row of a list that shows the text, or null.</summary>
-        static View Row(View view, string text)
-        {
-            if (!(view is ViewGroup group)) return null;
-            for (var i = 0; i < group.ChildCount; i++)
-            {
-                var child = group.GetChildAt(i);
-                if (group is RecyclerView && Shows(child, text)) return child;
-                if (Row(child, text) is View row) return row;
-            }
-            return null;
-        }
-
         /// <summary>Sent and taken by the server (the echo replaced it): neither still sending nor refused.</summary>
         static bool Taken(Bellanex.ChatClient.VM.SQLiteChatMessage m) => m.Status != (int)MessageStatus.Sending && m.Status != (int)MessageStatus.Failed;
-
-        static Dashboard LoggedIn(RunningApp app)
-        {
-            app.Live.Register("ann", "pw-ann", LiveServer.NewMobile());
-            app.StoreLogin("ann", "pw-ann");
-            app.Host.Start();
-            var dashboard = app.WaitForScreen<Dashboard>();
-            LiveServer.WaitFor(() => Main.Client.SessionKey != null);
-            return dashboard;
-        }
-
-        static void ClickRow(RunningApp app, Android.App.Activity screen, int textId)
-        {
-            View row = null;
-            Assert.True(app.Host.RunUntil(() => (row = Row(screen.Window.DecorView, screen.GetString(textId))) != null, TimeSpan.FromSeconds(20)));
-            row.PerformClick();
-        }
 
         [Fact]
         public void An_announcement_made_in_a_group_chat_arrives_once_at_each_member()
@@ -80,9 +44,7 @@ namespace Bellanex.Tests.App
             var editor = app.WaitForScreen<CreateAnnouncement>();
             editor.FindViewById<TextInputLayout>(Resource.Id.AnnouncementTitle).EditText.Text = "Trip";
             editor.FindViewById<TextInputLayout>(Resource.Id.AnnouncementContent).EditText.Text = "Bring lunch";
-            var menu = new Menu(editor);
-            editor.OnCreateOptionsMenu(menu);
-            editor.OnOptionsItemSelected(menu.FindItem(Resource.Id.action_confirm));
+            Choose(editor, Resource.Id.action_confirm);
             app.WaitForScreen<Chat>();
 
             // Once the server has taken the app's announcement message, a text sent after it reaches bob after it.
@@ -106,7 +68,7 @@ namespace Bellanex.Tests.App
             // As Android hands a VIEW intent for the link to the activity whose filter takes it.
             app.Host.Application.StartActivity(new Intent(Intent.ActionView, Android.Net.Uri.Parse(link)).SetClass(app.Host.Application, typeof(AppLink)));
 
-            Assert.True(app.Host.RunUntil(() => AndroidHost.Dialogs.LastOrDefault() is AlertDialog error && error.Message.Contains("二维码已失效"), TimeSpan.FromSeconds(20)));
+            Assert.True(app.Host.RunUntil(() => AndroidHost.Dialogs.LastOrDefault() is AlertDialog error && error.Message.Contains("二维码已失效"), Wait));
         }
 
         [Fact]
@@ -115,7 +77,7 @@ namespace Bellanex.Tests.App
             using var app = new RunningApp();
             var dashboard = LoggedIn(app);
 
-            ClickRow(app, dashboard, Resource.String.general_message_contact_support);
+            Press(app, dashboard.Window.DecorView, dashboard.GetString(Resource.String.general_message_contact_support));
             var chat = app.WaitForScreen<Chat>();
             Enter(chat, Resource.Id.ReplyEditor, "I forgot my class code");
             Click(chat, Resource.Id.ReplySend);
@@ -132,7 +94,7 @@ namespace Bellanex.Tests.App
             {
                 using var app = new RunningApp(description);
                 var dashboard = LoggedIn(app);
-                ClickRow(app, dashboard, Resource.String.general_message_about);
+                Press(app, dashboard.Window.DecorView, dashboard.GetString(Resource.String.general_message_about));
                 var about = app.WaitForScreen<About>();
                 var none = about.GetString(Resource.String.settings_official_checkupdate_no_updates);
                 int NoneShown() { lock (Toast.Shown) return Toast.Shown.Count(t => t == none); }
@@ -141,14 +103,14 @@ namespace Bellanex.Tests.App
                 // A newer version is offered in a dialog with its release notes, not "none".
                 File.WriteAllText(description, "{\"LatestVersion\":\"2.0\",\"LatestVersionCode\":2,\"ReleaseNotes\":[\"Class albums\"]}");
                 Click(about, Resource.Id.CheckForUpdate);
-                Assert.True(app.Host.RunUntil(() => AndroidHost.Dialogs.LastOrDefault() is AlertDialog offer && offer.Title.Contains("2.0") && offer.Message.Contains("Class albums"), TimeSpan.FromSeconds(20)));
+                Assert.True(app.Host.RunUntil(() => AndroidHost.Dialogs.LastOrDefault() is AlertDialog offer && offer.Title.Contains("2.0") && offer.Message.Contains("Class albums"), Wait));
                 Assert.Equal(before, NoneShown());
                 ((AlertDialog)AndroidHost.Dialogs.Last()).PerformButton(Android.Content.DialogButtonType.Neutral);
 
                 // The installed version (code 1) is not newer than itself.
                 File.WriteAllText(description, "{\"LatestVersion\":\"1.0\",\"LatestVersionCode\":1,\"ReleaseNotes\":[]}");
                 Click(about, Resource.Id.CheckForUpdate);
-                Assert.True(app.Host.RunUntil(() => NoneShown() == before + 1, TimeSpan.FromSeconds(20)));
+                Assert.True(app.Host.RunUntil(() => NoneShown() == before + 1, Wait));
             }
             finally { File.Delete(description); }
         }

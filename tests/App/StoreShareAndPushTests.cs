@@ -3,7 +3,6 @@ namespace Bellanex.Tests.App
     using System;
     using System.IO;
     using System.Linq;
-    using Android.App;
     using Android.Content;
     using Android.Support.Design.Widget;
     using Android.Support.V4.View;
@@ -18,6 +17,7 @@ namespace Bellanex.Tests.App
     using Bellanex.Interfaces;
     using Bellanex.Tests.Server;
     using Xunit;
+    using static Bellanex.Tests.App.Screens;
 
     /// <summary>
     /// The store page and the "my store" setting, a file shared into the app, a push link opening
@@ -26,36 +26,14 @@ namespace Bellanex.Tests.App
     [Collection("ViewModelClient")]
     public class StoreShareAndPushTests
     {
-        static readonly TimeSpan Wait = TimeSpan.FromSeconds(20);
-
         static Dashboard LogIn(RunningApp app, string name)
         {
             app.Host.Start();
             var login = app.WaitForScreen<AccountLogin>();
-            login.FindViewById<TextView>(Resource.Id.LoginUsername).Text = name;
-            login.FindViewById<TextView>(Resource.Id.LoginPassword).Text = "pw-" + name;
-            login.FindViewById<View>(Resource.Id.LoginButton).PerformClick();
+            Enter(login, Resource.Id.LoginUsername, name);
+            Enter(login, Resource.Id.LoginPassword, "pw-" + name);
+            Click(login, Resource.Id.LoginButton);
             return app.WaitForScreen<Dashboard>();
-        }
-
-        /// <summary>Taps the row of the list that shows the text, once the list has it.</summary>
-        static void TapRow(RunningApp app, View page, string text)
-        {
-            var list = page.FindViewById<ViewGroup>(Resource.Id.recipient_list);
-            View row = null;
-            Assert.True(app.Host.RunUntil(() => (row = Enumerable.Range(0, list.ChildCount).Select(list.GetChildAt).SingleOrDefault(r => Shows(r, text))) != null, Wait));
-            row.PerformClick();
-        }
-
-        static bool Shows(View view, string text) =>
-            view is TextView t ? t.Text == text
-            : view is ViewGroup g && Enumerable.Range(0, g.ChildCount).Any(i => Shows(g.GetChildAt(i), text));
-
-        static IMenuItem MenuItem(Activity screen, int id)
-        {
-            var menu = new Menu(screen);
-            screen.OnCreateOptionsMenu(menu);
-            return menu.FindItem(id);
         }
 
         [Fact]
@@ -132,11 +110,11 @@ namespace Bellanex.Tests.App
 
                 navigation.SelectedItemId = Resource.Id.navContacts;
                 Assert.Equal(1, pager.CurrentItem);
-                TapRow(app, share.SupportFragmentManager.Fragments.OfType<SelectContacts>().Single().View, Main.Client.GetUserDisplayName(bob.Uid));
+                Press(app, share.SupportFragmentManager.Fragments.OfType<SelectContacts>().Single().View, Main.Client.GetUserDisplayName(bob.Uid));
                 navigation.SelectedItemId = Resource.Id.navConversations;
                 Assert.Equal(0, pager.CurrentItem);
-                TapRow(app, share.SupportFragmentManager.Fragments.OfType<SelectConversations>().Single().View, Main.Client.GetUserDisplayName(cat.Uid));
-                share.OnOptionsItemSelected(MenuItem(share, Resource.Id.menu_recipients_done));
+                Press(app, share.SupportFragmentManager.Fragments.OfType<SelectConversations>().Single().View, Main.Client.GetUserDisplayName(cat.Uid));
+                Choose(share, Resource.Id.menu_recipients_done);
 
                 Assert.True(app.Host.RunUntil(() => share.IsFinishing, Wait));
                 var recipients = share.ResultData.GetStringExtra(SelectRecipients.ResultRecipients);
