@@ -207,6 +207,8 @@ namespace Bellanex.Client.AndroidClient.Fragments
                     // A queued action can reach the UI thread after the activity has been
                     // destroyed, so it stops here.
                     if (Activity.IsDestroyed) return;
+                    // The first load, if it read the store after the message was put there, lists it already.
+                    if (adapter.CurrentItems.OfType<AbstractMessageItem>().Any(x => x.ClientId == args.ClientTrackID)) return;
 
                     // Insert timestamp if needed
                     if (adapter.ItemCount > 1 && adapter.CurrentItems[0] is AbstractMessageItem message1 &&
@@ -1514,7 +1516,9 @@ namespace Bellanex.Client.AndroidClient.Fragments
         {
             Task.Run(async () =>
             {
-                var messages = Main.Client.GetSessionMessages(conversationId, conversationType, messagesCount, 30);
+                // A row stored before the screen has counted it would come back here: a page keeps
+                // only what is older than the oldest loaded.
+                var messages = Main.Client.GetSessionMessages(conversationId, conversationType, messagesCount, 30).FindAll(x => x.TimeStamp < lastMessageTimestamp);
                 if (messages.Count == 0)
                 {
                     try
@@ -1524,7 +1528,7 @@ namespace Bellanex.Client.AndroidClient.Fragments
                         else await Main.Client.RefreshPeerChatHistory(conversationId, conversationType, DateTime.FromFileTimeUtc(lastMessageTimestamp - 1)).ConfigureAwait(false);
                     }
                     catch { }
-                    messages = Main.Client.GetSessionMessages(conversationId, conversationType, messagesCount, 30);
+                    messages = Main.Client.GetSessionMessages(conversationId, conversationType, messagesCount, 30).FindAll(x => x.TimeStamp < lastMessageTimestamp);
                 }
 
                 // This is updated on a worker thread before the UI is updated, so the offset
