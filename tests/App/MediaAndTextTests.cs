@@ -185,6 +185,11 @@ namespace Bellanex.Tests.App
             Intent share = null;
             Assert.True(app.Host.RunUntil(() => (share = AndroidHost.StartedActivities.ToArray().Skip(started).LastOrDefault(i => i.Action == Intent.ActionSend)) != null, Wait));
             Assert.Equal("image/png", share.Type);
+            // The picture goes out as the FileProvider's content URI, which opens as a PNG.
+            var picture = (Android.Net.Uri)share.GetParcelableExtra(Intent.ExtraStream);
+            Assert.Equal("content", picture.Scheme);
+            using var png = app.Host.Application.ContentResolver.OpenInputStream(picture);
+            Assert.Equal(0x89, png.ReadByte());
         }
     }
 }

@@ -268,22 +268,19 @@ namespace Android.Content
     {
         internal static readonly ContentResolver Instance = new ContentResolver();
 
-        /// <summary>Opens file: URIs from the file system; other providers are not present here.</summary>
-        public System.IO.Stream OpenInputStream(Android.Net.Uri uri)
-        {
-            if (uri?.Scheme == "file") return System.IO.File.OpenRead(uri.Path);
-            throw new Java.IO.FileNotFoundException(uri?.ToString());
-        }
+        /// <summary>The file behind a file: URI or a FileProvider's content URI; null for other providers, which are not present here.</summary>
+        static string FileOf(Android.Net.Uri uri) =>
+            uri?.Scheme == "file" ? uri.Path : uri?.Scheme == "content" && uri.Path.StartsWith("/root/") ? uri.Path.Substring("/root".Length) : null;
 
-        public System.IO.Stream OpenOutputStream(Android.Net.Uri uri)
-        {
-            if (uri?.Scheme == "file") return System.IO.File.Create(uri.Path);
-            throw new Java.IO.FileNotFoundException(uri?.ToString());
-        }
+        public System.IO.Stream OpenInputStream(Android.Net.Uri uri) =>
+            FileOf(uri) is string path ? System.IO.File.OpenRead(path) : throw new Java.IO.FileNotFoundException(uri?.ToString());
 
-        /// <summary>The type of a FileProvider's URI (a file: URI here) from its file name's extension; null for others.</summary>
+        public System.IO.Stream OpenOutputStream(Android.Net.Uri uri) =>
+            FileOf(uri) is string path ? System.IO.File.Create(path) : throw new Java.IO.FileNotFoundException(uri?.ToString());
+
+        /// <summary>The type of a file's URI from its file name's extension; null for others.</summary>
         public string GetType(Android.Net.Uri uri) =>
-            uri?.Scheme == "file" ? Android.Webkit.MimeTypeMap.Singleton.GetMimeTypeFromExtension(System.IO.Path.GetExtension(uri.Path).TrimStart('.')) : null;
+            FileOf(uri) is string path ? Android.Webkit.MimeTypeMap.Singleton.GetMimeTypeFromExtension(System.IO.Path.GetExtension(path).TrimStart('.')) : null;
         public Bundle Call(Android.Net.Uri uri, string method, string arg, Bundle extras) => null;
 
         /// <summary>No content provider has data here: every query gives an empty cursor.</summary>

@@ -1,5 +1,5 @@
 // Stand-in for the support library's Android.Support.V4.Content namespaces (ContextCompat with
-// permissions granted, FileProvider giving file URIs, ResourcesCompat, ShortcutManagerCompat).
+// permissions granted, FileProvider giving content URIs for files, ResourcesCompat, ShortcutManagerCompat).
 using System;
 using System.Linq;
 using Android.App;
@@ -11,10 +11,11 @@ using Android.Views;
 
 namespace Android.Support.V4.Content
 {
-    /// <summary>Gives file URIs for files; no content provider runs here.</summary>
+    /// <summary>Gives a file the content URI content://{authority}/root/{its path}, which the ContentResolver opens.</summary>
     public class FileProvider : ContentProvider
     {
-        public static Android.Net.Uri GetUriForFile(Context context, string authority, Java.IO.File file) => Android.Net.Uri.FromFile(file);
+        public static Android.Net.Uri GetUriForFile(Context context, string authority, Java.IO.File file) =>
+            Android.Net.Uri.Parse("content://" + authority + "/root" + new Uri(file.AbsolutePath).AbsolutePath);
     }
 }
 
