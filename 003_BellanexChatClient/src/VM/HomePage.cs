@@ -42,11 +42,10 @@ namespace Bellanex.ChatClient.VM
             }
             if (items.Count == 0)
                 return;
-            _db.RunInTransaction(() =>
-            {
-                foreach (var item in items)
-                    _db.InsertOrReplace(item);
-            });
+            // Row by row: the connection is shared across threads, and a transaction here would
+            // share its savepoints with another thread's ("savePoint is not valid").
+            foreach (var item in items)
+                _db.InsertOrReplace(item);
             foreach (var item in items)
                 RaiseSaved(item);
         }
