@@ -124,8 +124,10 @@ namespace Bellanex.Tests.App
             var video = Path.Combine(app.Host.FilesDirectory, "clip.mp4");
             File.WriteAllBytes(video, Box("moov", Box("trak", Box("tkhd", tkhd))));
 
-            // The file picker's own screen is not here: its answer (request 6, FilePickerCallback) as the host hands it back.
-            chat.PerformActivityResult(6, Result.Ok, new Intent().PutExtra("result_file_path", video));
+            // Picked in the gallery from Chat's attachment menu.
+            Plugin.Media.CrossMedia.Picked = video;
+            Click(chat.Window.DecorView, Resource.Id.ReplyAttachment);
+            AndroidHost.PopupMenus.Last().PerformItemClick(Resource.Id.video_from_gallery);
             Choose(app.WaitForScreen<PreviewVideo>(), Resource.Id.action_send);
             app.WaitForScreen<Chat>();
 
