@@ -147,8 +147,7 @@ namespace Bellanex.ChatClient.VM
                 {
                     item.Score++;
                     // The badge is highlighted unless the conversation is muted (MuteSession turns it off).
-                    var type = (UidType)sessionType;
-                    item.IsScoreHighlight = !(_db.Find<SessionPreferences>(x => x.SessionType == type && x.SessionId == sessionId)?.IsMuted ?? false);
+                    item.IsScoreHighlight = !(Preferences(sessionId, sessionType)?.IsMuted ?? false);
                 }
                 if (string.IsNullOrEmpty(item.Title))
                     item.Title = GetTitle(sessionId, sessionType);
@@ -317,11 +316,17 @@ namespace Bellanex.ChatClient.VM
             };
         }
 
+        /// <summary>The conversation's preferences row (its name, mute ...), or null.</summary>
+        SessionPreferences Preferences(long id, int type)
+        {
+            var sessionType = (UidType)type;
+            return _db.Find<SessionPreferences>(x => x.SessionType == sessionType && x.SessionId == id);
+        }
+
         /// <summary>The name the user gave the conversation, else the user's or the group's own.</summary>
         string GetTitle(long id, int type)
         {
-            var sessionType = (UidType)type;
-            var prefs = _db.Find<SessionPreferences>(x => x.SessionType == sessionType && x.SessionId == id);
+            var prefs = Preferences(id, type);
             if (!string.IsNullOrWhiteSpace(prefs?.PreferredName))
                 return prefs.PreferredName;
             if (type == (int)UidType.User)

@@ -8,6 +8,9 @@ namespace Bellanex.Client.AndroidClient.Utilities
 {
     public static class NetworkHelpers
     {
+        /// <summary>The main server that the app's connection settings name.</summary>
+        public static string MainServer => ClientConfig.LoadFromString(new AndroidConfig(Main.AppContext).GetClientConfig()).GetNotLoggedInAPIServer();
+
         /// <summary>
         /// Find out whether the current network environment allows Internet access.
         /// </summary>
@@ -15,9 +18,7 @@ namespace Bellanex.Client.AndroidClient.Utilities
         public static async Task<bool> Ping()
         {
             var client = new HttpClient();
-            // The main server is the one the app's connection settings name.
-            var mainServer = ClientConfig.LoadFromString(new AndroidConfig(Main.AppContext).GetClientConfig()).GetNotLoggedInAPIServer();
-            var request = new HttpRequestMessage(HttpMethod.Head, new Uri(mainServer));
+            var request = new HttpRequestMessage(HttpMethod.Head, new Uri(MainServer));
             try
             {
                 var result = await client.SendAsync(request).ConfigureAwait(true);

@@ -689,14 +689,12 @@ namespace Bellanex.Client.AndroidClient.Utilities
 
     internal static class UpdateHelpers
     {
-        // The update description and the download page are on the main server that the connection settings name.
-        static string MainServer => Bellanex.ChatClient.ClientConfig.LoadFromString(new Implementations.AndroidConfig(Main.AppContext).GetClientConfig()).GetNotLoggedInAPIServer();
-
-        public static string ManifestUrl => MainServer + "/AppDownload/Android.json";
+        // The update description and the download page are on the main server.
+        public static string ManifestUrl => NetworkHelpers.MainServer + "/AppDownload/Android.json";
 
         public const string MarketUrl = "market://details?id=com.bellanex.android";
 
-        public static string OfficialUrl => MainServer + "/Download/";
+        public static string OfficialUrl => NetworkHelpers.MainServer + "/Download/";
 
         /// <summary>
         /// Fetches the update manifest and compares its LatestVersionCode with the installed one.
