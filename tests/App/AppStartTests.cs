@@ -110,16 +110,8 @@ namespace Bellanex.Tests.App
         public void A_text_sent_in_Chat_reaches_the_friends_client()
         {
             using var app = new RunningApp();
-            app.Live.Register("ann", "pw-ann", LiveServer.NewMobile());
-            app.StoreLogin("ann", "pw-ann");
-            var bob = app.Live.User("bob");
-            app.Host.Start();
-            var dashboard = app.WaitForScreen<Dashboard>();
-            app.Live.MakeFriends(bob, "ann", Main.Client);
-
-            dashboard.StartActivity(new Intent(dashboard, typeof(Chat))
-                .PutExtra(Chat.ExtraSessionId, bob.Uid).PutExtra(Chat.ExtraSessionType, (int)UidType.User));
-            var chat = app.WaitForScreen<Chat>();
+            var (dashboard, bob) = AnnAndBob(app);
+            var chat = OpenChat(app, dashboard, bob);
             Enter(chat, Resource.Id.ReplyEditor, "hello bob");
             Click(chat, Resource.Id.ReplySend);
 

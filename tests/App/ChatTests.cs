@@ -34,24 +34,6 @@ namespace Bellanex.Tests.App
     [Collection("ViewModelClient")]
     public class ChatTests
     {
-        /// <summary>The app signed in as ann, with bob (his own client) as a friend; on the Dashboard.</summary>
-        static (Dashboard, ViewModelClient) AnnAndBob(RunningApp app)
-        {
-            app.Live.Register("ann", "pw-ann", LiveServer.NewMobile());
-            app.StoreLogin("ann", "pw-ann");
-            var bob = app.Live.User("bob");
-            app.Host.Start();
-            var dashboard = app.WaitForScreen<Dashboard>();
-            app.Live.MakeFriends(bob, "ann", Main.Client);
-            return (dashboard, bob);
-        }
-
-        static Chat OpenChat(RunningApp app, Activity from, ViewModelClient with)
-        {
-            from.StartActivity(new Intent(from, typeof(Chat)).PutExtra(Chat.ExtraSessionId, with.Uid).PutExtra(Chat.ExtraSessionType, (int)UidType.User));
-            return app.WaitForScreen<Chat>();
-        }
-
         static RecyclerView List(Chat chat) => chat.FindViewById<RecyclerView>(Resource.Id.ReloadableTable);
 
         /// <summary>The messages the open chat lists, newest first.</summary>

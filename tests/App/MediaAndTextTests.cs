@@ -33,20 +33,6 @@ namespace Bellanex.Tests.App
     {
         static void Click(View view, int id) => view.FindViewById<View>(id).PerformClick();
 
-        /// <summary>The app logged in as ann, with bob as her friend, in the chat with bob.</summary>
-        static (Chat Chat, ViewModelClient Bob) ChatWithBob(RunningApp app)
-        {
-            app.Live.Register("ann", "pw-ann", LiveServer.NewMobile());
-            app.StoreLogin("ann", "pw-ann");
-            var bob = app.Live.User("bob");
-            app.Host.Start();
-            var dashboard = app.WaitForScreen<Dashboard>();
-            app.Live.MakeFriends(bob, "ann", Main.Client);
-            dashboard.StartActivity(new Intent(dashboard, typeof(Chat))
-                .PutExtra(Chat.ExtraSessionId, bob.Uid).PutExtra(Chat.ExtraSessionType, (int)UidType.User));
-            return (app.WaitForScreen<Chat>(), bob);
-        }
-
         /// <summary>The app logged in as ann, in the chat of the group that bob made with her and cat.</summary>
         static (Chat Chat, ViewModelClient Bob, ViewModelClient Cat, long Gid) GroupChat(RunningApp app)
         {
@@ -97,7 +83,8 @@ namespace Bellanex.Tests.App
         public void A_voice_message_recorded_with_the_recorder_reaches_the_friend_as_MPEG4_audio()
         {
             using var app = new RunningApp();
-            var (chat, bob) = ChatWithBob(app);
+            var (dashboard, bob) = AnnAndBob(app);
+            var chat = OpenChat(app, dashboard, bob);
 
             Click(chat.Window.DecorView, Resource.Id.ReplyVoice);
             var recorder = (VoiceRecorder)chat.SupportFragmentManager.FindFragmentByTag("Recorder");
@@ -116,7 +103,8 @@ namespace Bellanex.Tests.App
         public void A_picked_video_reaches_the_friend_with_its_thumbnail_of_the_videos_size()
         {
             using var app = new RunningApp();
-            var (chat, bob) = ChatWithBob(app);
+            var (dashboard, bob) = AnnAndBob(app);
+            var chat = OpenChat(app, dashboard, bob);
             // An MP4 whose only track header (tkhd, version 0) gives 320x240, in 16.16 fixed point after 76 bytes.
             var tkhd = new byte[84];
             BinaryPrimitives.WriteInt32BigEndian(tkhd.AsSpan(76), 320 << 16);

@@ -3,11 +3,14 @@ namespace Bellanex.Tests.App
     using System;
     using System.Linq;
     using Android.App;
+    using Android.Content;
     using Android.Support.V7.Widget;
     using Android.Views;
     using Android.Widget;
+    using Bellanex.ChatClient;
     using Bellanex.Client.AndroidClient;
     using Bellanex.Client.AndroidClient.Activities;
+    using Bellanex.Interfaces;
     using Bellanex.Tests.Server;
     using Xunit;
 
@@ -74,6 +77,22 @@ namespace Bellanex.Tests.App
             var dashboard = app.WaitForScreen<Dashboard>();
             LiveServer.WaitFor(() => Main.Client.SessionKey != null);
             return dashboard;
+        }
+
+        /// <summary>The app signed in as ann, with bob (his own client) as a friend; on the Dashboard.</summary>
+        public static (Dashboard, ViewModelClient) AnnAndBob(RunningApp app)
+        {
+            var bob = app.Live.User("bob");
+            var dashboard = LoggedIn(app);
+            app.Live.MakeFriends(bob, "ann", Main.Client);
+            return (dashboard, bob);
+        }
+
+        /// <summary>The chat with the user, opened from the screen.</summary>
+        public static Chat OpenChat(RunningApp app, Activity from, ViewModelClient with)
+        {
+            from.StartActivity(new Intent(from, typeof(Chat)).PutExtra(Chat.ExtraSessionId, with.Uid).PutExtra(Chat.ExtraSessionType, (int)UidType.User));
+            return app.WaitForScreen<Chat>();
         }
     }
 }
