@@ -54,15 +54,22 @@ namespace Bellanex.Tests.App
             : view is MaterialButton b ? new[] { b }
             : view is ViewGroup g ? Enumerable.Range(0, g.ChildCount).SelectMany(i => VisibleButtons(g.GetChildAt(i))) : Enumerable.Empty<MaterialButton>();
 
-        [Fact]
-        public void A_new_group_made_from_the_dashboard_with_two_friends_opens_its_chat()
+        /// <summary>The app signed in as ann, with bob and carl (their own clients) as friends; on the Dashboard.</summary>
+        static (Dashboard, ViewModelClient, ViewModelClient) AnnWithBobAndCarl(RunningApp app)
         {
-            using var app = new RunningApp();
             var bob = app.Live.User("bob");
             var carl = app.Live.User("carl");
             var dashboard = LoggedIn(app);
             app.Live.MakeFriends(Main.Client, "bob", bob);
             app.Live.MakeFriends(Main.Client, "carl", carl);
+            return (dashboard, bob, carl);
+        }
+
+        [Fact]
+        public void A_new_group_made_from_the_dashboard_with_two_friends_opens_its_chat()
+        {
+            using var app = new RunningApp();
+            var (dashboard, bob, carl) = AnnWithBobAndCarl(app);
 
             Choose(dashboard, Resource.Id.dashboard_menu_new_group);
             var create = app.WaitForScreen<CreateGroup>();
@@ -82,11 +89,7 @@ namespace Bellanex.Tests.App
         public void A_contact_added_through_GroupMembers_joins_the_group_on_the_server()
         {
             using var app = new RunningApp();
-            var bob = app.Live.User("bob");
-            var carl = app.Live.User("carl");
-            var dashboard = LoggedIn(app);
-            app.Live.MakeFriends(Main.Client, "bob", bob);
-            app.Live.MakeFriends(Main.Client, "carl", carl);
+            var (dashboard, bob, carl) = AnnWithBobAndCarl(app);
             var group = Main.Client.CreateGeneralGroup("choir", new List<APICreateGroupChatItem> { new APICreateGroupChatItem { Uid = bob.Uid, UidType = (byte)UidType.User } });
 
             dashboard.StartActivity(new Intent(dashboard, typeof(GroupMembers)).PutExtra(GroupMembers.ExtraGroupId, group.GID));
