@@ -203,11 +203,12 @@ namespace Bellanex.AppStart
             if (view == null || view.Visibility != ViewStates.Visible) return;
             var id = ResourceLookup.NameOf("Id", view.Id);
             var text = view as TextView;
+            var hint = text?.Hint ?? (view as Android.Support.Design.Widget.TextInputLayout)?.Hint;
             if (id != null || text?.Text.Length > 0)
             {
                 output.WriteLine(indent + (id ?? "") + " (" + view.GetType().Name + ")"
                     + (text == null ? "" : $" \"{text.Text}\"")
-                    + (string.IsNullOrEmpty(text?.Hint) ? "" : $" hint: {text.Hint}")
+                    + (string.IsNullOrEmpty(hint) ? "" : $" hint: {hint}")
                     + (string.IsNullOrEmpty(text?.Error) ? "" : $" error: {text.Error}"));
                 indent += "  ";
             }

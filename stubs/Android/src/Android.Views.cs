@@ -420,6 +420,8 @@ namespace Android.Views
                 var h = (string)element.Attribute(XName.Get("hint", AndroidNs));
                 if (h != null) text.Hint = ResourceLookup.Resolve(h);
             }
+            if (view is Android.Support.Design.Widget.TextInputLayout field)
+                field.Hint = ResourceLookup.Resolve((string)element.Attribute(XName.Get("hint", AndroidNs)));
 
             if (view is ViewGroup group) AddChildren(element, group);
             view.FinishInflate();

@@ -1,6 +1,6 @@
 // Stand-in for Xam.Plugin.Media (CrossMedia): there is no device gallery or camera, so the host picks
-// for the user: a pick gives the file the host named in CrossMedia.Picked (once), else null; nothing
-// is ever taken with the camera.
+// for the user: a pick, or a picture taken with the camera, gives the file the host named in
+// CrossMedia.Picked (once), else null.
 using System;
 using System.IO;
 using System.Threading.Tasks;
@@ -56,7 +56,7 @@ namespace Plugin.Media
 
         public static IMedia Current => implementation.Value;
 
-        /// <summary>The file the user picks in the gallery at the next pick; null picks nothing.</summary>
+        /// <summary>The file the user picks in the gallery or takes with the camera next; null gives nothing.</summary>
         public static string Picked { get; set; }
 
         static Task<MediaFile> Pick()
@@ -72,7 +72,7 @@ namespace Plugin.Media
             public bool IsPickVideoSupported => true;
             public Task<MediaFile> PickPhotoAsync(PickMediaOptions options = null) => Pick();
             public Task<MediaFile> PickVideoAsync() => Pick();
-            public Task<MediaFile> TakePhotoAsync(StoreCameraMediaOptions options) => Task.FromResult<MediaFile>(null);
+            public Task<MediaFile> TakePhotoAsync(StoreCameraMediaOptions options) => Pick();
         }
     }
 }
