@@ -288,10 +288,10 @@ namespace Bellanex.ChatClient
                 //在本地，更新 ChatGroupInfo 的 Status 为 OK
                 _sqliteConnection.RunInTransaction(() =>
                 {
-                    // Get throws when the group is not cached. That exception is caught below and
-                    // reported as "cannot join", even though the server join has already
-                    // succeeded.
-                    var chatgroup = _sqliteConnection.Get<ChatGroupInfo>(groupId);
+                    // Find returns null when the group is not cached, and then there is no local
+                    // record to update.
+                    var chatgroup = _sqliteConnection.Find<ChatGroupInfo>(groupId);
+                    if (chatgroup == null) return;
                     chatgroup.Status = ChatGroupStatus.OK;
                     _sqliteConnection.Update(chatgroup);
                 });
