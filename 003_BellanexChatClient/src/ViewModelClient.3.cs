@@ -86,6 +86,10 @@ namespace Bellanex.ChatClient
                     // An insert can still fail if another thread took the same key after the Find.
                     // Bumping the key and retrying keeps the loop going until a free slot is
                     // found. ClientTrackID keeps the original time.
+                    if (this._sqliteConnection.Find<VM.SQLiteChatMessage>(m.InstanceReceiveTime) == null)
+                    {
+                        throw;
+                    }
                     m.InstanceReceiveTime = m.InstanceReceiveTime + 1;
                 }
             }
