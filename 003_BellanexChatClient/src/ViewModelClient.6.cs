@@ -61,7 +61,7 @@ namespace Bellanex.ChatClient
 		public void SetInGroupNickname(long groupId, string name)
 		{
 			WebApis.ChatGroupSetUserNickName(groupId, name, Uid, SessionKey);
-			var member = GetGroupMemberInfo(groupId, Uid);
+			var member = GetGroupMemberInfo(groupId, Uid) ?? new GroupMember { Gid = groupId, Uid = Uid };
 			member.Nickname = string.IsNullOrWhiteSpace(name) ? null : name;
 			_sqliteConnection.InsertOrReplace(member);
 			NewEvent?.Invoke(this, ViewModelEventType.NameUpdate, null);
@@ -105,7 +105,7 @@ namespace Bellanex.ChatClient
 							for (var i = 0; i < 10; ++i)
 							{
 								var updated = ForceUpdateChatGroupZhihuiId(groupid);
-								if (updated?.ZhihuiId != null)
+								if (updated?.ZhihuiId != null && updated.ZhihuiId.Value != 0)
 								{
 									FetchAnnouncement(updated.ZhihuiId.Value);
 									break;
@@ -511,10 +511,10 @@ namespace Bellanex.ChatClient
 			var response = WebApis.GetClassList(schoolId, Uid, SessionKey);
 			cancellation.ThrowIfCancellationRequested();
 
-			// Parallel.ForEach with an async lambda does not wait for the group updates, so this
-			// method can return before they finish and their exceptions go unobserved.
-			Parallel.ForEach(response, new ParallelOptions { CancellationToken = cancellation },
-				async @class => await UpdateGroupCache(@class.GroupChatID, false, cancellation));
+			// The group updates run concurrently and are all awaited, so this method returns only
+			// after they finish and their exceptions reach the caller.
+			await Task.WhenAll(response.Select(
+				@class => UpdateGroupCache(@class.GroupChatID, false, cancellation))).ConfigureAwait(false);
 		}
 
 		/// <summary>The row FetchUserInfo stored for this account, or Default while there is none.</summary>
@@ -591,6 +591,8 @@ namespace Bellanex.ChatClient
 			if (data == null)
 			{
 				await UpdateUserProfileForContact(userId, messageId).ConfigureAwait(false);
+				data = _sqliteConnection.Find<UserInfo>(userId);
+				NewContactAdded?.Invoke(this, new ContactUpdatedEventArgs(data));
 			}
 			else
 			{
