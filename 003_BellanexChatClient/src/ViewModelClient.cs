@@ -468,7 +468,7 @@ namespace Bellanex.ChatClient
             var list = this.GetSessionMessages(id, (UidType)idtype, 0, 1);
             if (list == null || list.Count <= 0)
                 return;
-            Task.Run(() => this.PrefetchIDInfo(list[0]));
+            Task.Run(() => this.PrefetchIDInfo(list[0], callback));
         }
 
         /// <summary>
