@@ -255,7 +255,14 @@ namespace Bellanex.ChatClient
                 }
                 try
                 {
-                    httpWebResponse = (System.Net.HttpWebResponse)httpWebRequest.GetResponse();
+                    try
+                    {
+                        httpWebResponse = (System.Net.HttpWebResponse)httpWebRequest.GetResponse();
+                    }
+                    catch (System.Net.WebException we) when (we.Response is System.Net.HttpWebResponse)
+                    {
+                        httpWebResponse = (System.Net.HttpWebResponse)we.Response;
+                    }
                     if (IsSuccessStatusCode(httpWebResponse.StatusCode) == false)
                     {
                         Logger.Error($"Requesting {api} failed with {(int)httpWebResponse.StatusCode}"); 
@@ -387,6 +394,7 @@ namespace Bellanex.ChatClient
             // each call, and the file bytes must not contain it.
             var boundary = "----------------------------" + DateTime.Now.Ticks.ToString("x");
             var httpWebRequest = (System.Net.HttpWebRequest)System.Net.WebRequest.Create(ServerAddr + "/" + api);
+            httpWebRequest.ServerCertificateValidationCallback = ServerCertificateValidationCallback;
             httpWebRequest.ContentType = "multipart/form-data; boundary=" + boundary;
             httpWebRequest.Method = "POST";
             httpWebRequest.KeepAlive = true;

@@ -128,6 +128,10 @@ namespace Bellanex.Tests.Server
 
             LiveServer.WaitFor(() => bob.GetUserDisplayName(ann.Uid, -1, true) == "Annie");
             Assert.Equal("Annie", WebApis.GetMyUserInfo(ann.Uid, ann.SessionKey).DisplayName);
+
+            // A key the server doesn't know is answered 401, which is told as not signed in, not as a network failure.
+            var refused = Assert.Throws<ChatClientException>(() => WebApis.UpdateUserDisplayName("Ann", ann.Uid, new byte[16]));
+            Assert.StartsWith("尚未登录", refused.Message);
         }
 
         [Fact]
