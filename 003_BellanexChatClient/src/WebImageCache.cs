@@ -99,12 +99,11 @@ namespace Bellanex.ChatClient
         }
 
         /// <summary>
-        /// The existence check uses the name without ext, but the move targets filename + ext. With
-        /// a non-empty ext, the check and the move therefore refer to different files.
+        /// The existence check and the move both use the name with ext appended.
         /// </summary>
         public void MoveToCache(string url, string file, bool force = true, string ext = null)
         {
-            string filename = Path.Combine(_CacheFolder, CalculateMD5Hash(url));
+            string filename = Path.Combine(_CacheFolder, CalculateMD5Hash(url)) + ext;
 
             lock (this)
             {
@@ -119,7 +118,7 @@ namespace Bellanex.ChatClient
                         return;
                     }
                 }
-                File.Move(file, filename + ext);
+                File.Move(file, filename);
             }
 
         }
@@ -333,18 +332,20 @@ namespace Bellanex.ChatClient
                         // Each attempt has a 15-second budget. The budget is reset before every
                         // read, so it only limits stalls, not the total transfer time.
                         var cs = new CancellationTokenSource(15000);
-                        using (var resp = await _client.GetAsync(req.Url, cs.Token))
+                        using (var resp = await _client.GetAsync(req.Url, HttpCompletionOption.ResponseHeadersRead, cs.Token))
                         {
-                            // A 404 ends the retries without recording an exception, so the
-                            // request counts as a success and the partial .tmp file is moved into
-                            // place.
+                            // A 404 ends the retries and is recorded as an error, so the .tmp
+                            // file is not moved into place.
                             if (resp.StatusCode == System.Net.HttpStatusCode.NotFound)
+                            {
+                                exception = new HttpRequestException("Response status code " + (int)resp.StatusCode);
                                 break;
+                            }
                             if (!resp.IsSuccessStatusCode)
                             {
-                                // A non-success status, other than 404, uses up an attempt. If all
-                                // three attempts fail this way, exception stays null and the
-                                // (probably empty) file is still moved into place.
+                                // A non-success status, other than 404, uses up an attempt and is
+                                // recorded as the error for that attempt.
+                                exception = new HttpRequestException("Response status code " + (int)resp.StatusCode);
                                 continue;
                             }
 
@@ -411,7 +412,7 @@ namespace Bellanex.ChatClient
                 }
 
                 // The rename is retried three times, 300 ms apart, because the target or source
-                // may be briefly locked. If all three fail, no callback runs at all.
+                // may be briefly locked. If all three fail, the error callback runs.
                 for (int i = 0; i < 3; i++)
                 {
                     try
@@ -437,13 +438,29 @@ namespace Bellanex.ChatClient
                     }
                     catch (Exception ex2)
                     {
+                        exception = ex2;
                         await Task.Delay(300);
                     }
+                }
+                try
+                {
+                    req.ErrorCallBack?.Invoke(exception, req.Tag);
+                }
+                catch
+                {
+
                 }
             }
             catch (Exception ex)
             {
+                try
+                {
+                    req.ErrorCallBack?.Invoke(ex, req.Tag);
+                }
+                catch
+                {
 
+                }
             }
         }
 
