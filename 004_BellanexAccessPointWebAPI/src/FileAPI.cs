@@ -104,11 +104,14 @@ namespace Bellanex.AccessPoint.WebAPI {
 
                     if (exception == null) {
                         // Update File Infor
-                        await UpdateFileInfoAsync(new APIUpdateFileInfo {
+                        var updateResult = await UpdateFileInfoAsync(new APIUpdateFileInfo {
                             Type = 0x01,         // Aliyun OSS
                             PathName = uploadInfo.Result.PathName,
                             FileSize = fileSize
                         });
+                        if (!updateResult.Success) {
+                            throw new Exception("Unexpected Result");
+                        }
 
                         return new APIFileInfo {
                             Path = uploadInfo.Result.PathName
@@ -198,11 +201,14 @@ namespace Bellanex.AccessPoint.WebAPI {
 
                     if (exception == null) {
                         // Update File Infor
-                        await UpdateFileInfoAsync(new APIUpdateFileInfo {
+                        var updateResult = await UpdateFileInfoAsync(new APIUpdateFileInfo {
                             Type = 0x01,         // Aliyun OSS
                             PathName = uploadInfo.Result.PathName,
                             FileSize = fileSize
                         });
+                        if (!updateResult.Success) {
+                            throw new Exception("Unexpected Result");
+                        }
 
                         var r = new HttpResponseHandlers();
                         r.AddTextHandler(200, x => this._API.DeserializeJsonResponse<APICommonResult<APIFileInfo>>((string)x));
