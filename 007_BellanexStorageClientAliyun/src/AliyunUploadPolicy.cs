@@ -13,8 +13,7 @@ namespace Bellanex.StorageClient.Aliyun
 
         public string GetPolicy()
         {
-            // Bucket and object names are inserted as given, with no JSON escaping, so a quote or
-            // backslash in a name changes the policy text.
+            // Bucket and object names are JSON-escaped before insertion.
             return 
 @"{
   ""Statement"": [
@@ -29,9 +28,26 @@ namespace Bellanex.StorageClient.Aliyun
   ],
   ""Version"": ""1""
 }"
-.Replace("BUCKET_NAME", _BucketName)
-.Replace("OBJECT_NAME", _ObjectName)
+.Replace("BUCKET_NAME", JsonEscapeName(_BucketName))
+.Replace("OBJECT_NAME", JsonEscapeName(_ObjectName))
             ;
+        }
+
+        private static string JsonEscapeName(string value)
+        {
+            if (value == null)
+                return "";
+            var sb = new System.Text.StringBuilder();
+            foreach (char c in value)
+            {
+                if (c == '"' || c == '\\')
+                    sb.Append('\\').Append(c);
+                else if (c < 0x20)
+                    sb.Append("\\u").Append(((int)c).ToString("x4"));
+                else
+                    sb.Append(c);
+            }
+            return sb.ToString();
         }
     }
 }
