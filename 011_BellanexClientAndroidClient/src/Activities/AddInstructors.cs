@@ -173,9 +173,28 @@ namespace Bellanex.Client.AndroidClient.Activities
                                 throw new InvalidOperationException();
                             }).ToArray();
 
+                            int count;
+                            try
+                            {
 #pragma warning disable CS0618
-                            int count = await ClientHelpers.AddInstructors(Main.Client, school.SchooldID, instructorIDs);
+                                count = await ClientHelpers.AddInstructors(Main.Client, school.SchooldID, instructorIDs);
 #pragma warning restore CS0618
+                            }
+                            catch (Exception ex)
+                            {
+                                SentrySdk.CaptureException(ex);
+                                RunOnUiThread(() =>
+                                {
+                                    if (IsDestroyed) return;
+
+                                    loading.Dismiss();
+                                    CreateGroupOptionsList.Enabled = true;
+                                    CreateGroupInvitationsList.Enabled = true;
+                                    InvalidateOptionsMenu();
+                                    Snackbar.Make(CreateGroupInvitationsList, ex.Message, Snackbar.LengthLong).Show();
+                                });
+                                return;
+                            }
 
                             RunOnUiThread(() =>
                             {
