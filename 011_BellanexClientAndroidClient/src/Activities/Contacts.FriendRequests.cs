@@ -62,16 +62,28 @@ namespace Bellanex.Client.AndroidClient.Activities
         {
             // The count is fetched first and passed in, so the whole list is asked for in one
             // call. A null result stays null through ?. and is handed to the adapter as is.
-            var requests = Main.Client
-                .GetAddFriendsRequestList(Main.Client.GetAddFriendsRequestListCount(), 0)
-                ?.Select(x => new Bellanex.Client.AndroidClient.FlexibleAdapterItems.FriendRequest(x))
-                .ToList();
-
-            RunOnUiThread(() =>
+            try
             {
-                adapter.UpdateDataSet(requests, true);
-                R.ReloadableRefresher.Refreshing = false;
-            });
+                var requests = Main.Client
+                    .GetAddFriendsRequestList(Main.Client.GetAddFriendsRequestListCount(), 0)
+                    ?.Select(x => new Bellanex.Client.AndroidClient.FlexibleAdapterItems.FriendRequest(x))
+                    .ToList();
+
+                RunOnUiThread(() =>
+                {
+                    adapter.UpdateDataSet(requests, true);
+                    R.ReloadableRefresher.Refreshing = false;
+                });
+            }
+            catch (Exception e)
+            {
+                Logger?.Error(e);
+                RunOnUiThread(() =>
+                {
+                    R.ReloadableRefresher.Refreshing = false;
+                    Snackbar.Make(R.ReloadableRefresher, Resource.String.operation_failed, Snackbar.LengthLong).Show();
+                });
+            }
         }
 
         public override bool OnCreateOptionsMenu(IMenu menu)
