@@ -180,6 +180,7 @@ namespace Bellanex.Client.AndroidClient.Activities
                     var m = new GroupMemberItem(x);
                     // Admin status wins over a numberRE match. A non-admin with neither a match
                     // nor a phonetic name gets no header.
+                    lock (sectionHeaders)
                     if (m.IsAdmin)
                     {
                         if (!sectionHeaders.TryGetValue('@', out AbstractHeaderItem header))
