@@ -111,18 +111,23 @@ namespace Bellanex.Client.AndroidClient.Activities
 					// The server copy overwrites the local one and is saved back. A null Result
 					// sets both name and avatar to null.
 					AccessPoint.WebAPI.APICommonResultWithExtraInfo<APISchoolInfo> apiResult = await Main.Client.AccessPointClient.School.GetSchoolInfoAsync(id).ConfigureAwait(false);
-					school.DisplayName = apiResult.Result?.DisplayName;
-					school.Avatar = apiResult.Result?.Avatar;
-					Main.Client.UpdateSchool(school);
+					var displayName = apiResult.Result?.DisplayName;
+					var avatar = apiResult.Result?.Avatar;
+					if (school != null)
+					{
+						school.DisplayName = displayName;
+						school.Avatar = avatar;
+						Main.Client.UpdateSchool(school);
+					}
 
 					var policy = await Main.Client.AccessPointClient.School.GetPoliciesAsync(id).ConfigureAwait(false);
 
 					RunOnUiThread (() =>
 					{
-						SchoolProfileName.Text = school.DisplayName;
-						if (!string.IsNullOrEmpty(school.Avatar))
+						SchoolProfileName.Text = displayName;
+						if (!string.IsNullOrEmpty(avatar))
 						{
-							FFImageLoading.ImageService.Instance.LoadUrl(school.Avatar)
+							FFImageLoading.ImageService.Instance.LoadUrl(avatar)
 								.Transform(new CornersTransformation(10, CornerTransformType.AllRounded))
 								.Into(SchoolProfileIcon);
 						}
@@ -133,8 +138,11 @@ namespace Bellanex.Client.AndroidClient.Activities
 						// Set just before SetSelection, so the ItemSelected event that the
 						// selection raises is swallowed by OnVisibilityChanged instead of sending
 						// the value back to the server.
-						initDone = false;
-						StoreVisibilitySpinner.SetSelection((int)school.StoreVisibility, true);
+						if (school != null)
+						{
+							initDone = false;
+							StoreVisibilitySpinner.SetSelection((int)school.StoreVisibility, true);
+						}
 					});
 				}
 				catch (AccessPoint.WebAPI.APICommonException exception)
@@ -242,6 +250,15 @@ namespace Bellanex.Client.AndroidClient.Activities
 									{
 										loading.Dismiss();
 										Snackbar.Make(SchoolProfileOptions, exception.ErrorInfo?.Message, Snackbar.LengthLong).Show();
+									});
+								}
+								catch (Exception exception)
+								{
+									Logger?.Error(exception);
+									RunOnUiThread(() =>
+									{
+										loading.Dismiss();
+										Snackbar.Make(SchoolProfileOptions, Resource.String.network_unavailable, Snackbar.LengthLong).Show();
 									});
 								}
 							});
