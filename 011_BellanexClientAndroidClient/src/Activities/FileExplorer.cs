@@ -78,10 +78,10 @@ namespace Bellanex.Client.AndroidClient.Activities
 				}
 				catch
 				{
-					(new AlertDialog.Builder(this)).SetCancelable(false).SetIcon(Resource.Mipmap.app_launcher).
+					RunOnUiThread(() => (new AlertDialog.Builder(this)).SetCancelable(false).SetIcon(Resource.Mipmap.app_launcher).
 						SetTitle(Resource.String.activity_file_download_server_exception_title).
 						SetMessage(Resource.String.activity_file_download_server_exception_message).
-						SetPositiveButton(Resource.String.alertDialog_ok, static (e, i) => { }).Show();
+						SetPositiveButton(Resource.String.alertDialog_ok, static (e, i) => { }).Show());
 					size = null;
 				}
 			});
@@ -138,11 +138,11 @@ namespace Bellanex.Client.AndroidClient.Activities
 			CopyToDocuments.Enabled = false;
 			Task.Run(() =>
 			{
-				string directory = Path.Combine(Android.OS.Environment.GetExternalStoragePublicDirectory(Android.OS.Environment.DirectoryDocuments).AbsolutePath, "ChatFiles");
-				Directory.CreateDirectory(directory);
-
 				try
 				{
+					string directory = Path.Combine(Android.OS.Environment.GetExternalStoragePublicDirectory(Android.OS.Environment.DirectoryDocuments).AbsolutePath, "ChatFiles");
+					Directory.CreateDirectory(directory);
+
 					// this.directory is the app's private attachment folder, while the local
 					// directory is the public Documents target.
 					string currentFile = GetAttachmentPath(this.directory, files.Files[0].Name);
