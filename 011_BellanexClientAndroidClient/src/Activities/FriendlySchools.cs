@@ -128,12 +128,20 @@ namespace Bellanex.Client.AndroidClient.Activities
                 }
                 catch (APICommonException exception)
                 {
-                    RunOnUiThread(() => Snackbar.Make(R.ReloadableTable, exception.Message, Snackbar.LengthShort).Show());
+                    RunOnUiThread(() =>
+                    {
+                        R.ReloadableRefresher.Refreshing = false;
+                        Snackbar.Make(R.ReloadableTable, exception.Message, Snackbar.LengthShort).Show();
+                    });
                 }
                 catch (System.Exception exception)
                 {
                     Logger?.Error(exception);
-                    RunOnUiThread(() => Snackbar.Make(R.ReloadableTable, Resource.String.error_unknown, Snackbar.LengthShort).Show());
+                    RunOnUiThread(() =>
+                    {
+                        R.ReloadableRefresher.Refreshing = false;
+                        Snackbar.Make(R.ReloadableTable, Resource.String.error_unknown, Snackbar.LengthShort).Show();
+                    });
                 }
             });
         }
@@ -296,10 +304,19 @@ namespace Bellanex.Client.AndroidClient.Activities
                         {
                             // The file is decoded off the UI thread because reading and scanning a
                             // full bitmap can take long enough to stall the screen.
-                            var bitmap = new BitmapLuminanceSource(BitmapFactory.DecodeFile(path));
+                            ZXing.Result result;
+                            try
+                            {
+                                var bitmap = new BitmapLuminanceSource(BitmapFactory.DecodeFile(path));
 
-                            var reader = new BarcodeReader();
-                            var result = reader.Decode(bitmap);
+                                var reader = new BarcodeReader();
+                                result = reader.Decode(bitmap);
+                            }
+                            catch (System.Exception exception)
+                            {
+                                Logger?.Error(exception);
+                                result = null;
+                            }
 
                             if (result == null)
                             {
@@ -390,7 +407,7 @@ namespace Bellanex.Client.AndroidClient.Activities
         {
             // A school cannot partner with itself, and one already in the list is rejected here
             // before any request is sent, so the server is never asked to add a duplicate.
-            if (partner.SchooldID == schoolId || partners.Any(x => x.School_ID == partner.SchooldID))
+            if (partner.SchooldID == schoolId || (partners?.Any(x => x.School_ID == partner.SchooldID) ?? false))
             {
                 Snackbar.Make(R.ReloadableTable, Resource.String.prompt_this_school_has_been_partner, Snackbar.LengthShort).Show();
                 return;
