@@ -509,15 +509,19 @@ namespace Bellanex.Client.AndroidClient.Activities
 								// The mute request runs off the UI thread; if it fails, the switch
 								// row is set back to the opposite of the checked state and the
 								// adapter item is refreshed.
+								bool muteChecked = switchDoNotDisturb.Checked;
 								_ = Task.Run(() =>
 								{
-									if (!activity.ToggleDoNotDisturb(switchDoNotDisturb.Checked))
+									if (!activity.ToggleDoNotDisturb(muteChecked))
 									{
-										if (activity.optionsAdapter.GetItem(position) is PreferenceSwitch preferenceItem)
+										activity.RunOnUiThread(() =>
 										{
-											preferenceItem.Status = !switchDoNotDisturb.Checked;
-											activity.optionsAdapter.UpdateItem(position, preferenceItem, null);
-										}
+											if (activity.optionsAdapter.GetItem(position) is PreferenceSwitch preferenceItem)
+											{
+												preferenceItem.Status = !muteChecked;
+												activity.optionsAdapter.UpdateItem(position, preferenceItem, null);
+											}
+										});
 									}
 								});
 							}
@@ -527,15 +531,19 @@ namespace Bellanex.Client.AndroidClient.Activities
 							{
 								// Same as do-not-disturb: a failed request puts the show-sender
 								// switch back to the opposite of the checked state.
+								bool showSenderChecked = switchShowSender.Checked;
 								_ = Task.Run(() =>
 								{
-									if (!activity.ToggleSenderNames(switchShowSender.Checked))
+									if (!activity.ToggleSenderNames(showSenderChecked))
 									{
-										if (activity.optionsAdapter.GetItem(position) is PreferenceSwitch preferenceItem)
+										activity.RunOnUiThread(() =>
 										{
-											preferenceItem.Status = !switchShowSender.Checked;
-											activity.optionsAdapter.UpdateItem(position, preferenceItem, null);
-										}
+											if (activity.optionsAdapter.GetItem(position) is PreferenceSwitch preferenceItem)
+											{
+												preferenceItem.Status = !showSenderChecked;
+												activity.optionsAdapter.UpdateItem(position, preferenceItem, null);
+											}
+										});
 									}
 								});
 							}
