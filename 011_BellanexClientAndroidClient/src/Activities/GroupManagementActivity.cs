@@ -233,6 +233,11 @@ namespace Bellanex.Client.AndroidClient.Activities
                          {
                              WebApis.ChatGroupSetAddUserPolicy(group.GID, state, Main.Client.Uid,
                                                                Main.Client.SessionKey);
+                             if (state)
+                                 group.AddUserPolicy = 1;
+                             else
+                                 group.AddUserPolicy = 0;
+                             Main.Client.SaveGroupSafe(group);
                          }
                          catch (ChatClientException ex)
                          {
@@ -242,7 +247,7 @@ namespace Bellanex.Client.AndroidClient.Activities
                                                              Snackbar.LengthShort).Show();
                                                // On failure the switch is flipped back to the state
                                                // it had before the tap. No cached group field is
-                                               // changed by this handler.
+                                               // changed on this path.
                                                prefInviteOnly.SwitchWidget.Checked =
                                                    !prefInviteOnly.SwitchWidget.Checked; //revert
                                            });
