@@ -89,12 +89,12 @@ namespace Bellanex.Client.AndroidClient.Activities
                 catch (ChatClient.ChatClientException exception)
                 {
                     // The client exception's message is shown to the user as it is.
-                    Snackbar.Make(JoinGroup, exception.Message, Snackbar.LengthLong).Show();
+                    RunOnUiThread(() => Snackbar.Make(JoinGroup, exception.Message, Snackbar.LengthLong).Show());
                 }
                 catch
                 {
                     // Any other failure is reported as an expired invite link.
-                    Snackbar.Make(JoinGroup, Resource.String.prompt_group_preview_link_expired, Snackbar.LengthLong).Show();
+                    RunOnUiThread(() => Snackbar.Make(JoinGroup, Resource.String.prompt_group_preview_link_expired, Snackbar.LengthLong).Show());
                 }
             });
         }
