@@ -215,7 +215,7 @@ namespace Bellanex.Client.AndroidClient.Activities
 							// The server's display name wins when present. Otherwise the name from
 							// the school list is kept. Roles always come from the list.
 							Main.Client.UpdateSchool(new School { SchooldID = school.SchoolID, DisplayName = info.Result.DisplayName ?? school.DisplayName, Avatar = info.Result.Avatar, Roles = school.Roles });
-						});
+						}).GetAwaiter().GetResult();
 					}
 					catch (Exception e)
 					{
@@ -247,8 +247,8 @@ namespace Bellanex.Client.AndroidClient.Activities
 				}).OrderBy(x => x.PhoneticName).ToList();
 				RunOnUiThread(() =>
 				{
-					// The spinner is cleared only on success. Both catch blocks show a snackbar
-					// but leave Refreshing as it is.
+					// The spinner is cleared here on success. Both catch blocks show a snackbar
+					// and clear Refreshing as well.
 					adapter.UpdateDataSet(schools2, true);
 
 					R.ReloadableRefresher.Refreshing = false;
@@ -258,6 +258,7 @@ namespace Bellanex.Client.AndroidClient.Activities
 			{
 				RunOnUiThread(() =>
 				{
+					R.ReloadableRefresher.Refreshing = false;
 					Snackbar.Make(R.ReloadableTable, exception.Message, Snackbar.LengthShort).Show();
 				});
 			}
@@ -266,6 +267,7 @@ namespace Bellanex.Client.AndroidClient.Activities
 				Logger?.Error(e);
 				RunOnUiThread(() =>
 				{
+					R.ReloadableRefresher.Refreshing = false;
 					Snackbar.Make(R.ReloadableTable, Resource.String.text_toast_action_request_fail, Snackbar.LengthShort).Show();
 				});
 			}
