@@ -236,10 +236,24 @@ namespace Bellanex.Client.AndroidClient.Activities
                     }
                 }
 
-                // When nothing matches, the method returns early, so the refresh spinner keeps
-                // running and no dialog is shown.
+                // When nothing matches, the refresh spinner is stopped and a dialog is shown before
+                // the method returns early.
                 if (items.Count == 0)
+                {
+                    RunOnUiThread(() =>
+                    {
+                        R.ReloadableRefresher.Refreshing = false;
+
+                        new Android.Support.V7.App.AlertDialog.Builder(this)
+                                       .SetCancelable(false)
+                                       .SetIcon(Resource.Drawable.widget_dialog_icon)
+                                       .SetTitle(Resource.String.alert_failed)
+                                       .SetMessage(Resource.String.select_contactsZeroMatch)
+                                       .SetPositiveButton(Resource.String.confirm_gotIt, (sender, args) => Finish())
+                                       .Show();
+                    });
                     return;
+                }
 
                 // Rows are sorted by the pinyin of the name, with nameless contacts under "-", and
                 // then by number.
