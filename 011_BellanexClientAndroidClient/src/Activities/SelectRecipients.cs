@@ -147,7 +147,7 @@ namespace Bellanex.Client.AndroidClient.Activities
 
 				// Query text goes to whichever fragment matches the selected tab. With
 				// contactsOnly the bottom navigation is hidden and conversations is null.
-				if (RecipientsNavigation.SelectedItemId == Resource.Id.menu_contacts)
+				if (contactsOnly || RecipientsNavigation.SelectedItemId == Resource.Id.menu_contacts)
 				{
 					searchView.SetOnQueryTextListener(contacts);
 				}
@@ -214,14 +214,14 @@ namespace Bellanex.Client.AndroidClient.Activities
 
 		public bool OnMenuItemActionCollapse(IMenuItem item)
 		{
-			RecipientsNavigation.Visibility = ViewStates.Visible;
+			RecipientsNavigation.Visibility = contactsOnly ? ViewStates.Gone : ViewStates.Visible;
 			return true;
 		}
 
 		public bool OnMenuItemActionExpand(IMenuItem item)
 		{
 			// The bottom navigation is hidden while search is expanded and shown again on
-			// collapse.
+			// collapse unless contactsOnly is set.
 			RecipientsNavigation.Visibility = ViewStates.Gone;
 			return true;
 		}
