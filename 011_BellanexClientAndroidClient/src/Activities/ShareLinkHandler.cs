@@ -25,7 +25,7 @@ using WebUtilities;
 
 namespace Bellanex.Client.AndroidClient.Activities
 {
-    [Activity(Name = "com.bellanex.android.ShareHandlerActivity", Label = "@string/share_extension", ExcludeFromRecents = true)]
+    [Activity(Name = "com.bellanex.android.ShareHandlerActivity", Label = "@string/share_extension", ExcludeFromRecents = true, ConfigurationChanges = ConfigChanges.Orientation | ConfigChanges.ScreenSize | ConfigChanges.ScreenLayout | ConfigChanges.SmallestScreenSize)]
     [IntentFilter(new[] { Android.Content.Intent.ActionSend }, Categories = new[] { Android.Content.Intent.CategoryDefault }, DataMimeType = "text/plain")]
     public partial class ShareLinkHandler : AbstractRecoverableActivity, IMenuItemOnActionExpandListener
     {
