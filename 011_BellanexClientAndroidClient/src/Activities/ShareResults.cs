@@ -6,6 +6,7 @@ using Android.Views;
 using Android.Widget;
 using DavideSteduto.FlexibleAdapter;
 using DavideSteduto.FlexibleAdapter.Common;
+using Bellanex.ChatClient;
 using Bellanex.ChatClient.VM;
 using Bellanex.Client.AndroidClient.FlexibleAdapterItems;
 using Bellanex.Client.AndroidClient.Models;
@@ -73,23 +74,31 @@ namespace Bellanex.Client.AndroidClient.Activities
             // Both handlers are attached before PostMessages runs, so a fast reply cannot arrive
             // before the tracking numbers are being listened for. Events with unknown tracking
             // numbers are ignored.
-            Main.Client.MessageSent += (sender, args) =>
-            {
-                Recipient r = recipients.FirstOrDefault(x => x.MessageTrackingNumber == args.TrackingNumber);
-                if (r == null)
-                    return;
-                r.Status = true;
-                RunOnUiThread(Refresh);
-            };
-            Main.Client.MessageFailed += (sender, args) =>
-            {
-                Recipient r = recipients.FirstOrDefault(x => x.MessageTrackingNumber == args.ClientTrackingId);
-                if (r == null)
-                    return;
-                r.Status = false;
-                RunOnUiThread(Refresh);
-            };
+            Main.Client.MessageSent += OnMessageSent;
+            Main.Client.MessageFailed += OnMessageFailed;
             PostMessages();
+        }
+        protected override void OnDestroy()
+        {
+            Main.Client.MessageSent -= OnMessageSent;
+            Main.Client.MessageFailed -= OnMessageFailed;
+            base.OnDestroy();
+        }
+        private void OnMessageSent(object sender, MessageSentEventArgs args)
+        {
+            Recipient r = recipients.FirstOrDefault(x => x.MessageTrackingNumber == args.TrackingNumber);
+            if (r == null)
+                return;
+            r.Status = true;
+            RunOnUiThread(Refresh);
+        }
+        private void OnMessageFailed(object sender, MessageFailedEventArgs args)
+        {
+            Recipient r = recipients.FirstOrDefault(x => x.MessageTrackingNumber == args.ClientTrackingId);
+            if (r == null)
+                return;
+            r.Status = false;
+            RunOnUiThread(Refresh);
         }
         public override bool OnCreateOptionsMenu(IMenu menu)
         {
