@@ -235,16 +235,23 @@ namespace Bellanex.Client.AndroidClient.Activities
             }
             else if (position == optionsAdapter.ItemCount - 1 /*mute notification*/ && view is SwitchCompat widget)
             {
-                // This work runs off the UI thread. If the mute call fails, the switch is set back
-                // to its previous state so it doesn't show a setting that never took effect.
+                // The mute call runs off the UI thread. If it fails, the switch is set back on the
+                // UI thread to its previous state so it doesn't show a setting that never took effect.
+                bool isChecked = widget.Checked;
                 System.Threading.Tasks.Task.Run(() =>
                 {
                     // The call is given the switch's state after the click. On failure the item's
                     // Status is set to the inverse, which is the state it had before the click.
-                    if (!ToggleNotifications(widget.Checked) && optionsAdapter.GetItem(position) is PreferenceSwitch preference)
+                    if (!ToggleNotifications(isChecked))
                     {
-                        preference.Status = !widget.Checked;
-                        optionsAdapter.UpdateItem(position, preference, null);
+                        RunOnUiThread(() =>
+                        {
+                            if (optionsAdapter.GetItem(position) is PreferenceSwitch preference)
+                            {
+                                preference.Status = !isChecked;
+                                optionsAdapter.UpdateItem(position, preference, null);
+                            }
+                        });
                     }
                 });
             }
