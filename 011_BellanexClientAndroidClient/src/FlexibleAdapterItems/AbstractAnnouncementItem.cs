@@ -64,9 +64,13 @@ namespace Bellanex.Client.AndroidClient.FlexibleAdapterItems
 
             if (string.IsNullOrEmpty(holder.MessageBody.Text))
             {
-                // The body is only ever hidden here, never shown again, so a recycled holder can
-                // stay hidden after a later bind that has text.
+                // The body is hidden when empty and shown again otherwise, so a recycled holder
+                // reflects the current bind.
                 holder.MessageBody.Visibility = Android.Views.ViewStates.Gone;
+            }
+            else
+            {
+                holder.MessageBody.Visibility = Android.Views.ViewStates.Visible;
             }
         }
     }
