@@ -58,7 +58,7 @@ namespace Bellanex.Client.AndroidClient.FlexibleAdapterItems
             // percent.
             set.SetGuidelinePercent(Resource.Id.guideline, WHRatio > 1 ? 0.7f : 0.5f);
             // The ratio is written with two decimals, for example "1.78:1".
-            set.SetDimensionRatio(Resource.Id.messageBubble, $"{WHRatio:F2}:1");
+            set.SetDimensionRatio(Resource.Id.messageBubble, FormattableString.Invariant($"{WHRatio:F2}:1"));
             set.ApplyTo(holder.LayoutRoot);
 
             // Set placeholder
