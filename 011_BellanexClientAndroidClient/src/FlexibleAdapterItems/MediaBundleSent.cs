@@ -140,11 +140,13 @@ namespace Bellanex.Client.AndroidClient.FlexibleAdapterItems
             if (view == null) return;
             activity.RunOnUiThread(() =>
             {
-                view.Indicator.Indeterminate = false;
-                view.Indicator.Progress = percentage;
+                var current = view;
+                if (current == null) return;
+                current.Indicator.Indeterminate = false;
+                current.Indicator.Progress = percentage;
                 // From 99 percent on, the bar becomes indeterminate while the server completes the
                 // upload.
-                if (percentage >= 99) view.Indicator.Indeterminate = true;
+                if (percentage >= 99) current.Indicator.Indeterminate = true;
             });
         }
 
