@@ -33,7 +33,7 @@ namespace Bellanex.Client.AndroidClient.FlexibleAdapterItems
             {
                 // Content that is malformed, or that is not a notification object, leaves Body
                 // empty rather than failing the list.
-                Body = JsonConvert.DeserializeObject<SystemNotificationMessage>(message.Content).Prompt;
+                Body = JsonConvert.DeserializeObject<SystemNotificationMessage>(message.Content)?.Prompt ?? string.Empty;
             }
             catch
             {
