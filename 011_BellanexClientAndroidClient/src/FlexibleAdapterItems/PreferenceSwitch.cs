@@ -50,6 +50,7 @@ namespace Bellanex.Client.AndroidClient.FlexibleAdapterItems
             }
             else
             {
+                holder.R.SwitchTitle.Visibility = ViewStates.Visible;
                 holder.R.SwitchTitle.SetText(TitleResource);
             }
 
@@ -60,6 +61,7 @@ namespace Bellanex.Client.AndroidClient.FlexibleAdapterItems
             }
             else
             {
+                holder.R.SwitchDescription.Visibility = ViewStates.Visible;
                 holder.R.SwitchDescription.SetText(DescriptionResource);
             }
             holder.R.SwitchWidget.Checked = Status;
