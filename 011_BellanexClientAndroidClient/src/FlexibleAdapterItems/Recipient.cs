@@ -132,15 +132,15 @@ namespace Bellanex.Client.AndroidClient.FlexibleAdapterItems
 
         public static APICreateGroupChatItem ToCreateGroupRequest(Recipient recipient)
         {
-            // Contacts added by number have no uid; the display name, which holds the number, is
-            // sent as the relationship string.
+            // Contacts added by number have no uid; the number is sent as the relationship string,
+            // or the display name when the number was not kept.
             if (recipient.VoucherType == APIRelationshipVia.Phone)
             {
                 return new APICreateGroupChatItem
                 {
                     IsAdmin            = recipient.IsAdmin,
                     Relationship       = APIRelationshipVia.Phone,
-                    RelationshipViaStr = recipient.Name,
+                    RelationshipViaStr = string.IsNullOrEmpty(recipient.Mobile) ? recipient.Name : recipient.Mobile,
                 };
             }
 
