@@ -90,6 +90,11 @@ namespace Bellanex.Client.AndroidClient.FlexibleAdapterItems
 
             var key = text.ToString();
 
+            if (Name == null)
+            {
+                return false;
+            }
+
             // The pinyin is rebuilt without spaces on each call, so a key that spans syllables
             // still matches.
             return Name.Contains(key, StringComparison.OrdinalIgnoreCase) || TinyPinyin.PinyinConverter.ToStandardPinyin(Name, "").Contains(key, StringComparison.OrdinalIgnoreCase);
