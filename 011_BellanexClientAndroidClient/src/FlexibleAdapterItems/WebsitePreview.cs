@@ -97,7 +97,7 @@ namespace Bellanex.Client.AndroidClient.FlexibleAdapterItems {
             }
 
             holder.Title.Text = Title;
-            holder.Summary.Text = string.IsNullOrEmpty(Digest) ? $"{Website.Scheme}://{Website.Host}" : Digest;
+            holder.Summary.Text = string.IsNullOrEmpty(Digest) && Website != null ? $"{Website.Scheme}://{Website.Host}" : Digest;
             // The generic globe icon is set first and stays if there is no favicon or it fails to
             // load.
             holder.Favicon.SetImageDrawable(holder.Favicon.Context.TintVectorDrawable(Resource.Drawable.ic_public_black_24dp, Resource.Color.accentColor));
