@@ -36,6 +36,7 @@ namespace Bellanex.Client.AndroidClient.Fragments
         private Timer playerLooper;
         private PowerManager.WakeLock proximityLock;
         private string filePath;
+        private bool resumeAfterSeek;
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
@@ -172,7 +173,7 @@ namespace Bellanex.Client.AndroidClient.Fragments
 
                 try
                 {
-                    player.SetDataSource(AudioPath);
+                    player.SetDataSource(filePath);
                     player.Prepare();
                 }
                 catch (Java.IO.IOException ex)
@@ -310,6 +311,7 @@ namespace Bellanex.Client.AndroidClient.Fragments
         /// </summary>
         public void OnStartTrackingTouch(SeekBar seekBar)
         {
+            resumeAfterSeek = player?.IsPlaying == true;
             player?.Pause();
             playerLooper?.Change(Timeout.InfiniteTimeSpan, Timeout.InfiniteTimeSpan);
 
@@ -336,11 +338,13 @@ namespace Bellanex.Client.AndroidClient.Fragments
 
         public void OnStopTrackingTouch(SeekBar seekBar)
         {
-            player?.Start();
-            playerLooper?.Change(TimeSpan.Zero, TimeSpan.FromMilliseconds(100));
-
             R.AudioPlay.Enabled = true;
             R.AudioPlay.SetBackgroundColor(UIHelpers.ColorFromResource(Context, Resource.Color.colorAccent));
+
+            if (resumeAfterSeek)
+            {
+                OnPlayClicked(this, EventArgs.Empty);
+            }
         }
     }
 }
