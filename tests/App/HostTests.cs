@@ -129,6 +129,14 @@ namespace Bellanex.Tests.App
             Assert.True(app.Host.RunUntil(() => (avatar = WebApis.GetMyUserInfo(Main.Client.Uid, Main.Client.SessionKey).AvatarUri) != null, Wait));
             using var http = new System.Net.Http.HttpClient();
             Assert.Equal(File.ReadAllBytes(picked), http.GetByteArrayAsync(avatar).Result);
+
+            // The take-photo item takes a photo into the same preview; it leaves the avatar as it is.
+            app.WaitForScreen<Dashboard>();
+            Press(app, me.View, dashboard.GetString(Resource.String.general_message_profile_picture));
+            Plugin.Media.CrossMedia.Picked = picked;
+            AndroidHost.PopupMenus.Last().PerformItemClick(0);
+            app.WaitForScreen<PreviewPhoto>();
+            Assert.Equal(avatar, WebApis.GetMyUserInfo(Main.Client.Uid, Main.Client.SessionKey).AvatarUri);
         }
 
         [Fact]

@@ -357,44 +357,20 @@ public class DashboardMe : Android.Support.V4.App.Fragment, FlexibleAdapter.IOnI
                 {
                     switch (args.Item.ItemId)
                     {
-                        // 重置头像
+                        // 拍摄照片
                         case 0:
-                            // Item 0 calls ResetUserAvatar on the server and then reloads the
-                            // header from the cache.
+                            // Item 0 takes a photo with the camera and opens it in the preview,
+                            // whose result comes back through OnActivityResult.
                             Task.Run(async () =>
                             {
-                                try
-                                {
-                                    await Main.Client.AccessPointClient.User
-                                        .ResetUserAvatar()
-                                        .ConfigureAwait(false);
-
-                                    this.Activity?.RunOnUiThread(() =>
-                                    {
-                                        Snackbar
-                                            .Make(R.OptionsList, Resource.String.prompt_finish_avatar_reset, Snackbar.LengthLong)
-                                            .Show();
-                                        this.Reload();
-                                    });
-
-                                }
-                                catch (APICommonException ex)
-                                {
-                                    // Only a non-empty server message is shown. Other failures are
-                                    // only logged.
-                                    string message = ex.ErrorInfo?.Message;
-                                    if (!string.IsNullOrEmpty(message))
-                                        this.Activity?.RunOnUiThread(() =>
-                                        {
-                                            Snackbar
-                                                .Make(R.OptionsList, message, Snackbar.LengthLong)
-                                                .Show();
-                                        });
-                                }
-                                catch (Exception ex)
-                                {
-                                    Logger?.Error(ex, "Could not reset user avatar");
-                                }
+                                MediaFile photo = await CrossMedia.Current
+                                    .TakePhotoAsync(new StoreCameraMediaOptions())
+                                    .ConfigureAwait(false);
+                                // A cancelled capture yields no path, and in that case nothing
+                                // happens.
+                                if (string.IsNullOrEmpty(photo?.Path))
+                                    return;
+                                this.Activity.RunOnUiThread(() => this.PreviewAvatar(photo.Path));
                             });
                             break;
 
