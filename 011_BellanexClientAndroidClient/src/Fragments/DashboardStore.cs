@@ -72,7 +72,7 @@ namespace Bellanex.Client.AndroidClient.Fragments
 
             if (Main.Client.SessionKey == null)
             {
-                R.Web.LoadData(FallbackPage, @"text/html", @"utf8");
+                R.Web.LoadDataWithBaseURL(null, FallbackPage, @"text/html", @"utf-8", null);
             }
             else
             {
