@@ -92,9 +92,10 @@ namespace Bellanex.Client.AndroidClient.Fragments
                         Layout.ImageView.SetImage(SSIV.ImageSource.InvokeUri(path));
                         Layout.ImageView.MaxScale = 50;
                         // The long-press menu is wired only once an image has been set, so there
-                        // is nothing to save or scan before it appears. Each successful load adds
-                        // the handler again, so repeated OnStart calls on the same view would open
-                        // one menu per subscription.
+                        // is nothing to save or scan before it appears. Any earlier subscription is
+                        // removed first, so repeated OnStart calls on the same view keep a single
+                        // handler.
+                        Layout.ImageView.LongClick -= CreateMenu;
                         Layout.ImageView.LongClick += CreateMenu;
                     });
                     return;
@@ -136,6 +137,7 @@ namespace Bellanex.Client.AndroidClient.Fragments
                             Layout.ImageDownloadProgress.Visibility = ViewStates.Gone;
                             Layout.ImageView.SetImage(SSIV.ImageSource.InvokeUri(path2));
                             Layout.ImageView.MaxScale = 50;
+                            Layout.ImageView.LongClick -= CreateMenu;
                             Layout.ImageView.LongClick += CreateMenu;
                         });
                         return;
