@@ -105,7 +105,7 @@ namespace Bellanex.Client.AndroidClient.Fragments
             // while the newest item is not fully visible.
             R.ScrollDownButton.Click += (sender, args) =>
             {
-                adapter.SmoothScrollToPosition(adapter.ItemCount);
+                adapter.SmoothScrollToPosition(0);
                 R.ScrollDownButton.Visibility = ViewStates.Gone;
             };
 
@@ -206,7 +206,7 @@ namespace Bellanex.Client.AndroidClient.Fragments
                 {
                     // A queued action can reach the UI thread after the activity has been
                     // destroyed, so it stops here.
-                    if (Activity.IsDestroyed) return;
+                    if (Activity == null || Activity.IsDestroyed) return;
                     // The first load, if it read the store after the message was put there, lists it already.
                     if (adapter.CurrentItems.OfType<AbstractMessageItem>().Any(x => x.ClientId == args.ClientTrackID)) return;
 
@@ -221,7 +221,7 @@ namespace Bellanex.Client.AndroidClient.Fragments
 
                     void ScrollToBottom()
                     {
-                        R.ReloadableTable.SmoothScrollToPosition(adapter.ItemCount);
+                        R.ReloadableTable.SmoothScrollToPosition(0);
                     }
                     // Scrolling is delayed by 100 ms so that the inserted item has been laid out
                     // first.
@@ -383,8 +383,8 @@ namespace Bellanex.Client.AndroidClient.Fragments
 
                             var index = messages.IndexOf(previous);
                             // An equal id means this message is already shown, so its row is
-                            // re-projected in place. The return ends the handler, so any later
-                            // messages in the same batch are not processed.
+                            // re-projected in place, and processing moves on to the next message
+                            // in the batch.
                             if (previous.ServerId == message.InstanceReceiveTime)
                             {
                                 refreshAction.Post(() =>
@@ -397,7 +397,7 @@ namespace Bellanex.Client.AndroidClient.Fragments
                                     }
                                     #pragma warning restore CA1416
                                 });
-                                return;
+                                continue;
                             }
 
                             refreshAction.Post(() =>
@@ -418,7 +418,7 @@ namespace Bellanex.Client.AndroidClient.Fragments
                                         { 
                                             // The scroll waits 300 ms after the data-set change so
                                             // that the re-layout has finished.
-                                            adapter.SmoothScrollToPosition(adapter.ItemCount);
+                                            adapter.SmoothScrollToPosition(0);
                                         }, 300);
                                     }
                                     else R.ScrollDownButton.Visibility = ViewStates.Visible;
