@@ -100,9 +100,10 @@ namespace Bellanex.Client.AndroidClient.Fragments
         private void Refresh()
         {
             // While a search filter is active a reload would replace the filtered list, so
-            // refreshing is skipped and the spinner is left untouched.
+            // refreshing is skipped and the spinner is switched off.
             if (adapter.IsFiltering)
             {
+                Activity.RunOnUiThread(() => R.ReloadableRefresher.Refreshing = false);
                 return;
             }
 
