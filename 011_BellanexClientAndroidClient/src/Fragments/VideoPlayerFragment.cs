@@ -26,6 +26,7 @@ namespace Bellanex.Client.AndroidClient.Fragments
 		private readonly string videoUrl;
 		private SimpleExoPlayer player;
 		private bool startImmediately;
+		private bool resumeOnStart;
 
 		internal Binding.media_viewer_video Layout { get; private set; }
 
@@ -62,7 +63,12 @@ namespace Bellanex.Client.AndroidClient.Fragments
 				new CacheDataSourceFactory(Main.MediaPlayerCache, dataSourceFactory)).CreateMediaSource(Android.Net.Uri.Parse(videoUrl));
 			Layout.VideoPlayerView.Player = player;
 			// Prepare only buffers; playback starts when PlayWhenReady is set on entering view.
-			player.Prepare(source);
+			player.Prepare(source, false, false);
+			if (resumeOnStart)
+			{
+				resumeOnStart = false;
+				player.PlayWhenReady = true;
+			}
 
 			// Preload thumbnail
 			ImageService.Instance.LoadUrl(videoUrl + "?type=thumb").Preload();
@@ -74,6 +80,16 @@ namespace Bellanex.Client.AndroidClient.Fragments
                 // is cleared so it fires once.
                 OnMoveIntoFoV();
 				startImmediately = false;
+			}
+		}
+
+		public override void OnStop()
+		{
+			base.OnStop();
+			if (player != null)
+			{
+				resumeOnStart = player.PlayWhenReady;
+				player.PlayWhenReady = false;
 			}
 		}
 
@@ -109,6 +125,7 @@ namespace Bellanex.Client.AndroidClient.Fragments
 		{
 			// Clears any pending deferred start so a page swiped past never begins playing later.
 			startImmediately = false;
+			resumeOnStart = false;
 			if (player == null || Activity == null)
 				return;
 			player.PlayWhenReady = false;

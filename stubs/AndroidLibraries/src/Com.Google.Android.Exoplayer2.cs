@@ -83,6 +83,8 @@ namespace Com.Google.Android.Exoplayer2
 
         public void Prepare(IMediaSource mediaSource) => MediaSource = mediaSource;
 
+        public void Prepare(IMediaSource mediaSource, bool resetPosition, bool resetState) => MediaSource = mediaSource;
+
         public void Stop() => playWhenReady = false;
 
         public void Release()
