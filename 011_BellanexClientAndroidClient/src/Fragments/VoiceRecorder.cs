@@ -137,9 +137,9 @@ namespace Bellanex.Client.AndroidClient.Fragments
 			base.OnRequestPermissionsResult(requestCode, permissions, grantResults);
 			if (requestCode == PermissionCallback)
 			{
-				// Every requested permission must be granted; an empty result counts as granted by
-				// All.
-				if (grantResults.All(x => x == Permission.Granted))
+				// Every requested permission must be granted; an empty result counts as not
+				// granted.
+				if (grantResults.Length > 0 && grantResults.All(x => x == Permission.Granted))
 				{
 					canRecord = true;
 					autoRecord = true;
@@ -343,7 +343,7 @@ namespace Bellanex.Client.AndroidClient.Fragments
 				player.SetDataSource(audioPath); // prepare file
 				player.Prepare();
 			}
-			catch (System.IO.IOException ex)
+			catch (IOException ex)
 			{
 				Logger?.Error(ex);
 				new AlertDialog.Builder(Activity)
@@ -443,6 +443,12 @@ namespace Bellanex.Client.AndroidClient.Fragments
 				OnPlaybackFinished(this, EventArgs.Empty);
 			}
 
+			recorderLooper?.Dispose();
+			playerLooper?.Dispose();
+
+			if (proximityLock?.IsHeld == true)
+				proximityLock?.Release();
+
 			recorder?.Release();
 			player?.Release();
 			base.OnDestroy();
@@ -476,7 +482,13 @@ namespace Bellanex.Client.AndroidClient.Fragments
 				// Stops an active session before asking whether to discard the take.
 				if (parent.inSession)
 				{
-					parent.StopRecording();
+					if (parent.player?.IsPlaying == true)
+					{
+						parent.player.Stop();
+						parent.OnPlaybackFinished(this, EventArgs.Empty);
+					}
+					else
+						parent.StopRecording();
 				}
 
 				SpannableStringBuilder sb = new SpannableStringBuilder(parent.Context.GetString(Resource.String.action_discard));
