@@ -70,10 +70,9 @@ namespace Bellanex.Client.AndroidClient.Models
 			// Hash arithmetic may overflow, and unchecked lets it wrap instead of throwing.
 			unchecked
 			{
-				var hashCode = 397 ^ UserId.GetHashCode();
-				hashCode = (hashCode * 397) ^ Voucher.GetHashCode();
-				hashCode = (hashCode * 397) ^ (int)VoucherType;
-				hashCode = (hashCode * 397) ^ (MobileNumber?.GetHashCode(StringComparison.Ordinal) ?? 0);
+				var hashCode = VoucherType == VoucherType.Phone
+					? (MobileNumber?.GetHashCode(StringComparison.Ordinal) ?? 0)
+					: 397 ^ UserId.GetHashCode();
 				return hashCode;
 			}
 		}
