@@ -42,7 +42,7 @@ namespace Bellanex.Client.AndroidClient.Utilities
             {
                 var extension = System.IO.Path.GetExtension(path);
                 if (extension != null && !string.IsNullOrEmpty(extension))
-                    return MimeTypeMap.Singleton.GetMimeTypeFromExtension(extension.TrimStart('.'));
+                    return MimeTypeMap.Singleton.GetMimeTypeFromExtension(extension.TrimStart('.')) ?? "application/octet-stream";
 
                 // Fire the below fallback handler anyway.
                 throw new InvalidOperationException();
