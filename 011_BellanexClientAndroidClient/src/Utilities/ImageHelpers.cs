@@ -59,10 +59,10 @@ namespace Bellanex.Client.AndroidClient.Utilities
                 options.InSampleSize = CalculateSampleSize(options, upperBound);
             options.InJustDecodeBounds = false;
 
-            // The file name is unique only to the second, so conversions within the same second
-            // share a path.
+            // The file name carries the time to the second plus a unique suffix, so each
+            // conversion gets its own path.
             var cache = System.IO.Path.Combine(FileHelpers.GetMediaCacheDir(context),
-                                                      $"{DateTime.Now:yyyyMMdd HHmmss}.jpg");
+                                                      $"{DateTime.Now:yyyyMMdd HHmmss} {Guid.NewGuid():N}.jpg");
             try
             {
                 using var bitmap = await BitmapFactory.DecodeFileAsync(path, options);
