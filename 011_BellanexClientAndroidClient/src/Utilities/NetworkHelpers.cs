@@ -27,6 +27,9 @@ namespace Bellanex.Client.AndroidClient.Utilities
             catch (HttpRequestException)
             {
             } // Ignore network-related exceptions
+            catch (TaskCanceledException)
+            {
+            } // Ignore timeouts
 
             // Additional delay for OS DNS cache to catch up
             // https://stackoverflow.com/a/6440819
@@ -42,6 +45,9 @@ namespace Bellanex.Client.AndroidClient.Utilities
             catch (HttpRequestException)
             {
             } // Ignore network-related exceptions
+            catch (TaskCanceledException)
+            {
+            } // Ignore timeouts
 
             // Returns false only when neither request gave a success status.
             return false;
