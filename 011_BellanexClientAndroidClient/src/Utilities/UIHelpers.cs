@@ -887,8 +887,8 @@ namespace Bellanex.Client.AndroidClient.Utilities
             var extractor = new Android.Media.ExifInterface(path);
 
             // Missing tags give 0 for each value.
-            width = extractor.GetAttributeInt(Android.Media.ExifInterface.TagImageLength, 0);
-            height = extractor.GetAttributeInt(Android.Media.ExifInterface.TagImageWidth, 0);
+            width = extractor.GetAttributeInt(Android.Media.ExifInterface.TagImageWidth, 0);
+            height = extractor.GetAttributeInt(Android.Media.ExifInterface.TagImageLength, 0);
             rotation = extractor.GetAttributeInt(Android.Media.ExifInterface.TagOrientation, 0);
         }
     }
