@@ -162,7 +162,7 @@ namespace WebUtilities
         private static Uri ExpandRelativeUri(String relativePath, Uri website)
         {
             // A leading dot is stripped, so "./img/a.png" becomes "/img/a.png".
-            if (relativePath[0] == '.') relativePath = relativePath.Substring(1);
+            if (relativePath.Length > 0 && relativePath[0] == '.') relativePath = relativePath.Substring(1);
             if (Uri.IsWellFormedUriString(relativePath, UriKind.Relative))
             {
                 return new UriBuilder()
