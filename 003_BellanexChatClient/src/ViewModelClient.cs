@@ -907,6 +907,10 @@ namespace Bellanex.ChatClient
                             }
                             catch (Exception e)
                             {
+                                if (this._sqliteConnection.Find<VM.SQLiteChatMessage>(ex.InstanceReceiveTime) == null)
+                                {
+                                    throw;
+                                }
                                 continue;
                             }
                             break;
