@@ -7,6 +7,7 @@ using System.Threading.Tasks;
 
 using Android.App;
 using Android.Content;
+using Android.Content.PM;
 using Android.OS;
 using Android.Support.Design.Widget;
 using Android.Support.V4.View;
@@ -28,7 +29,7 @@ using NLog;
 
 namespace Bellanex.Client.AndroidClient.Activities
 {
-	[Activity(Name = "com.bellanex.android.ShareFileHandlerActivity", Label = "@string/share_extension", ExcludeFromRecents = true)]
+	[Activity(Name = "com.bellanex.android.ShareFileHandlerActivity", Label = "@string/share_extension", ExcludeFromRecents = true, ConfigurationChanges = ConfigChanges.Orientation | ConfigChanges.ScreenSize | ConfigChanges.ScreenLayout | ConfigChanges.SmallestScreenSize)]
 	[IntentFilter(new string[] { Intent.ActionSend }, Categories = new string[] { Intent.CategoryDefault }, DataMimeTypes = new string[] { "image/*", "video/*", "application/*" })]
 	public partial class ShareFileHandler : AbstractRecoverableActivity, IMenuItemOnActionExpandListener
 	{
