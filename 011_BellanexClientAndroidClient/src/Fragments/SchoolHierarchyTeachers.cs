@@ -107,9 +107,13 @@ namespace Bellanex.Client.AndroidClient.Fragments
         private async Task Refresh()
         {
             // While a search filter is active, a reload is skipped so the filtered list is not
-            // replaced; the refresher is also disabled during filtering by OnQueryTextChange.
+            // replaced, and the spinner is switched off; the refresher is also disabled during
+            // filtering by OnQueryTextChange.
             if (this.adapter.IsFiltering)
+            {
+                Activity.RunOnUiThread(() => this.R.ReloadableRefresher.Refreshing = false);
                 return;
+            }
 
             Activity.RunOnUiThread(() => { if (!this.R.ReloadableRefresher.Refreshing) this.R.ReloadableRefresher.Refreshing = true; });
 
