@@ -230,6 +230,7 @@ namespace Bellanex.Client.AndroidClient.Activities
 					// or empty phonetic name gets no header and appears above all lettered
 					// sections.
 					var o = t.PhoneticName?.Length > 0 ? (char?)t.PhoneticName[0] : null ;
+					lock (sectionHeaders)
 					if (o != null)
 					{
 						// Headers live in a field shared across refreshes, so each letter keeps a

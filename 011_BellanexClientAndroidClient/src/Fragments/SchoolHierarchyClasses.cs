@@ -128,6 +128,7 @@ namespace Bellanex.Client.AndroidClient.Fragments
                         var cls = new Bellanex.Client.AndroidClient.FlexibleAdapterItems.SchoolClass(x, false);
                         // Classes without a phonetic name get no header and, since null sorts
                         // first, are placed before every lettered section.
+                        lock (sectionHeaders)
                         if (cls.PhoneticName?.Length > 0)
                         {
                             var ch = cls.PhoneticName[0];

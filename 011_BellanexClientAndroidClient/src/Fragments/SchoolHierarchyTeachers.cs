@@ -125,6 +125,7 @@ namespace Bellanex.Client.AndroidClient.Fragments
                 var resultList = (from x in users where x.Uid > 99999 select new TeacherItem(x)
                 ).Select(x =>
                 {
+                    lock (this.sectionHeaders)
                     if (x.IsAdmin)
                     {
                         // Admins all share one header under the '@' key, which cannot collide with
