@@ -93,7 +93,7 @@ namespace Bellanex.Client.AndroidClient.Activities
             if (requestCode == ContactsPermissionCallback)
             {
                 // Received permission result for contacts, start update
-                if (grantResults.Any(permission => permission != Permission.Granted))
+                if (grantResults.Length == 0 || grantResults.Any(permission => permission != Permission.Granted))
                 {
                     Logger?.Warn("READ_CONTACTS permission not acquired.");
 
