@@ -73,7 +73,7 @@ namespace Bellanex.Client.AndroidClient.FlexibleAdapterItems
             // Adjust image bubble size
             ConstraintSet set = new ConstraintSet();
             set.Clone(holder.LayoutRoot);
-            set.SetDimensionRatio(Resource.Id.messageBubble, $"{WHRatio:F2}:1");
+            set.SetDimensionRatio(Resource.Id.messageBubble, FormattableString.Invariant($"{WHRatio:F2}:1"));
             // For sent media the guideline moves to 30 percent when the media is wide, which is
             // the mirror image of the 70 percent used for received rows.
             set.SetGuidelinePercent(Resource.Id.guideline, WHRatio > 1 ? 0.3f : 0.5f);

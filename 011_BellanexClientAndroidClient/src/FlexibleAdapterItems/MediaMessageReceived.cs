@@ -54,7 +54,7 @@ namespace Bellanex.Client.AndroidClient.FlexibleAdapterItems
 
             // Ratio is written with two decimals, so a ratio of 1.3333 becomes "1.33:1" for the
             // bubble.
-            constraintSet.SetDimensionRatio(Resource.Id.messageBubble, $"{Ratio:F2}:1");
+            constraintSet.SetDimensionRatio(Resource.Id.messageBubble, FormattableString.Invariant($"{Ratio:F2}:1"));
             // Wide images (ratio above 1) move the guideline to 70% so they get more room; others
             // stay at half width.
             constraintSet.SetGuidelinePercent(Resource.Id.guideline, Ratio > 1.0f ? 0.7f : 0.5f);

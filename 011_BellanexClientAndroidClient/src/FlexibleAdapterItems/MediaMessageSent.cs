@@ -39,7 +39,7 @@ namespace Bellanex.Client.AndroidClient.FlexibleAdapterItems
             var constraintSet = new ConstraintSet();
             constraintSet.Clone(holder.LayoutRoot);
 
-            constraintSet.SetDimensionRatio(Resource.Id.messageBubble, $"{Ratio:F2}:1");
+            constraintSet.SetDimensionRatio(Resource.Id.messageBubble, FormattableString.Invariant($"{Ratio:F2}:1"));
             // The guideline mirrors the received layout: 30% for wide images, half for others.
             constraintSet.SetGuidelinePercent(Resource.Id.guideline, Ratio > 1.0f ? 0.3f : 0.5f);
             constraintSet.ApplyTo(holder.LayoutRoot);
