@@ -72,7 +72,6 @@ namespace Bellanex.Client.AndroidClient.Fragments
 
 			// Preload thumbnail
 			ImageService.Instance.LoadUrl(videoUrl + "?type=thumb").Preload();
-            // Issue #22: Playing audio from the previous media viewer item when swiping
             // Instead of start playing as soon as the fragment enters, send a signal from the host
             if (startImmediately)
             {
@@ -102,7 +101,6 @@ namespace Bellanex.Client.AndroidClient.Fragments
 
 		public void OnMoveIntoFoV()
 		{
-            // Issue #22: Playing audio from the previous media viewer item when swiping
             if (Activity == null)
             {
 				// No Activity yet, so the request is remembered and replayed from OnStart.
