@@ -876,12 +876,12 @@ namespace Bellanex.ChatClient
 
         private bool MoveSendingMessage(VM.SQLiteChatMessage sqLiteChatMessage)
         {
-            var ex = this._sqliteConnection.Find<VM.SQLiteChatMessage>(sqLiteChatMessage.InstanceReceiveTime);
-            if (ex != null)
+            var existing = this._sqliteConnection.Find<VM.SQLiteChatMessage>(sqLiteChatMessage.InstanceReceiveTime);
+            if (existing != null)
             {
                 // Only a message of my own already on that key is moved; a foreign one stays and
                 // the incoming copy is dropped.
-                if (ex.SenderID == this.Uid && ex.SenderType == (byte)UidType.User && ex.ClientTrackID != 0)
+                if (existing.SenderID == this.Uid && existing.SenderType == (byte)UidType.User && existing.ClientTrackID != 0)
                 {//Move record
                     // The server copy takes the receive-time key, and my local copy is re-keyed to
                     // the next free receive time after it.
@@ -898,16 +898,16 @@ namespace Bellanex.ChatClient
                     {
                         // Stepping up by one tick finds the first free key, e.g. 1000 taken moves
                         // the old copy to 1001 or later.
-                        ex.InstanceReceiveTime++;
-                        if (this._sqliteConnection.Find<VM.SQLiteChatMessage>(ex.InstanceReceiveTime) == null)
+                        existing.InstanceReceiveTime++;
+                        if (this._sqliteConnection.Find<VM.SQLiteChatMessage>(existing.InstanceReceiveTime) == null)
                         {
                             try
                             {
-                                this._sqliteConnection.Insert(ex);
+                                this._sqliteConnection.Insert(existing);
                             }
                             catch (Exception e)
                             {
-                                if (this._sqliteConnection.Find<VM.SQLiteChatMessage>(ex.InstanceReceiveTime) == null)
+                                if (this._sqliteConnection.Find<VM.SQLiteChatMessage>(existing.InstanceReceiveTime) == null)
                                 {
                                     throw;
                                 }
