@@ -292,9 +292,9 @@ namespace Bellanex.ChatClient
                                 {
                                     string username;
                                     string password;
-                                    string sesskey;
+                                    string displayName;
                                     long uid;
-                                    this.LoadLogin(out username, out password, out sesskey, out uid);
+                                    this.LoadLogin(out username, out password, out displayName, out uid);
                                     if (string.IsNullOrEmpty(username) || string.IsNullOrEmpty(password))
                                     {
                                         Logger?.Error("Username or password is null. Skipping credentials sync.");
