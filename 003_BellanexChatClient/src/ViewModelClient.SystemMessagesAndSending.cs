@@ -129,10 +129,10 @@ namespace Bellanex.ChatClient
                                 // Update con tent
                                 message.Content = JsonConvert.SerializeObject(prompt);
 
-                                var type = GetChatGroupInfoFromLocalCache(groupId);
+                                var groupInfo = GetChatGroupInfoFromLocalCache(groupId);
                                 // Subscribing to a channel still updates Content above but is not
                                 // kept as a notice for myself.
-                                if (type?.ChatGroupType == ChatGroupType.Channel && mci.Users.Contains(Uid))
+                                if (groupInfo?.ChatGroupType == ChatGroupType.Channel && mci.Users.Contains(Uid))
                                 {
                                     // Don't notify user if I'm a channel subscriber
                                     return false;
@@ -148,10 +148,10 @@ namespace Bellanex.ChatClient
 
                                     // only admins get this notification
                                     var selfInfo = GetChatGroupInfoFromLocalCache(groupId);
-                                    var reqby = GetGroupMemberInfo(groupId, Uid);
+                                    var myMembership = GetGroupMemberInfo(groupId, Uid);
                                     // The member cache is refreshed first so the admin check reads
                                     // current data; people who are not admins see no exit notice.
-                                    if (reqby?.IsAdmin != true)
+                                    if (myMembership?.IsAdmin != true)
                                     {
                                         return false;
                                     }
@@ -171,8 +171,8 @@ namespace Bellanex.ChatClient
                                     UpdateChatMemberList(groupId, message.InstanceReceiveTime);
 
                                     // only admins get this notification
-                                    var reqby = GetGroupMemberInfo(groupId, Uid);
-                                    if (reqby?.IsAdmin != true)
+                                    var myMembership = GetGroupMemberInfo(groupId, Uid);
+                                    if (myMembership?.IsAdmin != true)
                                     {
                                         return false;
                                     }
