@@ -213,11 +213,11 @@ namespace Bellanex.ChatClient
         {
             // The prompt is expected as "<clientTrackId> <serverTrackId>"; for example "17 9000"
             // gives client id 17 and server id 9000. Anything shorter or non-numeric is dropped.
-            var clientProcesing = sysmsg.Prompt.Split(' ');
+            var promptParts = sysmsg.Prompt.Split(' ');
             long clientid;
             long serverid;
-            if (clientProcesing.Length < 2 || !long.TryParse(clientProcesing[0], out clientid)
-                || !long.TryParse(clientProcesing[1], out serverid))
+            if (promptParts.Length < 2 || !long.TryParse(promptParts[0], out clientid)
+                || !long.TryParse(promptParts[1], out serverid))
             {
                 Logger.Error("Sever rejected message but returned unrecognized feedback.");
                 return false;
@@ -334,10 +334,10 @@ namespace Bellanex.ChatClient
             {
                 // SubType 4 carries "uid;msgid;cid". Only msgid is used, and a prompt with fewer
                 // than three parts throws and is caught by OnSystemMessage.
-                var msg = sysmsg.Prompt.Split(';');
-                var uid = long.Parse(msg[0]);
-                var msgid = long.Parse(msg[1]);
-                var cid = long.Parse(msg[2]);
+                var parts = sysmsg.Prompt.Split(';');
+                var uid = long.Parse(parts[0]);
+                var msgid = long.Parse(parts[1]);
+                var cid = long.Parse(parts[2]);
                 if (msgid == 0)
                 {
                     Logger.Error("Server want to delete message 0.");
