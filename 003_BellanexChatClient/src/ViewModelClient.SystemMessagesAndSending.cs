@@ -456,8 +456,8 @@ namespace Bellanex.ChatClient
         {
             // Every row still in the SendingQueue table was never confirmed by the server, so all
             // of them are queued again on resume.
-            var remx = _sqliteConnection.Table<SendingQueue>().ToList();
-            foreach (var task in remx)
+            var pendingRows = _sqliteConnection.Table<SendingQueue>().ToList();
+            foreach (var task in pendingRows)
             {
                 this.PostToSendingQueue(task);
             }
@@ -685,11 +685,11 @@ namespace Bellanex.ChatClient
             // the task is resumed, the row already carries the remote paths and FileStatus 1.
             _sqliteConnection.Update(arg);
 
-            var ttm = this.GetMessageByClientId(arg.ClientTrackID);
-            if (ttm != null)
+            var queuedMessage = this.GetMessageByClientId(arg.ClientTrackID);
+            if (queuedMessage != null)
             {
-                ttm.Content = arg.Content;
-                _sqliteConnection.Update(ttm);
+                queuedMessage.Content = arg.Content;
+                _sqliteConnection.Update(queuedMessage);
             }
 
             return true;
