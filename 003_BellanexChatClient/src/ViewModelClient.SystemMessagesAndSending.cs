@@ -518,8 +518,8 @@ namespace Bellanex.ChatClient
             }
             else if (arg.CompositedType == (int)MessageCompositeType.Media)
             {
-                MessageMediaBundle ms = JsonConvert.DeserializeObject<MessageMediaBundle>(arg.Content);
-                if (ms != null)
+                MessageMediaBundle mediaBundle = JsonConvert.DeserializeObject<MessageMediaBundle>(arg.Content);
+                if (mediaBundle != null)
                 {
                     if (arg.FileStatus != 0)
                     {
@@ -534,7 +534,7 @@ namespace Bellanex.ChatClient
                     // path, and kv.Url ends up holding the cover's remote path rather than the
                     // video's. FileStatus is set only after every item succeeds, so a failure part
                     // way through uploads all items again on retry.
-                    foreach (var kv in ms.Media)
+                    foreach (var kv in mediaBundle.Media)
                     {
                         if (!File.Exists(kv.Url))
                         {
@@ -571,31 +571,31 @@ namespace Bellanex.ChatClient
                         if (thumb.Count < 1)
                             throw new ChatClientException("上传失败：缩略图不存在，请重试或安装新版 app");
 
-                        string curcover = thumb[0];
-                        if (!File.Exists(curcover))
+                        string coverPath = thumb[0];
+                        if (!File.Exists(coverPath))
                         {
                             throw new ChatClientException("上传失败：缩略图不存在，请重试或安装新版 app");
                         }
-                        using (var fs = new FileStream(curcover, FileMode.Open, FileAccess.Read, FileShare.Read))
+                        using (var fs = new FileStream(coverPath, FileMode.Open, FileAccess.Read, FileShare.Read))
                         {
-                            var cvu = await AccessPointClient.File.MultipartUploadUserMediaFileAsync(new APIUploadMediaFile
+                            var coverUpload = await AccessPointClient.File.MultipartUploadUserMediaFileAsync(new APIUploadMediaFile
                             {
                                 Type = (byte)APIUploadMediaFileTypes.Cover,
                                 OriginalFile = origFile
                             }, fs, "cover.jpg", true);
-                            kv.Url = cvu.Result.Path;
+                            kv.Url = coverUpload.Result.Path;
                             this.FireEvent(ViewModelEventType.UploadStatus, null);
                         }
-                        this.FireEvent(ViewModelEventType.VideoThumbnailUpload, new ViewModelEventImageUpload() { RemoteImg = kv.Url, LocalImg = curcover });
+                        this.FireEvent(ViewModelEventType.VideoThumbnailUpload, new ViewModelEventImageUpload() { RemoteImg = kv.Url, LocalImg = coverPath });
                     }
-                    arg.Content = JsonConvert.SerializeObject(ms);
+                    arg.Content = JsonConvert.SerializeObject(mediaBundle);
                     arg.FileStatus = 1;
                 }
             }
             else if (arg.CompositedType == (int)MessageCompositeType.File)
             {
-                MessageFileBundle fm = JsonConvert.DeserializeObject<MessageFileBundle>(arg.Content);
-                if (fm != null)
+                MessageFileBundle fileBundle = JsonConvert.DeserializeObject<MessageFileBundle>(arg.Content);
+                if (fileBundle != null)
                 {
                     if (arg.FileStatus != 0)
                     {
@@ -606,14 +606,14 @@ namespace Bellanex.ChatClient
                         return true;
                     }
 
-                    foreach (var kv in fm.Files)
+                    foreach (var kv in fileBundle.Files)
                     {
-                        var maillocal = kv.Url;
+                        var localPath = kv.Url;
                         using (var fs = new FileStream(kv.Url, FileMode.Open, FileAccess.Read, FileShare.Read))
                         {
                             // The upload name is built only from the extension; a file with Ext
                             // "pdf" is uploaded as "temp.pdf".
-                            var chkm = await AccessPointClient.File.UploadUserFileAsync(fs, "temp." + kv.Ext, true, (sender, e) =>
+                            var uploadedFile = await AccessPointClient.File.UploadUserFileAsync(fs, "temp." + kv.Ext, true, (sender, e) =>
                             {
                                 this.FireEvent(ViewModelEventType.UploadProgress, new ProgressUpdatedEventArgs()
                                 {
@@ -621,9 +621,9 @@ namespace Bellanex.ChatClient
                                     Percentage = (int)Math.Round((double)e.TransferredBytes / (double)e.TotalBytes * 100, 0)
                                 });
                             });
-                            kv.Url = chkm.Path;
+                            kv.Url = uploadedFile.Path;
                             this.FireEvent(ViewModelEventType.UploadStatus, null);
-                            this.FireEvent(ViewModelEventType.ImageUpload, new ViewModelEventImageUpload() { RemoteImg = chkm.Path, LocalImg = maillocal });
+                            this.FireEvent(ViewModelEventType.ImageUpload, new ViewModelEventImageUpload() { RemoteImg = uploadedFile.Path, LocalImg = localPath });
                         }
 
                         // This break leaves the loop after the first file, so only one file per
@@ -631,7 +631,7 @@ namespace Bellanex.ChatClient
                         break;
                     }
 
-                    arg.Content = JsonConvert.SerializeObject(fm);
+                    arg.Content = JsonConvert.SerializeObject(fileBundle);
                     arg.FileStatus = 1;
                 }
             }
@@ -649,7 +649,7 @@ namespace Bellanex.ChatClient
                         return true;
                     }
 
-                    var maillocal = voicemsg.Url;
+                    var localPath = voicemsg.Url;
                     if (!File.Exists(voicemsg.Url))
                     {
                         throw new ChatClientException("上传失败：录音不存在");
@@ -673,7 +673,7 @@ namespace Bellanex.ChatClient
                         });
                         voicemsg.Url = url.Path;
                         this.FireEvent(ViewModelEventType.UploadStatus, null);
-                        this.FireEvent(ViewModelEventType.ImageUpload, new ViewModelEventImageUpload() { RemoteImg = url.Path, LocalImg = maillocal });
+                        this.FireEvent(ViewModelEventType.ImageUpload, new ViewModelEventImageUpload() { RemoteImg = url.Path, LocalImg = localPath });
 
                     }
                     arg.Content = JsonConvert.SerializeObject(voicemsg);
