@@ -278,11 +278,11 @@ namespace Bellanex.ChatClient
                 UserID = userId,
                 IsAdmin = true
             });
-            var groupInfo = GetGroupMemberInfo(groupId, userId);
-            if (groupInfo != null)
+            var member = GetGroupMemberInfo(groupId, userId);
+            if (member != null)
             {
-                groupInfo.IsAdmin = true;
-                _sqliteConnection.InsertOrReplace(groupInfo);
+                member.IsAdmin = true;
+                _sqliteConnection.InsertOrReplace(member);
             }
         }
     }
