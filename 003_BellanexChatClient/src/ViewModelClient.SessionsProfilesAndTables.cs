@@ -339,15 +339,15 @@ namespace Bellanex.ChatClient
                 }
             }
             
-            var chatGroupInfo = GetGroupMemberInfo(gid, uid);
-            if (chatGroupInfo is not null)
+            var member = GetGroupMemberInfo(gid, uid);
+            if (member is not null)
             {
-                var nn = chatGroupInfo.Nickname;
+                var nickname = member.Nickname;
                 // Whitespace-only nicknames are skipped here; the remark and cached name are
                 // skipped only when empty.
-                if (nn is not null && !string.IsNullOrWhiteSpace(nn))
+                if (nickname is not null && !string.IsNullOrWhiteSpace(nickname))
                 {
-                    return nn;
+                    return nickname;
                 }
             }
 
