@@ -124,8 +124,8 @@ namespace Bellanex.ChatClient
                     // Matches only when the announcement was found and its ChatId is not null.
                     if (announcementInfo?.ChatId is {} cid)
                     {
-                        var schoolInfo = GetChatGroupInfoFromLocalCache(cid);
-                        return schoolInfo?.Avatar;
+                        var groupInfo = GetChatGroupInfoFromLocalCache(cid);
+                        return groupInfo?.Avatar;
                     }
                     return null;
             }
