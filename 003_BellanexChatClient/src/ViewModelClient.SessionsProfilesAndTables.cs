@@ -529,7 +529,7 @@ namespace Bellanex.ChatClient
         {
             var schoolId = WebApis.CreateSchool(schoolName, Uid, SessionKey);
 
-            var department = new School
+            var school = new School
             {
                 SchooldID = schoolId,
                 DisplayName = schoolName,
@@ -539,13 +539,13 @@ namespace Bellanex.ChatClient
 
             try
             {
-                _sqliteConnection.Insert(department);
+                _sqliteConnection.Insert(school);
             }
             catch
             {
             }
 
-            return department;
+            return school;
         }
 
         public ChatGroupInfo CreateClass(long schoolId, string className)
