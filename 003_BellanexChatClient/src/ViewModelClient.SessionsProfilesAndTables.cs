@@ -595,7 +595,7 @@ namespace Bellanex.ChatClient
         /// </summary>
         public List<APIUserInfo> SearchForUsers(string keyword, long schoolId = -1)
         {
-            var userIds = new List<APIUserInfo>();
+            var users = new List<APIUserInfo>();
 
             if (schoolId != -1)
             {
@@ -611,7 +611,7 @@ namespace Bellanex.ChatClient
                         _sqliteConnection.InsertOrReplace(UserInfo.FromWebResponse(userInfo));
                     }
 
-                    userIds.Add(userInfo);
+                    users.Add(userInfo);
                 }
             }
             else
@@ -624,11 +624,11 @@ namespace Bellanex.ChatClient
                         _sqliteConnection.InsertOrReplace(UserInfo.FromWebResponse(apiResponseUserInfo));
                     }
 
-                    userIds.Add(apiResponseUserInfo);
+                    users.Add(apiResponseUserInfo);
                 }
             }
 
-            return userIds;
+            return users;
         }
 
         public async Task<bool> CanForwardFile(string url)
