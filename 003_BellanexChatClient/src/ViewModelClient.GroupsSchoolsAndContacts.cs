@@ -160,7 +160,7 @@ namespace Bellanex.ChatClient
 			return newg;
 		}
 
-		ChatGroupInfo SvaeChatGroupInfoForRemovedGroup(long gid, 
+		ChatGroupInfo SaveChatGroupInfoForRemovedGroup(long gid, 
 			global::AccessPoint.API.Models.APIGroupInfoSnapshot ginfo, long ts)
 		{
 			bool isNew = false;

@@ -198,7 +198,7 @@ namespace Bellanex.ChatClient
                     // for any version.
                     if(snapshot.Version == 1)
                     {
-                        SvaeChatGroupInfoForRemovedGroup(sqLiteChatMessage.SenderID, snapshot, sqLiteChatMessage.InstanceReceiveTime);
+                        SaveChatGroupInfoForRemovedGroup(sqLiteChatMessage.SenderID, snapshot, sqLiteChatMessage.InstanceReceiveTime);
                     }
                     var groupinfo = GetChatGroupInfoFromLocalCache(sqLiteChatMessage.SenderID); 
                     // A group counts as a class only if it is cached locally and has a
