@@ -751,19 +751,19 @@ namespace Bellanex.ChatClient
     async Task SendMessageReadStatus(long obj)
     {
       await Task.Delay(500);
-      string ms = null;
+      string readIds = null;
       lock (MessageReadList)
       {
         if (MessageReadList.Count == 0)
         {
           return;
         }
-        ms = String.Join(";", MessageReadList);
+        readIds = String.Join(";", MessageReadList);
         MessageReadList.Clear();
       }
       for (int i = 0; i < 300; i++)
       {
-        if (WebApis.SendReadStatus(ms, Uid, _chatClient.SessionKey) == 0)
+        if (WebApis.SendReadStatus(readIds, Uid, _chatClient.SessionKey) == 0)
         {
           break;
         }
