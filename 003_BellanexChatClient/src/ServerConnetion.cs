@@ -27,13 +27,13 @@ namespace Bellanex.ChatClient
         { 
             try
             {
-                var addreses = DNSLookup(servername, RetryCount);
-                if (addreses.Length <= 1)
+                var addresses = DNSLookup(servername, RetryCount);
+                if (addresses.Length <= 1)
                 {//如果解析出来的地址，只剩下1个了，那就直接返回了
-                    return new List<IPAddress>(addreses);
+                    return new List<IPAddress>(addresses);
                 }
                 var times = new List<Tuple<IPAddress, Int32>>();
-                Parallel.ForEach(addreses, new ParallelOptions { MaxDegreeOfParallelism = 2 }, (address, state) =>
+                Parallel.ForEach(addresses, new ParallelOptions { MaxDegreeOfParallelism = 2 }, (address, state) =>
                 {
                     if (state.ShouldExitCurrentIteration)
                     {
@@ -55,7 +55,7 @@ namespace Bellanex.ChatClient
                 });
                 // An iteration returns without adding when the loop was stopped after a negative
                 // latency, so a count short of the address total means the ranking is incomplete.
-                if (times.Count != addreses.Length)
+                if (times.Count != addresses.Length)
                 {
                     return null;
                 }
