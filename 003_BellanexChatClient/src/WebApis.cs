@@ -932,9 +932,9 @@ namespace Bellanex.ChatClient
             return (Newtonsoft.Json.JsonConvert.DeserializeObject<System.Collections.Generic.List<APIUserFigure>>(ret.Results));
 
         }
-        public static void SetUserRemarkName(long uid, UidType ty, string naem, long myuid, byte[] sesskey)
+        public static void SetUserRemarkName(long uid, UidType ty, string name, long myuid, byte[] sesskey)
         {
-            var ret = SendJson(new APIReqSetUserRemarkName { Id = uid, IdType = ty, Name = naem }, "api/Account/SetUserRemarkName", myuid, sesskey);
+            var ret = SendJson(new APIReqSetUserRemarkName { Id = uid, IdType = ty, Name = name }, "api/Account/SetUserRemarkName", myuid, sesskey);
             if (ret.ErrorCode != 0)
             {
                 throw new ChatClientException(ret.ErrorCode, ret.ErrorMessage);
