@@ -38,7 +38,7 @@ namespace Bellanex.ChatClient
         private FileStream GetTempFile(string filename)
         {
             string tmpfilename = filename + ".tmp";
-            bool retBool = false;
+            bool tempFileBusy = false;
             FileStream retVal = null;
 
             lock (this)
@@ -51,11 +51,11 @@ namespace Bellanex.ChatClient
                     }
                     catch (Exception ex)
                     {
-                        retBool = true;
+                        tempFileBusy = true;
                     }
                 }
 
-                if (retBool == false)
+                if (tempFileBusy == false)
                     retVal = File.Open(tmpfilename, FileMode.CreateNew);
             }
             return retVal;
@@ -289,7 +289,7 @@ namespace Bellanex.ChatClient
                     return;
                 }
                 string tmpfilename = filename + ".tmp";
-                bool retBool = false;
+                bool tempFileBusy = false;
                 FileStream fileStream = null;
                 lock (this)
                 {
@@ -306,16 +306,16 @@ namespace Bellanex.ChatClient
                         }
                         catch (Exception ex)
                         {
-                            retBool = true;
+                            tempFileBusy = true;
                         }
                     }
-                    if (retBool == false)
+                    if (tempFileBusy == false)
                         fileStream = File.Open(tmpfilename, FileMode.CreateNew, FileAccess.Write, FileShare.None);
                 }
 
                 // The .tmp file is held by another download, so this request waits one second and
                 // requeues itself instead of blocking a worker.
-                if (retBool == true)
+                if (tempFileBusy == true)
                 {
                     await Task.Delay(1000);
                     ActionQueue.Post(req);
