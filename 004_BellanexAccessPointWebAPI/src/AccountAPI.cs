@@ -38,14 +38,14 @@ namespace Bellanex.AccessPoint.WebAPI
             }
             // Handler table keyed by HTTP status code; each entry pairs a type with an optional
             // converter applied to the response body.
-            var s = new Dictionary<int, System.Tuple<Type, System.Func<object,object>>>();
+            var responseHandlers = new Dictionary<int, System.Tuple<Type, System.Func<object,object>>>();
             // No converter for 200, so the body is passed on as the Stream result rather than
             // parsed as JSON.
-            s.AddTextHandler(200, null);
+            responseHandlers.AddTextHandler(200, null);
             // A 400 body is read as text and deserialized into the common error envelope carrying
             // ErrorInfo.
-            s.AddTextHandler(400, x =>  _API.DeserializeJsonResponse<s.APICommonResult<s.ErrorInfo>>((System.String)x) );
-            return await _API.SendGetRequestAsync<System.IO.Stream>($"Captcha/{guid}","1.0", null, s);
+            responseHandlers.AddTextHandler(400, x =>  _API.DeserializeJsonResponse<s.APICommonResult<s.ErrorInfo>>((System.String)x) );
+            return await _API.SendGetRequestAsync<System.IO.Stream>($"Captcha/{guid}","1.0", null, responseHandlers);
         }
 
         
@@ -61,14 +61,14 @@ namespace Bellanex.AccessPoint.WebAPI
         /// </summary>
         public async Task<APICommonResultWithExtraInfo> SendVerifyCodeForRegisterAccountAsync(global::AccessPoint.API.V1.Models.APISendPhoneVerifyCode req)
         {
-            var s = new Dictionary<int, System.Tuple<Type, System.Func<object,object>>>();
+            var responseHandlers = new Dictionary<int, System.Tuple<Type, System.Func<object,object>>>();
             
             // Success responses carry no payload beyond Success, Code and Message, hence the
             // non-generic APICommonResult.
-            s.AddTextHandler(200, x =>  _API.DeserializeJsonResponse<s.APICommonResult>( (System.String)x ) );
+            responseHandlers.AddTextHandler(200, x =>  _API.DeserializeJsonResponse<s.APICommonResult>( (System.String)x ) );
 
-            s.AddTextHandler(400, x =>  _API.DeserializeJsonResponse<s.APICommonResult<s.ErrorInfo>>((System.String)x) );
-            return await _API.SendPostRequestAsync<global::AccessPoint.API.V1.Models.APISendPhoneVerifyCode>($"SendVerifyCode/RegisterAccount","1.0", req, s);
+            responseHandlers.AddTextHandler(400, x =>  _API.DeserializeJsonResponse<s.APICommonResult<s.ErrorInfo>>((System.String)x) );
+            return await _API.SendPostRequestAsync<global::AccessPoint.API.V1.Models.APISendPhoneVerifyCode>($"SendVerifyCode/RegisterAccount","1.0", req, responseHandlers);
         }
 
         
@@ -84,12 +84,12 @@ namespace Bellanex.AccessPoint.WebAPI
         /// </summary>
         public async Task<APICommonResultWithExtraInfo> SendVerifyCodeForResetPasswordAsync(global::AccessPoint.API.V1.Models.APISendPhoneVerifyCode req)
         {
-            var s = new Dictionary<int, System.Tuple<Type, System.Func<object,object>>>();
+            var responseHandlers = new Dictionary<int, System.Tuple<Type, System.Func<object,object>>>();
             
-            s.AddTextHandler(200, x =>  _API.DeserializeJsonResponse<s.APICommonResult>( (System.String)x ) );
+            responseHandlers.AddTextHandler(200, x =>  _API.DeserializeJsonResponse<s.APICommonResult>( (System.String)x ) );
 
-            s.AddTextHandler(400, x =>  _API.DeserializeJsonResponse<s.APICommonResult<s.ErrorInfo>>((System.String)x) );
-            return await _API.SendPostRequestAsync<global::AccessPoint.API.V1.Models.APISendPhoneVerifyCode>($"SendVerifyCode/ResetPassword","1.0", req, s);
+            responseHandlers.AddTextHandler(400, x =>  _API.DeserializeJsonResponse<s.APICommonResult<s.ErrorInfo>>((System.String)x) );
+            return await _API.SendPostRequestAsync<global::AccessPoint.API.V1.Models.APISendPhoneVerifyCode>($"SendVerifyCode/ResetPassword","1.0", req, responseHandlers);
         }
 
         
@@ -104,12 +104,12 @@ namespace Bellanex.AccessPoint.WebAPI
         /// </summary>
         public async Task<APICommonResultWithExtraInfo> RequestAddFriendAsync(global::AccessPoint.API.V1.Models.APIRequestAddFriend req)
         {
-            var s = new Dictionary<int, System.Tuple<Type, System.Func<object,object>>>();
+            var responseHandlers = new Dictionary<int, System.Tuple<Type, System.Func<object,object>>>();
             
-            s.AddTextHandler(200, x =>  _API.DeserializeJsonResponse<s.APICommonResult>( (System.String)x ) );
+            responseHandlers.AddTextHandler(200, x =>  _API.DeserializeJsonResponse<s.APICommonResult>( (System.String)x ) );
 
-            s.AddTextHandler(400, x =>  _API.DeserializeJsonResponse<s.APICommonResult<s.ErrorInfo>>((System.String)x) );
-            return await _API.SendPostRequestAsync<global::AccessPoint.API.V1.Models.APIRequestAddFriend>($"Account/UserFriend/RequestAddFriend","1.0", req, s);
+            responseHandlers.AddTextHandler(400, x =>  _API.DeserializeJsonResponse<s.APICommonResult<s.ErrorInfo>>((System.String)x) );
+            return await _API.SendPostRequestAsync<global::AccessPoint.API.V1.Models.APIRequestAddFriend>($"Account/UserFriend/RequestAddFriend","1.0", req, responseHandlers);
         }
 
         
@@ -124,12 +124,12 @@ namespace Bellanex.AccessPoint.WebAPI
         /// </summary>
         public async Task<APICommonResultWithExtraInfo> DeleteUserFriendAsync(global::AccessPoint.API.V1.Models.APIDeleteUserFriend req)
         {
-            var s = new Dictionary<int, System.Tuple<Type, System.Func<object,object>>>();
+            var responseHandlers = new Dictionary<int, System.Tuple<Type, System.Func<object,object>>>();
             
-            s.AddTextHandler(200, x =>  _API.DeserializeJsonResponse<s.APICommonResult>( (System.String)x ) );
+            responseHandlers.AddTextHandler(200, x =>  _API.DeserializeJsonResponse<s.APICommonResult>( (System.String)x ) );
 
-            s.AddTextHandler(400, x =>  _API.DeserializeJsonResponse<s.APICommonResult<s.ErrorInfo>>((System.String)x) );
-            return await _API.SendPostRequestAsync<global::AccessPoint.API.V1.Models.APIDeleteUserFriend>($"Account/UserFriend/Delete","1.0", req, s);
+            responseHandlers.AddTextHandler(400, x =>  _API.DeserializeJsonResponse<s.APICommonResult<s.ErrorInfo>>((System.String)x) );
+            return await _API.SendPostRequestAsync<global::AccessPoint.API.V1.Models.APIDeleteUserFriend>($"Account/UserFriend/Delete","1.0", req, responseHandlers);
         }
     }
 }

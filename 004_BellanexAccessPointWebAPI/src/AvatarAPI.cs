@@ -56,12 +56,12 @@ namespace Bellanex.AccessPoint.WebAPI
             }
             
 
-            var s = new Dictionary<int, Tuple<Type, Func<object, object>>>();
+            var responseHandlers = new Dictionary<int, Tuple<Type, Func<object, object>>>();
             // A 200 body is returned as the image Stream without parsing.
-            s.AddTextHandler(200, null);
-            s.AddTextHandler(400, x =>  _API.DeserializeJsonResponse<s.APICommonResult<s.ErrorInfo>>((System.String)x) );
+            responseHandlers.AddTextHandler(200, null);
+            responseHandlers.AddTextHandler(400, x =>  _API.DeserializeJsonResponse<s.APICommonResult<s.ErrorInfo>>((System.String)x) );
             return await _API.SendGetRequestAsync<System.IO.Stream>($"Avatar/GetAvatarByName", "1.0",
-                dict, s);
+                dict, responseHandlers);
         }
 
         
