@@ -129,7 +129,7 @@ namespace Bellanex.ChatClient
         {
             switch (sysmsg.SubType)
             {
-                case (long)MessageTypes.SystemNotificationSubTypes.UserInfoUpdated:
+                case MessageTypes.SystemNotificationSubTypes.UserInfoUpdated:
                     var x = sqLiteChatMessage.SenderID;
                     var instanceTime = sqLiteChatMessage.InstanceReceiveTime;
                     MessageTypes.ContactUpdateInfo_V1 contactInfoUpdate;
@@ -155,13 +155,13 @@ namespace Bellanex.ChatClient
                     // Apart from member removal, every sub type returns false, so only that case
                     // rewrites content for the UI.
                     return false;
-                case (long)MessageTypes.SystemNotificationSubTypes.SchoolListUpdated:
+                case MessageTypes.SystemNotificationSubTypes.SchoolListUpdated:
                     UpdateSchoolListStatus(sqLiteChatMessage.InstanceReceiveTime);
                     return false;
-                case (long)MessageTypes.SystemNotificationSubTypes.FriendListUpdated:
+                case MessageTypes.SystemNotificationSubTypes.FriendListUpdated:
                     UpdateUserFigureList();
                     return false;
-                case (long)MessageTypes.SystemNotificationSubTypes.UserMuteStateChanged:
+                case MessageTypes.SystemNotificationSubTypes.UserMuteStateChanged:
                     long uidmute;
                     if (long.TryParse(sysmsg.Prompt, out uidmute))
                     {
@@ -173,14 +173,14 @@ namespace Bellanex.ChatClient
                         });
                     }
                     return false;
-                case (long)MessageTypes.SystemNotificationSubTypes.GroupMemberListUpdated:
+                case MessageTypes.SystemNotificationSubTypes.GroupMemberListUpdated:
                     long gid;
                     if (long.TryParse(sysmsg.Prompt, out gid))
                     {
                         UpdateChatMemberList(gid, sqLiteChatMessage.InstanceReceiveTime);
                     }
                     return false;
-                case (long)MessageTypes.SystemNotificationSubTypes.GroupMuteStateChanged:
+                case MessageTypes.SystemNotificationSubTypes.GroupMuteStateChanged:
                     long gidmute;
                     if (long.TryParse(sysmsg.Prompt, out gidmute))
                     {
@@ -190,9 +190,9 @@ namespace Bellanex.ChatClient
                         });
                     }
                     return false;
-                case (long)MessageTypes.SystemNotificationSubTypes.GroupRemoved:
+                case MessageTypes.SystemNotificationSubTypes.GroupRemoved:
                     return false;
-                case (long)MessageTypes.SystemNotificationSubTypes.MemberRemovedFromGroup:
+                case MessageTypes.SystemNotificationSubTypes.MemberRemovedFromGroup:
                     APIGroupInfoSnapshot snapshot = JsonConvert.DeserializeObject<APIGroupInfoSnapshot>(sysmsg.Prompt);
                     // Group info is saved only for snapshot version 1, but the prompt is rewritten
                     // for any version.
@@ -221,10 +221,10 @@ namespace Bellanex.ChatClient
                     sqLiteChatMessage.Content = JsonConvert.SerializeObject(sysmsg);
 
                     return true; // notify UI
-                case (long)MessageTypes.SystemNotificationSubTypes.GroupExited:
+                case MessageTypes.SystemNotificationSubTypes.GroupExited:
                     UpdateSchoolListStatus(sqLiteChatMessage.InstanceReceiveTime);
                     return false;
-                case (long)MessageTypes.SystemNotificationSubTypes.UserProfileUpdated:
+                case MessageTypes.SystemNotificationSubTypes.UserProfileUpdated:
                     UpdateMyProfileCache().Wait();
                     FireEvent(ViewModelEventType.MyProfileUpdated, null);
                     return false;
@@ -368,8 +368,8 @@ namespace Bellanex.ChatClient
                 SystemNotificationMessage notify = new SystemNotificationMessage()
                 {
                     Prompt = string.Format("{0} {1}",typedID,type),
-                    Type = (long)MessageTypes.SystemNotificationTypes.ClientControl,
-                    SubType = (long)MessageTypes.SystemNotificationSubTypes.BadgeNumberReset
+                    Type = MessageTypes.SystemNotificationTypes.ClientControl,
+                    SubType = MessageTypes.SystemNotificationSubTypes.BadgeNumberReset
                 };
                 var notifymessage = new SendMessage
                 {
@@ -419,7 +419,7 @@ namespace Bellanex.ChatClient
             {
                 // The new request is counted and stored, but false means the message itself is not
                 // shown.
-                case (long)MessageTypes.SystemNotificationSubTypes.FriendVerificationRequestStart:
+                case MessageTypes.SystemNotificationSubTypes.FriendVerificationRequestStart:
                     //只处理类型为User，用户发给用户的请求，忽略其他来源的系统通知。
                     if (sqLiteChatMessage.SenderType != (byte)global::AccessPoint.API.Models.ReceiverType.User)
                     {
@@ -443,7 +443,7 @@ namespace Bellanex.ChatClient
 
                     FireEvent(ViewModelEventType.ContactUpdate, req);
                     return false;
-                case (long)MessageTypes.SystemNotificationSubTypes.FriendVerificationRequestAccepted:
+                case MessageTypes.SystemNotificationSubTypes.FriendVerificationRequestAccepted:
                     {
                         // When this user is the sender, the stored request is looked up by the
                         // other party's id, which is the receiver.
