@@ -627,7 +627,7 @@ namespace Bellanex.ChatClient
                 // Pending requests (status 1) older than 30 days are marked 3 and no longer
                 // counted. For example, a request made 31 days ago is marked 3, while one made 29
                 // days ago adds 1 to the returned count.
-                if ((DateTime.UtcNow - DateTime.FromFileTimeUtc((long)item.RequestTime)).TotalDays > 30)
+                if ((DateTime.UtcNow - DateTime.FromFileTimeUtc(item.RequestTime)).TotalDays > 30)
                 {
                     item.Status = 3;
                     this._sqliteConnection.Update(item);
