@@ -668,7 +668,7 @@ namespace Bellanex.ChatClient
 
                     // A system message that OnSystemMessage rejects is neither saved nor shown on
                     // the home page.
-                    if (msg.Type == (byte)VM.MessageTypes.SystemMessage) {
+                    if (msg.Type == VM.MessageTypes.SystemMessage) {
                         if (!this.OnSystemMessage(msg, this.MyHomePage)) {
                             continue;
                         }
