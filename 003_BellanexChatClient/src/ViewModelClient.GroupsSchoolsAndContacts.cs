@@ -114,7 +114,7 @@ namespace Bellanex.ChatClient
 								// then 200 ms, 400 ms and so on, up to 1800 ms before the tenth
 								// and last attempt, about 9 s in total. If no id ever arrives, no
 								// announcement is fetched.
-								await Task.Delay((int)(200 * i));
+								await Task.Delay(200 * i);
 							}
 						});
 					}
