@@ -44,7 +44,7 @@ namespace Bellanex.AccessPoint.WebAPI
             responseHandlers.AddTextHandler(200, null);
             // A 400 body is read as text and deserialized into the common error envelope carrying
             // ErrorInfo.
-            responseHandlers.AddTextHandler(400, x =>  _API.DeserializeJsonResponse<s.APICommonResult<s.ErrorInfo>>((System.String)x) );
+            responseHandlers.AddTextHandler(400, x =>  _API.DeserializeJsonResponse<s.APICommonResult<s.ErrorInfo>>(x) );
             return await _API.SendGetRequestAsync<System.IO.Stream>($"Captcha/{guid}","1.0", null, responseHandlers);
         }
 
@@ -65,9 +65,9 @@ namespace Bellanex.AccessPoint.WebAPI
             
             // Success responses carry no payload beyond Success, Code and Message, hence the
             // non-generic APICommonResult.
-            responseHandlers.AddTextHandler(200, x =>  _API.DeserializeJsonResponse<s.APICommonResult>( (System.String)x ) );
+            responseHandlers.AddTextHandler(200, x =>  _API.DeserializeJsonResponse<s.APICommonResult>( x ) );
 
-            responseHandlers.AddTextHandler(400, x =>  _API.DeserializeJsonResponse<s.APICommonResult<s.ErrorInfo>>((System.String)x) );
+            responseHandlers.AddTextHandler(400, x =>  _API.DeserializeJsonResponse<s.APICommonResult<s.ErrorInfo>>(x) );
             return await _API.SendPostRequestAsync<global::AccessPoint.API.V1.Models.APISendPhoneVerifyCode>($"SendVerifyCode/RegisterAccount","1.0", req, responseHandlers);
         }
 
@@ -86,9 +86,9 @@ namespace Bellanex.AccessPoint.WebAPI
         {
             var responseHandlers = new Dictionary<int, System.Tuple<Type, System.Func<object,object>>>();
             
-            responseHandlers.AddTextHandler(200, x =>  _API.DeserializeJsonResponse<s.APICommonResult>( (System.String)x ) );
+            responseHandlers.AddTextHandler(200, x =>  _API.DeserializeJsonResponse<s.APICommonResult>( x ) );
 
-            responseHandlers.AddTextHandler(400, x =>  _API.DeserializeJsonResponse<s.APICommonResult<s.ErrorInfo>>((System.String)x) );
+            responseHandlers.AddTextHandler(400, x =>  _API.DeserializeJsonResponse<s.APICommonResult<s.ErrorInfo>>(x) );
             return await _API.SendPostRequestAsync<global::AccessPoint.API.V1.Models.APISendPhoneVerifyCode>($"SendVerifyCode/ResetPassword","1.0", req, responseHandlers);
         }
 
@@ -106,9 +106,9 @@ namespace Bellanex.AccessPoint.WebAPI
         {
             var responseHandlers = new Dictionary<int, System.Tuple<Type, System.Func<object,object>>>();
             
-            responseHandlers.AddTextHandler(200, x =>  _API.DeserializeJsonResponse<s.APICommonResult>( (System.String)x ) );
+            responseHandlers.AddTextHandler(200, x =>  _API.DeserializeJsonResponse<s.APICommonResult>( x ) );
 
-            responseHandlers.AddTextHandler(400, x =>  _API.DeserializeJsonResponse<s.APICommonResult<s.ErrorInfo>>((System.String)x) );
+            responseHandlers.AddTextHandler(400, x =>  _API.DeserializeJsonResponse<s.APICommonResult<s.ErrorInfo>>(x) );
             return await _API.SendPostRequestAsync<global::AccessPoint.API.V1.Models.APIRequestAddFriend>($"Account/UserFriend/RequestAddFriend","1.0", req, responseHandlers);
         }
 
@@ -126,9 +126,9 @@ namespace Bellanex.AccessPoint.WebAPI
         {
             var responseHandlers = new Dictionary<int, System.Tuple<Type, System.Func<object,object>>>();
             
-            responseHandlers.AddTextHandler(200, x =>  _API.DeserializeJsonResponse<s.APICommonResult>( (System.String)x ) );
+            responseHandlers.AddTextHandler(200, x =>  _API.DeserializeJsonResponse<s.APICommonResult>( x ) );
 
-            responseHandlers.AddTextHandler(400, x =>  _API.DeserializeJsonResponse<s.APICommonResult<s.ErrorInfo>>((System.String)x) );
+            responseHandlers.AddTextHandler(400, x =>  _API.DeserializeJsonResponse<s.APICommonResult<s.ErrorInfo>>(x) );
             return await _API.SendPostRequestAsync<global::AccessPoint.API.V1.Models.APIDeleteUserFriend>($"Account/UserFriend/Delete","1.0", req, responseHandlers);
         }
     }

@@ -59,7 +59,7 @@ namespace Bellanex.AccessPoint.WebAPI
             var responseHandlers = new Dictionary<int, Tuple<Type, Func<object, object>>>();
             // A 200 body is returned as the image Stream without parsing.
             responseHandlers.AddTextHandler(200, null);
-            responseHandlers.AddTextHandler(400, x =>  _API.DeserializeJsonResponse<s.APICommonResult<s.ErrorInfo>>((System.String)x) );
+            responseHandlers.AddTextHandler(400, x =>  _API.DeserializeJsonResponse<s.APICommonResult<s.ErrorInfo>>(x) );
             return await _API.SendGetRequestAsync<System.IO.Stream>($"Avatar/GetAvatarByName", "1.0",
                 dict, responseHandlers);
         }

@@ -24,8 +24,8 @@ namespace Bellanex.AccessPoint.WebAPI {
         /// </summary>
         public async Task<APICommonResultWithExtraInfo<APIGroupChatInfo>> GetInfoAsync(APIGetChatGroupInfo req) {
             var r = new HttpResponseHandlers();
-            r.AddTextHandler(200, x => this._API.DeserializeJsonResponse<APICommonResult<APIGroupChatInfo>>((string)x));
-            r.AddTextHandler(400, x => this._API.DeserializeJsonResponse<APICommonResult<ErrorInfo>>((string)x));
+            r.AddTextHandler(200, x => this._API.DeserializeJsonResponse<APICommonResult<APIGroupChatInfo>>(x));
+            r.AddTextHandler(400, x => this._API.DeserializeJsonResponse<APICommonResult<ErrorInfo>>(x));
             return await this._API.SendPostRequestAsync<APIGetChatGroupInfo, APIGroupChatInfo>("ChatGroup/GetInfo", "1.0", req, r, null).ConfigureAwait(false);
         }
 
@@ -35,8 +35,8 @@ namespace Bellanex.AccessPoint.WebAPI {
         /// </summary>
         public async Task<APICommonResultWithExtraInfo> AddUserAsync(APIAddUserToChatGroup req) {
             var r = new HttpResponseHandlers();
-            r.AddTextHandler(200, x => this._API.DeserializeJsonResponse<APICommonResult>((string)x));
-            r.AddTextHandler(400, x => this._API.DeserializeJsonResponse<APICommonResult<ErrorInfo>>((string)x));
+            r.AddTextHandler(200, x => this._API.DeserializeJsonResponse<APICommonResult>(x));
+            r.AddTextHandler(400, x => this._API.DeserializeJsonResponse<APICommonResult<ErrorInfo>>(x));
             return await this._API.SendPostRequestAsync<APIAddUserToChatGroup>("ChatGroup/AddUser", "1.0", req, r, null).ConfigureAwait(false);
         }
 
@@ -46,8 +46,8 @@ namespace Bellanex.AccessPoint.WebAPI {
         /// </summary>
         public async Task<APICommonResultWithExtraInfo> ChangeUserPermissionAsync(APIChangeChatGroupUserPermission req) {
             var r = new HttpResponseHandlers();
-            r.AddTextHandler(200, x => this._API.DeserializeJsonResponse<APICommonResult>((string)x));
-            r.AddTextHandler(400, x => this._API.DeserializeJsonResponse<APICommonResult<ErrorInfo>>((string)x));
+            r.AddTextHandler(200, x => this._API.DeserializeJsonResponse<APICommonResult>(x));
+            r.AddTextHandler(400, x => this._API.DeserializeJsonResponse<APICommonResult<ErrorInfo>>(x));
             return await this._API.SendPostRequestAsync<APIChangeChatGroupUserPermission>("ChatGroup/ChangeUserPermission", "1.0", req, r, null);
         }
 
@@ -56,8 +56,8 @@ namespace Bellanex.AccessPoint.WebAPI {
         /// </summary>
         public async Task<APICommonResultWithExtraInfo<string>> GetQRCodeLink_V1(long chat_group_id) {
             var r = new HttpResponseHandlers();
-            r.AddTextHandler(200, x => this._API.DeserializeJsonResponse<APICommonResult<string>>((string)x));
-            r.AddTextHandler(400, x => this._API.DeserializeJsonResponse<APICommonResult<ErrorInfo>>((string)x));
+            r.AddTextHandler(200, x => this._API.DeserializeJsonResponse<APICommonResult<string>>(x));
+            r.AddTextHandler(400, x => this._API.DeserializeJsonResponse<APICommonResult<ErrorInfo>>(x));
             // The group id is placed in the URL path, so a GET request is sent with no body.
             return await this._API.SendGetRequestAsync<string>($"ChatGroup/GetQRCodeLink/{chat_group_id}", "1.0", null, r, null);
         }
@@ -67,8 +67,8 @@ namespace Bellanex.AccessPoint.WebAPI {
         /// </summary>
         public async Task<APICommonResultWithExtraInfo<APIQRCodeLinkInfo>> GetQRCodeLink(long chat_group_id) {
             var r = new HttpResponseHandlers();
-            r.AddTextHandler(200, x => this._API.DeserializeJsonResponse<APICommonResult<APIQRCodeLinkInfo>>((string)x));
-            r.AddTextHandler(400, x => this._API.DeserializeJsonResponse<APICommonResult<ErrorInfo>>((string)x));
+            r.AddTextHandler(200, x => this._API.DeserializeJsonResponse<APICommonResult<APIQRCodeLinkInfo>>(x));
+            r.AddTextHandler(400, x => this._API.DeserializeJsonResponse<APICommonResult<ErrorInfo>>(x));
             return await this._API.SendGetRequestAsync<APIQRCodeLinkInfo>($"ChatGroup/GetQRCodeLink2/{chat_group_id}", "1.0", null, r, null);
         }
 
@@ -77,8 +77,8 @@ namespace Bellanex.AccessPoint.WebAPI {
         /// </summary>
         public async Task<APICommonResultWithExtraInfo<APIGroupChatBasicInfo>> JoinGroupByAppLinkAsync(APIJoinGroupByAppLink req) {
             var r = new HttpResponseHandlers();
-            r.AddTextHandler(200, x => this._API.DeserializeJsonResponse<APICommonResult<APIGroupChatBasicInfo>>((string)x));
-            r.AddTextHandler(400, x => this._API.DeserializeJsonResponse<APICommonResult<ErrorInfo>>((string)x));
+            r.AddTextHandler(200, x => this._API.DeserializeJsonResponse<APICommonResult<APIGroupChatBasicInfo>>(x));
+            r.AddTextHandler(400, x => this._API.DeserializeJsonResponse<APICommonResult<ErrorInfo>>(x));
             return await this._API.SendPostRequestAsync<APIJoinGroupByAppLink, APIGroupChatBasicInfo>("ChatGroup/JoinGroupByAppLink", "1.0", req, r, null);
         }
     }

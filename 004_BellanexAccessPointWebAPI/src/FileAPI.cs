@@ -27,29 +27,29 @@ namespace Bellanex.AccessPoint.WebAPI {
 
         public async Task<APICommonResultWithExtraInfo<APIFileInfo>> GetFileInfoAsync(APIGetFileInfo req) {
             var r = new HttpResponseHandlers();
-            r.AddTextHandler(200, x => this._API.DeserializeJsonResponse<APICommonResult<APIFileInfo>>((string)x));
-            r.AddTextHandler(400, x => this._API.DeserializeJsonResponse<APICommonResult<ErrorInfo>>((string)x));
+            r.AddTextHandler(200, x => this._API.DeserializeJsonResponse<APICommonResult<APIFileInfo>>(x));
+            r.AddTextHandler(400, x => this._API.DeserializeJsonResponse<APICommonResult<ErrorInfo>>(x));
             return await this._API.SendPostRequestAsync<APIGetFileInfo, APIFileInfo>("File/GetFileInfo", "1.0", req, r, null);
         }
 
         public async Task<APICommonResultWithExtraInfo<APIFileInfo>> GetMediaFileInfoAsync(APIGetFileInfo req) {
             var r = new HttpResponseHandlers();
-            r.AddTextHandler(200, x => this._API.DeserializeJsonResponse<APICommonResult<APIFileInfo>>((string)x));
-            r.AddTextHandler(400, x => this._API.DeserializeJsonResponse<APICommonResult<ErrorInfo>>((string)x));
+            r.AddTextHandler(200, x => this._API.DeserializeJsonResponse<APICommonResult<APIFileInfo>>(x));
+            r.AddTextHandler(400, x => this._API.DeserializeJsonResponse<APICommonResult<ErrorInfo>>(x));
             return await this._API.SendPostRequestAsync<APIGetFileInfo, APIFileInfo>("File/GetMediaFileInfo", "1.0", req, r, null);
         }
 
         public async Task<APICommonResultWithExtraInfo> CheckFileForwardStateAsync(APICheckFileForwardState req) {
             var r = new HttpResponseHandlers();
-            r.AddTextHandler(200, x => this._API.DeserializeJsonResponse<APICommonResult>((string)x));
-            r.AddTextHandler(400, x => this._API.DeserializeJsonResponse<APICommonResult<ErrorInfo>>((string)x));
+            r.AddTextHandler(200, x => this._API.DeserializeJsonResponse<APICommonResult>(x));
+            r.AddTextHandler(400, x => this._API.DeserializeJsonResponse<APICommonResult<ErrorInfo>>(x));
             return await this._API.SendPostRequestAsync<APICheckFileForwardState>("File/CheckFileForwardState", "1.0", req, r, null);
         }
 
         public async Task<APICommonResultWithExtraInfo> CheckMediaFileForwardStateAsync(APICheckFileForwardState req) {
             var r = new HttpResponseHandlers();
-            r.AddTextHandler(200, x => this._API.DeserializeJsonResponse<APICommonResult>((string)x));
-            r.AddTextHandler(400, x => this._API.DeserializeJsonResponse<APICommonResult<ErrorInfo>>((string)x));
+            r.AddTextHandler(200, x => this._API.DeserializeJsonResponse<APICommonResult>(x));
+            r.AddTextHandler(400, x => this._API.DeserializeJsonResponse<APICommonResult<ErrorInfo>>(x));
             return await this._API.SendPostRequestAsync<APICheckFileForwardState>("File/CheckMediaFileForwardState", "1.0", req, r, null);
         }
 
@@ -134,15 +134,15 @@ namespace Bellanex.AccessPoint.WebAPI {
 
         public async Task<APICommonResultWithExtraInfo<APIAccessToken>> GetAccessTokenForUploadAsync(APIGetAccessTokenForUpload req) {
             var r = new HttpResponseHandlers();
-            r.AddTextHandler(200, x => this._API.DeserializeJsonResponse<APICommonResult<APIAccessToken>>((string)x));
-            r.AddTextHandler(400, x => this._API.DeserializeJsonResponse<APICommonResult<ErrorInfo>>((string)x));
+            r.AddTextHandler(200, x => this._API.DeserializeJsonResponse<APICommonResult<APIAccessToken>>(x));
+            r.AddTextHandler(400, x => this._API.DeserializeJsonResponse<APICommonResult<ErrorInfo>>(x));
             return await this._API.SendPostRequestAsync<APIGetAccessTokenForUpload, APIAccessToken>("File/GetAccessToken/Upload", "1.0", req, r, null);
         }
 
         public async Task<APICommonResultWithExtraInfo> UpdateFileInfoAsync(APIUpdateFileInfo req) {
             var r = new HttpResponseHandlers();
-            r.AddTextHandler(200, x => this._API.DeserializeJsonResponse<APICommonResult>((string)x));
-            r.AddTextHandler(400, x => this._API.DeserializeJsonResponse<APICommonResult<ErrorInfo>>((string)x));
+            r.AddTextHandler(200, x => this._API.DeserializeJsonResponse<APICommonResult>(x));
+            r.AddTextHandler(400, x => this._API.DeserializeJsonResponse<APICommonResult<ErrorInfo>>(x));
             return await this._API.SendPostRequestAsync<APIUpdateFileInfo>("File/UpdateFileInfo", "1.0", req, r, null);
         }
 
@@ -152,8 +152,8 @@ namespace Bellanex.AccessPoint.WebAPI {
         /// </summary>
         public async Task<APICommonResultWithExtraInfo<APIFileInfo>> UploadUserMediaFileAsync(APIUploadMediaFile req, Stream fileStream, string filename) {
             var r = new HttpResponseHandlers();
-            r.AddTextHandler(200, x => this._API.DeserializeJsonResponse<APICommonResult<APIFileInfo>>((string)x));
-            r.AddTextHandler(400, x => this._API.DeserializeJsonResponse<APICommonResult<ErrorInfo>>((string)x));
+            r.AddTextHandler(200, x => this._API.DeserializeJsonResponse<APICommonResult<APIFileInfo>>(x));
+            r.AddTextHandler(400, x => this._API.DeserializeJsonResponse<APICommonResult<ErrorInfo>>(x));
             return await this._API.SendMultipartFormRequestAsync<APIUploadMediaFile, APIFileInfo>("File/UploadMedia", "1.0", req, fileStream, filename, r, null);
         }
 
@@ -211,8 +211,8 @@ namespace Bellanex.AccessPoint.WebAPI {
                         }
 
                         var r = new HttpResponseHandlers();
-                        r.AddTextHandler(200, x => this._API.DeserializeJsonResponse<APICommonResult<APIFileInfo>>((string)x));
-                        r.AddTextHandler(400, x => this._API.DeserializeJsonResponse<APICommonResult<ErrorInfo>>((string)x));
+                        r.AddTextHandler(200, x => this._API.DeserializeJsonResponse<APICommonResult<APIFileInfo>>(x));
+                        r.AddTextHandler(400, x => this._API.DeserializeJsonResponse<APICommonResult<ErrorInfo>>(x));
 
                         // This result, not the update's, is returned; so a processing error
                         // reaches the caller as a result rather than as an exception.

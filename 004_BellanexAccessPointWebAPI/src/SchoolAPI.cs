@@ -31,9 +31,9 @@ namespace Bellanex.AccessPoint.WebAPI
 			// left to IWebAPI.
 			var responseHandle = new Dictionary<int, Tuple<Type, Func<object, object>>>();
 			responseHandle.AddTextHandler(200,
-				x => _API.DeserializeJsonResponse<APICommonResult>((string)x));
+				x => _API.DeserializeJsonResponse<APICommonResult>(x));
 			responseHandle.AddTextHandler(400,
-				x => _API.DeserializeJsonResponse<APICommonResult<ErrorInfo>>((string)x));
+				x => _API.DeserializeJsonResponse<APICommonResult<ErrorInfo>>(x));
 
 			// Both calls pass CancellationToken.None, so once started the request cannot be
 			// cancelled from here; adding a token means changing the public signature.
@@ -48,9 +48,9 @@ namespace Bellanex.AccessPoint.WebAPI
 		{
 			var responseHandle = new Dictionary<int, Tuple<Type, Func<object, object>>>();
 			responseHandle.AddTextHandler(200,
-				x => _API.DeserializeJsonResponse<APICommonResult>((string)x));
+				x => _API.DeserializeJsonResponse<APICommonResult>(x));
 			responseHandle.AddTextHandler(400,
-				x => _API.DeserializeJsonResponse<APICommonResult<ErrorInfo>>((string)x));
+				x => _API.DeserializeJsonResponse<APICommonResult<ErrorInfo>>(x));
 
 			var task = _API.SendPostRequestAsync("School/AddFriendSchool", "1.0", req, responseHandle, null, CancellationToken.None);
 			return task;
@@ -63,9 +63,9 @@ namespace Bellanex.AccessPoint.WebAPI
 		{
 			var responseHandle = new Dictionary<int, Tuple<Type, Func<object, object>>>();
 			responseHandle.AddTextHandler(200,
-				x => _API.DeserializeJsonResponse<APICommonResult>((string)x));
+				x => _API.DeserializeJsonResponse<APICommonResult>(x));
 			responseHandle.AddTextHandler(400,
-				x => _API.DeserializeJsonResponse<APICommonResult<ErrorInfo>>((string)x));
+				x => _API.DeserializeJsonResponse<APICommonResult<ErrorInfo>>(x));
 
 			var task = _API.SendPostRequestAsync("School/AddTeacher", "1.0", req, responseHandle, null, CancellationToken.None);
 			return task;
@@ -81,9 +81,9 @@ namespace Bellanex.AccessPoint.WebAPI
 			// type.
 			var responseHandle = new Dictionary<int, Tuple<Type, Func<object, object>>>();
 			responseHandle.AddTextHandler(200,
-				x => _API.DeserializeJsonResponse<APICommonResult<APISchoolSettings>>((string)x));
+				x => _API.DeserializeJsonResponse<APICommonResult<APISchoolSettings>>(x));
 			responseHandle.AddTextHandler(400,
-				x => _API.DeserializeJsonResponse<APICommonResult<ErrorInfo>>((string)x));
+				x => _API.DeserializeJsonResponse<APICommonResult<ErrorInfo>>(x));
 
 			var task = _API.SendPostRequestAsync<APIGetSchoolPolicy, APISchoolSettings>("School/GetPolicy", "1.0", req, responseHandle, null, CancellationToken.None);
 			return task;
@@ -96,9 +96,9 @@ namespace Bellanex.AccessPoint.WebAPI
 		{
 			var responseHandle = new Dictionary<int, Tuple<Type, Func<object, object>>>();
 			responseHandle.AddTextHandler(200,
-				x => _API.DeserializeJsonResponse<APICommonResult<APIQRCodeLinkInfo>>((string)x));
+				x => _API.DeserializeJsonResponse<APICommonResult<APIQRCodeLinkInfo>>(x));
 			responseHandle.AddTextHandler(400,
-				x => _API.DeserializeJsonResponse<APICommonResult<ErrorInfo>>((string)x));
+				x => _API.DeserializeJsonResponse<APICommonResult<ErrorInfo>>(x));
 
 			// This is the only GET call: the school id goes into the path, so a value of 12
 			// requests "School/GetQRCodeLink/12", and no body is sent.
@@ -115,9 +115,9 @@ namespace Bellanex.AccessPoint.WebAPI
 			// in the V1 Models namespace imported above.
 			var responseHandle = new Dictionary<int, Tuple<Type, Func<object, object>>>();
 			responseHandle.AddTextHandler(200,
-				x => _API.DeserializeJsonResponse<APICommonResult<global::AccessPoint.API.Models.APISchoolInfo>>((string)x));
+				x => _API.DeserializeJsonResponse<APICommonResult<global::AccessPoint.API.Models.APISchoolInfo>>(x));
 			responseHandle.AddTextHandler(400,
-				x => _API.DeserializeJsonResponse<APICommonResult<ErrorInfo>>((string)x));
+				x => _API.DeserializeJsonResponse<APICommonResult<ErrorInfo>>(x));
 
 			var task = _API.SendPostRequestAsync<APIGetSchoolInfo, global::AccessPoint.API.Models.APISchoolInfo>("School/GetInfo", "1.0", req, responseHandle, null, CancellationToken.None);
 			return task;
@@ -132,9 +132,9 @@ namespace Bellanex.AccessPoint.WebAPI
 			// each 200 handler must keep the same shape as its generic argument.
 			var responseHandle = new Dictionary<int, Tuple<Type, Func<object, object>>>();
 			responseHandle.AddTextHandler(200,
-				x => _API.DeserializeJsonResponse<APICommonResult<APIUserInfoInSchool[]>>((string)x));
+				x => _API.DeserializeJsonResponse<APICommonResult<APIUserInfoInSchool[]>>(x));
 			responseHandle.AddTextHandler(400,
-				x => _API.DeserializeJsonResponse<APICommonResult<ErrorInfo>>((string)x));
+				x => _API.DeserializeJsonResponse<APICommonResult<ErrorInfo>>(x));
 
 			var task = _API.SendPostRequestAsync<APIGetSchoolTeachers, APIUserInfoInSchool[]>("School/GetTeachers", "1.0", req, responseHandle, null, CancellationToken.None);
 			return task;
@@ -147,9 +147,9 @@ namespace Bellanex.AccessPoint.WebAPI
 		{
 			var responseHandle = new Dictionary<int, Tuple<Type, Func<object, object>>>();
 			responseHandle.AddTextHandler(200,
-				x => _API.DeserializeJsonResponse<APICommonResult<List<global::AccessPoint.API.Models.APISchoolInfo>>>((string)x));
+				x => _API.DeserializeJsonResponse<APICommonResult<List<global::AccessPoint.API.Models.APISchoolInfo>>>(x));
 			responseHandle.AddTextHandler(400,
-				x => _API.DeserializeJsonResponse<APICommonResult<ErrorInfo>>((string)x));
+				x => _API.DeserializeJsonResponse<APICommonResult<ErrorInfo>>(x));
 
 			var task = _API.SendPostRequestAsync<APIQueryFriendSchools, List<global::AccessPoint.API.Models.APISchoolInfo>>("School/QueryFriendSchools", "1.0", req, responseHandle, null, CancellationToken.None);
 			return task;
@@ -162,9 +162,9 @@ namespace Bellanex.AccessPoint.WebAPI
 		{
 			var responseHandle = new Dictionary<int, Tuple<Type, Func<object, object>>>();
 			responseHandle.AddTextHandler(200,
-				x => _API.DeserializeJsonResponse<APICommonResult>((string)x));
+				x => _API.DeserializeJsonResponse<APICommonResult>(x));
 			responseHandle.AddTextHandler(400,
-				x => _API.DeserializeJsonResponse<APICommonResult<ErrorInfo>>((string)x));
+				x => _API.DeserializeJsonResponse<APICommonResult<ErrorInfo>>(x));
 
 			var task = _API.SendPostRequestAsync("School/RemoveAdmin", "1.0", req, responseHandle, null, CancellationToken.None);
 			return task;
@@ -177,9 +177,9 @@ namespace Bellanex.AccessPoint.WebAPI
 		{
 			var responseHandle = new Dictionary<int, Tuple<Type, Func<object, object>>>();
 			responseHandle.AddTextHandler(200,
-				x => _API.DeserializeJsonResponse<APICommonResult>((string)x));
+				x => _API.DeserializeJsonResponse<APICommonResult>(x));
 			responseHandle.AddTextHandler(400,
-				x => _API.DeserializeJsonResponse<APICommonResult<ErrorInfo>>((string)x));
+				x => _API.DeserializeJsonResponse<APICommonResult<ErrorInfo>>(x));
 
 			var task = _API.SendPostRequestAsync("School/RemoveClass", "1.0", req, responseHandle, null, CancellationToken.None);
 			return task;
@@ -192,9 +192,9 @@ namespace Bellanex.AccessPoint.WebAPI
 		{
 			var responseHandle = new Dictionary<int, Tuple<Type, Func<object, object>>>();
 			responseHandle.AddTextHandler(200,
-				x => _API.DeserializeJsonResponse<APICommonResult>((string)x));
+				x => _API.DeserializeJsonResponse<APICommonResult>(x));
 			responseHandle.AddTextHandler(400,
-				x => _API.DeserializeJsonResponse<APICommonResult<ErrorInfo>>((string)x));
+				x => _API.DeserializeJsonResponse<APICommonResult<ErrorInfo>>(x));
 
 			var task = _API.SendPostRequestAsync("School/RemoveFriendSchool", "1.0", req, responseHandle, null, CancellationToken.None);
 			return task;
@@ -207,9 +207,9 @@ namespace Bellanex.AccessPoint.WebAPI
 		{
 			var responseHandle = new Dictionary<int, Tuple<Type, Func<object, object>>>();
 			responseHandle.AddTextHandler(200,
-				x => _API.DeserializeJsonResponse<APICommonResult>((string)x));
+				x => _API.DeserializeJsonResponse<APICommonResult>(x));
 			responseHandle.AddTextHandler(400,
-				x => _API.DeserializeJsonResponse<APICommonResult<ErrorInfo>>((string)x));
+				x => _API.DeserializeJsonResponse<APICommonResult<ErrorInfo>>(x));
 
 			var task = _API.SendPostRequestAsync("School/RemoveTeacher", "1.0", req, responseHandle, null, CancellationToken.None);
 			return task;
@@ -222,9 +222,9 @@ namespace Bellanex.AccessPoint.WebAPI
 		{
 			var responseHandle = new Dictionary<int, Tuple<Type, Func<object, object>>>();
 			responseHandle.AddTextHandler(200,
-				x => _API.DeserializeJsonResponse<APICommonResult>((string)x));
+				x => _API.DeserializeJsonResponse<APICommonResult>(x));
 			responseHandle.AddTextHandler(400,
-				x => _API.DeserializeJsonResponse<APICommonResult<ErrorInfo>>((string)x));
+				x => _API.DeserializeJsonResponse<APICommonResult<ErrorInfo>>(x));
 
 			var task = _API.SendPostRequestAsync("School/SetDisplayName", "1.0", req, responseHandle, null, CancellationToken.None);
 			return task;
@@ -237,9 +237,9 @@ namespace Bellanex.AccessPoint.WebAPI
 		{
 			var responseHandle = new Dictionary<int, Tuple<Type, Func<object, object>>>();
 			responseHandle.AddTextHandler(200,
-				x => _API.DeserializeJsonResponse<APICommonResult>((string)x));
+				x => _API.DeserializeJsonResponse<APICommonResult>(x));
 			responseHandle.AddTextHandler(400,
-				x => _API.DeserializeJsonResponse<APICommonResult<ErrorInfo>>((string)x));
+				x => _API.DeserializeJsonResponse<APICommonResult<ErrorInfo>>(x));
 
 			// The policy name is a path segment under "School/SetPolicy/", so each policy setter
 			// needs its own request type and route.
@@ -254,9 +254,9 @@ namespace Bellanex.AccessPoint.WebAPI
 		{
 			var responseHandle = new Dictionary<int, Tuple<Type, Func<object, object>>>();
 			responseHandle.AddTextHandler(200,
-				x => _API.DeserializeJsonResponse<APICommonResult>((string)x));
+				x => _API.DeserializeJsonResponse<APICommonResult>(x));
 			responseHandle.AddTextHandler(400,
-				x => _API.DeserializeJsonResponse<APICommonResult<ErrorInfo>>((string)x));
+				x => _API.DeserializeJsonResponse<APICommonResult<ErrorInfo>>(x));
 
 			var task = _API.SendPostRequestAsync("School/SetStoreOptions", "1.0", req, responseHandle, null, CancellationToken.None);
 			return task;
@@ -271,9 +271,9 @@ namespace Bellanex.AccessPoint.WebAPI
 			// argument of the multipart call.
 			var responseHandle = new Dictionary<int, Tuple<Type, Func<object, object>>>();
 			responseHandle.AddTextHandler(200,
-				x => _API.DeserializeJsonResponse<APICommonResult<global::AccessPoint.API.Models.APIAvatarInfo>>((string)x));
+				x => _API.DeserializeJsonResponse<APICommonResult<global::AccessPoint.API.Models.APIAvatarInfo>>(x));
 			responseHandle.AddTextHandler(400,
-				x => _API.DeserializeJsonResponse<APICommonResult<ErrorInfo>>((string)x));
+				x => _API.DeserializeJsonResponse<APICommonResult<ErrorInfo>>(x));
 
 			// Sent as a multipart form under "Avatar/" rather than "School/"; the stream and
 			// filename go as the file part, and req goes with them.
