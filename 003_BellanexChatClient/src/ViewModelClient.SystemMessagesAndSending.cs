@@ -238,8 +238,9 @@ namespace Bellanex.ChatClient
                 return false;
             }
 
-            // Status 2 marks a message as failed, the same value MarkMessageSentError uses.
-            check.Status = 2;
+            // SQLiteChatMessageStatus.Failed marks a message as failed, the same value
+            // MarkMessageSentError uses.
+            check.Status = SQLiteChatMessageStatus.Failed;
             _sqliteConnection.Update(check);
 
             var id = new ObjectID() { Uid = check.SessionID, UidType = (int)check.SessionType };
@@ -827,7 +828,7 @@ namespace Bellanex.ChatClient
             var m = GetMessageByClientId(clientid);
             if (m != null)
             {
-                m.Status = 2;
+                m.Status = SQLiteChatMessageStatus.Failed;
                 _sqliteConnection.Update(m);
 
             }
