@@ -139,7 +139,7 @@ namespace Bellanex.ChatClient
         /// </summary>
         private void InitTables()
         {
-            _sqliteConnection.SetUserVersion(13);
+            _sqliteConnection.SetUserVersion(DatabaseMigration.CurrentRelease);
 
             _sqliteConnection.CreateTable<HomePageItem>();
             _sqliteConnection.CreateTable<SQLiteChatMessage>();
@@ -175,7 +175,7 @@ namespace Bellanex.ChatClient
             // start at zero.
             _sqliteConnection.Insert(new DatabaseProperties
             {
-                Release = 13,
+                Release = DatabaseMigration.CurrentRelease,
                 Database = DateTime.Now.ToFileTimeUtc(),
                 Contacts = 0,
                 Schools = 0
