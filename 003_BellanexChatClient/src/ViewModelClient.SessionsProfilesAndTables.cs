@@ -162,7 +162,7 @@ namespace Bellanex.ChatClient
             // 初始化homepage的知会类型
             _sqliteConnection.Insert(new HomePageItem
             {
-                Type = 1010, // 知会
+                Type = (int)HomeItemType.YaoqunzhihuiList, // 知会
                 TypedID     = -1,
                 Title       = "知会",
                 Content     = "您收到的知会将被收集到这里",
