@@ -96,7 +96,7 @@ namespace Bellanex.AppLink
 
         }
 
-        public override long CompatibleLevel => 1L;
+        public override long CompatibleLevel => (long)CompatibleLevels.Level_1;
 
         public override void RegisterTypes(DataSerializer<IAppLink> dataSerializer)
         {
@@ -113,7 +113,7 @@ namespace Bellanex.AppLink
 
         }
 
-        public override long CompatibleLevel => 2L;
+        public override long CompatibleLevel => (long)CompatibleLevels.Level_2;
 
         public override void RegisterTypes(DataSerializer<IAppLink> dataSerializer)
         {
@@ -143,7 +143,7 @@ namespace Bellanex.AppLink
 
         }
 
-        public override long CompatibleLevel => 3L;
+        public override long CompatibleLevel => (long)CompatibleLevels.Level_3;
 
         /// <summary>
         /// No ConvertToDownLevel override here, so SchoolInfo items serialize to null at levels 1
