@@ -325,7 +325,7 @@ namespace Bellanex.ChatClient
                         // Error code 7 triggers a connection check while reconnect attempts
                         // remain; once the counter reaches MaxConnectionFailCount the error is
                         // shown to the user instead.
-                        if (error.ErrCode == 7 && this.CumulativeConnectFail< this.MaxConnectionFailCount)
+                        if (error.ErrCode == (int)Chat.Common.ErrorCodes.InvalidFastLogin && this.CumulativeConnectFail< this.MaxConnectionFailCount)
                         {// Web API 调用错误：登录无效
                             this.CheckConnection();
                         }
