@@ -134,8 +134,8 @@ namespace Bellanex.ChatClient
         }
 
         /// <summary>
-        /// Version 13 is written both as the SQLite user_version and as Release in
-        /// DatabaseProperties below; change both together.
+        /// DatabaseMigration.CurrentRelease is written both as the SQLite user_version and as
+        /// Release in DatabaseProperties below.
         /// </summary>
         private void InitTables()
         {
