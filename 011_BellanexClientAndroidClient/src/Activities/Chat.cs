@@ -1132,9 +1132,9 @@ namespace Bellanex.Client.AndroidClient.Activities
 							{
 								// The extra's value is passed as SendMessageWithPicture's
 								// useOriginal argument.
-								var compress = data.GetBooleanExtra("UseOriginal", false);
+								var useOriginal = data.GetBooleanExtra("UseOriginal", false);
 
-								Task.Run(() => SendMessageWithPicture(compress, path));
+								Task.Run(() => SendMessageWithPicture(useOriginal, path));
 							}
 						}
 					}
