@@ -1063,7 +1063,7 @@ namespace Bellanex.Client.AndroidClient.Activities
 							{
 								// The returned id and group id go into the announcement payload,
 								// and the message itself is posted to the current session.
-								var sessionId = data.GetLongExtra(ExtraSessionId, -1);
+								var announcementId = data.GetLongExtra(ExtraSessionId, -1);
 								var groupId = data.GetLongExtra("GroupID", -1);
 
 								Task.Run(() =>
@@ -1075,7 +1075,7 @@ namespace Bellanex.Client.AndroidClient.Activities
 											{
 												Title = title,
 												Content = body,
-												ZhihuiId = sessionId,
+												ZhihuiId = announcementId,
 												GroupChatID = groupId
 											}),
 											SessionId,
