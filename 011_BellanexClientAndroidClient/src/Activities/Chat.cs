@@ -635,14 +635,14 @@ namespace Bellanex.Client.AndroidClient.Activities
 
 				if (sessionId > 0L)
 				{
-					var uidTypeMask = Intent.GetIntExtra(ExtraSessionType, -1);
+					var sessionTypeValue = Intent.GetIntExtra(ExtraSessionType, -1);
 
-					if (uidTypeMask >= 0 && uidTypeMask <= 0xFF)
+					if (sessionTypeValue >= 0 && sessionTypeValue <= 0xFF)
 					{
 						SessionId = sessionId;
 						// The type extra is narrowed to a byte before the enum cast. The range
 						// check above keeps the cast lossless.
-						SessionType = (UidType)(byte)uidTypeMask;
+						SessionType = (UidType)(byte)sessionTypeValue;
 
 						switch (SessionType)
 						{
