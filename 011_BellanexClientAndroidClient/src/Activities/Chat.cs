@@ -685,11 +685,11 @@ namespace Bellanex.Client.AndroidClient.Activities
 									}
 									else
 									{
-										var gid = chatGroup.School_ID;
+										var groupSchoolId = chatGroup.School_ID;
 
-										if (gid.HasValue)
+										if (groupSchoolId.HasValue)
 										{
-											var schoolId = gid.GetValueOrDefault();
+											var schoolId = groupSchoolId.GetValueOrDefault();
 											// The school's teachers are cached in the background
 											// with RouteBy set to the school id, so later
 											// one-to-one chats with them carry that route.
