@@ -628,8 +628,7 @@ namespace Bellanex.Client.AndroidClient.Activities
 		{
 			try
 			{
-				var routeBy = Intent.GetLongExtra(ExtraVoucherId, -1L);
-				SessionVoucher = routeBy;
+				SessionVoucher = Intent.GetLongExtra(ExtraVoucherId, -1L);
 
 				var sessionId = Intent.GetLongExtra(ExtraSessionId, -1L);
 
