@@ -243,7 +243,7 @@ namespace Bellanex.Client.AndroidClient.Activities
 			caretIndex = replyBar.ReplyEditor.SelectionStart;
 			// The flag is saved and restored so that pausing while the mention picker is open does
 			// not clear the freeze set by AfterEditorTextChanged.
-			var syntheticEditLocalState = doNotProcessEditing;
+			var savedDoNotProcessEditing = doNotProcessEditing;
 
 			doNotProcessEditing = true;
 
@@ -266,7 +266,7 @@ namespace Bellanex.Client.AndroidClient.Activities
 				);
 			}
 
-			doNotProcessEditing = syntheticEditLocalState;
+			doNotProcessEditing = savedDoNotProcessEditing;
 			base.OnPause();
 		}
 
