@@ -309,11 +309,11 @@ namespace Bellanex.Client.AndroidClient.Activities
 				// dropped and no longer counts. The mentions counter must stay equal to the live
 				// ClickableUserSpan count, because it decides between plain and TextWithAt drafts
 				// and messages.
-				var ospans = args.Editable.GetSpans(lastTextChange.Start, lastTextChange.Start + lastTextChange.AfterCount, Java.Lang.Class.FromType(typeof(ClickableUserSpan)));
+				var overlappingMentionSpans = args.Editable.GetSpans(lastTextChange.Start, lastTextChange.Start + lastTextChange.AfterCount, Java.Lang.Class.FromType(typeof(ClickableUserSpan)));
 
-				foreach (var os in ospans)
+				foreach (var span in overlappingMentionSpans)
 				{
-					args.Editable.RemoveSpan(os);
+					args.Editable.RemoveSpan(span);
 					mentions--;
 				}
 
