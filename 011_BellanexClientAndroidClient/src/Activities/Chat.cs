@@ -325,22 +325,22 @@ namespace Bellanex.Client.AndroidClient.Activities
 				// containing '@' are left as typed.
 				if (lastTextChange.BeforeCount == 0 && lastTextChange.AfterCount == 1 && args.Editable.CharAt(lastTextChange.Start) == '@')
 				{
-					var addPseudoMention = true;
+					var openMentionPicker = true;
 
 					if (lastTextChange.Start >= 1)
 					{
-						var detectionChar = args.Editable.CharAt(lastTextChange.Start - 1);
+						var precedingChar = args.Editable.CharAt(lastTextChange.Start - 1);
 
 						// An '@' that directly follows a letter or an ASCII digit is treated as
 						// part of a word (for example an e-mail address), so no picker opens. Only
 						// digits whose string parses as a byte pass the digit test.
-						if (Char.IsUpper(detectionChar) || Char.IsLower(detectionChar) || (Char.IsNumber(detectionChar) && byte.TryParse(detectionChar.ToString(), out _)))
+						if (Char.IsUpper(precedingChar) || Char.IsLower(precedingChar) || (Char.IsNumber(precedingChar) && byte.TryParse(precedingChar.ToString(), out _)))
 						{
-							addPseudoMention = false;
+							openMentionPicker = false;
 						}
 					}
 
-					if (addPseudoMention)
+					if (openMentionPicker)
 					{
 						// The raw '@' is removed, because the picker result inserts a full "@Name"
 						// span. On cancel, the MentionUserCallback branch appends the '@' again.
