@@ -397,9 +397,9 @@ namespace Bellanex.Client.AndroidClient.Activities
 		/// </summary>
 		private void RestoreDraft()
 		{
-			var temp = Main.Client.LoadDraft(SessionId, SessionType, out var type);
+			var draft = Main.Client.LoadDraft(SessionId, SessionType, out var type);
 
-			if (temp == null)
+			if (draft == null)
 			{
 				Main.Client.SaveDraft(SessionId, SessionType, string.Empty, CompositedMessageType.PlainText);
 				return;
@@ -408,12 +408,12 @@ namespace Bellanex.Client.AndroidClient.Activities
 			switch (type)
 			{
 				case CompositedMessageType.PlainText:
-					replyBar.ReplyEditor.Text = temp;
+					replyBar.ReplyEditor.Text = draft;
 					break;
 
 				case CompositedMessageType.PlainTextWithAt:
 
-					var obj = JsonConvert.DeserializeObject<MessagePlainTextWithAt>(temp);
+					var obj = JsonConvert.DeserializeObject<MessagePlainTextWithAt>(draft);
 
 					if (obj != null)
 					{
@@ -424,7 +424,7 @@ namespace Bellanex.Client.AndroidClient.Activities
 					else
 					{
 						// A TextWithAt draft that deserializes to null is shown as its raw string.
-						replyBar.ReplyEditor.Text = temp;
+						replyBar.ReplyEditor.Text = draft;
 					}
 					break;
 			}
@@ -1103,12 +1103,12 @@ namespace Bellanex.Client.AndroidClient.Activities
 							// The draft is restored first because OnPause stored the text and
 							// emptied the editor draft. Mentions must be inserted into the
 							// restored text at the saved caret.
-							var temp = JsonConvert.DeserializeObject<List<Recipient>>(data.GetStringExtra("Users"));
+							var mentionedUsers = JsonConvert.DeserializeObject<List<Recipient>>(data.GetStringExtra("Users"));
 
 							RestoreDraft();
 							replyBar.ReplyEditor.SetSelection(caretIndex);
 
-							MentionUsers(temp.Select(x => x.Id).ToArray());
+							MentionUsers(mentionedUsers.Select(x => x.Id).ToArray());
 							return;
 						}
 					}
