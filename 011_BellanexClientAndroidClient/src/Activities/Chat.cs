@@ -783,7 +783,7 @@ namespace Bellanex.Client.AndroidClient.Activities
 			}
 
 			var messageType = CompositedMessageType.PlainText;
-			var editor = (VannikTech.Emojis.EmojiEditText)replyBar.ReplyEditor;
+			var editor = replyBar.ReplyEditor;
 			string content;
 
 			if (mentions > 0)
