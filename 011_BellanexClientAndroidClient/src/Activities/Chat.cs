@@ -450,7 +450,7 @@ namespace Bellanex.Client.AndroidClient.Activities
 				switch (args.Item.ItemId)
 				{
 					case Resource.Id.photo_from_camera:
-						StartActivityForResult(new Intent(this, typeof(ScratchPad)).PutExtra("Mode", 1), CameraCallback);
+						StartActivityForResult(new Intent(this, typeof(ScratchPad)).PutExtra("Mode", (int)ScratchPadModes.Camera), CameraCallback);
 						return;
 
 					case Resource.Id.photo_from_gallery:
