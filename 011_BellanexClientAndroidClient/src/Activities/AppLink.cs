@@ -46,18 +46,18 @@ namespace Bellanex.Client.AndroidClient.Activities
             SentrySdk.AddBreadcrumb("Link Handler dialog created.");
             // Uri.Segments keeps the trailing slash, so a path "/g/abc" gives ["/", "g/", "abc"]
             // and the type is at index 1.
-            string[] scheme;
+            string[] segments;
             try
             {
                 // Validate URL
-                scheme = new Uri(Intent.DataString).Segments;
+                segments = new Uri(Intent.DataString).Segments;
 
                 // Appearence
                 if ((Main.Client?.IsLoginExist()) ?? false)
                 {
                     // A path with only the root segment makes this index throw, and the catch
                     // below reports it and closes the dialog.
-                    switch (scheme[1].ToLowerInvariant())
+                    switch (segments[1].ToLowerInvariant())
                     {
                         case "g/": AppLinkNotes.SetText(Resource.String.link_confirm_join_group); break;
                         case "u/": AppLinkNotes.SetText(Resource.String.confirm_add_account); break;
