@@ -86,7 +86,7 @@ namespace Bellanex.Client.AndroidClient.Activities
 
             // The custom scheme is rewritten to https, so ScratchPad always gets an https URL
             // whichever filter matched.
-            this.StartActivity(new Intent(this, typeof(ScratchPad)).PutExtra("Mode", 2)
+            this.StartActivity(new Intent(this, typeof(ScratchPad)).PutExtra("Mode", (int)ScratchPadModes.Link)
                     .PutExtra("URL", Intent.DataString.Replace("telnetec://", "https://", StringComparison.OrdinalIgnoreCase)));
             Finish();
         }
