@@ -222,35 +222,35 @@ namespace Bellanex.Client.AndroidClient.Activities
 						Logger?.Error(e);
 					}
 				}
-				List<SchoolItem> schools2 = Main.Client.GetSchoolsList().Select(x =>
+				List<SchoolItem> schoolItems = Main.Client.GetSchoolsList().Select(x =>
 				{
-					var t = new SchoolItem(x, false);
+					var schoolItem = new SchoolItem(x, false);
 
 					// The section key is the first character of PhoneticName. A school with a null
 					// or empty phonetic name gets no header and appears above all lettered
 					// sections.
-					var o = t.PhoneticName?.Length > 0 ? (char?)t.PhoneticName[0] : null ;
+					var sectionKey = schoolItem.PhoneticName?.Length > 0 ? (char?)schoolItem.PhoneticName[0] : null ;
 					lock (sectionHeaders)
-					if (o != null)
+					if (sectionKey != null)
 					{
 						// Headers live in a field shared across refreshes, so each letter keeps a
 						// single header instance. Items from different refreshes then point at the
 						// same header object. Entries are never removed, so letters whose schools
 						// have gone stay in the dictionary.
-						if (!sectionHeaders.TryGetValue(o.Value, out var keyzord))
+						if (!sectionHeaders.TryGetValue(sectionKey.Value, out var header))
 						{
-							keyzord = new SimpleHeaderItem(o.Value.ToString());
-							sectionHeaders.Add(o.Value, keyzord);
+							header = new SimpleHeaderItem(sectionKey.Value.ToString());
+							sectionHeaders.Add(sectionKey.Value, header);
 						}
-						t.Header = keyzord;
+						schoolItem.Header = header;
 					}
-					return t;
+					return schoolItem;
 				}).OrderBy(x => x.PhoneticName).ToList();
 				RunOnUiThread(() =>
 				{
 					// The spinner is cleared here on success. Both catch blocks show a snackbar
 					// and clear Refreshing as well.
-					adapter.UpdateDataSet(schools2, true);
+					adapter.UpdateDataSet(schoolItems, true);
 
 					R.ReloadableRefresher.Refreshing = false;
 				});
