@@ -159,11 +159,11 @@ namespace Bellanex.Client.AndroidClient.Fragments
             canViewProfile = chatActivity.CanViewProfile;
         }
 
-        void OnNamesChanged(object sender, bool args)
+        void OnNamesChanged(object sender, bool showSenderNames)
         {
             // The new value is set before the reload so that MessageProjector builds received
             // items with the updated flag.
-            showSender = args;
+            showSender = showSenderNames;
 
             refreshAction.Post(() =>
             {
