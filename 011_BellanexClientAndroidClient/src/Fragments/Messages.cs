@@ -196,9 +196,9 @@ namespace Bellanex.Client.AndroidClient.Fragments
             Main.Client.MessageFailed -= OnDeliveryFailed;
         }
 
-        void OnSendingMessageAdded(object sender, SQLiteChatMessage args)
+        void OnSendingMessageAdded(object sender, SQLiteChatMessage addedMessage)
         {
-            if (args.SessionID != conversationId || args.SessionType != (int)conversationType) return;
+            if (addedMessage.SessionID != conversationId || addedMessage.SessionType != (int)conversationType) return;
 
             refreshAction.Post(() =>
             {
@@ -208,14 +208,14 @@ namespace Bellanex.Client.AndroidClient.Fragments
                     // destroyed, so it stops here.
                     if (Activity == null || Activity.IsDestroyed) return;
                     // The first load, if it read the store after the message was put there, lists it already.
-                    if (adapter.CurrentItems.OfType<AbstractMessageItem>().Any(x => x.ClientId == args.ClientTrackID)) return;
+                    if (adapter.CurrentItems.OfType<AbstractMessageItem>().Any(x => x.ClientId == addedMessage.ClientTrackID)) return;
 
                     // Insert timestamp if needed
                     if (adapter.ItemCount > 1 && adapter.CurrentItems[0] is AbstractMessageItem message1 &&
-                        DateTime.FromFileTimeUtc(args.TimeStamp).ToLocalTime() - message1.Time.ToLocalTime() >= TimeSpan.FromMinutes(6))
-                        adapter.AddItem(0, MessageProjector(ViewModelClient.GenerateTimestampMessage(args.TimeStamp)));
+                        DateTime.FromFileTimeUtc(addedMessage.TimeStamp).ToLocalTime() - message1.Time.ToLocalTime() >= TimeSpan.FromMinutes(6))
+                        adapter.AddItem(0, MessageProjector(ViewModelClient.GenerateTimestampMessage(addedMessage.TimeStamp)));
 
-                    adapter.AddItem(0, MessageProjector(args));
+                    adapter.AddItem(0, MessageProjector(addedMessage));
                     // Its stored copy is one more row before the next older page.
                     messagesCount++;
 
