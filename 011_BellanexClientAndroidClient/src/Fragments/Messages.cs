@@ -1165,13 +1165,13 @@ namespace Bellanex.Client.AndroidClient.Fragments
                                                 // path, because bundle URLs may not carry one. If
                                                 // there is none, ".mp4" is used; otherwise it is
                                                 // lowercased, so ".JPG" becomes ".jpg".
-                                                var responds = await Main.Client.AccessPointClient.File.GetMediaFileInfoAsync(new APIGetFileInfo
+                                                var fileInfo = await Main.Client.AccessPointClient.File.GetMediaFileInfoAsync(new APIGetFileInfo
                                                 {
                                                     Type = 1,
                                                     PathName = bundle.MediaUrl.Replace(Main.Client.UserMediaFileStorage, string.Empty),
                                                 }).ConfigureAwait(false);
 
-                                                var extension = System.IO.Path.GetExtension(responds.Result.Path);
+                                                var extension = System.IO.Path.GetExtension(fileInfo.Result.Path);
                                                 if (string.IsNullOrEmpty(extension))
                                                 {
                                                     extension = ".mp4";
