@@ -771,7 +771,7 @@ namespace Bellanex.Client.AndroidClient.Fragments
             messagesCount += messages.Count;
             // Only a non-empty page moves the paging position back; an empty page leaves
             // lastMessageTimestamp unchanged.
-            lastMessageTimestamp = (long?)messages.LastOrDefault()?.TimeStamp ?? lastMessageTimestamp;
+            lastMessageTimestamp = messages.LastOrDefault()?.TimeStamp ?? lastMessageTimestamp;
 
             refreshAction.Post(() =>
             {
@@ -1534,7 +1534,7 @@ namespace Bellanex.Client.AndroidClient.Fragments
                 // This is updated on a worker thread before the UI is updated, so the offset
                 // already counts this page when the next load starts.
                 messagesCount += messages.Count;
-                lastMessageTimestamp = (long?)messages.LastOrDefault()?.TimeStamp ?? lastMessageTimestamp;
+                lastMessageTimestamp = messages.LastOrDefault()?.TimeStamp ?? lastMessageTimestamp;
                 refreshAction.Post(() =>
                 {
                     Activity?.RunOnUiThread(OnLoadMoreComplete);
