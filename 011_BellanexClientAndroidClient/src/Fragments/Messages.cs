@@ -1015,8 +1015,7 @@ namespace Bellanex.Client.AndroidClient.Fragments
 
                         popup.MenuItemClick += (o, e) =>
                         {
-                            int id = e.Item.ItemId;
-                            switch (id)
+                            switch (e.Item.ItemId)
                             {
                                 case Resource.Id.ActionRecall:
                                     {
