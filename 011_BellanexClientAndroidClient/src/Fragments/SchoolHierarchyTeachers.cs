@@ -58,9 +58,9 @@ namespace Bellanex.Client.AndroidClient.Fragments
 
             // The school id comes from the hosting activity's intent; -1 is used when the extra is
             // absent.
-            var schooldId = Activity.Intent.GetLongExtra("ID", -1);
+            var schoolId = Activity.Intent.GetLongExtra("ID", -1);
 
-            this.school = Main.Client.GetSchool(schooldId);
+            this.school = Main.Client.GetSchool(schoolId);
         }
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
