@@ -348,8 +348,8 @@ namespace Bellanex.Client.AndroidClient.Fragments
             var query = new Java.Lang.String(newText);
             // Only a changed query re-filters; the 300 passed to FilterItems is the delay before
             // filtering runs.
-            var n = this.adapter.HasNewFilter(query);
-            if (n)
+            var hasNewFilter = this.adapter.HasNewFilter(query);
+            if (hasNewFilter)
             {
                 this.adapter.SetFilter(query);
                 this.adapter.FilterItems(300);
@@ -357,7 +357,7 @@ namespace Bellanex.Client.AndroidClient.Fragments
 
             // Pull-to-refresh is disabled while a new filter is being applied, matching the skip
             // in Refresh.
-            this.R.ReloadableRefresher.Enabled = !n;
+            this.R.ReloadableRefresher.Enabled = !hasNewFilter;
             return true;
         }
 
