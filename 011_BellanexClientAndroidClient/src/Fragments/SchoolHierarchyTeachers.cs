@@ -240,9 +240,9 @@ namespace Bellanex.Client.AndroidClient.Fragments
                 // The popup is shown through MenuPopupHelper so menu icons are forced visible.
                 if (popup.Menu.Size() != 0)
                 {
-                    var menu = new MenuPopupHelper(this.Activity, (MenuBuilder) popup.Menu, view);
-                    menu.SetForceShowIcon(true);
-                    menu.Show();
+                    var helper = new MenuPopupHelper(this.Activity, (MenuBuilder) popup.Menu, view);
+                    helper.SetForceShowIcon(true);
+                    helper.Show();
                 }
             }
 
