@@ -31,6 +31,7 @@ using Android.Support.V7.Widget;
 using Android.Support.Design.Widget;
 using Bellanex.AccessPoint.WebAPI;
 using Bellanex.Models.Common;
+using Bellanex.Interfaces;
 using SUserInfo = Bellanex.Client.AndroidClient.Activities.UserInfo;
 
 namespace Bellanex.Client.AndroidClient.Fragments
@@ -222,7 +223,7 @@ namespace Bellanex.Client.AndroidClient.Fragments
                             break;
                         case Resource.Id.user_info_chat:
                             this.StartActivity(new Intent(this.Activity, typeof(Activities.Chat))
-                                .PutExtra("ID", user.UserId).PutExtra("Type", 0).PutExtra("Voucher", this.school.SchooldID));
+                                .PutExtra("ID", user.UserId).PutExtra("Type", (int)UidType.User).PutExtra("Voucher", this.school.SchooldID));
                             break;
                         case Resource.Id.user_info_phone:
                             this.CallPhoneNumber(user.MobileNumber);
