@@ -119,10 +119,10 @@ namespace Bellanex.Client.AndroidClient.Fragments
 
             try
             {
-                var d = ChatClient.WebApis.GetClassList(school.SchooldID, Main.Client.Uid, Main.Client.SessionKey);
+                var classList = ChatClient.WebApis.GetClassList(school.SchooldID, Main.Client.Uid, Main.Client.SessionKey);
                 // A null class list from the server leaves the current list as it is; an empty
                 // list clears it.
-                List<Bellanex.Client.AndroidClient.FlexibleAdapterItems.SchoolClass> classes = d?
+                List<Bellanex.Client.AndroidClient.FlexibleAdapterItems.SchoolClass> classes = classList?
                     .Select(x =>
                     {
                         var cls = new Bellanex.Client.AndroidClient.FlexibleAdapterItems.SchoolClass(x, false);
