@@ -56,7 +56,7 @@ namespace Bellanex.Client.AndroidClient.Fragments
             }
             // A missing "ID" extra yields -1, which is passed to GetSchool unchanged; every later
             // use of school assumes this lookup returned a value.
-            var id = ((Android.App.Activity)Activity).Intent.GetLongExtra("ID", -1);
+            var id = Activity.Intent.GetLongExtra("ID", -1);
             school = Main.Client.GetSchool(id);
         }
 
