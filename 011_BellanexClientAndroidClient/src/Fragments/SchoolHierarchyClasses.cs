@@ -86,7 +86,7 @@ namespace Bellanex.Client.AndroidClient.Fragments
 
             R.ReloadableRefresher.Refresh += delegate
             {
-                var t = Task.Run(Refresh);
+                _ = Task.Run(Refresh);
             };
             return view;
         }
@@ -94,7 +94,7 @@ namespace Bellanex.Client.AndroidClient.Fragments
         public override void OnStart()
         {
             base.OnStart();
-            var t = Task.Run(Refresh);
+            _ = Task.Run(Refresh);
         }
 
         private void Refresh()
@@ -181,7 +181,7 @@ namespace Bellanex.Client.AndroidClient.Fragments
             // dismisses it; every branch below dismisses it on the UI thread.
             var loading = Snackbar.Make(R.ReloadableTable, Resource.String.common_connecting, Snackbar.LengthIndefinite);
             loading.Show();
-            var t = Task.Run(() =>
+            _ = Task.Run(() =>
             {
                 var groupId = item.ChatId;
                 try
