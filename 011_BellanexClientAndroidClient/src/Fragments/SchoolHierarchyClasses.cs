@@ -13,6 +13,7 @@ using DavideSteduto.FlexibleAdapter.Helpers;
 using DavideSteduto.FlexibleAdapter.Items;
 using Bellanex.Client.AndroidClient.Utilities;
 using Bellanex.Models.Common;
+using Bellanex.Interfaces;
 using Java.Lang;
 using Java.Util;
 using System;
@@ -234,7 +235,7 @@ namespace Bellanex.Client.AndroidClient.Fragments
                                                     Context.StartActivity(
                                                         new Intent(Activity, typeof(Bellanex.Client.AndroidClient.Activities.Chat))
                                                             .PutExtra("ID", groupId)
-                                                            .PutExtra("Type", 1)
+                                                            .PutExtra("Type", (int)UidType.GroupChat)
                                                             );
                                                 });
                                             }
@@ -274,7 +275,7 @@ namespace Bellanex.Client.AndroidClient.Fragments
                             Context.StartActivity(
                                 new Intent(Context, typeof(Bellanex.Client.AndroidClient.Activities.Chat))
                                 .PutExtra("ID", groupId)
-                                .PutExtra("Type", 1)
+                                .PutExtra("Type", (int)UidType.GroupChat)
                                 );
                         });
                     }
