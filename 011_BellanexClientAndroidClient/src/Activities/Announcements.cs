@@ -18,6 +18,7 @@ using DavideSteduto.FlexibleAdapter.Common;
 using Bellanex.Launcher;
 using Bellanex.ChatClient;
 using Bellanex.ChatClient.VM;
+using Bellanex.Interfaces;
 
 using Binding;
 
@@ -103,7 +104,7 @@ namespace Bellanex.Client.AndroidClient.Activities
 			if (adapter.GetItem (position) is HomeItem item) {
 				StartActivity (new Intent (this, typeof (Chat))
 				               .PutExtra ("ID", item.Id)
-				               .PutExtra ("Type", 1));
+				               .PutExtra ("Type", (int)UidType.GroupChat));
 			}
 
 			return false;
