@@ -164,11 +164,11 @@ namespace Bellanex.Client.AndroidClient.Fragments
         /// </summary>
         private void CreateMenu(object o, View.LongClickEventArgs e)
         {
-            var poppy = new Android.Support.V7.Widget.PopupMenu(Context, Layout.ImageView);
-            poppy.Menu.Add(0, 0, 0, Resource.String.SavePictureToPhotoAlbum).SetIcon(UIHelpers.TintVectorDrawable(Context, Resource.Drawable.ic_action_download, Resource.Color.WindowBackground));
-            poppy.Menu.Add(0, 1, 1, Resource.String.ScanUrlAsQrCode).SetIcon(UIHelpers.TintVectorDrawable(Context, Resource.Drawable.ic_action_scanqr, Resource.Color.WindowBackground));
+            var popup = new Android.Support.V7.Widget.PopupMenu(Context, Layout.ImageView);
+            popup.Menu.Add(0, 0, 0, Resource.String.SavePictureToPhotoAlbum).SetIcon(UIHelpers.TintVectorDrawable(Context, Resource.Drawable.ic_action_download, Resource.Color.WindowBackground));
+            popup.Menu.Add(0, 1, 1, Resource.String.ScanUrlAsQrCode).SetIcon(UIHelpers.TintVectorDrawable(Context, Resource.Drawable.ic_action_scanqr, Resource.Color.WindowBackground));
 
-            poppy.MenuItemClick += (sender, args) =>
+            popup.MenuItemClick += (sender, args) =>
             {
                 switch (args.Item.ItemId)
                 {
@@ -326,12 +326,12 @@ namespace Bellanex.Client.AndroidClient.Fragments
 
             // The menu always has two items at this point, so the popup is shown every time it
             // reaches here.
-            if (poppy.Menu.Size() != 0)
+            if (popup.Menu.Size() != 0)
             {
                 // MenuPopupHelper is used instead of PopupMenu.Show so that SetForceShowIcon can
                 // display the item icons. The last argument is a style resource id passed as a raw
                 // value.
-                var helper = new MenuPopupHelper(Context, (MenuBuilder)poppy.Menu, Layout.ImageView, true, 0,
+                var helper = new MenuPopupHelper(Context, (MenuBuilder)popup.Menu, Layout.ImageView, true, 0,
                     2131820550)
                 {
                     Gravity = (int)(GravityFlags.Right | GravityFlags.Top)
