@@ -129,13 +129,13 @@ namespace Bellanex.Client.AndroidClient.Fragments
                     // and the spinner stays visible.
                     await Task.Delay(TimeSpan.FromSeconds(1)).ConfigureAwait(false);
 
-                    var path2 = await ImageService.Instance.LoadUrl(thumbnailUrl ?? imageUrl).GetDiskCacheAsync().ConfigureAwait(false);
-                    if (path2 != null)
+                    var downloadedPath = await ImageService.Instance.LoadUrl(thumbnailUrl ?? imageUrl).GetDiskCacheAsync().ConfigureAwait(false);
+                    if (downloadedPath != null)
                     {
                         Activity?.RunOnUiThread(() =>
                         {
                             Layout.ImageDownloadProgress.Visibility = ViewStates.Gone;
-                            Layout.ImageView.SetImage(SSIV.ImageSource.InvokeUri(path2));
+                            Layout.ImageView.SetImage(SSIV.ImageSource.InvokeUri(downloadedPath));
                             Layout.ImageView.MaxScale = 50;
                             Layout.ImageView.LongClick -= CreateMenu;
                             Layout.ImageView.LongClick += CreateMenu;
