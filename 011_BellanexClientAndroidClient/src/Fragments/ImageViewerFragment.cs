@@ -309,7 +309,7 @@ namespace Bellanex.Client.AndroidClient.Fragments
                             {
                                 Activity?.RunOnUiThread(() =>
                                 {
-                                    new Android.Support.V7.App.AlertDialog.Builder(Activity as Context)
+                                    new Android.Support.V7.App.AlertDialog.Builder(Context)
                                         .SetCancelable(false)
                                         .SetIcon(Resource.Mipmap.ic_launcher_round)
                                         .SetTitle(Resource.String.OperationNotSuccess)
