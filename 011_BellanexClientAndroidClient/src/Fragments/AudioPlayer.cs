@@ -74,12 +74,12 @@ namespace Bellanex.Client.AndroidClient.Fragments
         {
             base.OnStart();
 
-            var audioPath = Path.Combine(Activity.FilesDir.AbsolutePath, "Audio");
-            Directory.CreateDirectory(audioPath);
+            var audioDirectory = Path.Combine(Activity.FilesDir.AbsolutePath, "Audio");
+            Directory.CreateDirectory(audioDirectory);
 
             // The cache file is keyed by MessageId, so a second open of the same message skips the
             // download.
-            filePath = Path.Combine(audioPath, $@"{MessageId}.m4a");
+            filePath = Path.Combine(audioDirectory, $@"{MessageId}.m4a");
             if (!File.Exists(filePath))
             {
                 // Controls stay disabled with an indeterminate bar until the download completes,
