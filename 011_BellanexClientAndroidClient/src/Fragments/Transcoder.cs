@@ -100,12 +100,12 @@ namespace Bellanex.Client.AndroidClient.Fragments
 			if (!(dialog is BottomSheetDialog d))
 				return;
 
-			View parent = d.FindViewById(Resource.Id.design_bottom_sheet);
-			if (parent == null)
+			View bottomSheet = d.FindViewById(Resource.Id.design_bottom_sheet);
+			if (bottomSheet == null)
 				return;
 
 			// Not hideable, so a swipe down cannot close the sheet mid-transcode.
-			BottomSheetBehavior.From(parent).Hideable = false;
+			BottomSheetBehavior.From(bottomSheet).Hideable = false;
 		}
 
 		public void OnTranscodeCanceled()

@@ -509,11 +509,11 @@ namespace Bellanex.Client.AndroidClient.Fragments
 				if (!(dialog is BottomSheetDialog d))
 					return;
 
-				View parent = d.FindViewById(Resource.Id.design_bottom_sheet);
-				if (parent == null)
+				View bottomSheet = d.FindViewById(Resource.Id.design_bottom_sheet);
+				if (bottomSheet == null)
 					return;
 
-				BottomSheetBehavior.From(parent).Hideable = false;
+				BottomSheetBehavior.From(bottomSheet).Hideable = false;
 			}
 		}
 
