@@ -309,7 +309,7 @@ namespace Bellanex.Client.AndroidClient.Fragments
 		private void OnRecorderReported(object sender, MediaRecorder.InfoEventArgs e)
 		{
 			// Timed out
-			if ((MediaRecorderInfo)e.What == MediaRecorderInfo.MaxDurationReached)
+			if (e.What == MediaRecorderInfo.MaxDurationReached)
 			{
 				if (autoRecord)
 					VibrationHelpers.VibrateLong(vibrator);
