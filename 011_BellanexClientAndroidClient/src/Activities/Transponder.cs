@@ -44,15 +44,15 @@ namespace Bellanex.Client.AndroidClient.Activities
             }
             // -1 doubles as the "missing" marker, so a sender must never use it as a real
             // expiration value.
-            var dateBin = Intent.GetLongExtra(ExtraExpiration, -1);
-            if (dateBin == -1)
+            var expirationFileTime = Intent.GetLongExtra(ExtraExpiration, -1);
+            if (expirationFileTime == -1)
             {
                 UIHelpers.ReportUnrecoverableError(this, "No link to generate barcode for.");
                 return;
             }
             // The expiration extra carries a Windows file time in UTC; it is shown in local time
             // with a fixed format so the text does not vary with the device culture.
-            var expirationDate = DateTime.FromFileTimeUtc(dateBin).ToLocalTime();
+            var expirationDate = DateTime.FromFileTimeUtc(expirationFileTime).ToLocalTime();
             Tip.Text = GetString(Resource.String.BarcodeExpirationTip,
                 expirationDate.ToString("yyyy/MM/dd HH:mm", CultureInfo.InvariantCulture));
             Barcode.Visibility = ViewStates.Visible;
