@@ -66,13 +66,13 @@ namespace Bellanex.Client.AndroidClient.Activities
             };
 
             //Wait for the personal information to generate the full barcode
-            var md = Intent.GetLongExtra(ExtraId, -1);
+            var id = Intent.GetLongExtra(ExtraId, -1);
             var type = Intent.GetIntExtra(ExtraIdType, -1);
             // 0 is a person, 1 a group, 2 a school; any other value, or an entry missing from the
             // local cache, leaves the barcode view without an image.
             if (type == 1)
             {
-                var group = Main.Client.GetChatGroupInfoFromLocalCache(md);
+                var group = Main.Client.GetChatGroupInfoFromLocalCache(id);
                 if (group == null)
                 {
                     return;
@@ -94,7 +94,7 @@ namespace Bellanex.Client.AndroidClient.Activities
             }
             else if (type == 0)
             {
-                var user = Main.Client.GetUserInfoFromLocalCache(md);
+                var user = Main.Client.GetUserInfoFromLocalCache(id);
                 if (user == null)
                 {
                     return;
@@ -113,7 +113,7 @@ namespace Bellanex.Client.AndroidClient.Activities
             }
             else if (type == 2)
             {
-                var school = Main.Client.GetSchool(md);
+                var school = Main.Client.GetSchool(id);
                 if (school == null)
                 {
                     return;
