@@ -12,6 +12,7 @@ using Android.Support.V7.App;
 using Android.Views;
 using Android.Widget;
 using Bellanex.ChatClient.VM;
+using Bellanex.Interfaces;
 using Bellanex.Client.AndroidClient.Utilities;
 using Sentry;
 using Path = System.IO.Path;
@@ -70,7 +71,7 @@ namespace Bellanex.Client.AndroidClient.Activities
             var type = Intent.GetIntExtra(ExtraIdType, -1);
             // 0 is a person, 1 a group, 2 a school; any other value, or an entry missing from the
             // local cache, leaves the barcode view without an image.
-            if (type == 1)
+            if (type == (int)UidType.GroupChat)
             {
                 var group = Main.Client.GetChatGroupInfoFromLocalCache(id);
                 if (group == null)
@@ -92,7 +93,7 @@ namespace Bellanex.Client.AndroidClient.Activities
                     });
                 });
             }
-            else if (type == 0)
+            else if (type == (int)UidType.User)
             {
                 var user = Main.Client.GetUserInfoFromLocalCache(id);
                 if (user == null)
@@ -111,7 +112,7 @@ namespace Bellanex.Client.AndroidClient.Activities
                     });
                 });
             }
-            else if (type == 2)
+            else if (type == (int)UidType.School)
             {
                 var school = Main.Client.GetSchool(id);
                 if (school == null)
