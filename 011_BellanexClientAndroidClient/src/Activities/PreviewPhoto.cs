@@ -47,10 +47,10 @@ namespace Bellanex.Client.AndroidClient.Activities
             if (Intent.GetBooleanExtra(ExtraAvatarMode, false))
             {
                 // We need a square image.
-                var label = new ConstraintSet();
-                label.Clone(PreviewRoot);
-                label.SetDimensionRatio(Resource.Id.main_picture, "1");
-                label.ApplyTo(PreviewRoot);
+                var constraintSet = new ConstraintSet();
+                constraintSet.Clone(PreviewRoot);
+                constraintSet.SetDimensionRatio(Resource.Id.main_picture, "1");
+                constraintSet.ApplyTo(PreviewRoot);
 
                 ImageService.Instance.LoadFile(path).Transform(new CornersTransformation(10)).Into(ImageView);
 
