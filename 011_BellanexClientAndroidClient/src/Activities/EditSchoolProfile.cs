@@ -266,8 +266,8 @@ namespace Bellanex.Client.AndroidClient.Activities
 						}
 					case ChangeSchoolName:
 						{
-							var dialog = LayoutInflater.Inflate(Resource.Layout.edit_text_layout, null);
-							Android.Support.V7.Widget.AppCompatEditText editor = dialog.FindViewById<Android.Support.V7.Widget.AppCompatEditText>(Resource.Id.inputField);
+							var dialogView = LayoutInflater.Inflate(Resource.Layout.edit_text_layout, null);
+							Android.Support.V7.Widget.AppCompatEditText editor = dialogView.FindViewById<Android.Support.V7.Widget.AppCompatEditText>(Resource.Id.inputField);
 							editor.Hint = school.DisplayName;
 							editor.Text = school.DisplayName;
 							// Selecting the whole current name means typing replaces it instead of
@@ -278,7 +278,7 @@ namespace Bellanex.Client.AndroidClient.Activities
 							builder.SetCancelable(false)
 								.SetIcon(Resource.Mipmap.Icon)
 								.SetTitle(Resource.String.school_name)
-								.SetView(dialog)
+								.SetView(dialogView)
 								.SetPositiveButton(Resource.String.OK, (sender, args) =>
 								{
 									var name = editor.Text;
@@ -323,10 +323,10 @@ namespace Bellanex.Client.AndroidClient.Activities
 								})
 								.SetNegativeButton(Resource.String.Cancel, (sender, args) => { });
 
-							var dlg = builder.Create();
+							var dialog = builder.Create();
 							// Opens the soft keyboard together with the dialog.
-							dlg.Window.SetSoftInputMode(SoftInput.StateVisible);
-							dlg.Show();
+							dialog.Window.SetSoftInputMode(SoftInput.StateVisible);
+							dialog.Show();
 							editor.RequestFocus();
 							break;
 						}
