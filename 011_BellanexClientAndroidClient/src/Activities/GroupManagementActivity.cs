@@ -452,9 +452,9 @@ namespace Bellanex.Client.AndroidClient.Activities
                                  {
                                      string         name   = Path.GetFileName(path);
                                      FileStream     input  = File.OpenRead(path);
-                                     APIAvatarInfo  url    = WebApis.UploadChatGroupAvatarImage(input, name, group.GID,
-                                                                                                Main.Client.Uid,
-                                                                                                Main.Client.SessionKey);
+                                     APIAvatarInfo  avatarInfo = WebApis.UploadChatGroupAvatarImage(input, name, group.GID,
+                                                                                                    Main.Client.Uid,
+                                                                                                    Main.Client.SessionKey);
                                      RunOnUiThread(()
                                                        =>
                                                    {
@@ -466,7 +466,7 @@ namespace Bellanex.Client.AndroidClient.Activities
                                                                 Snackbar.LengthShort).Show();
                                                        // The icon is reloaded from the URI the server
                                                        // returned, not from the local file.
-                                                       LoadGroupIcon(url.AvatarUri);
+                                                       LoadGroupIcon(avatarInfo.AvatarUri);
                                                    });
                                  }
                                  catch (ChatClientException ex)
