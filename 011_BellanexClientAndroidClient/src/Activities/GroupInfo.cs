@@ -286,7 +286,7 @@ namespace Bellanex.Client.AndroidClient.Activities
 			// The whole existing nickname is selected so typing replaces it.
 			editor.SetSelection(0, editor.Text.Length);
 
-			var builder = new AlertDialog.Builder(this) //
+			var dialog = new AlertDialog.Builder(this) //
 				.SetIcon(Resource.Mipmap.icon) //
 				.SetTitle(Resource.String.titleEditNickname) //
 				.SetView(contentView) //
@@ -336,8 +336,8 @@ namespace Bellanex.Client.AndroidClient.Activities
 				.Create();
 
 			// The keyboard is forced open so the editor can be typed into right away.
-			builder.Window.SetSoftInputMode(SoftInput.StateAlwaysVisible);
-			builder.Show();
+			dialog.Window.SetSoftInputMode(SoftInput.StateAlwaysVisible);
+			dialog.Show();
 
 			//put cursor in editor
 			editor.RequestFocus();
