@@ -429,7 +429,7 @@ namespace Bellanex.Client.AndroidClient.Activities
 				case Resource.Id.action_share:
 					var loading = Snackbar.Make(GroupExtrasList, Resource.String.infoLoading, Snackbar.LengthIndefinite);
 					loading.Show();
-					void showResult()
+					void showNetworkError()
 					{
 						loading.Dismiss();
 						Snackbar.Make(LeaveGroupButton, Resource.String.msgNetworkError, Snackbar.LengthLong).Show();
@@ -464,7 +464,7 @@ namespace Bellanex.Client.AndroidClient.Activities
 						{
 							// Failures other than ChatClientException show a generic network
 							// error, but only while the activity still exists.
-							if (!IsDestroyed) RunOnUiThread(showResult); //if the activity is destroyed, ignore this.
+							if (!IsDestroyed) RunOnUiThread(showNetworkError); //if the activity is destroyed, ignore this.
 						}
 					});
 					return true;
