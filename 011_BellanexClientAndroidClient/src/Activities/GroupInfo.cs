@@ -485,8 +485,8 @@ namespace Bellanex.Client.AndroidClient.Activities
 			/// do-not-disturb, 3 show sender, 4 clear history. Reordering the list in
 			/// PopulateOptions requires changing these.
 			/// </summary>
-			private const int DoNotDisturbCallback = 2;
-			private const int ShowSenderCallback = 3;
+			private const int DoNotDisturbPosition = 2;
+			private const int ShowSenderPosition = 3;
 
 			public GroupExtrasListListener(GroupInfo activity)
 			{
@@ -503,7 +503,7 @@ namespace Bellanex.Client.AndroidClient.Activities
 				}
 				else switch (position)
 					{
-						case DoNotDisturbCallback:
+						case DoNotDisturbPosition:
 							if (view is SwitchCompat switchDoNotDisturb)
 							{
 								// The mute request runs off the UI thread; if it fails, the switch
@@ -526,7 +526,7 @@ namespace Bellanex.Client.AndroidClient.Activities
 								});
 							}
 							break;
-						case ShowSenderCallback:
+						case ShowSenderPosition:
 							if (view is SwitchCompat switchShowSender)
 							{
 								// Same as do-not-disturb: a failed request puts the show-sender
