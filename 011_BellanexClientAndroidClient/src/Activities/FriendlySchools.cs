@@ -307,10 +307,10 @@ namespace Bellanex.Client.AndroidClient.Activities
                             ZXing.Result result;
                             try
                             {
-                                var bitmap = new BitmapLuminanceSource(BitmapFactory.DecodeFile(path));
+                                var luminanceSource = new BitmapLuminanceSource(BitmapFactory.DecodeFile(path));
 
                                 var reader = new BarcodeReader();
-                                result = reader.Decode(bitmap);
+                                result = reader.Decode(luminanceSource);
                             }
                             catch (System.Exception exception)
                             {
