@@ -121,19 +121,19 @@ namespace Bellanex.Client.AndroidClient.Activities
 
             // Only FileBundle messages are kept. Each one is shown by the first file in its
             // bundle, and null if the bundle has no file list.
-            var _res = Main.Client.GetSessionMessages(conversationId, conversationType).Where(x => x.CompositedContent == (short)CompositedMessageType.FileBundle);
+            var fileBundleMessages = Main.Client.GetSessionMessages(conversationId, conversationType).Where(x => x.CompositedContent == (short)CompositedMessageType.FileBundle);
 
-            var res = _res.Select(x =>
+            var results = fileBundleMessages.Select(x =>
             {
-                var fs = JsonConvert.DeserializeObject<MessageFileBundle>(x.Content);
-                return new SearchResultFile(x.InstanceReceiveTime, fs.Files?.First(), header);
+                var bundle = JsonConvert.DeserializeObject<MessageFileBundle>(x.Content);
+                return new SearchResultFile(x.InstanceReceiveTime, bundle.Files?.First(), header);
             }).ToList();
 
-            adapter.UpdateDataSet(res, true);
+            adapter.UpdateDataSet(results, true);
 
             // An empty result shows a dialog that cannot be cancelled, and confirming it closes
             // the screen.
-            if (res.Count == 0)
+            if (results.Count == 0)
             {
                 new Android.Support.V7.App.AlertDialog.Builder(this)
                                 .SetCancelable(false)
