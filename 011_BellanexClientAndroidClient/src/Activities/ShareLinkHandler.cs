@@ -67,15 +67,15 @@ namespace Bellanex.Client.AndroidClient.Activities
                 ShowShareError();
                 return;
             }
-            Int32 f = url.IndexOf("http://", StringComparison.OrdinalIgnoreCase);
-            if (f == -1)
-                f = url.IndexOf("https://", StringComparison.OrdinalIgnoreCase);
-            if (f == -1)
+            Int32 linkStart = url.IndexOf("http://", StringComparison.OrdinalIgnoreCase);
+            if (linkStart == -1)
+                linkStart = url.IndexOf("https://", StringComparison.OrdinalIgnoreCase);
+            if (linkStart == -1)
             {
                 ShowShareError();
                 return;
             }
-            url = url.Substring(startIndex: f);
+            url = url.Substring(startIndex: linkStart);
             SetupViewPager();
             RecipientsNavigation.NavigationItemSelected += OnTabSelected;
             RecipientsPager.PageSelected += OnTabScrolled;
