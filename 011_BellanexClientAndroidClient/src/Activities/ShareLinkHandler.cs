@@ -107,7 +107,7 @@ namespace Bellanex.Client.AndroidClient.Activities
             // rawMessage is filled in as results arrive.
             Task.Run(async () =>
             {
-                HtmlNode d = (await new HtmlWeb { UserAgent = "Mozilla/5.0 (Linux; Android 9) AppleWebKit/537.36 (KHTML, like Gecko) Chrome/76.0.3809.111 Mobile Safari/537.36" }
+                HtmlNode document = (await new HtmlWeb { UserAgent = "Mozilla/5.0 (Linux; Android 9) AppleWebKit/537.36 (KHTML, like Gecko) Chrome/76.0.3809.111 Mobile Safari/537.36" }
                 .LoadFromWebAsync(url)
                 .ConfigureAwait(false))
                 .DocumentNode;
@@ -116,13 +116,13 @@ namespace Bellanex.Client.AndroidClient.Activities
                 if (rawMessage.Website.LocalPath.Length >= 2)
                 {
                     HtmlUtility util = new HtmlUtility();
-                    var html = (IDictionary<String, Object>)util.ExtractHtml(url: url, HTML: d.OuterHtml);
+                    var html = (IDictionary<String, Object>)util.ExtractHtml(url: url, HTML: document.OuterHtml);
                     rawMessage.Title = html["Title"].ToString();
                     RunOnUiThread(() => PreviewTitle.Text = rawMessage.Title);
                 }
                 // This title, when present, overrides the extractor title above, so the last
                 // source to report wins.
-                WebsitePreview preview = WebsitePreviewHelpers.ExtractWebsitePreview(uri: rawMessage.Website, html: d);
+                WebsitePreview preview = WebsitePreviewHelpers.ExtractWebsitePreview(uri: rawMessage.Website, html: document);
                 if (!string.IsNullOrEmpty(preview.Title))
                 {
                     rawMessage.Title = preview.Title;
