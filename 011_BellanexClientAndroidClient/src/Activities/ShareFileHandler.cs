@@ -310,7 +310,7 @@ namespace Bellanex.Client.AndroidClient.Activities
 							}
 						}
 
-						var rs = true;
+						var allPosted = true;
 						try
 						{
 							foreach (var recipient in recipients)
@@ -321,10 +321,10 @@ namespace Bellanex.Client.AndroidClient.Activities
 						catch (Exception ex)
 						{
 							Logger.Error(ex);
-							rs = false;
+							allPosted = false;
 						}
 						
-						if (rs)
+						if (allPosted)
 						{
 							// A single recipient opens that conversation directly. Otherwise the
 							// recipients are returned to the caller in the SelectRecipients result
