@@ -299,17 +299,17 @@ namespace Bellanex.Client.AndroidClient
                 return;
             }
 
-            var i = sharedPreferences.GetInt("PushProvider", -1);
+            var provider = sharedPreferences.GetInt("PushProvider", -1);
             var token = sharedPreferences.GetString("PushToken", string.Empty);
 
             // Also skips the empty token that OnCreate writes at startup.
-            if (i == -1 || string.IsNullOrEmpty(token))
+            if (provider == -1 || string.IsNullOrEmpty(token))
             {
                 return;
             }
             string providerName;
 
-            switch ((PushProvider)i)
+            switch ((PushProvider)provider)
             {
                 case PushProvider.JiGuang: providerName = "JPush"; break;
                 case PushProvider.GalvoRio: providerName = "HMS"; break;
