@@ -447,7 +447,7 @@ public class DashboardMe : Android.Support.V4.App.Fragment, FlexibleAdapter.IOnI
                 if (OSHelpers.IsRunningMIUI())
                 {
                     // Check if current client device registered
-                    if (Main.Settings.GetInt("PushProvider", -1) == 2
+                    if (Main.Settings.GetInt("PushProvider", -1) == (int)Notifications.PushProvider.XiaoMi
                         && !string.IsNullOrEmpty(Main.Settings.GetString("PushToken", string.Empty)))
                     {
                         new AlertDialog.Builder(this.Context)
@@ -474,7 +474,7 @@ public class DashboardMe : Android.Support.V4.App.Fragment, FlexibleAdapter.IOnI
                 else if (OSHelpers.IsRunningEMUI())
                 {
                     // Check if current client device registered
-                    if (Main.Settings.GetInt("PushProvider", -1) == 1
+                    if (Main.Settings.GetInt("PushProvider", -1) == (int)Notifications.PushProvider.GalvoRio
                         && !string.IsNullOrEmpty(Main.Settings.GetString("PushToken", string.Empty)))
                     {
                         new AlertDialog.Builder(this.Context)
@@ -499,7 +499,7 @@ public class DashboardMe : Android.Support.V4.App.Fragment, FlexibleAdapter.IOnI
                 else if (OSHelpers.IsRunningColorOS())
                 {
                     // Check if current client device registered
-                    if (Main.Settings.GetInt("PushProvider", -1) == 3
+                    if (Main.Settings.GetInt("PushProvider", -1) == (int)Notifications.PushProvider.Lanbetec
                         && !string.IsNullOrEmpty(Main.Settings.GetString("PushToken", string.Empty)))
                     {
                         // Refresh status
@@ -535,7 +535,7 @@ public class DashboardMe : Android.Support.V4.App.Fragment, FlexibleAdapter.IOnI
                 else if (OSHelpers.IsRunningFuntouchOS())
                 {
                     // Check if current client device registered
-                    if (Main.Settings.GetInt("PushProvider", -1) == 4
+                    if (Main.Settings.GetInt("PushProvider", -1) == (int)Notifications.PushProvider.Selvabex
                         && !string.IsNullOrEmpty(Main.Settings.GetString("PushToken", string.Empty)))
                     {
                         new AlertDialog.Builder(this.Context)
@@ -560,7 +560,7 @@ public class DashboardMe : Android.Support.V4.App.Fragment, FlexibleAdapter.IOnI
                 else
                 {
                     // Check if current client device registered
-                    if (Main.Settings.GetInt("PushProvider", -1) == 0
+                    if (Main.Settings.GetInt("PushProvider", -1) == (int)Notifications.PushProvider.JiGuang
                          && !string.IsNullOrEmpty(Main.Settings.GetString("PushToken", string.Empty)))
                     {
                         new AlertDialog.Builder(this.Context)
