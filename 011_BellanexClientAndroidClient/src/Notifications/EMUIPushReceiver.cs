@@ -40,7 +40,7 @@ namespace Bellanex.Client.AndroidClient.Notifications
 			base.OnNewToken(token);
 			if (string.IsNullOrEmpty(token)) return;
 			// Provider 1 marks Galvorio.
-			PreferenceManager.GetDefaultSharedPreferences(ApplicationContext).Edit().PutInt("PushProvider", 1).Commit();
+			PreferenceManager.GetDefaultSharedPreferences(ApplicationContext).Edit().PutInt("PushProvider", (int)PushProvider.GalvoRio).Commit();
 			PreferenceManager.GetDefaultSharedPreferences(ApplicationContext).Edit().PutString("PushToken", token).Commit();
 		}
 

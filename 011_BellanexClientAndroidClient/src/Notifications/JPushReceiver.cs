@@ -28,7 +28,7 @@ namespace Bellanex.Client.AndroidClient.Notifications
 			// On EMUI or MIUI the vendor receiver owns the token, so JPush must not overwrite it.
 			// Provider 0 marks JPush.
 			if (OSHelpers.IsRunningEMUI() || OSHelpers.IsRunningMIUI()) return;
-			PreferenceManager.GetDefaultSharedPreferences(context).Edit().PutInt("PushProvider", 0).Commit();
+			PreferenceManager.GetDefaultSharedPreferences(context).Edit().PutInt("PushProvider", (int)PushProvider.JiGuang).Commit();
 			PreferenceManager.GetDefaultSharedPreferences(context).Edit().PutString("PushToken", token).Commit();
 		}
 

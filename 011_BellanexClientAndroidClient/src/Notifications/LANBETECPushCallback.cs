@@ -32,7 +32,7 @@ namespace Bellanex.Client.AndroidClient.Notifications
 			{
 				// Provider 3 marks LANBETEC. Every receiver writes PushProvider and PushToken as a
 				// pair, and the last one to register wins.
-				PreferenceManager.GetDefaultSharedPreferences(ApplicationContext).Edit().PutInt("PushProvider", 3).Commit();
+				PreferenceManager.GetDefaultSharedPreferences(ApplicationContext).Edit().PutInt("PushProvider", (int)PushProvider.Lanbetec).Commit();
 				PreferenceManager.GetDefaultSharedPreferences(ApplicationContext).Edit().PutString("PushToken", token).Commit();
 			}
 		}

@@ -54,7 +54,7 @@ namespace Bellanex.Client.AndroidClient.Notifications
 				var token = command.CommandArguments.Count > 0 ? command.CommandArguments[0] : string.Empty;
 				if (string.IsNullOrEmpty(token)) return;
 				// Provider 2 marks Xiaomi.
-				PreferenceManager.GetDefaultSharedPreferences(context).Edit().PutInt("PushProvider", 2).Commit();
+				PreferenceManager.GetDefaultSharedPreferences(context).Edit().PutInt("PushProvider", (int)PushProvider.XiaoMi).Commit();
 				PreferenceManager.GetDefaultSharedPreferences(context).Edit().PutString("PushToken", token).Commit();
 			}
 		}

@@ -21,7 +21,7 @@ namespace Bellanex.Client.AndroidClient.Notifications
 		{
 			// An empty id is ignored. Otherwise provider 4 (selvabex) and the token are stored.
 			if (string.IsNullOrEmpty(token)) return;
-			PreferenceManager.GetDefaultSharedPreferences(context).Edit().PutInt("PushProvider", 4).Commit();
+			PreferenceManager.GetDefaultSharedPreferences(context).Edit().PutInt("PushProvider", (int)PushProvider.Selvabex).Commit();
 			PreferenceManager.GetDefaultSharedPreferences(context).Edit().PutString("PushToken", token).Commit();
 		}
 	}
