@@ -154,7 +154,7 @@ public class DashboardMe : Android.Support.V4.App.Fragment, FlexibleAdapter.IOnI
         if (!this.viewCreated) return;
 
         // 获取当前配置
-        int enabled = R.EnableStore.SelectedItemPosition + 1;
+        int visibility = R.EnableStore.SelectedItemPosition + 1;
 
         // 状态切换
         async Task SwitchVisibility()
@@ -162,7 +162,7 @@ public class DashboardMe : Android.Support.V4.App.Fragment, FlexibleAdapter.IOnI
             try
             {
                 await Main.Client.AccessPointClient.User
-                    .SetStoreVisibilityAsync((StoreVisibility) enabled)
+                    .SetStoreVisibilityAsync((StoreVisibility) visibility)
                     .ConfigureAwait(false);
             }
             catch (APICommonException ex)
