@@ -396,27 +396,27 @@ namespace Bellanex.Client.AndroidClient.Activities
         /// </summary>
         private void AddToContacts()
         {
-            string self = Main.Client.GetUserDisplayName(Main.Client.Uid);
-            string from;
+            string myName = Main.Client.GetUserDisplayName(Main.Client.Uid);
+            string requestMessage;
             switch (Intent.GetIntExtra(ExtraVoucherType, (int)RoutingVoucherType.Invalid))
             {
                 case (int)RoutingVoucherType.Card:
-                    from = GetString(Resource.String.pt_friendrequestfromcard, self);
+                    requestMessage = GetString(Resource.String.pt_friendrequestfromcard, myName);
                     break;
                 case (int)RoutingVoucherType.Lesson:
-                    from = GetString(Resource.String.pt_friendrequestfromlesson, self);
+                    requestMessage = GetString(Resource.String.pt_friendrequestfromlesson, myName);
                     break;
                 case (int)RoutingVoucherType.Push:
-                    from = GetString(Resource.String.pt_friendrequestfrompush, self);
+                    requestMessage = GetString(Resource.String.pt_friendrequestfrompush, myName);
                     break;
                 default:
-                    from = GetString(Resource.String.pt_friendrequestdefault, self);
+                    requestMessage = GetString(Resource.String.pt_friendrequestdefault, myName);
                     break;
             }
 
             View editorView = LayoutInflater.Inflate(Resource.Layout.input_box, null);
             var editor = editorView.FindViewById<AppCompatEditText>(Resource.Id.innerContents);
-            editor.Text = from;
+            editor.Text = requestMessage;
 
             var prompt = new AlertDialog.Builder(this)
                 .SetCancelable(false)
