@@ -305,15 +305,15 @@ namespace Bellanex.Client.AndroidClient.Activities
         }
 
         /// <summary>
-        /// A status of true promotes the member and false demotes them.
+        /// Passing true for promote promotes the member and false demotes them.
         /// </summary>
-        private void PromoteGroupMember(long id, bool status)
+        private void PromoteGroupMember(long id, bool promote)
         {
             Task.Run(async () =>
             {
                 try
                 {
-                    if (status)
+                    if (promote)
                     {
                         await Main.Client.PromoteGroupMember(group.GID, id);
                         RunOnUiThread(() => Snackbar.Make(R.ReloadableRefresher, GetString(Resource.String.member_promotion_notification, Main.Client.GetUserDisplayName(id, group.GID, false)), Snackbar.LengthLong).Show());
