@@ -164,7 +164,7 @@ namespace Bellanex.Client.AndroidClient.Activities
                             // Phone entries carry a number and a name; account entries carry an id
                             // and voucher. Any other item type aborts the whole send. For example,
                             // "+86 138 0000 0000" becomes "13800000000".
-                            Models.Invitation[] instructorIDs = invitesAdapter.CurrentItems.Cast<IFlexible>().Select(x =>
+                            Models.Invitation[] invitations = invitesAdapter.CurrentItems.Cast<IFlexible>().Select(x =>
                             {
                                 if (x is PhoneBookContact phoneBook)
                                     return new Models.Invitation(phoneBook.Body.Replace("+86", string.Empty).Replace(" ", string.Empty), phoneBook.Title);
@@ -177,7 +177,7 @@ namespace Bellanex.Client.AndroidClient.Activities
                             try
                             {
 #pragma warning disable CS0618
-                                count = await ClientHelpers.AddInstructors(Main.Client, school.SchooldID, instructorIDs);
+                                count = await ClientHelpers.AddInstructors(Main.Client, school.SchooldID, invitations);
 #pragma warning restore CS0618
                             }
                             catch (Exception ex)
