@@ -90,11 +90,11 @@ namespace Bellanex.Client.AndroidClient.Activities
             this.headersAdapter = new FlexibleAdapter(new List<IFlexible>
             {
                 new ExtraItem(Resource.Drawable.account_outline, Resource.Color.secondary_text_light_nodisable,
-                    GetString(Resource.String.select_from_account_contacts), 0),
+                    GetString(Resource.String.select_from_account_contacts), ChooseAccountContacts),
                 new ExtraItem(Resource.Drawable.contacts, Resource.Color.secondary_text_light_nodisable,
-                    GetString(Resource.String.select_from_device_contacts), 1),
+                    GetString(Resource.String.select_from_device_contacts), ChoosePhoneContacts),
                 new ExtraItem(Resource.Drawable.numeric, Resource.Color.secondary_text_light_nodisable,
-                    GetString(Resource.String.enter_mobile_numbers), 2)
+                    GetString(Resource.String.enter_mobile_numbers), EnterMobileNumber)
             })
             { MItemClickListener = this };
             CreateGroupOptionsList.SetAdapter(this.headersAdapter);
