@@ -194,25 +194,25 @@ namespace Bellanex.Client.AndroidClient.Activities
                     // Errors are caught per contact, so one unreadable row does not stop the scan.
                     try
                     {
-                        var mContactsId = contacts.GetString(contacts.GetColumnIndex("_id"));
-                        var mHasNumber = contacts.GetString(contacts.GetColumnIndex("has_phone_number"));
+                        var contactId = contacts.GetString(contacts.GetColumnIndex("_id"));
+                        var hasPhoneNumber = contacts.GetString(contacts.GetColumnIndex("has_phone_number"));
 
-                        var mContactsName = contacts.GetString(contacts.GetColumnIndex("display_name"));
-                        if (string.IsNullOrEmpty(mContactsName))
+                        var contactName = contacts.GetString(contacts.GetColumnIndex("display_name"));
+                        if (string.IsNullOrEmpty(contactName))
                         {
-                            mContactsName = contacts.GetString(contacts.GetColumnIndex("display_name"));
+                            contactName = contacts.GetString(contacts.GetColumnIndex("display_name"));
                         }
 
-                        if (string.IsNullOrEmpty(mContactsName))
+                        if (string.IsNullOrEmpty(contactName))
                         {
-                            mContactsName = contacts.GetString(contacts.GetColumnIndex("display_name_alt"));
+                            contactName = contacts.GetString(contacts.GetColumnIndex("display_name_alt"));
                         }
 
                         // has_phone_number is accepted as either "1" or a bool string.
-                        if (mHasNumber.Equals("1", StringComparison.Ordinal) || (bool.TryParse(mHasNumber, out bool tmp) && tmp))
+                        if (hasPhoneNumber.Equals("1", StringComparison.Ordinal) || (bool.TryParse(hasPhoneNumber, out bool tmp) && tmp))
                         {
                             // 获取手机号码
-                            var phones = ContentResolver.Query(ContactsContract.CommonDataKinds.Phone.ContentUri, null, "contact_id = ?", new[] { mContactsId }, null);
+                            var phones = ContentResolver.Query(ContactsContract.CommonDataKinds.Phone.ContentUri, null, "contact_id = ?", new[] { contactId }, null);
                             while (phones.MoveToNext())
                             {
                                 // data4 is read as the number, and only numbers that match the
@@ -223,7 +223,7 @@ namespace Bellanex.Client.AndroidClient.Activities
                                     // 匹配手机号码（大陆号码）
                                     if (phoneGrammar.IsMatch(num))
                                     {
-                                        items.Add(new PhoneBookContact(mContactsName, num, true));
+                                        items.Add(new PhoneBookContact(contactName, num, true));
                                     }
                                 }
                             }
