@@ -587,18 +587,18 @@ namespace Bellanex.Client.AndroidClient.Utilities
             // Insertion runs from the last Position to the first so that an inserted name never
             // moves an offset still to be used. The positions are read as offsets into the plain
             // text, as GetMessage records them.
-            foreach (var position in message.Uids.OrderByDescending(x => x.Position))
+            foreach (var mention in message.Uids.OrderByDescending(x => x.Position))
             {
-                var name = new SpannableString("@" + Main.Client.GetUserDisplayName(position.Uid, sessionId));
+                var name = new SpannableString("@" + Main.Client.GetUserDisplayName(mention.Uid, sessionId));
                 name.SetSpan(
-                    new ClickableUserSpan(position.Uid),
+                    new ClickableUserSpan(mention.Uid),
                     0,
                     name.Length(),
                     SpanTypes.ExclusiveExclusive);
 
-                ret.Insert(position.Position, name);
+                ret.Insert(mention.Position, name);
                 // One space goes after each name so that GetMessage can find and remove it again.
-                ret.Insert(position.Position + name.Length(), " ");
+                ret.Insert(mention.Position + name.Length(), " ");
                 ++count;
             }
 
