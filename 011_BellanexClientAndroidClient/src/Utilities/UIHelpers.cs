@@ -705,8 +705,8 @@ namespace Bellanex.Client.AndroidClient.Utilities
             var client = new System.Net.WebClient();
             // ConfigureAwait(false) means the rest may run off the UI thread, so all UI work below
             // is sent through RunOnUiThread.
-            var manifest = await client.DownloadStringTaskAsync(ManifestUrl).ConfigureAwait(false);
-            var json = JsonConvert.DeserializeObject<Models.UpdateManifest>(manifest);
+            var manifestJson = await client.DownloadStringTaskAsync(ManifestUrl).ConfigureAwait(false);
+            var manifest = JsonConvert.DeserializeObject<Models.UpdateManifest>(manifestJson);
             var current = AppHelpers.GetReleaseVersionCode(context);
 
             // -1 from GetReleaseVersionCode is treated as failure, and the user is told that the
@@ -731,7 +731,7 @@ namespace Bellanex.Client.AndroidClient.Utilities
                 current = Math.Max(current, ver);
             }
 
-            if (current < json.LatestVersionCode)
+            if (current < manifest.LatestVersionCode)
             {
                 CurrentActivityPlugin.Current.Activity?.RunOnUiThread(() =>
                 {
@@ -740,10 +740,10 @@ namespace Bellanex.Client.AndroidClient.Utilities
                         .SetIcon(Resource.Mipmap.alert_error_alt)
                         .SetTitle(context.GetString(
                             Resource.String.settings_official_checkupdate_prompt_title,
-                            json.LatestVersion))
+                            manifest.LatestVersion))
                         .SetMessage(context.GetString(
                             Resource.String.settings_official_checkupdate_prompt_message,
-                            string.Join(System.Environment.NewLine, json.ReleaseNotes)))
+                            string.Join(System.Environment.NewLine, manifest.ReleaseNotes)))
                         .SetPositiveButton(Resource.String.button_positive_checkupdate_market, (sender, args) =>
                         {
                             // Each of the three buttons stores the offered version as ignored, so
@@ -751,7 +751,7 @@ namespace Bellanex.Client.AndroidClient.Utilities
                             // made.
                             Android.Support.V7.Preferences.PreferenceManager
                                 .GetDefaultSharedPreferences(context).Edit()
-                                .PutInt("HighestVersionIgnored", json.LatestVersionCode)
+                                .PutInt("HighestVersionIgnored", manifest.LatestVersionCode)
                                 .Apply();
 
                             var intent = new Intent(Intent.ActionView, Android.Net.Uri.Parse(MarketUrl)).AddFlags(ActivityFlags.NewTask);
@@ -774,7 +774,7 @@ namespace Bellanex.Client.AndroidClient.Utilities
                         {
                             Android.Support.V7.Preferences.PreferenceManager
                                 .GetDefaultSharedPreferences(context).Edit()
-                                .PutInt("HighestVersionIgnored", json.LatestVersionCode)
+                                .PutInt("HighestVersionIgnored", manifest.LatestVersionCode)
                                 .Apply();
 
                             var intent = new Intent(Intent.ActionView, Android.Net.Uri.Parse(OfficialUrl)).AddFlags(ActivityFlags.NewTask);
@@ -795,7 +795,7 @@ namespace Bellanex.Client.AndroidClient.Utilities
                         {
                             Android.Support.V7.Preferences.PreferenceManager
                                 .GetDefaultSharedPreferences(context).Edit()
-                                .PutInt("HighestVersionIgnored", json.LatestVersionCode)
+                                .PutInt("HighestVersionIgnored", manifest.LatestVersionCode)
                                 .Apply();
                         })
                         .Show();
