@@ -22,16 +22,16 @@ namespace Bellanex.Client.AndroidClient.FlexibleAdapterItems
             : base(message, showSender)
         {
             // The content must deserialize; a null result throws on the next line.
-            var enc = JsonConvert.DeserializeObject<MessageZhihui>(message.Content);
-            var announcement = Main.Client.GetAnnouncementById(enc.ZhihuiId);
+            var payload = JsonConvert.DeserializeObject<MessageZhihui>(message.Content);
+            var announcement = Main.Client.GetAnnouncementById(payload.ZhihuiId);
             if (announcement == null)
             {
                 // The fetch runs without being awaited, so this item keeps the embedded copy until
                 // it is rebuilt.
-                Task.Run(() => Main.Client.FetchAnnouncement(enc.ZhihuiId));
+                Task.Run(() => Main.Client.FetchAnnouncement(payload.ZhihuiId));
                 // The fallback is built from the fields carried in the message, with Expand set to
                 // 1.
-                Announcement = new ZhihuiInfo { Title = enc.Title, Content = enc.Content, ZhihuiID = enc.ZhihuiId, ChatId = enc.GroupChatID, Expand = 1 };
+                Announcement = new ZhihuiInfo { Title = payload.Title, Content = payload.Content, ZhihuiID = payload.ZhihuiId, ChatId = payload.GroupChatID, Expand = 1 };
             }
             else
             {
