@@ -35,7 +35,7 @@ namespace Bellanex.Client.AndroidClient.FlexibleAdapterItems
         /// <summary>
         /// The view.
         /// </summary>
-        private MediaMessageHolder view;
+        private MediaMessageHolder holder;
 
         /* Constructor Start */
 
@@ -66,7 +66,7 @@ namespace Bellanex.Client.AndroidClient.FlexibleAdapterItems
             }
 
             // Cache the view
-            this.view = holder;
+            this.holder = holder;
 
             holder.PlayButton.Visibility = Type == MediaType.Video ? ViewStates.Visible : ViewStates.Gone;
 
@@ -129,7 +129,7 @@ namespace Bellanex.Client.AndroidClient.FlexibleAdapterItems
                 imageLoadingTask?.Cancel();
             }
 
-            this.view = null;
+            this.holder = null;
         }
 
         /* ViewHolder End */
@@ -137,10 +137,10 @@ namespace Bellanex.Client.AndroidClient.FlexibleAdapterItems
         public void UpdateProgress(int percentage, FragmentActivity activity)
         {
             // Progress is dropped while the item is not bound to a view.
-            if (view == null) return;
+            if (holder == null) return;
             activity.RunOnUiThread(() =>
             {
-                var current = view;
+                var current = holder;
                 if (current == null) return;
                 current.Indicator.Indeterminate = false;
                 current.Indicator.Progress = percentage;
@@ -153,7 +153,7 @@ namespace Bellanex.Client.AndroidClient.FlexibleAdapterItems
         public override void ReloadImage()
         {
             // A reload only happens while the item is bound to a view.
-            if (this.view == null)
+            if (this.holder == null)
             {
                 return;
             }
@@ -164,15 +164,15 @@ namespace Bellanex.Client.AndroidClient.FlexibleAdapterItems
                 // LoadFile reads the local path directly, skipping the disk cache used during
                 // bind.
                 this.imageLoadingTask = ImageService.Instance.LoadFile(MediaUrl)
-                    .DownSample(this.view.MessageBubble.Width)
-                    .Into(this.view.MessageBubble);
+                    .DownSample(this.holder.MessageBubble.Width)
+                    .Into(this.holder.MessageBubble);
             }
             else
             {
                 // Show original thumb
                 this.imageLoadingTask = ImageService.Instance.LoadAnyDiskCacheOrFallbackUrl(MediaUrl + "?type=thumb", MediaUrl + "?type=blur")
-                   .DownSample(this.view.MessageBubble.Width)
-                   .Into(this.view.MessageBubble);
+                   .DownSample(this.holder.MessageBubble.Width)
+                   .Into(this.holder.MessageBubble);
             }
         }
     }
