@@ -55,8 +55,8 @@ namespace Bellanex.Client.AndroidClient.FlexibleAdapterItems
 
         public override void BindViewHolder(FlexibleAdapter adapter, Java.Lang.Object holder, int position, IList<Java.Lang.Object> payloads)
         {
-            if (!(holder is HeadHolder item)) return;
-            UIHelpers.SetProfileInfo(User, Group, item.R.ProfileIcon, item.R.ProfileName);
+            if (!(holder is HeadHolder headHolder)) return;
+            UIHelpers.SetProfileInfo(User, Group, headHolder.R.ProfileIcon, headHolder.R.ProfileName);
         }
 
         public override Java.Lang.Object CreateViewHolder(View view, FlexibleAdapter adapter)
