@@ -92,8 +92,8 @@ namespace Bellanex.Client.AndroidClient.Utilities
             WatermarkBarcode(context, barcodeBitmap);
 
             // Canvas
-            var result1 = Bitmap.CreateBitmap(600, 800, Bitmap.Config.Argb8888);
-            var canvas = new Canvas(result1);
+            var card = Bitmap.CreateBitmap(600, 800, Bitmap.Config.Argb8888);
+            var canvas = new Canvas(card);
 
             // Background
             var backgroundPaint = new Paint() { Color = CardBackground };
@@ -146,7 +146,7 @@ namespace Bellanex.Client.AndroidClient.Utilities
                 canvas.DrawText(context.GetString(Resource.String.text_expiration_due, expiration?.ToLocalTime().ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture)), 300, 750, expirationPaint);
             }
 
-            return result1;
+            return card;
         }
 
         /// <summary>
@@ -179,8 +179,8 @@ namespace Bellanex.Client.AndroidClient.Utilities
             WatermarkBarcode(context, barcodeBitmap);
 
             // Canvas
-            var result1 = Bitmap.CreateBitmap(600, 800, Bitmap.Config.Argb8888);
-            var canvas = new Canvas(result1);
+            var card = Bitmap.CreateBitmap(600, 800, Bitmap.Config.Argb8888);
+            var canvas = new Canvas(card);
 
             // Background
             var backgroundPaint = new Paint() { Color = CardBackground };
@@ -223,7 +223,7 @@ namespace Bellanex.Client.AndroidClient.Utilities
                 canvas.DrawText(context.GetString(Resource.String.text_expiration_due, expiration?.ToLocalTime().ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture)), 300, 750, expirationPaint);
             }
 
-            return result1;
+            return card;
         }
 
         /// <summary>
@@ -247,8 +247,8 @@ namespace Bellanex.Client.AndroidClient.Utilities
             WatermarkBarcode(context, barcodeBitmap);
 
             // Canvas
-            var result1 = Bitmap.CreateBitmap(600, 800, Bitmap.Config.Argb8888);
-            var canvas = new Canvas(result1);
+            var card = Bitmap.CreateBitmap(600, 800, Bitmap.Config.Argb8888);
+            var canvas = new Canvas(card);
 
             // Background
             var backgroundPaint = new Paint() { Color = CardBackground };
@@ -292,7 +292,7 @@ namespace Bellanex.Client.AndroidClient.Utilities
                 canvas.DrawText(context.GetString(Resource.String.text_expiration_due, expiration?.ToLocalTime().ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture)), 300, 750, expirationPaint);
             }
 
-            return result1;
+            return card;
         }
 
         /// <summary>
@@ -320,8 +320,8 @@ namespace Bellanex.Client.AndroidClient.Utilities
             WatermarkBarcode(context, barcodeBitmap);
 
             // Canvas
-            var result1 = Bitmap.CreateBitmap(600, 800, Bitmap.Config.Argb8888);
-            var canvas = new Canvas(result1);
+            var card = Bitmap.CreateBitmap(600, 800, Bitmap.Config.Argb8888);
+            var canvas = new Canvas(card);
 
             // Background
             var backgroundPaint = new Paint() { Color = CardBackground };
@@ -364,7 +364,7 @@ namespace Bellanex.Client.AndroidClient.Utilities
                 canvas.DrawText(context.GetString(Resource.String.text_expiration_due, expiration?.ToLocalTime().ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture)), 300, 750, expirationPaint);
             }
 
-            return result1;
+            return card;
         }
 
         /// <summary>
@@ -392,8 +392,8 @@ namespace Bellanex.Client.AndroidClient.Utilities
             WatermarkBarcode(context, barcodeBitmap);
 
             // Canvas
-            var result1 = Bitmap.CreateBitmap(600, 800, Bitmap.Config.Argb8888);
-            var canvas = new Canvas(result1);
+            var card = Bitmap.CreateBitmap(600, 800, Bitmap.Config.Argb8888);
+            var canvas = new Canvas(card);
 
             // Background
             var backgroundPaint = new Paint() { Color = CardBackground };
@@ -437,7 +437,7 @@ namespace Bellanex.Client.AndroidClient.Utilities
                 canvas.DrawText(context.GetString(Resource.String.text_expiration_due, expiration?.ToLocalTime().ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture)), 300, 750, expirationPaint);
             }
 
-            return result1;
+            return card;
         }
 
         /// <summary>
@@ -460,8 +460,8 @@ namespace Bellanex.Client.AndroidClient.Utilities
             WatermarkBarcode(context, barcodeBitmap);
 
             // Canvas
-            var result1 = Bitmap.CreateBitmap(600, 800, Bitmap.Config.Argb8888);
-            var canvas = new Canvas(result1);
+            var card = Bitmap.CreateBitmap(600, 800, Bitmap.Config.Argb8888);
+            var canvas = new Canvas(card);
 
             // Background
             var backgroundPaint = new Paint() { Color = CardBackground };
@@ -504,7 +504,7 @@ namespace Bellanex.Client.AndroidClient.Utilities
                 canvas.DrawText(context.GetString(Resource.String.text_expiration_due, expiration?.ToLocalTime().ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture)), 300, 750, expirationPaint);
             }
 
-            return result1;
+            return card;
         }
 
         /// <summary>
