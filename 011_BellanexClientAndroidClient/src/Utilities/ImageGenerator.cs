@@ -548,8 +548,7 @@ namespace Bellanex.Client.AndroidClient.Utilities
 
             // With the failures removed, the count decides the layout. For example, 9 URLs with 2
             // failures are tiled as 7.
-            var result = GroupAvatarFromImages(images.Where(x => x != null).ToArray());
-            return result;
+            return GroupAvatarFromImages(images.Where(x => x != null).ToArray());
         }
 
         /// <summary>
