@@ -79,7 +79,7 @@ namespace Bellanex.Client.AndroidClient.FlexibleAdapterItems {
                 // downsample size.
                 ImageService.Instance.LoadUrl(AvatarUrl)
                     .Transform(new CornersTransformation(10))
-                    .DownSample((int)holder.ProfileIcon.Width)
+                    .DownSample(holder.ProfileIcon.Width)
                     .Into(holder.ProfileIcon);
             }
         }

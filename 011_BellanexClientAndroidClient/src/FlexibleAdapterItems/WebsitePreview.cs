@@ -106,7 +106,7 @@ namespace Bellanex.Client.AndroidClient.FlexibleAdapterItems {
                 // zero before layout.
                 ImageService.Instance.LoadUrl(Icon.AbsoluteUri)
                     .Transform(new CornersTransformation(10))
-                    .DownSample((int)holder.Favicon.Width)
+                    .DownSample(holder.Favicon.Width)
                     .Into(holder.Favicon);
             }
 
