@@ -119,7 +119,7 @@ namespace Bellanex.Client.AndroidClient.Activities
                     {
                         search = classSearchItem;
                         classSearchItem.SetOnActionExpandListener(this);
-                        classSearchView.InputType = 176;
+                        classSearchView.InputType = (int)Android.Text.InputTypes.TextVariationFilter;
                         classSearchView.ImeOptions = (int)ImeFlags.NoFullscreen | (int)ImeAction.Done;
                         classSearchView.QueryHint = GetString(Resource.String.condition_keyword);
                         classSearchView.SetSearchableInfo(searchManager.GetSearchableInfo(ComponentName));
@@ -136,7 +136,7 @@ namespace Bellanex.Client.AndroidClient.Activities
                     {
                         search = teacherSearchItem;
                         teacherSearchItem.SetOnActionExpandListener(this);
-                        teacherSearchView.InputType = 176;
+                        teacherSearchView.InputType = (int)Android.Text.InputTypes.TextVariationFilter;
                         teacherSearchView.ImeOptions = (int)ImeFlags.NoFullscreen | (int)ImeAction.Done;
                         teacherSearchView.QueryHint = GetString(Resource.String.condition_name);
                         teacherSearchView.SetSearchableInfo(searchManager.GetSearchableInfo(ComponentName));
