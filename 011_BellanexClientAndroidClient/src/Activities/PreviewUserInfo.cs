@@ -78,7 +78,7 @@ namespace Bellanex.Client.AndroidClient.Activities
         {
             switch (position)
             {
-                case 0:
+                case AgreeRequestCallback:
                     // The request runs off the UI thread. Every UI update is posted back through
                     // RunOnUiThread.
                     System.Threading.Tasks.Task.Run(() =>
