@@ -52,7 +52,7 @@ namespace Bellanex.Client.AndroidClient.Utilities
             var timestampLocal = CommonFunctions.GetHomePageShortTimeString(timestamp);
             return new SQLiteChatMessage
             {
-                Type = 2,
+                Type = (byte)MessageType.SystemNotification,
                 Content = JsonConvert.SerializeObject(new SystemNotificationMessage {Prompt = timestampLocal}),
                 TimeStamp = timestamp.ToFileTimeUtc(),
                 InstanceReceiveTime = currentTimeNT - 1
