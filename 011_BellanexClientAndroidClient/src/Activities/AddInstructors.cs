@@ -85,8 +85,7 @@ namespace Bellanex.Client.AndroidClient.Activities
 
             // create option list
             CreateGroupOptionsList.SetLayoutManager(new SmoothScrollLinearLayoutManager(this));
-            // The list order is the on-screen order of the three sources; the codes 0, 1 and 2
-            // must stay equal to ChooseAccountContacts, ChoosePhoneContacts and EnterMobileNumber.
+            // The list order is the on-screen order of the three sources.
             this.headersAdapter = new FlexibleAdapter(new List<IFlexible>
             {
                 new ExtraItem(Resource.Drawable.account_outline, Resource.Color.secondary_text_light_nodisable,

@@ -1129,8 +1129,6 @@ namespace Bellanex.Client.AndroidClient.Activities
 
 							if (path != null)
 							{
-								// The extra's value is passed as SendMessageWithPicture's
-								// useOriginal argument.
 								var useOriginal = data.GetBooleanExtra("UseOriginal", false);
 
 								Task.Run(() => SendMessageWithPicture(useOriginal, path));

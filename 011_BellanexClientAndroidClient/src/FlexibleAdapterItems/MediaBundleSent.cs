@@ -33,7 +33,7 @@ namespace Bellanex.Client.AndroidClient.FlexibleAdapterItems
         private IScheduledWork imageLoadingTask = null;
 
         /// <summary>
-        /// The view.
+        /// The holder this item is bound to, or null while it is not bound.
         /// </summary>
         private MediaMessageHolder holder;
 

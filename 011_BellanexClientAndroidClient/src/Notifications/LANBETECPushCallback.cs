@@ -30,8 +30,8 @@ namespace Bellanex.Client.AndroidClient.Notifications
 			// is kept.
 			if (result == 0 && !string.IsNullOrEmpty(token))
 			{
-				// Provider 3 marks LANBETEC. Every receiver writes PushProvider and PushToken as a
-				// pair, and the last one to register wins.
+				// Every receiver writes PushProvider and PushToken as a pair, and the last one to
+				// register wins.
 				PreferenceManager.GetDefaultSharedPreferences(ApplicationContext).Edit().PutInt("PushProvider", (int)PushProvider.Lanbetec).Commit();
 				PreferenceManager.GetDefaultSharedPreferences(ApplicationContext).Edit().PutString("PushToken", token).Commit();
 			}

@@ -43,7 +43,7 @@ namespace Bellanex.Client.AndroidClient.Utilities
         }
 
         /// <summary>
-        /// Type 2 marks a system notification. Its receive time is set one tick below the
+        /// The message is a system notification. Its receive time is set one tick below the
         /// timestamp.
         /// </summary>
         public static SQLiteChatMessage GenerateTimestamp(DateTime timestamp)
