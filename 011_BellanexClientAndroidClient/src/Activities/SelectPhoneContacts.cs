@@ -244,13 +244,7 @@ namespace Bellanex.Client.AndroidClient.Activities
                     {
                         R.ReloadableRefresher.Refreshing = false;
 
-                        new Android.Support.V7.App.AlertDialog.Builder(this)
-                                       .SetCancelable(false)
-                                       .SetIcon(Resource.Drawable.widget_dialog_icon)
-                                       .SetTitle(Resource.String.alert_failed)
-                                       .SetMessage(Resource.String.select_contactsZeroMatch)
-                                       .SetPositiveButton(Resource.String.confirm_gotIt, (sender, args) => Finish())
-                                       .Show();
+                        ShowZeroMatchDialog();
                     });
                     return;
                 }
@@ -272,17 +266,25 @@ namespace Bellanex.Client.AndroidClient.Activities
                     {
                         Logger?.Error(ex);
 
-                        new Android.Support.V7.App.AlertDialog.Builder(this)
-                                       .SetCancelable(false)
-                                       .SetIcon(Resource.Drawable.widget_dialog_icon)
-                                       .SetTitle(Resource.String.alert_failed)
-                                       .SetMessage(Resource.String.select_contactsZeroMatch)
-                                       .SetPositiveButton(Resource.String.confirm_gotIt, (sender, args) => Finish())
-                                       .Show();
+                        ShowZeroMatchDialog();
                     }
                 });
             });
 
+        }
+
+        /// <summary>
+        /// Tells the user no phone book contact matched; its only button closes the screen.
+        /// </summary>
+        private void ShowZeroMatchDialog()
+        {
+            new Android.Support.V7.App.AlertDialog.Builder(this)
+                           .SetCancelable(false)
+                           .SetIcon(Resource.Drawable.widget_dialog_icon)
+                           .SetTitle(Resource.String.alert_failed)
+                           .SetMessage(Resource.String.select_contactsZeroMatch)
+                           .SetPositiveButton(Resource.String.confirm_gotIt, (sender, args) => Finish())
+                           .Show();
         }
     }
 }
