@@ -82,10 +82,9 @@ namespace Bellanex.ChatClient
     {
       Logger.Info("Start _Connect");
 
-      OpenSQLite();
-
       try
       {
+        OpenSQLite();
         string username = cmd.UserName;
         string pwd = cmd.Password;
         if (string.IsNullOrWhiteSpace(cmd.UserName))

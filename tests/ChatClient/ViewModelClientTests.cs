@@ -63,6 +63,20 @@ namespace Bellanex.Tests.ChatClient
         }
 
         [Fact]
+        public void A_stored_login_whose_database_cannot_be_opened_fails_the_start_instead_of_hanging()
+        {
+            using var server = new FakeChatServer(Me);
+            using var platform = new TestPlatform(server.Port);
+            var vm = new ViewModelClient(platform);
+            vm.SaveCurrentUserDataDirectory("stored");
+            vm.SaveLogin("teacher", "pw", Me);
+            System.IO.File.WriteAllText(System.IO.Path.Combine(platform.GetRootFolder(), "UD", "stored", "vm.db"), "not a database");
+
+            var start = Task.Run(() => vm.Connect());
+            Assert.ThrowsAny<Exception>(() => start.Wait(TimeSpan.FromSeconds(15)));
+        }
+
+        [Fact]
         public async Task A_batch_cut_short_is_completed_by_Sync_and_the_answer_closes_the_gap()
         {
             using var server = new FakeChatServer(Me);
