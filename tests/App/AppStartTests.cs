@@ -112,6 +112,12 @@ namespace Bellanex.Tests.App
             using var app = new RunningApp();
             var (dashboard, bob) = AnnAndBob(app);
             var chat = OpenChat(app, dashboard, bob);
+            // No mention picker in a one-to-one chat: an '@' typed after a space stays as typed.
+            var editor = chat.FindViewById<EditText>(Resource.Id.ReplyEditor);
+            editor.EditableText.Append("mail ");
+            editor.EditableText.Append("@");
+            editor.EditableText.Append("x");
+            Assert.Equal("mail @x", editor.Text);
             Enter(chat, Resource.Id.ReplyEditor, "hello bob");
             Click(chat, Resource.Id.ReplySend);
 

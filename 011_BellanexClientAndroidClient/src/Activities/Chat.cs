@@ -325,7 +325,7 @@ namespace Bellanex.Client.AndroidClient.Activities
 				// containing '@' are left as typed.
 				if (lastTextChange.BeforeCount == 0 && lastTextChange.AfterCount == 1 && args.Editable.CharAt(lastTextChange.Start) == '@')
 				{
-					var openMentionPicker = true;
+					var openMentionPicker = SessionType == UidType.GroupChat;
 
 					if (lastTextChange.Start >= 1)
 					{
@@ -840,8 +840,7 @@ namespace Bellanex.Client.AndroidClient.Activities
 
 		private void MentionGroupMember()
 		{
-			// Mentions exist only in group chats. For other session types the '@' has already been
-			// deleted by the caller.
+			// Mentions exist only in group chats, and the caller opens the picker only there.
 			if (SessionType != UidType.GroupChat)
 			{
 				return;
@@ -864,6 +863,9 @@ namespace Bellanex.Client.AndroidClient.Activities
 			}
 			else
 			{
+				// No picker opens, so the '@' removed by the caller is put back where it was typed.
+				replyBar.ReplyEditor.EditableText.Insert(lastTextChange.Start, "@");
+				doNotProcessEditing = false;
 				Snackbar.Make(ChatMessages, Resource.String.no_eligible_users, Snackbar.LengthLong).Show();
 			}
 		}
