@@ -1042,7 +1042,7 @@ namespace Bellanex.Client.AndroidClient.Activities
 										break;
 
 									case ".MP4":
-										PrepareSendVideo(path);
+										RunOnUiThread(() => PrepareSendVideo(path));
 										break;
 								}
 							});
