@@ -17,7 +17,8 @@ namespace Bellanex.Client.AndroidClient.Notifications
 	public static class NotificationHelpers
 	{
 		/// <summary>
-		/// Request code of notification broadcasts.
+		/// Request code of notification broadcasts. No longer in use: each notification's
+		/// pending intent takes the notification's ID.
 		/// </summary>
 		public const int NotificationCallback = 10240;
 
@@ -157,6 +158,7 @@ namespace Bellanex.Client.AndroidClient.Notifications
 				.SetDefaults(-1)
 				.SetSmallIcon(Resource.Drawable.ic_notifications_white_24dp)
 				.SetColor((int)new Color(255 / 0xFF * 0, 255 / 0xFF * 150, 255 / 0xFF * 136));
+			var notificationId = GenerateNotificationId();
 			if (info != null)
 			{
 				Intent intent;
@@ -187,10 +189,10 @@ namespace Bellanex.Client.AndroidClient.Notifications
 
 				if (stackBuilder != null)
 				{
-					// All notifications share request code 10240, and UpdateCurrent replaces the
-					// extras of an earlier matching pending intent.
+					// The notification's ID is the request code, so UpdateCurrent replaces only
+					// the extras of the notification that this one replaces.
 					builder.SetContentIntent(stackBuilder.GetPendingIntent(
-							NotificationCallback,
+							notificationId,
 							PendingIntentFlags.UpdateCurrent
 						))
 						.SetAutoCancel(true);
@@ -200,7 +202,7 @@ namespace Bellanex.Client.AndroidClient.Notifications
 			// Without info, no content intent is set, so tapping does nothing and the notification
 			// is not auto-cancelled.
 			var manager = (NotificationManager)context.GetSystemService(Context.NotificationService);
-			manager.Notify(GenerateNotificationId(), builder.Build());
+			manager.Notify(notificationId, builder.Build());
 		}
 
 		/// <summary>
