@@ -123,9 +123,10 @@ namespace Bellanex.Client.AndroidClient.Activities
             if (request == null)
                 return true;
 
-            // Disabling the button only after the call succeeds means a failed accept leaves it
-            // enabled for another try.
-            if (view is Android.Support.V7.Widget.AppCompatButton button)
+            // Marking the request accepted only after the call succeeds means a failed accept
+            // leaves its button enabled for another try. The row is rebound from the request, so
+            // the state stays with it when rows are recycled.
+            if (view is Android.Support.V7.Widget.AppCompatButton)
                 Task.Run(() =>
                 {
                     try
@@ -134,8 +135,8 @@ namespace Bellanex.Client.AndroidClient.Activities
 
                         RunOnUiThread(() =>
                         {
-                            button.Text = GetString(Resource.String.added_as_friend);
-                            button.Enabled = false;
+                            request.Status = ChatClient.VM.AddFriendsRequestStatus.Accepted;
+                            adapter.UpdateItem(request, null);
                         });
                     }
                     catch (ChatClientException e)

@@ -22,7 +22,7 @@ namespace Bellanex.Client.AndroidClient.FlexibleAdapterItems
 
         public long SenderId { get; }
 
-        public AddFriendsRequestStatus Status { get; }
+        public AddFriendsRequestStatus Status { get; set; }
 
         public string Message { get; }
 
