@@ -80,10 +80,10 @@ namespace Bellanex.Client.AndroidClient.Fragments
             // is null and those updates are dropped silently.
             _ = Task.Run(async () =>
             {
-                // The thumbnail is preferred when one was given; only without a thumbnail is the
-                // full image used for display. A cached file path lets the viewer open the image
+                // The full image is shown, and the thumbnail only when no full image was given, so
+                // the QR scan below finds the full image in the disk cache. A cached file path lets the viewer open the image
                 // from disk instead of decoding it in memory.
-                var path = await ImageService.Instance.LoadUrl(thumbnailUrl ?? imageUrl).GetDiskCacheAsync().ConfigureAwait(false);
+                var path = await ImageService.Instance.LoadUrl(imageUrl ?? thumbnailUrl).GetDiskCacheAsync().ConfigureAwait(false);
                 if (path != null)
                 {
                     Activity?.RunOnUiThread(() =>
@@ -105,7 +105,7 @@ namespace Bellanex.Client.AndroidClient.Fragments
                 {
                     // Download only fills the disk cache; the file is then opened by path so the
                     // viewer can work from the file on disk.
-                    await ImageService.Instance.LoadUrl(thumbnailUrl ?? imageUrl).DownloadProgress(progress =>
+                    await ImageService.Instance.LoadUrl(imageUrl ?? thumbnailUrl).DownloadProgress(progress =>
                     {
                         Activity?.RunOnUiThread(() =>
                         {
@@ -129,7 +129,7 @@ namespace Bellanex.Client.AndroidClient.Fragments
                     // and the spinner stays visible.
                     await Task.Delay(TimeSpan.FromSeconds(1)).ConfigureAwait(false);
 
-                    var downloadedPath = await ImageService.Instance.LoadUrl(thumbnailUrl ?? imageUrl).GetDiskCacheAsync().ConfigureAwait(false);
+                    var downloadedPath = await ImageService.Instance.LoadUrl(imageUrl ?? thumbnailUrl).GetDiskCacheAsync().ConfigureAwait(false);
                     if (downloadedPath != null)
                     {
                         Activity?.RunOnUiThread(() =>

@@ -95,7 +95,7 @@ namespace Bellanex.Client.AndroidClient.Models
 			switch (recipient.VoucherType)
 			{
 				case APIRelationshipVia.Phone:
-					return new Invitation(recipient.Name);
+					return new Invitation(recipient.Phone, recipient.Name);
 				case APIRelationshipVia.Contact:
 					return new Invitation(recipient.Id);
 				default:
