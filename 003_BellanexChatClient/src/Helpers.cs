@@ -115,6 +115,15 @@ namespace Bellanex.ChatClient
             {
                 utc2 += timeaDayMs;
             }
+            // West of UTC an evening time falls on the next UTC day.
+            if (utc1 >= timeaDayMs)
+            {
+                utc1 -= timeaDayMs;
+            }
+            if (utc2 >= timeaDayMs)
+            {
+                utc2 -= timeaDayMs;
+            }
             if (utc1 > utc2)
             {
                 var ret = new List<Tuple<int, int>>(2)
