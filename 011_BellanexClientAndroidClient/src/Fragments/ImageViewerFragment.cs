@@ -81,8 +81,8 @@ namespace Bellanex.Client.AndroidClient.Fragments
             _ = Task.Run(async () =>
             {
                 // The full image is shown, and the thumbnail only when no full image was given, so
-                // the QR scan below finds the full image in the disk cache. A cached file path lets the viewer open the image
-                // from disk instead of decoding it in memory.
+                // the QR scan below finds the full image in the disk cache. A cached file path
+                // lets the viewer open the image from disk instead of decoding it in memory.
                 var path = await ImageService.Instance.LoadUrl(imageUrl ?? thumbnailUrl).GetDiskCacheAsync().ConfigureAwait(false);
                 if (path != null)
                 {
